@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+using WelviVio.LIB;
+using WallCreateAndEdit.WallAlignsBeamAndFloor.Forms;
+using WallCreateAndEdit.WallAlignsBeamAndFloor.Managers;
+
+namespace WallCreateAndEdit.WallAlignsBeamAndFloor
+{
+    /// <summary>
+    /// 移动墙体至楼板/梁
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    public class CmdWallAlignsBeamAndFloor : IExternalCommand
+    {
+        private ExternalCommandData m_commandData;
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            m_commandData = commandData; 
+            // Subscribes before the dialog, so warnings stay hidden even if the user cancels. The
+            // handler is added on the application object on each run, and this method never
+            // removes it.
+            DealFailureWarning();
+            AlignsSetForm arclear = new AlignsSetForm(commandData);
+            // Alignment runs only when the dialog returns OK; any other result still reports
+            // success without changing the model.
+            if (arclear.ShowDialog() == DialogResult.OK)
+            {
+                AlignsManager baseOperationManager = new AlignsManager(commandData, arclear);
+                baseOperationManager.AlignsBeamsAndFloor();
+            }
+            return Result.Succeeded;
+        }   
+        
+        private void DealFailureWarning()
+        {
+            HideWarningAndErroringKit hideWarningAndErroringKit = new HideWarningAndErroringKit()
+            {
+                WarningNameList = new List<string>() { Extra.IQrQXr(8520), Extra.IQrQXr(8530) },
+                hideKit = HideWarningAndErroringKit.HideKitEnum.IgnoreWarning
+            };
+
+            // The handler receives failures from every transaction in the session, not just those
+            // made by this command.
+            m_commandData.Application.Application.FailuresProcessing += hideWarningAndErroringKit.OnFailuresProcessing;
+        }
+    }
+    
+}

@@ -1,0 +1,626 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI.Selection;
+using WelviVio.Controls;
+using HYRGeometry;
+using System.Collections.Generic;
+
+namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
+{
+	public partial class AlignsManager
+	{
+		/// <summary>
+		/// Moves a wall's bottom onto the picked floor, roof or beam. A flat target (a floor whose
+		/// shape editor is not enabled, or a beam whose two global Z values are equal) only shifts
+		/// an offset parameter. Any other target reshapes the wall through FFAkovGyLC, whose result
+		/// goes to newWall. newWall stays null whenever an offset was changed instead.
+		/// </summary>
+		private void AlignWallBottom(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance referenceBeam, PlanarFace face, XYZ point, out Wall newWall, FamilyInstance beam, FootPrintRoof roof, double floorElevation, double beamElevation, bool optionA, bool optionB, bool hasFloor, bool hasBeam)
+		{
+			newWall = null;
+			double num = 0.0;
+			if (referenceBeam != null)
+			{
+				i1j6teYsys(referenceBeam, face, out var ptRef, out var ptRef2, out var ptRef3);
+				num = ptRef.Z;
+				_ = ptRef2.Z;
+				_ = ptRef3.Z;
+			}
+			// A beam point lying above beamElevation by at least 1E-06 zeroes num. num is not read
+			// again after this, so the test changes nothing below.
+			if (num - beamElevation >= 1E-06)
+			{
+				num = 0.0;
+			}
+			if (hasFloor && !hasBeam)
+			{
+				// The base offset parameter is looked up by its localized Chinese name, so the
+				// lookup depends on the Revit language. Without a null check, a wall lacking this
+				// parameter throws on IsReadOnly.
+				Parameter parameter = wall.LookupParameter("底部偏移");
+				if (!isRoof)
+				{
+					if (!parameter.IsReadOnly)
+					{
+						if (floor == null)
+						{
+							ntikpYLy5b(wall, out newWall);
+						}
+						else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+						{
+							// Lowers the base offset by the gap between the picked point and the
+							// floor level. Example: point.Z = 10.5 and floorElevation = 10.0
+							// subtract 0.5 from the offset.
+							parameter.Set(parameter.AsDouble() - (point.Z - floorElevation));
+						}
+						else
+						{
+							// The final true/false argument tracks whether the base offset is
+							// read-only. Every branch that finds it writable passes false, and
+							// every branch that finds it read-only passes true.
+							newWall = FFAkovGyLC(wall, floor, face, 1, false);
+						}
+					}
+					else if (floor == null)
+					{
+						ntikpYLy5b(wall, out newWall);
+					}
+					else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+					{
+						// With the base offset locked, the same difference is taken off the top
+						// offset instead.
+						Parameter parameter2 = wall.LookupParameter("顶部偏移");
+						parameter2.Set(parameter2.AsDouble() - (point.Z - floorElevation));
+					}
+					else
+					{
+						newWall = FFAkovGyLC(wall, floor, face, 1, true);
+					}
+				}
+				else if (!parameter.IsReadOnly)
+				{
+					newWall = FFAkovGyLC(wall, roof, face, 1, false);
+				}
+				else
+				{
+					newWall = FFAkovGyLC(wall, roof, face, 1, true);
+				}
+				return;
+			}
+			// Uses the non-short-circuit &. With two bools this gives the same result as &&.
+			if (!hasFloor & hasBeam)
+			{
+				Parameter parameter3 = wall.LookupParameter("底部偏移");
+				if (!parameter3.IsReadOnly)
+				{
+					if (beam == null)
+					{
+						ntikpYLy5b(wall, out newWall);
+						return;
+					}
+					Parameter parameter4 = beam.LookupParameter("全局 Z");
+					Parameter parameter5 = beam.LookupParameter("全局 Z2");
+					// Equal global Z and Z2 values are taken to mean a level beam, which an offset
+					// shift alone can meet. A sloped beam needs the wall reshaped.
+					if (Geometry.IsEqual(parameter4.AsDouble(), parameter5.AsDouble()))
+					{
+						parameter3.Set(parameter3.AsDouble() - (point.Z - beamElevation));
+					}
+					else
+					{
+						newWall = FFAkovGyLC(wall, beam, face, 1, false);
+					}
+				}
+				else if (beam == null)
+				{
+					ntikpYLy5b(wall, out newWall);
+				}
+				else
+				{
+					Parameter parameter6 = wall.LookupParameter("顶部偏移");
+					Parameter parameter7 = beam.LookupParameter("全局 Z");
+					Parameter parameter8 = beam.LookupParameter("全局 Z2");
+					if (Geometry.IsEqual(parameter7.AsDouble(), parameter8.AsDouble()))
+					{
+						parameter6.Set(parameter6.AsDouble() - (point.Z - beamElevation));
+					}
+					else
+					{
+						newWall = FFAkovGyLC(wall, beam, face, 1, true);
+					}
+				}
+				return;
+			}
+			if (hasFloor & hasBeam)
+			{
+				if (!isRoof)
+				{
+					Parameter parameter10 = wall.LookupParameter("底部偏移");
+					if (!parameter10.IsReadOnly)
+					{
+						if (floor == null && beam == null)
+						{
+							ntikpYLy5b(wall, out newWall);
+							return;
+						}
+						if (beam != null && floor == null)
+						{
+							Parameter parameter11 = beam.LookupParameter("全局 Z");
+							Parameter parameter12 = beam.LookupParameter("全局 Z2");
+							if (Geometry.IsEqual(parameter11.AsDouble(), parameter12.AsDouble()))
+							{
+								parameter10.Set(parameter10.AsDouble() - (point.Z - beamElevation));
+							}
+							else
+							{
+								newWall = FFAkovGyLC(wall, beam, face, 1, false);
+							}
+							return;
+						}
+						if (beam == null && floor != null)
+						{
+							if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+							{
+								parameter10.Set(parameter10.AsDouble() - (point.Z - floorElevation));
+							}
+							else
+							{
+								newWall = FFAkovGyLC(wall, floor, face, 1, false);
+							}
+							return;
+						}
+						// When both a floor and a beam are present, the target is whichever
+						// surface lies higher under the point. The middle point returned by
+						// i1j6teYsys is used for each. The larger of point.Z minus the floor Z and
+						// point.Z minus the beam Z marks the lower surface, so the other one is
+						// used. Example: point.Z = 12, floor at 10 and beam at 11 give differences
+						// of 2 and 1, so the beam wins and the offset drops by 1.
+						Parameter parameter13 = beam.LookupParameter("全局 Z");
+						Parameter parameter14 = beam.LookupParameter("全局 Z2");
+						i1j6teYsys(floor, face, out var floorPt, out var floorPt2, out var floorPt3);
+						i1j6teYsys(beam, face, out var beamPt, out var beamPt2, out var beamPt3);
+						double num2 = floorPt2.Z;
+						double num3 = beamPt2.Z;
+						double num4 = point.Z - num2;
+						double num5 = point.Z - num3;
+						if (num4 > num5)
+						{
+							if (Geometry.IsEqual(parameter13.AsDouble(), parameter14.AsDouble()))
+							{
+								parameter10.Set(parameter10.AsDouble() - num5);
+							}
+							else
+							{
+								newWall = FFAkovGyLC(wall, beam, face, 1, false);
+							}
+						}
+						else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+						{
+							parameter10.Set(parameter10.AsDouble() - num4);
+						}
+						else
+						{
+							newWall = FFAkovGyLC(wall, floor, face, 1, false);
+						}
+						return;
+					}
+					// From here on, the base offset is read-only. The same cases are handled
+					// through the top offset or the true flag.
+					if (floor == null && beam == null)
+					{
+						ntikpYLy5b(wall, out newWall);
+						return;
+					}
+					if (beam != null && floor == null)
+					{
+						Parameter parameter15 = beam.LookupParameter("全局 Z");
+						Parameter parameter16 = beam.LookupParameter("全局 Z2");
+						if (Geometry.IsEqual(parameter15.AsDouble(), parameter16.AsDouble()))
+						{
+							Parameter parameter17 = wall.LookupParameter("顶部偏移");
+							parameter17.Set(parameter17.AsDouble() - (point.Z - beamElevation));
+						}
+						else
+						{
+							newWall = FFAkovGyLC(wall, beam, face, 1, true);
+						}
+						return;
+					}
+					if (beam == null && floor != null)
+					{
+						if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+						{
+							Parameter parameter18 = wall.LookupParameter("顶部偏移");
+							parameter18.Set(parameter18.AsDouble() - (point.Z - floorElevation));
+						}
+						else
+						{
+							newWall = FFAkovGyLC(wall, floor, face, 1, true);
+						}
+						return;
+					}
+					Parameter parameter19 = wall.LookupParameter("顶部偏移");
+					Parameter parameter20 = beam.LookupParameter("全局 Z");
+					Parameter parameter21 = beam.LookupParameter("全局 Z2");
+					i1j6teYsys(floor, face, out var floorPt4, out var floorPt5, out var floorPt6);
+					i1j6teYsys(beam, face, out var beamPt4, out var beamPt5, out var beamPt6);
+					double num6 = floorPt5.Z;
+					double num7 = beamPt5.Z;
+					double num8 = point.Z - num6;
+					double num9 = point.Z - num7;
+					if (num8 > num9)
+					{
+						if (Geometry.IsEqual(parameter20.AsDouble(), parameter21.AsDouble()))
+						{
+							parameter19.Set(parameter19.AsDouble() - num9);
+						}
+						else
+						{
+							newWall = FFAkovGyLC(wall, beam, face, 1, true);
+						}
+					}
+					else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+					{
+						parameter19.Set(parameter19.AsDouble() - num8);
+					}
+					else
+					{
+						newWall = FFAkovGyLC(wall, floor, face, 1, true);
+					}
+					return;
+				}
+				// Roof branch: a roof is never moved by an offset, only by FFAkovGyLC. When both a
+				// roof and a beam exist, OSe6QgH21a decides which one is used. A false result
+				// chooses the beam.
+				Parameter parameter9 = wall.LookupParameter("底部偏移");
+				if (!parameter9.IsReadOnly)
+				{
+					if (roof == null && beam == null)
+					{
+						ntikpYLy5b(wall, out newWall);
+						return;
+					}
+					if (beam != null && roof == null)
+					{
+						Parameter parameter22 = beam.LookupParameter("全局 Z");
+						Parameter parameter23 = beam.LookupParameter("全局 Z2");
+						if (Geometry.IsEqual(parameter22.AsDouble(), parameter23.AsDouble()))
+						{
+							parameter9.Set(parameter9.AsDouble() - (point.Z - beamElevation));
+						}
+						else
+						{
+							newWall = FFAkovGyLC(wall, beam, face, 1, false);
+						}
+						return;
+					}
+					if (beam == null && roof != null)
+					{
+						newWall = FFAkovGyLC(wall, roof, face, 1, false);
+						return;
+					}
+					if (!OSe6QgH21a(beam, roof, face))
+					{
+						Parameter parameter24 = beam.LookupParameter("全局 Z");
+						Parameter parameter25 = beam.LookupParameter("全局 Z2");
+						if (Geometry.IsEqual(parameter24.AsDouble(), parameter25.AsDouble()))
+						{
+							double num10 = point.Z - beamElevation;
+							parameter9.Set(parameter9.AsDouble() - num10);
+						}
+						else
+						{
+							newWall = FFAkovGyLC(wall, beam, face, 1, false);
+						}
+					}
+					else
+					{
+						newWall = FFAkovGyLC(wall, roof, face, 1, false);
+					}
+					return;
+				}
+				if (roof == null && beam == null)
+				{
+					ntikpYLy5b(wall, out newWall);
+					return;
+				}
+				if (beam != null && roof == null)
+				{
+					Parameter parameter26 = beam.LookupParameter("全局 Z");
+					Parameter parameter27 = beam.LookupParameter("全局 Z2");
+					if (Geometry.IsEqual(parameter26.AsDouble(), parameter27.AsDouble()))
+					{
+						Parameter parameter28 = wall.LookupParameter("顶部偏移");
+						parameter28.Set(parameter28.AsDouble() - (point.Z - beamElevation));
+					}
+					else
+					{
+						newWall = FFAkovGyLC(wall, beam, face, 1, true);
+					}
+					return;
+				}
+				if (beam == null && roof != null)
+				{
+					newWall = FFAkovGyLC(wall, roof, face, 1, true);
+					return;
+				}
+				if (!OSe6QgH21a(beam, roof, face))
+				{
+					Parameter parameter29 = beam.LookupParameter("全局 Z");
+					Parameter parameter30 = beam.LookupParameter("全局 Z2");
+					if (Geometry.IsEqual(parameter29.AsDouble(), parameter30.AsDouble()))
+					{
+						Parameter parameter31 = wall.LookupParameter("顶部偏移");
+						double num11 = point.Z - beamElevation;
+						parameter31.Set(parameter31.AsDouble() - num11);
+					}
+					else
+					{
+						newWall = FFAkovGyLC(wall, beam, face, 1, true);
+					}
+				}
+				else
+				{
+					newWall = FFAkovGyLC(wall, roof, face, 1, true);
+				}
+			}
+			else
+			{
+				// Reached only when neither hasFloor nor hasBeam is set. The message asks the user
+				// to pick the level and the top.
+				HYMessageBox.Show("请选择标高以及顶部");
+			}
+		}
+
+		/// <summary>
+		/// Moves a wall's top onto the picked target. It mirrors AlignWallBottom but passes 0
+		/// instead of 1 to FFAkovGyLC. When newWall came from the bottom step, that wall is edited
+		/// instead of the original.
+		/// </summary>
+		private void AlignWallTop(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance beam, PlanarFace face, XYZ point, Wall newWall, FamilyInstance otherBeam, FootPrintRoof roof, double floorElevation, double beamElevation, double extraElevation, bool optionA, bool optionB, bool hasFloor, bool hasBeam)
+		{
+			double num = 0.0;
+			if (beam != null)
+			{
+				i1j6teYsys(beam, face, out var ptRef, out var ptRef2, out var ptRef3);
+				num = ptRef.Z;
+				_ = ptRef2.Z;
+				_ = ptRef3.Z;
+			}
+			// When the beam point is not above beamElevation (it falls within 1E-06 or below),
+			// both beamElevation and extraElevation are zeroed. This always happens when beam is
+			// null, because num then stays 0.
+			if (num - beamElevation <= 1E-06)
+			{
+				extraElevation = 0.0;
+				beamElevation = 0.0;
+			}
+			if (newWall != null)
+			{
+				// After this, the replacement wall is the one edited, but newWall itself is still
+				// passed on to bZ2kYgSRta.
+				wall = newWall;
+			}
+			if (hasFloor && !hasBeam)
+			{
+				Parameter parameter = wall.LookupParameter("底部偏移");
+				Parameter parameter2 = wall.LookupParameter("顶部偏移");
+				if (!isRoof)
+				{
+					if (floor == null)
+					{
+						bZ2kYgSRta(wall, newWall);
+					}
+					else if (parameter.IsReadOnly)
+					{
+						if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+						{
+							// Raises the top offset by the distance from the point up to the floor
+							// level. Example: floorElevation = 13 and point.Z = 12 add 1.
+							parameter2.Set(parameter2.AsDouble() + (floorElevation - point.Z));
+						}
+						else
+						{
+							FFAkovGyLC(wall, floor, face, 0, true);
+						}
+					}
+					else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+					{
+						parameter2.Set(parameter2.AsDouble() + (floorElevation - point.Z));
+						// When the base is writable, the base is lowered by the same amount the
+						// top is raised.
+						parameter.Set(parameter.AsDouble() - (floorElevation - point.Z));
+					}
+					else
+					{
+						FFAkovGyLC(wall, floor, face, 0, false);
+					}
+				}
+				else if (roof == null)
+				{
+					bZ2kYgSRta(wall, newWall);
+				}
+				else if (parameter.IsReadOnly)
+				{
+					FFAkovGyLC(wall, roof, face, 0, true);
+				}
+				else
+				{
+					FFAkovGyLC(wall, roof, face, 0, false);
+				}
+				return;
+			}
+			if (!hasFloor & hasBeam)
+			{
+				Parameter parameter3 = wall.LookupParameter("底部偏移");
+				Parameter parameter4 = wall.LookupParameter("顶部偏移");
+				if (beam == null)
+				{
+					bZ2kYgSRta(wall, newWall);
+				}
+				else if (parameter4 != null)
+				{
+					beam.LookupParameter("全局 Z");
+					beam.LookupParameter("全局 Z2");
+					if (parameter3.IsReadOnly)
+					{
+						newWall = FFAkovGyLC(wall, beam, face, 0, true);
+					}
+					else
+					{
+						newWall = FFAkovGyLC(wall, beam, face, 0, false);
+					}
+				}
+			}
+			else
+			{
+				if (hasFloor & hasBeam)
+				{
+					if (!isRoof)
+					{
+						Parameter parameter5 = wall.LookupParameter("底部偏移");
+						Parameter parameter6 = wall.LookupParameter("顶部偏移");
+						if (parameter5.IsReadOnly)
+						{
+							if (floor == null && beam == null)
+							{
+								bZ2kYgSRta(wall, newWall);
+							}
+							else if (beam != null && floor == null)
+							{
+								newWall = FFAkovGyLC(wall, beam, face, 0, true);
+							}
+							else if (beam == null && floor != null)
+							{
+								if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+								{
+									parameter6.Set(parameter6.AsDouble() + (floorElevation - point.Z));
+								}
+								else
+								{
+									FFAkovGyLC(wall, floor, face, 0, true);
+								}
+							}
+							else
+							{
+								i1j6teYsys(floor, face, out var ptRef, out var ptRef2, out var ptRef3);
+								i1j6teYsys(beam, face, out var ptRef4, out var ptRef5, out var _);
+								// Here the first point returned by i1j6teYsys is compared, not the
+								// middle one the bottom step uses. The smaller gap above the point
+								// wins, so the lower surface is chosen: a larger floor gap picks
+								// the beam.
+								double num2 = ptRef.Z - point.Z;
+								double num3 = ptRef4.Z - point.Z;
+								if (num2 > num3)
+								{
+									newWall = FFAkovGyLC(wall, beam, face, 0, true);
+								}
+								else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+								{
+									parameter6.Set(parameter6.AsDouble() + num2);
+								}
+								else
+								{
+									FFAkovGyLC(wall, floor, face, 0, true);
+								}
+							}
+						}
+						else if (floor == null && beam == null)
+						{
+							bZ2kYgSRta(wall, newWall);
+						}
+						else if (beam != null && floor == null)
+						{
+							newWall = FFAkovGyLC(wall, beam, face, 0, false);
+						}
+						else if (beam == null && floor != null)
+						{
+							if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+							{
+								parameter6.Set(parameter6.AsDouble() + (floorElevation - point.Z));
+								parameter5.Set(parameter5.AsDouble() - (floorElevation - point.Z));
+							}
+							else
+							{
+								FFAkovGyLC(wall, floor, face, 0, false);
+							}
+						}
+						else
+						{
+							i1j6teYsys(floor, face, out var ptRef6, out var ptRef7, out var ptRef8);
+							i1j6teYsys(beam, face, out var ptRef9, out var ptRef10, out var _);
+							double num4 = ptRef6.Z - point.Z;
+							double num5 = ptRef9.Z - point.Z;
+							if (num4 > num5)
+							{
+								newWall = FFAkovGyLC(wall, beam, face, 0, false);
+							}
+							else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
+							{
+								parameter6.Set(parameter6.AsDouble() + num4);
+								parameter5.Set(parameter5.AsDouble() - num4);
+							}
+							else
+							{
+								FFAkovGyLC(wall, floor, face, 0, false);
+							}
+						}
+					}
+					else
+					{
+						Parameter parameter7 = wall.LookupParameter("底部偏移");
+						wall.LookupParameter("顶部偏移");
+						if (parameter7.IsReadOnly)
+						{
+							if (roof == null && beam == null)
+							{
+								bZ2kYgSRta(wall, newWall);
+							}
+							else if (beam != null && roof == null)
+							{
+								newWall = FFAkovGyLC(wall, beam, face, 0, true);
+							}
+							else if (beam == null && roof != null)
+							{
+								FFAkovGyLC(wall, roof, face, 0, true);
+							}
+							else if (!HOJkzDmjQC(beam, roof, face))
+							{
+								newWall = FFAkovGyLC(wall, beam, face, 0, true);
+							}
+							else
+							{
+								FFAkovGyLC(wall, roof, face, 0, true);
+							}
+						}
+						else if (roof == null && beam == null)
+						{
+							bZ2kYgSRta(wall, newWall);
+						}
+						else if (beam != null && roof == null)
+						{
+							newWall = FFAkovGyLC(wall, beam, face, 0, false);
+						}
+						else if (beam == null && roof != null)
+						{
+							FFAkovGyLC(wall, roof, face, 0, false);
+						}
+						else if (!HOJkzDmjQC(beam, roof, face))
+						{
+							newWall = FFAkovGyLC(wall, beam, face, 0, false);
+						}
+						else
+						{
+							FFAkovGyLC(wall, roof, face, 0, false);
+						}
+					}
+				}
+				else
+				{
+					HYMessageBox.Show("请选择标高以及顶部");
+				}
+				return;
+			}
+		}
+	}
+}

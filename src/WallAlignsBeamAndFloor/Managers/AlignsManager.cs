@@ -1,0 +1,817 @@
+using WelviVio.Controls;
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using WallCreateAndEdit.WallAlignsBeamAndFloor.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Selection;
+using Geometry = HYRGeometry.Geometry;
+
+namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
+{
+    public partial class AlignsManager
+    {
+        private ExternalCommandData commandData;
+        private static Document document;
+        private List<Element> concrtElems;
+        private List<ElementId> alignsElemIds;
+        private int elevOffset;
+        public bool m_chkAlignsBeam;
+        public bool m_chkAlignsDown;
+        public bool m_chkAlignsFloor;
+        public bool m_chkAlignsUp;
+        public bool m_chkLinkDoc;
+        private XYZ pointStart;
+        private XYZ pointEnd;
+        private Wall curTargetWall;
+        private XYZ XYZDirection;
+        private double width;
+        private XYZ XYZUp;
+        private XYZ XYZDown;
+        private Solid wallSolid;
+        private IList<CurveLoop> FloorSketchCurveLoops;
+        private IList<CurveLoop> RoofSketchCurveLoops;
+
+        /// <summary>
+        /// commandData 传入ExternalCommand Execute方法中的commandData，
+        /// 这是调用 addin 要用到的上下文。form 传入本次调用的form。
+        /// </summary>
+        /// <param name="commandData"></param>
+        /// <param name="form"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public AlignsManager(ExternalCommandData commandData, AlignsSetForm form)
+        {
+            concrtElems = new List<Element>();
+            alignsElemIds = new List<ElementId>();
+            elevOffset = -8;
+            document = commandData.Application.ActiveUIDocument.Document;
+            this.commandData = commandData;
+            m_chkAlignsBeam = form.m_chkAlignsBeam;
+            m_chkAlignsDown = form.m_chkAlignsDown;
+            m_chkAlignsFloor = form.m_chkAlignsFloor;
+            m_chkAlignsUp = form.m_chkAlignsUp;
+            m_chkLinkDoc = form.m_chkLinkDoc;
+        }
+
+        /// <summary>
+        /// 对齐梁、板
+        /// </summary>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool AlignsBeamsAndFloor()
+        {
+            // times starts at zero and is never reset here, so the second pass below can run at
+            // most once per call even if it adds more entries to concrtElems.
+            int times = 0;
+            TransactionGroup transG = new TransactionGroup(document, "墙与楼面梁对齐");
+            transG.Start();
+            try
+            {
+                var pickObjrefs = this.commandData.Application.ActiveUIDocument.Selection.PickObjects
+                    (ObjectType.Element, new SelectWallFilter(), "请选择需要对齐的墙,模型墙与细化墙只能选择一种,不可同时选两种");
+                List<Element> wallElems = new List<Element>();
+                foreach (var objref in pickObjrefs)
+                {
+                    Element itemElem = document.GetElement(objref);
+                    wallElems.Add(itemElem);
+                }
+                GetWallSetBeamsAlign(wallElems);
+                // Walls collected into concrtElems during the first pass get one more alignment
+                // pass. This is the only place that list is consumed.
+                if (concrtElems.Count != 0 && times == 0)
+                {
+                    times++;
+                    GetWallSetBeamsAlign(concrtElems);
+                }
+                // All per-wall transactions are merged into one undo step. Assimilate also runs on
+                // failure, so walls already committed are kept instead of rolled back.
+                transG.Assimilate();
+                return true;
+            }
+            catch (Exception)
+            {
+                // A cancelled pick or any other exception ends up here. Any work already done is
+                // still assimilated rather than discarded.
+                if (transG.HasStarted())
+                {
+                    transG.Assimilate();
+                }
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 根据所选墙来对齐的基本方法
+        /// </summary>
+        /// <param name="wallElems"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void GetWallSetBeamsAlign(List<Element> wallElems)
+        {
+            // Each wall gets its own transaction, so a failure on one wall does not undo earlier
+            // walls. The catch still commits whatever part of the current wall was changed.
+            foreach (var item in wallElems)
+            {
+                Wall wall = item as Wall;
+                // This fills the shared fields (direction, end points, width, XYZUp, XYZDown,
+                // wallSolid) that the rest of the loop reads. It must run before anything below
+                // that uses them.
+                GetWallInvolvedInformation(wall);
+                Transaction transaction = new Transaction(document, "墙与楼面梁对齐事物");
+                transaction.Start();
+                try
+                {
+                    // elevOffset is overwritten for every wall. The -8 set in the constructor is
+                    // only used if this call throws before assigning it.
+                    elevOffset = GetTargetWallBottomElevation(wall);
+                    alignsElemIds = GetFamilyCanNotAligns(wall);
+                    // Regenerate runs before geometry is read, so the solids reflect any model
+                    // changes made earlier in this transaction.
+                    document.Regenerate();
+
+                    List<Solid> solids = GetWallAllSolidFromRevit(
+                        wall);
+
+                    List<Floor> floors = new List<Floor>();
+                    List<FamilyInstance> fis = new List<FamilyInstance>();
+                    List<FootPrintRoof> fprs = new List<FootPrintRoof>();
+
+                    GetTargetComInSolidWithEdgeLoop(
+                        wallSolid, out floors, out fis, out fprs);
+                    // Nothing was found inside the wall solid, so alignment falls back to the
+                    // floor and roof sketch outlines.
+                    if (floors.Count == 0 && fis.Count == 0 && fprs.Count == 0)
+                    {
+                        GetAlignUpAndDownForConcrt(wall, solids);
+                    }
+                    else if ((floors.Count == 1 && fis.Count == 0 && fprs.Count == 0)
+                        || (floors.Count == 0 && fis.Count == 1 && fprs.Count == 0)
+                        || (floors.Count == 0 && fis.Count == 0 && fprs.Count == 1))
+                    {
+                        if (floors.Count == 1)
+                        {
+                            Align_AllMethod1(wall, floors[0], solids,
+                                m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
+                        }
+                        else if (fprs.Count == 1)
+                        {
+                            Align_AllMethod1(wall, fprs[0], solids,
+                                m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
+                        }
+                        else
+                        {
+                            Align_AllMethod1(wall, fis[0], solids,
+                                m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
+                        }
+                    }
+                    else
+                    {
+                        // Two or more candidates in total, of any mix of kinds, go to the
+                        // multi-target method.
+                        Align_AllMethod2(wall, floors, fprs, fis, solids,
+                            m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
+                    }
+                    // If an alignment step replaced or produced curTargetWall, the cleanup and
+                    // re-creation apply to that wall instead of the selected one.
+                    if (curTargetWall != null)
+                    {
+                        RemoveAlignsForWall(curTargetWall, elevOffset);
+                        if (alignsElemIds.Count != 0)
+                        {
+                            CreateAlignFamilyCanNotAligns(curTargetWall, alignsElemIds);
+                        }
+                    }
+                    else
+                    {
+                        RemoveAlignsForWall(wall, elevOffset);
+                        if (alignsElemIds.Count != 0)
+                        {
+                            CreateAlignFamilyCanNotAligns(wall, alignsElemIds);
+                        }
+                    }
+                    transaction.Commit();
+                }
+                catch (Exception)
+                {
+                    // Failures are swallowed and the partial result is committed, so a
+                    // half-aligned wall can remain in the model.
+                    if (transaction.HasStarted())
+                    {
+                        transaction.Commit();
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 从输入的墙中获取其方向、起终点、宽度、最高点与最低点以及Solid等信息
+        /// </summary>
+        /// <param name="wall"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void GetWallInvolvedInformation(Wall wall)
+        {
+            Curve curve = (wall.Location as LocationCurve).Curve;
+            // This cast assumes a straight wall. On a curved wall Direction is read through null
+            // and throws, which the caller's catch absorbs.
+            XYZDirection = (curve as Line).Direction;
+            pointStart = curve.GetEndPoint(0);
+            pointEnd = curve.GetEndPoint(1);
+            width = wall.Width;
+            // The list holds [lowest, highest] points. It is empty for the "墙" category or missing
+            // geometry, and indexing it then throws.
+            XYZUp = GetWallFaceThatNotAligns(wall)[1];
+            XYZDown = GetWallFaceThatNotAligns(wall)[0];
+            // wallSolid is the volume that GetTargetComInSolidWithEdgeLoop searches for floors,
+            // beams and roofs.
+            wallSolid = CheckPlanarFaceOfTargetWall(wall);
+        }
+
+        /// <summary>
+        /// 从墙中获取包含墙的Solid
+        /// </summary>
+        /// <param name="wall"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private List<Solid> GetWallAllSolidFromRevit(Wall wall)
+        {
+            List<Solid> solidList = new List<Solid>();
+            Options op = new Options
+            {
+                ComputeReferences = true,
+                DetailLevel = ViewDetailLevel.Fine
+            };
+            // For the "墙" category the stacked-member ids are fetched but not used, and the method
+            // returns an empty list.
+            if (wall.Category.Name == "墙")
+            {
+                ICollection<ElementId> wallzkIds = wall.GetStackedWallMemberIds();
+                FilteredElementCollector Fil = new FilteredElementCollector(document);
+            }
+            else
+            {
+                GeometryElement wallZk = wall.get_Geometry(op);
+                if (wallZk == null)
+                {
+                    // No geometry means an empty list, not null.
+                    return solidList;
+                }
+                foreach (GeometryObject item in wallZk)
+                {
+                    if (item is Solid solid)
+                    {
+                        solidList.Add(solid);
+                    }
+                }
+            }
+            return solidList;
+        }
+
+        /// <summary>
+        /// 获取墙的Solid中所有平面边线端点里的最低点与最高点。
+        /// </summary>
+        /// <param name="wall"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private List<XYZ> GetWallFaceThatNotAligns(Wall wall)
+        {
+            List<XYZ> zList = new List<XYZ>();
+            List<Solid> solids = new List<Solid>();
+            Options op = new Options
+            {
+                ComputeReferences = true,
+                DetailLevel = ViewDetailLevel.Fine
+            };
+            // This returns an empty list early, so callers that index [0] and [1] will throw for
+            // this category.
+            if (wall.Category.Name == "墙")
+            {
+                ICollection<ElementId> wallzkIds = wall.GetStackedWallMemberIds();
+                FilteredElementCollector Fil = new FilteredElementCollector(document);
+                return new List<XYZ>();
+            }
+            GeometryElement wallZk = wall.get_Geometry(op);
+            if (wallZk == null)
+            {
+                return new List<XYZ>();
+            }
+            foreach (GeometryObject item in wallZk)
+            {
+                if (item is Solid solid)
+                {
+                    solids.Add(solid);
+                }
+            }
+            // solids is never null at this point. An empty set of solids instead leaves both
+            // extremes null, and the result becomes [null, null].
+            if (solids == null)
+            {
+                return new List<XYZ>();
+            }
+            XYZ tempZMax = null;
+            XYZ tempZMin = null;
+            List<XYZ> xyzList = new List<XYZ>();
+            foreach (Solid solid in solids)
+            {
+                // Only planar faces contribute points. Vertices that lie only on curved faces are
+                // ignored.
+                foreach (object obj in solid.Faces)
+                {
+                    if (obj is PlanarFace planarFace)
+                    {
+                        foreach (object obj2 in (obj as PlanarFace).EdgeLoops)
+                        {
+                            foreach (Edge edge in obj2 as EdgeArray)
+                            {
+                                // Each edge adds both end points, so shared vertices appear more
+                                // than once. That does not affect the min and max.
+                                xyzList.Add(edge.AsCurve().GetEndPoint(0));
+                                xyzList.Add(edge.AsCurve().GetEndPoint(1));
+                            }
+                        }
+                    }
+                }
+            }
+            foreach (XYZ item in xyzList)
+            {
+                // On equal Z the first point found is kept, for both the maximum and the minimum.
+                if (tempZMax == null)
+                {
+                    tempZMax = item;
+                    continue;
+                }
+                if (item.Z > tempZMax.Z)
+                {
+                    tempZMax = item;
+                }
+            }
+            foreach (XYZ item in xyzList)
+            {
+                if (tempZMin == null)
+                {
+                    tempZMin = item;
+                    continue;
+                }
+                if (item.Z < tempZMin.Z)
+                {
+                    tempZMin = item;
+                }
+            }
+            // The order matters: index 0 is the minimum Z and index 1 is the maximum Z.
+            // GetWallInvolvedInformation relies on this.
+            zList.Add(tempZMin);
+            zList.Add(tempZMax);
+            return zList;
+        }
+
+        /// <summary>
+        /// 根据楼板与屋顶的轮廓线对墙进行对齐
+        /// </summary>
+        /// <param name="tar_wall"></param>
+        /// <param name="solids"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void GetAlignUpAndDownForConcrt(Wall tar_wall, List<Solid> solids)
+        {
+            // Both outline lists are refreshed through ref before the null checks below. A null
+            // list means that kind of outline is skipped.
+            GetTargetCurveLoops(ref FloorSketchCurveLoops, ref RoofSketchCurveLoops);
+            Wall tempWall = null;
+            if (FloorSketchCurveLoops != null)
+            {
+                GetRoomCurveLoopsAndAssignment(tar_wall, out tempWall);
+            }
+            if (RoofSketchCurveLoops != null)
+            {
+                // The roof pass receives the wall produced by the floor pass, or null if the floor
+                // pass did not cut the wall.
+                GetRoomCurveLoopsAndAssignment(tar_wall, tempWall);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void GetRoomCurveLoopsAndAssignment(Wall tar_wall, out Wall tempWall)
+        {
+            tempWall = null;
+            // The floor outlines are extruded 3e5 internal units, in feet, straight up. This makes
+            // a tall probe solid that catches any structure above the outline.
+            Solid solid = GeometryCreationUtilities.CreateExtrusionGeometry(
+                FloorSketchCurveLoops, new XYZ(0, 0, 1), 3e5);
+            List<Floor> floors = new List<Floor>();
+            List<FamilyInstance> fis = new List<FamilyInstance>();
+            List<FootPrintRoof> fprs = new List<FootPrintRoof>();
+            GetTargetComInSolidWithEdgeLoop(
+                solid, out floors, out fis, out fprs);
+            // planarFace is the face of the probe solid facing the wall. Every floor, beam and
+            // roof choice below is measured against it.
+            PlanarFace planarFace = CheckPlanarFaceOfTargetCon(tar_wall, solid, 1);
+            Floor tempFloor = CheckFloorBySolid(floors, planarFace);
+            FamilyInstance tempFI = CheckBeamBySolid(fis, planarFace);
+            FootPrintRoof tempFpr = CheckFooPrintRoofBySolid(fprs, planarFace);
+            // isback is true when the roof, not the floor, is chosen as the structure above the
+            // wall.
+            bool isback = CheckIsFooPrintRoof(tempFloor, tempFpr, planarFace);
+            if (m_chkAlignsFloor && !m_chkAlignsBeam)
+            {
+                if (!isback)
+                {
+                    if (tempFloor == null)
+                    {
+                        return;
+                    }
+                    // "粗略宽度" is written when it is editable. When it is read-only, the material
+                    // version adjusts "粗略宽度2" instead.
+                    Parameter sizeForType = tar_wall.LookupParameter("粗略宽度");
+                    if (!sizeForType.IsReadOnly)
+                    {
+                        // A floor with no shape editing has a flat top, so the parameter is raised
+                        // by the gap. For example, a top at 12.0 with XYZUp.Z at 10.5 adds 1.5. A
+                        // shape-edited floor is cut against its face instead.
+                        if (tempFloor.SlabShapeEditor != null && !tempFloor.SlabShapeEditor.IsEnabled)
+                        {
+                            double topLoc_z = GetRectangleFromPolygonFloor(tempFloor, 0).Z;
+                            double bottom_Z = XYZUp.Z;
+                            // This adds the gap between the floor top and XYZUp.Z. It assumes
+                            // XYZUp is the wall top; it is the maximum Z point.
+                            sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                        }
+                        else
+                        {
+                            tempWall = CutWallByElemOtherElemPlanarFace(
+                                tar_wall, tempFloor, planarFace, 1, false);
+                        }
+                    }
+                    else //材质版本
+                    {
+                        if (tempFloor.SlabShapeEditor != null && !tempFloor.SlabShapeEditor.IsEnabled)
+                        {
+                            Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                            double topLoc_z = GetRectangleFromPolygonFloor(tempFloor, 0).Z;
+                            double bottom_Z = XYZUp.Z;
+                            sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                        }
+                        else
+                        {
+                            tempWall = CutWallByElemOtherElemPlanarFace(
+                                tar_wall, tempFloor, planarFace, 1, true);
+                        }
+                    }
+                }
+                else
+                {
+                    // When the roof wins, it is always cut with the material flag true, whichever
+                    // parameter is writable.
+                    tempWall = CutWallByElemOtherElemPlanarFace(
+                        tar_wall, tempFpr, planarFace, 1, true);
+                }
+            }
+            else if (!m_chkAlignsFloor && m_chkAlignsBeam)
+            {
+                if (tempFI == null)
+                {
+                    return;
+                }
+                Parameter sizeSFT = tar_wall.LookupParameter("粗略宽度");
+                // "起点标高偏移" and "终点标高偏移" are the beam's start and end offsets. If they are equal
+                // the beam is level and the height can simply be raised. If they differ the beam
+                // is sloped and the wall is cut along it.
+                Parameter z_Param = tempFI.LookupParameter("起点标高偏移");
+                Parameter z_Param2 = tempFI.LookupParameter("终点标高偏移");
+                // This lookup assumes the beam has both parameters. A missing one gives null, and
+                // the throw is absorbed by the caller's catch.
+                if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                {
+                    if (!sizeSFT.IsReadOnly)
+                    {
+                        double topLoc_z = GetCentroidForFamilyInstanceGLF(tempFI, 0).Z;
+                        double bottom_Z = XYZUp.Z;
+                        sizeSFT.Set(sizeSFT.AsDouble() + (topLoc_z - bottom_Z));
+                    }
+                    else
+                    {
+                        Parameter sizeMAT = tar_wall.LookupParameter("粗略宽度2");
+                        double topLoc_z = GetCentroidForFamilyInstanceGLF(tempFI, 0).Z;
+                        double bottom_Z = XYZUp.Z;
+                        sizeMAT.Set(sizeMAT.AsDouble() + (topLoc_z - bottom_Z));
+                    }
+                }
+                else
+                {
+                    if (!sizeSFT.IsReadOnly)
+                    {
+                        tempWall = CutWallByElemOtherElemPlanarFace(
+                            tar_wall, tempFI, planarFace, 1, false);
+                    }
+                    else //材质版本
+                    {
+                        tempWall = CutWallByElemOtherElemPlanarFace(
+                            tar_wall, tempFI, planarFace, 1, true);
+                    }
+                }
+            }
+            else if (m_chkAlignsFloor && m_chkAlignsBeam)
+            {
+                Parameter z_Param = null;
+                Parameter z_Param2 = null;
+                if (tempFI != null)
+                {
+                    z_Param = tempFI.LookupParameter("起点标高偏移");
+                    z_Param2 = tempFI.LookupParameter("终点标高偏移");
+                }
+                // With both floor and beam options on, the roof branch is compared with beams, and
+                // otherwise the floor is compared with beams.
+                if (isback)
+                {
+                    Parameter sizeForType = tar_wall.LookupParameter("粗略宽度");
+                    if (!sizeForType.IsReadOnly)
+                    {
+                        if (tempFI == null && tempFpr == null)
+                        {
+                            return;
+                        }
+                        if (tempFI != null && tempFpr == null)
+                        {
+                            // z_Param is only assigned when tempFI is set, and this branch
+                            // guarantees that it is.
+                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            {
+                                double topLoc_z = GetCentroidForFamilyInstanceGLF(tempFI, 0).Z;
+                                double bottom_Z = XYZUp.Z;
+                                sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                            }
+                            else
+                            {
+                                tempWall = CutWallByElemOtherElemPlanarFace(
+                                    tar_wall, tempFI, planarFace, 1, false);
+                            }
+                        }
+                        else if (tempFI == null && tempFpr != null)
+                        {
+                            tempWall = CutWallByElemOtherElemPlanarFace(
+                                    tar_wall, tempFpr, planarFace, 1, false);
+                        }
+                        else
+                        {
+                            // Both a beam and a roof are present. The helper keeps whichever top
+                            // is lower above the wall base.
+                            tempWall = CutWallByIfIsCertainHeight(
+                                tar_wall, XYZUp, planarFace, tempFI, tempFpr,
+                            z_Param, z_Param2, sizeForType, false);
+                        }
+                    }
+                    else //材质版本
+                    {
+                        if (tempFI == null && tempFpr == null)
+                        {
+                            return;
+                        }
+                        if (tempFI != null && tempFpr == null)
+                        {
+                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            {
+                                Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                                double topLoc_z = GetCentroidForFamilyInstanceGLF(tempFI, 0).Z;
+                                double bottom_Z = XYZUp.Z;
+                                sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                            }
+                            else
+                            {
+                                tempWall = CutWallByElemOtherElemPlanarFace(
+                                    tar_wall, tempFI, planarFace, 1, true);
+                            }
+                        }
+                        else if (tempFI == null && tempFpr != null)
+                        {
+                            tempWall = CutWallByElemOtherElemPlanarFace(
+                                    tar_wall, tempFpr, planarFace, 1, true);
+                        }
+                        else
+                        {
+                            Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                            tempWall = CutWallByIfIsCertainHeight(
+                                tar_wall, XYZUp,
+                                planarFace, tempFI, tempFpr,
+                                z_Param, z_Param2, sizeForMaterial, true);
+                        }
+                    }
+                }
+                else
+                {
+                    Parameter sizeForType = tar_wall.LookupParameter("粗略宽度");
+                    if (!sizeForType.IsReadOnly)
+                    {
+                        if (tempFI == null && tempFloor == null)
+                        {
+                            return;
+                        }
+                        if (tempFI != null && tempFloor == null)
+                        {
+                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            {
+                                double topLoc_z = GetCentroidForFamilyInstanceGLF(tempFI, 0).Z;
+                                double bottom_Z = XYZUp.Z;
+                                sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                            }
+                            else
+                            {
+                                tempWall = CutWallByElemOtherElemPlanarFace(
+                                    tar_wall, tempFI, planarFace, 1, false);
+                            }
+                        }
+                        else if (tempFI == null && tempFloor != null)
+                        {
+                            if (tempFloor.SlabShapeEditor != null
+                                && !tempFloor.SlabShapeEditor.IsEnabled)
+                            {
+                                double topLoc_z = GetRectangleFromPolygonFloor(tempFloor, 0).Z;
+                                double bottom_Z = XYZUp.Z;
+                                sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                            }
+                            else
+                            {
+                                tempWall = CutWallByElemOtherElemPlanarFace(
+                                tar_wall, tempFloor, planarFace, 1, false);
+                            }
+                        }
+                        else
+                        {
+                            // The argument order differs from the roof call above, floor first and
+                            // beam second. This picks the overload that takes a Floor.
+                            tempWall = CutWallByIfIsCertainHeight(
+                                tar_wall, XYZUp,
+                                planarFace, tempFloor, tempFI,
+                                z_Param, z_Param2, sizeForType, false);
+                        }
+                    }
+                    else //材质版本
+                    {
+                        if (tempFI == null && tempFloor == null)
+                        {
+                            return;
+                        }
+                        if (tempFI != null && tempFloor == null)
+                        {
+                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            {
+                                Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                                double topLoc_z = GetCentroidForFamilyInstanceGLF(tempFI, 0).Z;
+                                double bottom_Z = XYZUp.Z;
+                                sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                            }
+                            else
+                            {
+                                tempWall = CutWallByElemOtherElemPlanarFace(
+                                    tar_wall, tempFI, planarFace, 1, true);
+                            }
+                        }
+                        else if (tempFI == null && tempFloor != null)
+                        {
+                            if (tempFloor.SlabShapeEditor != null
+                                && !tempFloor.SlabShapeEditor.IsEnabled)
+                            {
+                                double topLoc_z = GetRectangleFromPolygonFloor(tempFloor, 0).Z;
+                                double bottom_Z = XYZUp.Z;
+                                Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                                sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                            }
+                            else
+                            {
+                                tempWall = CutWallByElemOtherElemPlanarFace(
+                                tar_wall, tempFloor, planarFace, 1, true);
+                            }
+                        }
+                        else
+                        {
+                            Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                            tempWall = CutWallByIfIsCertainHeight
+                                (tar_wall, XYZUp, planarFace, tempFloor, tempFI,
+                            z_Param, z_Param2, sizeForMaterial, true);
+                        }
+                    }
+                }
+            }
+            else
+            {
+                // The only case left is both options off, which is refused with a message and
+                // changes nothing.
+                HYMessageBox.Show("当前不允许不连接楼面与梁");
+            }
+        }
+
+        /// <summary>
+        /// This chooses between a beam and a roof by their top heights above the wall base. The
+        /// nearer one wins.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private Wall CutWallByIfIsCertainHeight(Wall tar_wall, XYZ targetWallBottomPoint,
+            PlanarFace tarConcret, FamilyInstance fi, FootPrintRoof fpr,
+            Parameter z_Param, Parameter z_Param2, Parameter sizeForMaterial, bool isSelectedHoleForWall
+            )
+        {
+            Wall tempWall = null;
+            XYZ centPointBeam = new XYZ();
+            XYZ centPointBeamTop = new XYZ();
+            XYZ centPointBeamBottom = new XYZ();
+
+            XYZ centPointRoof = new XYZ();
+            XYZ centPointRoofTop = new XYZ();
+            XYZ centPointRoofBottom = new XYZ();
+
+            GetCentroidForFamilyInstanceGLF(fpr, tarConcret,
+                    out centPointRoof, out centPointRoofTop, out centPointRoofBottom);
+            GetCentroidForFamilyInstanceGLF(fi, tarConcret,
+                out centPointBeam, out centPointBeamTop, out centPointBeamBottom);
+            double beamH_cent = centPointBeamTop.Z;
+
+            double roofH_cent = centPointRoofTop.Z;
+            double wallH_bottom = targetWallBottomPoint.Z;
+
+            double roofH_wall_offset = roofH_cent - wallH_bottom;
+            double beamH_wall_offset = beamH_cent - wallH_bottom;
+
+            // If the roof is higher, the beam is the lower limit. A level beam raises the
+            // parameter by the beam gap, and a sloped beam cuts the wall. On a tie, the roof is
+            // cut.
+            if (roofH_wall_offset > beamH_wall_offset)
+            {
+                if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                {
+                    // For example, with the beam top at 11.0 and the wall base at 9.0, 2.0 is
+                    // added.
+                    sizeForMaterial.Set(sizeForMaterial.AsDouble() + beamH_wall_offset);
+                }
+                else
+                {
+                    tempWall = CutWallByElemOtherElemPlanarFace(
+                    tar_wall, fi, tarConcret, 1, isSelectedHoleForWall);
+                }
+            }
+            else
+            {
+                tempWall = CutWallByElemOtherElemPlanarFace(
+                    tar_wall, fpr, tarConcret, 1, isSelectedHoleForWall);
+            }
+            return tempWall;
+        }
+
+        /// <summary>
+        /// This is the floor and beam version. The floor wins ties here, the opposite of the roof
+        /// overload.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private Wall CutWallByIfIsCertainHeight(
+            Wall tar_wall, XYZ targetWallBottomPoint, PlanarFace tarConcret,
+            Floor tarFloor, FamilyInstance fi, Parameter z_Param, Parameter z_Param2,
+            Parameter sizeForMaterial, bool isSelectedHoleForWall
+            )
+        {
+            Wall tempWall = null;
+            XYZ centPointBeam = new XYZ();
+            XYZ centPointBeamTop = new XYZ();
+            XYZ centPointBeamBottom = new XYZ();
+
+            XYZ centPointRoof = new XYZ();
+            XYZ centPointRoofTop = new XYZ();
+            XYZ centPointRoofBottom = new XYZ();
+
+            GetCentroidForFamilyInstanceGLF(tarFloor, tarConcret,
+                out centPointRoof, out centPointRoofTop, out centPointRoofBottom);
+            GetCentroidForFamilyInstanceGLF(fi, tarConcret,
+                out centPointBeam, out centPointBeamTop, out centPointBeamBottom);
+
+            double beamH_cent = centPointBeamTop.Z;
+
+            double roofH_cent = centPointRoofTop.Z;
+            double wallH_bottom = targetWallBottomPoint.Z;
+
+            double roofH_wall_offset = roofH_cent - wallH_bottom;
+            double beamH_wall_offset = beamH_cent - wallH_bottom;
+
+            // Floor is at or below the beam. A flat floor raises the parameter by the floor gap,
+            // and a shape-edited floor is cut against the face.
+            if (roofH_wall_offset <= beamH_wall_offset)
+            {
+                if (tarFloor.SlabShapeEditor != null && !tarFloor.SlabShapeEditor.IsEnabled)
+                {
+                    sizeForMaterial.Set(sizeForMaterial.AsDouble() + roofH_wall_offset);
+                }
+                else
+                {
+                    tempWall = CutWallByElemOtherElemPlanarFace(
+                        tar_wall, tarFloor, tarConcret, 1, isSelectedHoleForWall);
+                }
+            }
+            else
+            {
+                if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                {
+                    sizeForMaterial.Set(sizeForMaterial.AsDouble() + beamH_wall_offset);
+                }
+                else
+                {
+                    tempWall = CutWallByElemOtherElemPlanarFace(
+                    tar_wall, fi, tarConcret, 1, isSelectedHoleForWall);
+                }
+            }
+            return tempWall;
+        }
+    }
+}

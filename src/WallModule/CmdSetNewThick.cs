@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.Attributes;
+namespace WallCreateAndEdit.WallModule
+{
+    /// <summary>
+    /// 修改墙体类型对话框
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Journaling(JournalingMode.NoCommandData)]
+    [Regeneration(RegenerationOption.Manual)]
+    public class CmdSetNewThick : IExternalCommand
+  {
+      /// <summary>
+      /// 墙体应用
+      /// </summary>
+      public Wall m_refWall;
+      /// <summary>
+      /// 新厚度
+      /// </summary>
+      public double m_dNewThick;
+      /// <summary>
+      /// revit命令执行方法
+      /// </summary>
+      /// <param name="cmdData"></param>
+      /// <param name="message"></param>
+      /// <param name="elements"></param>
+      /// <returns></returns>
+      public Result Execute(ExternalCommandData cmdData, ref string message, ElementSet elements)
+    {
+      Transaction trans = new Transaction(cmdData.Application.ActiveUIDocument.Document, this.ToString());
+      trans.Start();
+      // Despite its name, the flag stays true only when no structural layer exists; then a new one
+      // may be inserted.
+      bool haveStruct = true;
+      WallType wallType = m_refWall.WallType;
+      CompoundStructure s = wallType.GetCompoundStructure();
+      IList<CompoundStructureLayer> layers = s.GetLayers();
+      foreach (CompoundStructureLayer l in layers)
+      {
+        if (l.Function == MaterialFunctionAssignment.Structure)
+        {
+          haveStruct = false;
+          // Millimetres to feet, as in ChangeThick: 200 / 304.8 ≈ 0.656 ft.
+          l.Width = m_dNewThick/304.8;
+        }
+      }
+      // A new layer is added only for a positive thickness; with 0 the structure is written back
+      // unchanged in width.
+      if (haveStruct && m_dNewThick > 0)
+      {
+        CompoundStructureLayer l = new CompoundStructureLayer();
+        l.Function = MaterialFunctionAssignment.Structure;
+        l.Width = m_dNewThick / 304.8;
+        // Inserted at index 0, the first layer of the list.
+        layers.Insert(0, l);
+      }
+      // Edited layers only take effect once written back to the structure and the structure to the
+      // type.
+      s.SetLayers(layers);
+      wallType.SetCompoundStructure(s);
+      trans.Commit();
+      return Result.Succeeded;
+    }
+  }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.Exceptions;
+using Autodesk.Revit.Attributes;
+namespace WallCreateAndEdit.WallModule
+{
+    /// <summary>
+    /// 显示同类型墙体revit命令类
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Journaling(JournalingMode.NoCommandData)]
+    [Regeneration(RegenerationOption.Manual)]
+    public class CmdShowSameWalls : IExternalCommand
+  {
+      /// <summary>
+      /// 墙体引用
+      /// </summary>
+      public Wall m_refWall;
+      /// <summary>
+      /// revit命令执行方法
+      /// </summary>
+      /// <param name="cmdData"></param>
+      /// <param name="message"></param>
+      /// <param name="elements"></param>
+      /// <returns></returns>
+      public Result Execute(ExternalCommandData cmdData, ref string message, ElementSet elements)
+    {
+      Transaction trans = new Transaction(cmdData.Application.ActiveUIDocument.Document, this.ToString());
+      trans.Start();
+      // The transaction only starts and commits; nothing changes in the document.
+      trans.Commit();
+      return Result.Succeeded;
+    }
+
+    /// <summary>
+    /// Replaces the current selection with every wall in the document that shares the given wall's
+    /// type, the given wall included.
+    /// </summary>
+    private void ShowSameWalls(UIDocument ui, Wall wall)
+    {
+      FilteredElementCollector dwCol=new FilteredElementCollector(ui.Document);
+      dwCol.OfClass(typeof(Wall));
+      IList<Element> walls=dwCol.ToElements();
+      Autodesk.Revit.UI.Selection.Selection sel=ui.Selection;
+      Assist.RevitVersionFuncs.ClearSelection(sel);
+      List<Element> realWalls=new List<Element>();
+      foreach (Element e in walls)
+      {
+        Wall sameWall=e as Wall;
+        if(sameWall!=null)
+        {
+          // Types are compared by ElementId, not by name.
+          if (sameWall.WallType.Id.Equals(wall.WallType.Id))
+              realWalls.Add(sameWall);
+        }
+      }
+      Assist.RevitVersionFuncs.SetSelection(sel, realWalls);
+    }
+  }
+}

@@ -1,0 +1,595 @@
+#region Namespaces
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Selection;
+using WelviVio.Revit;
+using WelviVio.Revit.RevitCmd;
+using WelviVio.Revit.RevitExtension;
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Assist;
+
+
+#endregion
+
+namespace WallCreateAndEdit.WallModule
+{
+    /// <summary>
+    /// Command that picks two straight walls meeting at a corner, trims both back from their
+    /// intersection and joins them with a new straight (chamfer) or arc (fillet) wall. Each pass of
+    /// the pick loop runs in its own transaction, so a corner already made stays committed when a
+    /// later pick fails.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Regeneration(RegenerationOption.Manual)]
+    [Journaling(JournalingMode.UsingCommandData)]
+    public class CmdWallCornerSet : Assist.HYCommandManual
+    {
+        public static HYCodeBase.WinForm.WindowHandle _hWndRevit = null;
+        [DllImport("user32.dll", EntryPoint = "SendMessageA")]
+        public static extern int SendMessage(IntPtr hwnd, int wMsg, IntPtr wParam, IntPtr lParam);
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected override Result HYExcute(ExternalCommandData cmdData, ref string message, ElementSet elements)
+        {
+          
+            // Sets up a usable view first; picking walls in an unsuitable view gives no corner
+            // geometry, so the command stops with Failed here.
+            HYView.CmdViewType cmdViewType = HYView.CmdViewType.WallCreateAndEdit_0;
+
+            //正确的视图进行设置
+            if(HYView.SwitchView.SetUsableView(cmdViewType, cmdData) != Result.Succeeded)
+            {
+                return Result.Failed;
+               
+            }
+
+            // The main window handle is cached in a static field and reused by every later run of
+            // this command as the dialog owner.
+            if (_hWndRevit == null)
+            {
+                _hWndRevit = new HYCodeBase.WinForm.WindowHandle(System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle);
+            }
+            
+            
+            Document doc = cmdData.Application.ActiveUIDocument.Document;
+            DlgResetCorner dlg2 = new DlgResetCorner();
+            // The dialog is modeless and stays open across loop passes; its chamfer/fillet choice
+            // and distances are read fresh on every pass.
+            dlg2.Show(_hWndRevit);
+            int msg = 7;
+            // Message 7 is sent to the main window after the dialog opens, before picking starts.
+            SendMessage(_hWndRevit.Handle, msg,
+                IntPtr.Zero, IntPtr.Zero);
+            Result result = Result.Succeeded;
+
+            // Loops until the user cancels a pick or a corner build fails; each successful corner
+            // commits and the user can pick again.
+            while (true)
+            {
+                // This transaction uses m_doc while the local doc above goes unused; both come
+                // from the base command's active document.
+                Transaction transaction = new Transaction(m_doc, nameof(transaction));
+                transaction.Start();
+                try
+                {
+                    WallFilter selFilter = new WallFilter();
+                    //选择第一条墙角线
+                    Reference pickref = m_uiDoc.Selection.PickObject(ObjectType.Element, selFilter, "请选择第一面墙");
+                    Element ele = m_doc.GetElement(pickref);
+                    Wall wall = ele as Wall;
+                    // A wall without a curve location makes these casts yield null, so the member
+                    // access throws and the outer catch returns Failed.
+                    var ccc = wall.Location as LocationCurve;
+                    Line line = ccc.Curve as Line;
+                    //这时候的ele还是wall类型的
+                    if (null == line)
+                    {
+                        transaction.RollBack();
+                        WelviVio.Controls.HYMessageBox.Show("请选择圆弧墙单独设置成圆弧墙");
+                        continue;
+                    }
+
+                    //选择第二面墙
+                    Reference reff = m_uiDoc.Selection.PickObject(ObjectType.Element, selFilter, "请选择另外一面与之拐角相连的墙");
+                    Element ele2 = m_doc.GetElement(reff);
+                    Wall wall2 = ele2 as Wall;
+                    var ccc2 = wall2.Location as LocationCurve;
+                    Line line2 = ccc2.Curve as Line;
+                    //这时候的ele还是wall类型的
+                    if (null == line2)
+                    {
+                        transaction.RollBack();
+                        WelviVio.Controls.HYMessageBox.Show("请选择圆弧墙单独设置成圆弧墙");
+                        continue;
+                    }
+
+                    //获取墙端连接的墙
+                    ElementArray ele1Array = ccc.get_ElementsAtJoin(0);
+                    ElementArray ele2Array = ccc.get_ElementsAtJoin(1);
+                    List<ElementId> wallIds = new List<ElementId>();
+                    foreach (Autodesk.Revit.DB.Element item in ele1Array)
+                    {
+                        wallIds.Add(item.Id);
+                    }
+
+                    foreach (Autodesk.Revit.DB.Element item in ele2Array)
+                    {
+                        wallIds.Add(item.Id);
+                    }
+                    // Null when the two centre lines are parallel or overlap, since unbounded
+                    // lines then have no single crossing point.
+                    XYZ insectPoint = GetIntersectPoint(wall, wall2);
+                    //选中相同的墙
+                    while (null == insectPoint || wall.Id == wall2.Id)
+                    {
+                        //幕墙或叠层墙不再重新选择
+                        if (wall.WallType.Kind == WallKind.Curtain || wall2.WallType.Kind == WallKind.Curtain || wall.WallType.Kind == WallKind.Stacked || wall2.WallType.Kind == WallKind.Stacked)
+                        {
+                            break;
+                        }
+
+                        WelviVio.Controls.HYMessageBox.Show("请选择平面上非独立的两条相交的墙");
+                        reff = m_uiDoc.Selection.PickObject(ObjectType.Element, selFilter, "请选择另外一面与之拐角相连的墙");
+                        wall2 = m_doc.GetElement(reff) as Wall;
+                        insectPoint = GetIntersectPoint(wall, wall2);
+                    }
+                    
+                    // Stacked walls that pass this check go on to the build, but only two basic
+                    // walls get trimmed in SetAlwaysJoin.
+                    if (wall.WallType.Kind == WallKind.Curtain || wall2.WallType.Kind == WallKind.Curtain)
+                    {
+                        WelviVio.Controls.HYMessageBox.Show("不能创建幕墙之间角度");
+                        transaction.RollBack();
+                        continue;
+                    }
+               
+                    if (dlg2.m_bChamfer)
+                    {
+                        // Dialog values are in millimetres and compared before conversion; both
+                        // chamfer legs must be at least 100 mm.
+                        double ccdist = 100;
+                        if (dlg2.Dist1 < ccdist || dlg2.Dist2 < ccdist)
+                        {
+                            WelviVio.Controls.HYMessageBox.Show("距离不能小于100mm");
+                            transaction.RollBack();
+                            continue;
+                        }
+                        else
+                        {
+                            // Distances are converted to feet, Revit's internal length unit,
+                            // before any geometry is built.
+                            result = CreatChamfer(pickref, reff, Assist.AssistFunc.mmToFeet(dlg2.Dist1), Assist.AssistFunc.mmToFeet(dlg2.Dist2), ref message);
+                        }
+                    }
+                    else
+                    {
+                        double ccdist = 100;
+                        if (dlg2.Radius < ccdist )
+                        {
+                            WelviVio.Controls.HYMessageBox.Show("半径不能小于100mm");
+                            transaction.RollBack();
+                            continue;
+                        }
+                        else
+                        {
+
+                            result = CreatCurveFillet(pickref, reff, Assist.AssistFunc.mmToFeet(dlg2.Radius), ref message);
+                        }
+
+
+                    }
+
+                    // A failed corner closes the dialog and ends the loop, returning Succeeded
+                    // with message left set by the builder.
+                    if (result == Result.Succeeded)
+                    {
+                        transaction.Commit();
+                    }
+                    else
+                    {
+                        dlg2.Close();
+                        transaction.RollBack();
+                        break;
+                    }
+
+
+
+                }
+                catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+                {
+
+                    transaction.RollBack();
+                    dlg2.Close();
+                    return Result.Succeeded;
+
+                }
+                catch (Exception ex)
+                {
+                    // Other errors return Failed and leave the modeless dialog open.
+                    message = ex.Message;
+
+                    transaction.RollBack();
+                    return Result.Failed;
+                }
+
+            }
+
+            return Result.Succeeded;
+        }
+
+
+        /// <summary>
+        /// 墙倒角
+        /// </summary>
+        /// <param name="ref1"></param>
+        /// <param name="ref2"></param>
+        /// <param name="dist1"></param>
+        /// <param name="dist2"></param>
+        /// <param name="message"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private Result CreatChamfer(Reference ref1, Reference ref2, double dist1, double dist2, ref string message)
+        {
+            // Chamfer: each wall is cut at a set distance from the centre-line intersection and a
+            // straight wall joins the two cut points. Example: dist1 = 300 mm and dist2 = 500 mm
+            // cut the walls 300 mm and 500 mm from the corner.
+            try
+            {
+                //选中墙体的位置
+                XYZ p1 = ref1.GlobalPoint;
+                XYZ p2 = ref2.GlobalPoint;
+                Wall wall1 = m_doc.GetElement(ref1) as Wall;
+                Wall wall2 = m_doc.GetElement(ref2) as Wall;
+
+                if (Assist.WallAssistFunc.GetWallCurveType(wall1) != Assist.WallCurveType.Line || Assist.WallAssistFunc.GetWallCurveType(wall2) != Assist.WallCurveType.Line)
+                {
+                    message = "不支持曲线墙或者直线墙转换";
+                    return Result.Failed;
+                }
+
+                //交点
+                XYZ iPoint = GetIntersectPoint(wall1, wall2);
+                //判断两墙端点相对交点的方向
+                bool btest = IsIntersect(wall1, wall2, iPoint);
+
+                //投影到墙中心线
+                var p3 = Assist.CurveAssistFunc.GetClosestPointTo(m_uiApp, Assist.WallAssistFunc.GetWallCurve(wall1), p1, false);
+                // The pick points are projected onto the centre lines so the direction from the
+                // corner points along the side of each wall the user clicked.
+                var p4 = Assist.CurveAssistFunc.GetClosestPointTo(m_uiApp, Assist.WallAssistFunc.GetWallCurve(wall2), p2, false);
+
+                //分成两段
+                XYZ newp3 = iPoint + (p3 - iPoint).Normalize() * dist1;
+                XYZ newp4 = iPoint + (p4 - iPoint).Normalize() * dist2;
+
+                // Only two basic walls are trimmed and rejoined; for other kinds the new wall is
+                // still created but the originals keep their length.
+                if (wall1.WallType.Kind == WallKind.Basic && wall2.WallType.Kind == WallKind.Basic)
+                {
+                    SetAlwaysJoin(wall1, newp3, wall2, newp4, iPoint);
+                }
+
+
+                Assist.WallDatum wallDatum = WallAssistFunc.GetWallDatum(m_doc, wall1);
+                Assist.WallDatum wallDatum2 = WallAssistFunc.GetWallDatum(m_doc, wall2);
+                //创建线墙
+                //自动判断线的方向
+                var borderLine = GetCanBoundLine(newp3, newp4, btest);
+                // The new wall takes the first wall's type, level and flip; its height is then
+                // copied from the first wall below.
+                Wall joinWall = RevitVersionFuncs.NewWall(m_doc, borderLine, wallDatum.wallType, wallDatum.level, 15, 15, wall1.Flipped, false);
+                double topOffset1 = wall1.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble();
+                joinWall.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).Set(topOffset1);
+                ElementId topConstraintId1 = wall1.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).AsElementId();
+                // An invalid top constraint means the wall is unconnected, so its fixed height is
+                // copied; otherwise the top level and top offset are copied.
+                if (ElementId.InvalidElementId == topConstraintId1)
+                {
+                    double topValu1 = wall1.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble();
+                    joinWall.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).Set(topValu1);
+                }
+                else
+                {
+                    double topOffset11 = wall1.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).AsDouble();
+                    joinWall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).Set(wallDatum.idTopLevel);
+                    joinWall.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).Set(topOffset11);
+
+                }
+            }
+            catch (Exception ex)
+            {
+                message = ex.Message;
+                return Result.Failed;
+            }
+            return Result.Succeeded;
+        }
+        /// <summary>
+        /// 墙圆角
+        /// </summary>
+        /// <param name="ref1"></param>
+        /// <param name="ref2"></param>
+        /// <param name="radius"></param>
+        /// <param name="message"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private Result CreatCurveFillet(Reference ref1, Reference ref2, double radius, ref string message)
+        {
+            // Fillet: both walls are cut back so an arc of the given radius touches each centre
+            // line at its cut point.
+            try
+            {
+                //坐标位置
+                XYZ p1 = ref1.GlobalPoint;
+                XYZ p2 = ref2.GlobalPoint;
+                Wall wall1 = m_doc.GetElement(ref1) as Wall;
+                Wall wall2 = m_doc.GetElement(ref2) as Wall;
+
+                if (Assist.WallAssistFunc.GetWallCurveType(wall1) != Assist.WallCurveType.Line || Assist.WallAssistFunc.GetWallCurveType(wall2) != Assist.WallCurveType.Line)
+                {
+                    message = "不支持曲线墙或者直线墙转换";
+                    return Result.Failed;
+                }
+
+                //交点
+                XYZ iPoint = GetIntersectPoint(wall1, wall2);
+                //判断两墙端点相对交点的方向
+                bool btest = IsIntersect(wall1, wall2, iPoint);
+                //投影到墙中心线
+                var p3 = (Assist.CurveAssistFunc.GetClosestPointTo(m_uiApp, Assist.WallAssistFunc.GetWallCurve(wall1), p1, false) - iPoint).Normalize();
+                var p4 = (Assist.CurveAssistFunc.GetClosestPointTo(m_uiApp, Assist.WallAssistFunc.GetWallCurve(wall2), p2, false) - iPoint).Normalize();
+                double dangle = p3.AngleTo(p4);
+                // Tangent length from the corner is r / tan(θ/2). Example: walls at 90° with r = 1
+                // ft give 1 ft; at 60° about 1.73 ft. Equal cuts on both walls keep the arc
+                // tangent to both.
+                double dist0 = radius / Math.Tan(dangle / 2);
+                XYZ newp3 = iPoint + p3 * dist0;
+                XYZ newp4 = iPoint + p4 * dist0;
+                if (wall1.WallType.Kind == WallKind.Basic && wall2.WallType.Kind == WallKind.Basic)
+                {
+                    SetAlwaysJoin(wall1, newp3, wall2, newp4, iPoint);
+                }
+
+
+                Assist.WallDatum wallDatum1 = WallAssistFunc.GetWallDatum(m_doc, wall1);
+                Assist.WallDatum wallDatum2 = WallAssistFunc.GetWallDatum(m_doc, wall2);
+
+                // Directions are recomputed from the trimmed points; e_z bisects the corner angle.
+                p3 = (newp3 - iPoint).Normalize();
+                p4 = (newp4 - iPoint).Normalize();
+                XYZ e_z = ((p3 + p4) / 2).Normalize();
+                // The arc centre sits r / sin(θ/2) along the bisector; at 90° with r = 1 ft that
+                // is about 1.41 ft from the corner.
+                double k = radius / Math.Sin(dangle / 2);
+                XYZ p = iPoint + e_z * k;
+                XYZ centre;
+                //计算中心点
+                Arc arc = RevitDocumentExtension.CreatHYArc(m_doc, p, radius, 0, 2 * Math.PI, XYZ.BasisX, XYZ.BasisY);
+                //创建线
+                var line = HYLineEx.HYGetBound(p, iPoint);
+                IntersectionResultArray intersect = null;
+                line.Intersect(arc, out intersect);
+                if (null != intersect)
+                {
+                    if (intersect.Size == 1)
+                    {
+                        centre = intersect[0].XYZPoint;
+                    }
+                    else
+                    {
+                        return Result.Failed;
+                    }
+                }
+                else
+                {
+                    return Result.Failed;
+                }
+                //创建弧
+                //自动判断弧的方向
+                Arc aa = CreatArc(newp3, newp4, centre, btest);
+                Wall w = RevitVersionFuncs.NewWall(m_doc, aa, wallDatum1.wallType, wallDatum1.level, 15, 15, wall1.Flipped, false);
+                //调整属性参数
+                double topOffset1 = wall1.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble();
+                w.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).Set(topOffset1);
+                ElementId topConstraintId1 = wall1.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).AsElementId();
+                if (ElementId.InvalidElementId == topConstraintId1)
+                {
+                    double topValu1 = wall1.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble();
+                    w.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).Set(topValu1);
+                }
+                else
+                {
+                    double topOffset11 = wall1.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).AsDouble();
+                    w.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).Set(wallDatum1.idTopLevel);
+                    w.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).Set(topOffset11);
+
+                }
+
+
+            }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+                return Result.Cancelled;
+            }
+            catch (Exception ex)
+            {
+                message = ex.Message;
+                return Result.Failed;
+            }
+
+
+            return Result.Succeeded;
+        }
+        /// <summary>
+        /// 获取两条墙的几何交点
+        /// </summary>
+        /// <param name="wall1"></param>
+        /// <param name="wall2"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private XYZ GetIntersectPoint(Wall wall1, Wall wall2)
+        {
+            Line line1 = (wall1.Location as LocationCurve).Curve as Line;
+            Line line2 = (wall2.Location as LocationCurve).Curve as Line;
+            if (line1 == null || line2 == null) { return null; }
+            XYZ iPoint = null;
+            IntersectionResultArray iraArray = null;
+            var nLine1 = line1.Clone() as Line;
+            var nLine2 = line2.Clone() as Line;
+            nLine1.MakeUnbound();
+            nLine2.MakeUnbound();
+            nLine1.Intersect(nLine2, out iraArray);
+            if (iraArray != null)
+            {
+                if (iraArray.Size == 1)
+                {
+                    iPoint = iraArray[0].XYZPoint;
+                }
+            }
+            return iPoint;
+        }
+        /// <summary>
+        /// 设置墙连接
+        /// </summary>
+        /// <param name="wall1"></param>
+        /// <param name="p3"></param>
+        /// <param name="wall2"></param>
+        /// <param name="p4"></param>
+        /// <param name="IntersectPt"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetAlwaysJoin(Wall wall1, XYZ p3, Wall wall2, XYZ p4, XYZ IntersectPt)
+        {
+            //解除墙连接
+            WallUtils.DisallowWallJoinAtEnd(wall1, 0);
+            WallUtils.DisallowWallJoinAtEnd(wall1, 1);
+            WallUtils.DisallowWallJoinAtEnd(wall2, 0);
+            WallUtils.DisallowWallJoinAtEnd(wall2, 1);
+            XYZ wall1Start = Assist.WallAssistFunc.GetStartPt(wall1);
+            XYZ wall1End = Assist.WallAssistFunc.GetEndPt(wall1);
+            XYZ wall2Start = Assist.WallAssistFunc.GetStartPt(wall2);
+            XYZ wall2End = Assist.WallAssistFunc.GetEndPt(wall2);
+            //根据距离判断需要重设哪一侧
+            if (wall1Start.DistanceTo(IntersectPt) < wall1End.DistanceTo(IntersectPt))
+            {
+                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall1, p3, wall1End);
+            }
+            else
+            {
+                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall1, wall1Start, p3);
+            }
+            if (wall2Start.DistanceTo(IntersectPt) < wall2End.DistanceTo(IntersectPt))
+            {
+                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall2, p4, wall2End);
+            }
+            else
+            {
+                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall2, wall2Start, p4);
+            }
+
+
+            // Joins are allowed again so the trimmed ends can join the new connecting wall.
+            WallUtils.AllowWallJoinAtEnd(wall1, 0);
+            WallUtils.AllowWallJoinAtEnd(wall1, 1);
+            WallUtils.AllowWallJoinAtEnd(wall2, 0);
+            WallUtils.AllowWallJoinAtEnd(wall2, 1);
+
+
+        }
+        /// <summary>
+        /// 两条墙是否方向一致
+        /// </summary>
+        /// <param name="wall1"></param>
+        /// <param name="wall2"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool IsSame(Wall wall1, Wall wall2)
+        {
+            //创建线墙
+            Curve curve1 = Assist.WallAssistFunc.GetWallCurve(wall1);
+            Curve curve2 = Assist.WallAssistFunc.GetWallCurve(wall2);
+            XYZ wall1Start = curve1.GetEndPoint(0);
+            XYZ wall1End = curve1.GetEndPoint(1);
+            XYZ wall2Start = curve2.GetEndPoint(0);
+            XYZ wall2End = curve2.GetEndPoint(1);
+            if(wall1End.IsAlmostEqualTo(wall2Start))
+            {
+                return true;
+            }
+
+            return false;
+        }
+        /// <summary>
+        /// 判断墙是否与交点相交（准线与编辑线）
+        /// </summary>
+        /// <param name="wall1"></param>
+        /// <param name="wall2"></param>
+        /// <param name="IntersectPt"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool IsIntersect(Wall wall1, Wall wall2, XYZ IntersectPt)
+        {
+            //创建线墙
+            Curve curve1 = Assist.WallAssistFunc.GetWallCurve(wall1);
+            Curve curve2 = Assist.WallAssistFunc.GetWallCurve(wall2);
+            XYZ wall1Start = curve1.GetEndPoint(0);
+            XYZ wall1End = curve1.GetEndPoint(1);
+            XYZ wall2Start = curve2.GetEndPoint(0);
+            XYZ wall2End = curve2.GetEndPoint(1);
+            if (wall1End.DistanceTo(IntersectPt) < wall1Start.DistanceTo(IntersectPt) && wall2Start.DistanceTo(IntersectPt) < wall2End.DistanceTo(IntersectPt))
+            {
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+        /// <summary>
+        /// 判断墙线的可能性
+        /// </summary>
+        /// <param name="xyz1"></param>
+        /// <param name="xyz2"></param>
+        /// <param name="bb"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private Line GetCanBoundLine(XYZ xyz1, XYZ xyz2, bool bb)
+        {
+            Line line = null;
+            if (bb)
+            {
+                line = HYLineEx.HYGetBound(xyz1, xyz2);
+            }
+            else
+            {
+                line = HYLineEx.HYGetBound(xyz2, xyz1);
+            }
+            return line;
+        }
+        /// <summary>
+        /// 获取可用的圆弧线
+        /// </summary>
+        /// <param name="xyz1"></param>
+        /// <param name="xyz2"></param>
+        /// <param name="xyz3"></param>
+        /// <param name="bb"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private Arc CreatArc(XYZ xyz1, XYZ xyz2, XYZ xyz3, bool bb)
+        {
+            Arc arc = null;
+            if (bb)
+            {
+                arc = RevitDocumentExtension.CreatHYArc(m_doc, xyz1, xyz2, xyz3);
+            }
+            else
+            {
+                arc = RevitDocumentExtension.CreatHYArc(m_doc, xyz2, xyz1, xyz3);
+            }
+            return arc;
+        }
+
+
+    }
+}
