@@ -21,8 +21,10 @@ wall 100 type=10 base=1 top=2 topoffset=-300 line 0,0 4000,0
 wall 101 type=10 base=1 baseoffset=300 height=2700 line 6000,0 6000,4000
 wall 102 type=10 base=1 height=3000 line 0,3000 4000,3000
 wall 103 type=10 base=1 top=2 topoffset=-300 attached=1 line 0,1000 4000,1000
+wall 104 type=10 base=1 top=2 topoffset=-500 line 8000,0 12000,0
 floor 200 type=30 level=2 outline -500,-500 4500,-500 4500,1500 -500,1500
 beam 300 type=41 level=2 line 6000,-500 6000,4500
+beam 301 type=41 level=2 start=0 end=600 line 7500,0 12500,0
 view 20 plan level=1 underlay=2 active
 ";
 
@@ -40,12 +42,13 @@ view 20 plan level=1 underlay=2 active
         {
             using (var host = new TestHost(Model))
             {
-                Result result = host.Run(new CmdWallAlignmentToBeam(), "100 101 102");
+                Result result = host.Run(new CmdWallAlignmentToBeam(), "100 101 102 104");
 
                 Assert.Equal(Result.Succeeded, result);
                 Assert.Equal(0, Mm(host.Get<Wall>(100), BuiltInParameter.WALL_TOP_OFFSET));
                 Assert.Equal(3300, Mm(host.Get<Wall>(101), BuiltInParameter.WALL_USER_HEIGHT_PARAM));
                 Assert.Equal(3000, Mm(host.Get<Wall>(102), BuiltInParameter.WALL_USER_HEIGHT_PARAM));
+                Assert.Equal(-500, Mm(host.Get<Wall>(104), BuiltInParameter.WALL_TOP_OFFSET));
                 Assert.Equal(new[] { 200 }, CutBy(host, 100));
                 Assert.Equal(new[] { 300 }, CutBy(host, 101));
                 Assert.Empty(JoinGeometryUtils.GetJoinedElements(host.Doc, host.Get<Wall>(102)));

@@ -130,9 +130,11 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                             // A wall that meets nothing keeps its original height.
                             continue;
                         }
-                        // This is an absolute elevation in feet. It is 0 when no element in the
-                        // list qualifies.
+                        // This is an absolute elevation in feet. It is NaN when no element in the
+                        // list qualifies (a sloped beam alone): such a wall keeps its height too.
                         double height = GetListHeight(list);//获取高度
+                        if (double.IsNaN(height))
+                            continue;
 
                         //将墙顶设置为相交构件的最高值
                         using (var tran2 = new Transaction(m_dBDocument, "设置值"))
@@ -327,9 +329,9 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
         #region 获取高度
         private double GetListHeight(IList<Element> elementsList)
         {
-            // The default of 0 is returned when no floor or qualifying instance is found, because
+            // NaN is returned when no floor or qualifying instance is found, because
             // max stays at MinValue only internally.
-            double height = 0;
+            double height = double.NaN;
             bool isVaild = false;
 
             double max = Double.MinValue;
