@@ -14,7 +14,8 @@ namespace WallCreateAndEdit.Tests
 {
     public class WallAlignsBeamAndFloorTests
     {
-        // 100 reaches into the 2F floor (150 thick), 101 into the beam (500 deep), 102 meets nothing.
+        // 100 reaches into the 2F floor (150 thick), 101 into the beam (500 deep), 102 meets nothing but
+        // wall 104 at its end, 103 stops 350 below the floor, 105 reaches into floor 201 and beam 301 below it.
         const string Model = @"
 level 1 1F 0
 level 2 2F 3000
@@ -25,8 +26,13 @@ symbol 41 200x500 family=40 p.b=200 p.h=500
 wall 100 type=10 base=1 top=2 line 0,0 4000,0
 wall 101 type=10 base=1 top=2 line 6000,0 6000,4000
 wall 102 type=10 base=1 top=2 line 0,6000 4000,6000
+wall 103 type=10 base=1 top=2 topoffset=-500 line 0,300 4000,300
+wall 104 type=10 base=1 top=2 line 4000,6000 4000,8000
+wall 105 type=10 base=1 top=2 line 8500,0 12000,0
 floor 200 type=30 level=2 outline -500,-500 4500,-500 4500,500 -500,500
+floor 201 type=30 level=2 outline 8000,-500 12500,-500 12500,500 8000,500
 beam 300 type=41 level=2 p.梁系统=0 p.c=0 p.c2=0 line 6000,-500 6000,4500
+beam 301 type=41 level=2 start=-150 end=-150 p.梁系统=0 p.c=0 p.c2=0 line 10000,-500 10000,500
 view 20 plan level=1 active
 ";
 
@@ -44,6 +50,9 @@ view 20 plan level=1 active
 
         static double TopOffset(TestHost host, int id) => Mm(host.Get<Wall>(id).get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).AsDouble());
 
+        static bool EndsJoinable(TestHost host, int id) =>
+            WallUtils.IsWallJoinAllowedAtEnd(host.Get<Wall>(id), 0) && WallUtils.IsWallJoinAllowedAtEnd(host.Get<Wall>(id), 1);
+
         /// <summary>A manager for the model, as the command makes it, and a way to call its private steps.</summary>
         static AlignsManager Manager(TestHost host) =>
             new AlignsManager(new ExternalCommandData(host.UiApp), new AlignsSetForm(new ExternalCommandData(host.UiApp)));
@@ -57,15 +66,45 @@ view 20 plan level=1 active
             using (var host = new TestHost(Model))
             {
                 host.Answer<AlignsSetForm>(f => { Check(f, true, false, true, true); TestHost.Click(f, "m_setBtn"); });
-                Result result = host.Run(new CmdWallAlignsBeamAndFloor(), "100 101 102");
+                Result result = host.Run(new CmdWallAlignsBeamAndFloor(), "100 101 102 103 105");
 
                 Assert.Equal(Result.Succeeded, result);
-                Assert.Equal(new[] { -150.0, -500.0, 0.0 }, new[] { 100, 101, 102 }.Select(id => TopOffset(host, id)));
-                Assert.Equal(0.0, Mm(host.Get<Wall>(100).get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble()));
-                Assert.Equal(3, new FilteredElementCollector(host.Doc).OfClass(typeof(Wall)).GetElementCount());
+                Assert.Equal(new[] { -150.0, -500.0, 0.0, -150.0, -150.0 }, new[] { 100, 101, 102, 103, 105 }.Select(id => TopOffset(host, id)));
+                Assert.Equal(new[] { 0.0, 0.0 }, new[] { 100, 105 }.Select(id => Mm(host.Get<Wall>(id).get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble())));
+                Assert.All(new[] { 100, 101, 102, 103, 105 }, id => Assert.True(EndsJoinable(host, id)));
+                Assert.Equal(new[] { 104 }, ((LocationCurve)host.Get<Wall>(102).Location).get_ElementsAtJoin(1).Cast<Element>().Select(e => e.Id.IntegerValue).Where(i => i != 102));
+                Assert.Equal(6, new FilteredElementCollector(host.Doc).OfClass(typeof(Wall)).GetElementCount());
                 using (var form = new AlignsSetForm(new ExternalCommandData(host.UiApp)))
                     Assert.Equal(new[] { true, false, true, true }, new[] { "chkAlignsUp", "chkAlignsDown", "chkAlignsFloor", "chkAlignsBeam" }
                         .Select(n => TestHost.Control<CheckBox>(form, n).Checked));
+            }
+        }
+
+        [Fact]
+        public void Aligns_PutsWallBasesOnTheFloorBelow_KeepsTheirTops()
+        {
+            // 100 (top on 2F) and 101 (unconnected) stand 100 deep in the 1F floor; 102 stops 200 above it.
+            const string model = @"
+level 1 1F 0
+level 2 2F 3000
+walltype 10 墙-200 basic Structure:200
+floortype 30 楼板-150 Structure:150
+wall 100 type=10 base=1 baseoffset=-100 top=2 topoffset=-500 line 0,0 4000,0
+wall 101 type=10 base=1 baseoffset=-100 height=2500 line 0,300 4000,300
+wall 102 type=10 base=1 baseoffset=200 top=2 line 0,-300 4000,-300
+floor 200 type=30 level=1 outline -500,-500 4500,-500 4500,500 -500,500
+view 20 plan level=1 active
+";
+            using (var host = new TestHost(model))
+            {
+                host.Answer<AlignsSetForm>(f => { Check(f, false, true, true, false); TestHost.Click(f, "m_setBtn"); });
+                Result result = host.Run(new CmdWallAlignsBeamAndFloor(), "100 101 102");
+
+                Assert.Equal(Result.Succeeded, result);
+                Assert.Equal(new[] { 0.0, 0.0, 200.0 }, new[] { 100, 101, 102 }.Select(id => Mm(host.Get<Wall>(id).get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble())));
+                Assert.Equal(-500.0, TopOffset(host, 100));
+                Assert.Equal(2400.0, Mm(host.Get<Wall>(101).get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble()));
+                Assert.All(new[] { 100, 101, 102 }, id => Assert.True(EndsJoinable(host, id)));
             }
         }
 

@@ -160,7 +160,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             if (floor.SlabShapeEditor != null && floor.SlabShapeEditor.IsEnabled == false)//楼板非草图模式
                             {
-                                Parameter floorHeight = wall.LookupParameter("自标高的高度偏移");
+                                Parameter floorHeight = wall.LookupParameter("无连接高度");
                                 floorHeight.Set(floorHeight.AsDouble() - (topPoint.Z - wallElevationOriginMid.Z));
                             }
                             else//草图模式
@@ -277,7 +277,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             if (HYRGeometry.Geometry.IsEqual(c.AsDouble(), c2.AsDouble()))
                             {
-                                Parameter relativeToLevel = wall.LookupParameter("自标高的高度偏移");
+                                Parameter relativeToLevel = wall.LookupParameter("无连接高度");
                                 relativeToLevel.Set(relativeToLevel.AsDouble() - (topPoint.Z - wallElevationOriginMid.Z));
                             }
                             else
@@ -324,7 +324,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 if (isBeamChange == false && isFloorChange == true || isBeamChange == true && isFloorChange == true)
                 {
-                    Parameter wallAtEnd = wallMoved.LookupParameter("顶部偏移");
+                    Parameter wallAtEnd = wallMoved.LookupParameter("无连接高度");
                     Parameter wallAtStart = wallMoved.LookupParameter("底部偏移");
 
                     if (wallAtEnd.IsReadOnly)
@@ -370,9 +370,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             if (floor.SlabShapeEditor != null && floor.SlabShapeEditor.IsEnabled == false)
                             {
                                 wallAtStart.Set(wallAtStart.AsDouble() + (centerPoint.Z - bottomPoint.Z));
-                                // When the top is editable as well, it is lowered by the same
-                                // amount so the wall is shifted without changing its top
-                                // elevation.
+                                // With an unconnected top, the height shrinks by the same
+                                // amount so the top elevation is kept (a top on a level stays
+                                // there by itself).
                                 wallAtEnd.Set(wallAtEnd.AsDouble() - (centerPoint.Z - bottomPoint.Z));
                             }
                             else if (wallRec == null)

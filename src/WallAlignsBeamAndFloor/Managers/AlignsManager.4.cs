@@ -10,7 +10,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 	public partial class AlignsManager
 	{
 		/// <summary>
-		/// Moves a wall's bottom onto the picked floor, roof or beam. A flat target (a floor whose
+		/// Moves a wall's top onto the underside of the floor, roof or beam above it. A flat target (a floor whose
 		/// shape editor is not enabled, or a beam whose two global Z values are equal) only shifts
 		/// an offset parameter. Any other target reshapes the wall through CreateNewWall, whose result
 		/// goes to newWall. newWall stays null whenever an offset was changed instead.
@@ -34,10 +34,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			}
 			if (hasFloor && !hasBeam)
 			{
-				// The base offset parameter is looked up by its localized Chinese name, so the
-				// lookup depends on the Revit language. Without a null check, a wall lacking this
-				// parameter throws on IsReadOnly.
-				Parameter parameter = wall.LookupParameter("底部偏移");
+				// The top offset parameter is looked up by its localized Chinese name, so the
+				// lookup depends on the Revit language. It is read-only while the top is
+				// unconnected; the unconnected height is changed then.
+				Parameter parameter = wall.LookupParameter("顶部偏移");
 				if (!isRoof)
 				{
 					if (!parameter.IsReadOnly)
@@ -48,14 +48,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						}
 						else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 						{
-							// Lowers the base offset by the gap between the picked point and the
+							// Lowers the top offset by the gap between the wall's top point and the
 							// floor level. Example: point.Z = 10.5 and floorElevation = 10.0
 							// subtract 0.5 from the offset.
 							parameter.Set(parameter.AsDouble() - (point.Z - floorElevation));
 						}
 						else
 						{
-							// The final true/false argument tracks whether the base offset is
+							// The final true/false argument tracks whether the top offset is
 							// read-only. Every branch that finds it writable passes false, and
 							// every branch that finds it read-only passes true.
 							newWall = CreateNewWall(wall, floor, face, 1, false);
@@ -67,9 +67,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					}
 					else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 					{
-						// With the base offset locked, the same difference is taken off the top
-						// offset instead.
-						Parameter parameter2 = wall.LookupParameter("顶部偏移");
+						// With the top offset locked (an unconnected top), the same difference is
+						// taken off the unconnected height instead.
+						Parameter parameter2 = wall.LookupParameter("无连接高度");
 						parameter2.Set(parameter2.AsDouble() - (point.Z - floorElevation));
 					}
 					else
@@ -90,7 +90,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			// Uses the non-short-circuit &. With two bools this gives the same result as &&.
 			if (!hasFloor & hasBeam)
 			{
-				Parameter parameter3 = wall.LookupParameter("底部偏移");
+				Parameter parameter3 = wall.LookupParameter("顶部偏移");
 				if (!parameter3.IsReadOnly)
 				{
 					if (beam == null)
@@ -117,7 +117,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				}
 				else
 				{
-					Parameter parameter6 = wall.LookupParameter("顶部偏移");
+					Parameter parameter6 = wall.LookupParameter("无连接高度");
 					Parameter parameter7 = beam.LookupParameter("全局 Z");
 					Parameter parameter8 = beam.LookupParameter("全局 Z2");
 					if (Geometry.IsEqual(parameter7.AsDouble(), parameter8.AsDouble()))
@@ -135,7 +135,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			{
 				if (!isRoof)
 				{
-					Parameter parameter10 = wall.LookupParameter("底部偏移");
+					Parameter parameter10 = wall.LookupParameter("顶部偏移");
 					if (!parameter10.IsReadOnly)
 					{
 						if (floor == null && beam == null)
@@ -204,8 +204,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						}
 						return;
 					}
-					// From here on, the base offset is read-only. The same cases are handled
-					// through the top offset or the true flag.
+					// From here on, the top offset is read-only. The same cases are handled
+					// through the unconnected height or the true flag.
 					if (floor == null && beam == null)
 					{
 						CreateWallByElement(wall, out newWall);
@@ -217,7 +217,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						Parameter parameter16 = beam.LookupParameter("全局 Z2");
 						if (Geometry.IsEqual(parameter15.AsDouble(), parameter16.AsDouble()))
 						{
-							Parameter parameter17 = wall.LookupParameter("顶部偏移");
+							Parameter parameter17 = wall.LookupParameter("无连接高度");
 							parameter17.Set(parameter17.AsDouble() - (point.Z - beamElevation));
 						}
 						else
@@ -230,7 +230,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					{
 						if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 						{
-							Parameter parameter18 = wall.LookupParameter("顶部偏移");
+							Parameter parameter18 = wall.LookupParameter("无连接高度");
 							parameter18.Set(parameter18.AsDouble() - (point.Z - floorElevation));
 						}
 						else
@@ -239,7 +239,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						}
 						return;
 					}
-					Parameter parameter19 = wall.LookupParameter("顶部偏移");
+					Parameter parameter19 = wall.LookupParameter("无连接高度");
 					Parameter parameter20 = beam.LookupParameter("全局 Z");
 					Parameter parameter21 = beam.LookupParameter("全局 Z2");
 					FindTopAndBottomPointofElement(floor, face, out var floorPt4, out var floorPt5, out var floorPt6);
@@ -272,7 +272,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				// Roof branch: a roof is never moved by an offset, only by CreateNewWall. When both a
 				// roof and a beam exist, IsBeamMaxWithoutRoof decides which one is used. A false result
 				// chooses the beam.
-				Parameter parameter9 = wall.LookupParameter("底部偏移");
+				Parameter parameter9 = wall.LookupParameter("顶部偏移");
 				if (!parameter9.IsReadOnly)
 				{
 					if (roof == null && beam == null)
@@ -330,7 +330,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					Parameter parameter27 = beam.LookupParameter("全局 Z2");
 					if (Geometry.IsEqual(parameter26.AsDouble(), parameter27.AsDouble()))
 					{
-						Parameter parameter28 = wall.LookupParameter("顶部偏移");
+						Parameter parameter28 = wall.LookupParameter("无连接高度");
 						parameter28.Set(parameter28.AsDouble() - (point.Z - beamElevation));
 					}
 					else
@@ -350,7 +350,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					Parameter parameter30 = beam.LookupParameter("全局 Z2");
 					if (Geometry.IsEqual(parameter29.AsDouble(), parameter30.AsDouble()))
 					{
-						Parameter parameter31 = wall.LookupParameter("顶部偏移");
+						Parameter parameter31 = wall.LookupParameter("无连接高度");
 						double num11 = point.Z - beamElevation;
 						parameter31.Set(parameter31.AsDouble() - num11);
 					}
@@ -373,7 +373,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 		}
 
 		/// <summary>
-		/// Moves a wall's top onto the picked target. It mirrors AlignWallBottom but passes 0
+		/// Moves a wall's bottom onto the top of the target below it. It mirrors AlignWallBottom but passes 0
 		/// instead of 1 to CreateNewWall. When newWall came from the bottom step, that wall is edited
 		/// instead of the original.
 		/// </summary>
@@ -403,8 +403,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			}
 			if (hasFloor && !hasBeam)
 			{
-				Parameter parameter = wall.LookupParameter("底部偏移");
-				Parameter parameter2 = wall.LookupParameter("顶部偏移");
+				Parameter parameter = wall.LookupParameter("无连接高度");
+				Parameter parameter2 = wall.LookupParameter("底部偏移");
 				if (!isRoof)
 				{
 					if (floor == null)
@@ -415,8 +415,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					{
 						if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 						{
-							// Raises the top offset by the distance from the point up to the floor
-							// level. Example: floorElevation = 13 and point.Z = 12 add 1.
+							// Raises the base offset by the distance from the point up to the floor
+							// level. Example: floorElevation = 13 and point.Z = 12 add 1. The top
+							// stays on its level.
 							parameter2.Set(parameter2.AsDouble() + (floorElevation - point.Z));
 						}
 						else
@@ -427,8 +428,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 					{
 						parameter2.Set(parameter2.AsDouble() + (floorElevation - point.Z));
-						// When the base is writable, the base is lowered by the same amount the
-						// top is raised.
+						// With an unconnected top, the height shrinks by the amount the base is
+						// raised, so the top stays where it was.
 						parameter.Set(parameter.AsDouble() - (floorElevation - point.Z));
 					}
 					else
@@ -452,8 +453,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			}
 			if (!hasFloor & hasBeam)
 			{
-				Parameter parameter3 = wall.LookupParameter("底部偏移");
-				Parameter parameter4 = wall.LookupParameter("顶部偏移");
+				Parameter parameter3 = wall.LookupParameter("无连接高度");
+				Parameter parameter4 = wall.LookupParameter("底部偏移");
 				if (beam == null)
 				{
 					UpdateWallOffset(wall, newWall);
@@ -478,8 +479,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				{
 					if (!isRoof)
 					{
-						Parameter parameter5 = wall.LookupParameter("底部偏移");
-						Parameter parameter6 = wall.LookupParameter("顶部偏移");
+						Parameter parameter5 = wall.LookupParameter("无连接高度");
+						Parameter parameter6 = wall.LookupParameter("底部偏移");
 						if (parameter5.IsReadOnly)
 						{
 							if (floor == null && beam == null)
@@ -568,8 +569,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					}
 					else
 					{
-						Parameter parameter7 = wall.LookupParameter("底部偏移");
-						wall.LookupParameter("顶部偏移");
+						Parameter parameter7 = wall.LookupParameter("无连接高度");
+						wall.LookupParameter("底部偏移");
 						if (parameter7.IsReadOnly)
 						{
 							if (roof == null && beam == null)

@@ -13,15 +13,15 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
     public partial class AlignsManager
     {
         /// <summary>
-        /// Returns faces of the part of m1 left after subtracting m2; inOrOut 1 keeps faces
+        /// Returns faces of the part of m1 inside m2; inOrOut 1 keeps faces
         /// pointing down or sideways, 0 keeps faces pointing up; any other value yields an empty
         /// list.
         /// </summary>
         private List<Face> GetIntersectSideFaces(Solid m1, Solid m2, int inOrOut)
         {
             List<Face> vailidFaces = new List<Face>();
-            // The difference can come back null, in which case the list stays empty.
-            Solid resultSolid = BooleanOperationsUtils.ExecuteBooleanOperation(m1, m2, BooleanOperationsType.Difference);
+            // The intersection can come back null, in which case the list stays empty.
+            Solid resultSolid = BooleanOperationsUtils.ExecuteBooleanOperation(m1, m2, BooleanOperationsType.Intersect);
             if (resultSolid != null)
             {
                 foreach (Face f in resultSolid.Faces)

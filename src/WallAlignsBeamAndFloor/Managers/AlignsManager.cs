@@ -195,7 +195,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 catch (Exception)
                 {
                     // Failures are swallowed and the partial result is committed, so a
-                    // half-aligned wall can remain in the model.
+                    // half-aligned wall can remain in the model. Its joins are put back first.
+                    SetWallIfJoin(curTargetWall ?? wall, elevOffset);
+                    SetWallConnetionElement(curTargetWall ?? wall, alignsElemIds);
                     if (transaction.HasStarted())
                     {
                         transaction.Commit();
@@ -440,9 +442,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     {
                         return;
                     }
-                    // "粗略宽度" is written when it is editable. When it is read-only, the material
-                    // version adjusts "粗略宽度2" instead.
-                    Parameter sizeForType = tar_wall.LookupParameter("粗略宽度");
+                    // The top offset is written when it is editable. While the top is unconnected it
+                    // is read-only, and the material version adjusts the unconnected height instead.
+                    Parameter sizeForType = tar_wall.LookupParameter("顶部偏移");
                     if (!sizeForType.IsReadOnly)
                     {
                         // A floor with no shape editing has a flat top, so the parameter is raised
@@ -452,7 +454,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
                             double bottom_Z = XYZUp.Z;
-                            // This adds the gap between the floor top and XYZUp.Z. It assumes
+                            // This adds the gap between the floor underside and XYZUp.Z. It assumes
                             // XYZUp is the wall top; it is the maximum Z point.
                             sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
                         }
@@ -466,7 +468,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     {
                         if (tempFloor.SlabShapeEditor != null && !tempFloor.SlabShapeEditor.IsEnabled)
                         {
-                            Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                            Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                             double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
                             double bottom_Z = XYZUp.Z;
                             sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
@@ -492,7 +494,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     return;
                 }
-                Parameter sizeSFT = tar_wall.LookupParameter("粗略宽度");
+                Parameter sizeSFT = tar_wall.LookupParameter("顶部偏移");
                 // "起点标高偏移" and "终点标高偏移" are the beam's start and end offsets. If they are equal
                 // the beam is level and the height can simply be raised. If they differ the beam
                 // is sloped and the wall is cut along it.
@@ -510,7 +512,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     }
                     else
                     {
-                        Parameter sizeMAT = tar_wall.LookupParameter("粗略宽度2");
+                        Parameter sizeMAT = tar_wall.LookupParameter("无连接高度");
                         double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
                         double bottom_Z = XYZUp.Z;
                         sizeMAT.Set(sizeMAT.AsDouble() + (topLoc_z - bottom_Z));
@@ -543,7 +545,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 // otherwise the floor is compared with beams.
                 if (isback)
                 {
-                    Parameter sizeForType = tar_wall.LookupParameter("粗略宽度");
+                    Parameter sizeForType = tar_wall.LookupParameter("顶部偏移");
                     if (!sizeForType.IsReadOnly)
                     {
                         if (tempFI == null && tempFpr == null)
@@ -590,7 +592,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
                             {
-                                Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                                Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                                 double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
                                 double bottom_Z = XYZUp.Z;
                                 sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
@@ -608,7 +610,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                         else
                         {
-                            Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                            Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                             tempWall = CutWallByIfIsCertainHeight(
                                 tar_wall, XYZUp,
                                 planarFace, tempFI, tempFpr,
@@ -618,7 +620,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else
                 {
-                    Parameter sizeForType = tar_wall.LookupParameter("粗略宽度");
+                    Parameter sizeForType = tar_wall.LookupParameter("顶部偏移");
                     if (!sizeForType.IsReadOnly)
                     {
                         if (tempFI == null && tempFloor == null)
@@ -674,7 +676,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
                             {
-                                Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                                Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                                 double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
                                 double bottom_Z = XYZUp.Z;
                                 sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
@@ -692,7 +694,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             {
                                 double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
                                 double bottom_Z = XYZUp.Z;
-                                Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                                Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                                 sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
                             }
                             else
@@ -703,7 +705,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                         else
                         {
-                            Parameter sizeForMaterial = tar_wall.LookupParameter("粗略宽度2");
+                            Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                             tempWall = CutWallByIfIsCertainHeight
                                 (tar_wall, XYZUp, planarFace, tempFloor, tempFI,
                             z_Param, z_Param2, sizeForMaterial, true);
