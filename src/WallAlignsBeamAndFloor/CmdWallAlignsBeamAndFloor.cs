@@ -17,34 +17,41 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor
     public class CmdWallAlignsBeamAndFloor : IExternalCommand
     {
         private ExternalCommandData m_commandData;
+        private HideWarningAndErroringKit hideWarningAndErroringKit;
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             m_commandData = commandData; 
-            // Subscribes before the dialog, so warnings stay hidden even if the user cancels. The
-            // handler is added on the application object on each run, and this method never
-            // removes it.
+            // Subscribes before the dialog. The handler is added on the application object on each
+            // run and taken off again when the command ends, however it ends.
             DealFailureWarning();
-            AlignsSetForm arclear = new AlignsSetForm(commandData);
-            // Alignment runs only when the dialog returns OK; any other result still reports
-            // success without changing the model.
-            if (arclear.ShowDialog() == DialogResult.OK)
+            try
             {
-                AlignsManager baseOperationManager = new AlignsManager(commandData, arclear);
-                baseOperationManager.AlignsBeamsAndFloor();
+                AlignsSetForm arclear = new AlignsSetForm(commandData);
+                // Alignment runs only when the dialog returns OK; any other result still reports
+                // success without changing the model.
+                if (arclear.ShowDialog() == DialogResult.OK)
+                {
+                    AlignsManager baseOperationManager = new AlignsManager(commandData, arclear);
+                    baseOperationManager.AlignsBeamsAndFloor();
+                }
+                return Result.Succeeded;
             }
-            return Result.Succeeded;
+            finally
+            {
+                m_commandData.Application.Application.FailuresProcessing -= hideWarningAndErroringKit.OnFailuresProcessing;
+            }
         }   
         
         private void DealFailureWarning()
         {
-            HideWarningAndErroringKit hideWarningAndErroringKit = new HideWarningAndErroringKit()
+            hideWarningAndErroringKit = new HideWarningAndErroringKit()
             {
                 WarningNameList = new List<string>() { Extra.IQrQXr(8520), Extra.IQrQXr(8530) },
                 hideKit = HideWarningAndErroringKit.HideKitEnum.IgnoreWarning
             };
 
-            // The handler receives failures from every transaction in the session, not just those
-            // made by this command.
+            // The handler receives failures from every transaction while the command runs; Execute
+            // removes it when the command ends.
             m_commandData.Application.Application.FailuresProcessing += hideWarningAndErroringKit.OnFailuresProcessing;
         }
     }
