@@ -181,6 +181,11 @@ view 20 plan level=1 active
                     P(0, 0, 0), P(4000, 0, 0), null };
                 Call(m, "GetItemHeightPoint", args);
                 Assert.Equal(2000.0, Mm(((List<Curve>)args[1])[0].Length));
+
+                // Points level across the wall direction, or at the same place, sort as equal either way round.
+                var order = new PointOnDirectionComparer(XYZ.BasisX);
+                Assert.Equal(new[] { 0, 0, 0, -1 }, new[] { order.Compare(P(0, 0, 0), P(0, 100, 0)), order.Compare(P(0, 100, 0), P(0, 0, 0)),
+                    order.Compare(P(500, 0, 0), P(500, 0, 0)), order.Compare(P(0, 0, 0), P(500, 100, 0)) });
             }
         }
     }

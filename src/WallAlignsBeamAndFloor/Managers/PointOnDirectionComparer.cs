@@ -6,7 +6,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 {
     /// <summary>
     /// Orders points along dirRef: a point comes after another when the vector between them points
-    /// along dirRef.
+    /// along dirRef; points level across dirRef are equal.
     /// </summary>
     public class PointOnDirectionComparer : IComparer<XYZ>
     {
@@ -18,16 +18,20 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
         public int Compare(XYZ x, XYZ y)
         {
-            // This compares references, so equal coordinates held in separate objects do not
-            // return 0.
+            // The same object is equal to itself.
             if (x == y)
             {
                 return 0;
             }
 
-            // A perpendicular difference counts as greater, so points level across the direction
-            // get an arbitrary order.
-            if ((x - y).AngleTo(dirRef) <= Math.PI / 2)
+            // Points at the same place, or level across the direction, are equal; otherwise the
+            // sign of the difference along the direction decides, the same either way round.
+            double along = (x - y).DotProduct(dirRef);
+            if (Math.Abs(along) < 1e-6)
+            {
+                return 0;
+            }
+            if (along > 0)
             {
                 return 1;
             }
