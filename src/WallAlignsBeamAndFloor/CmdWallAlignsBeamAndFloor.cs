@@ -28,11 +28,15 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor
             {
                 AlignsSetForm arclear = new AlignsSetForm(commandData);
                 // Alignment runs only when the dialog returns OK; any other result still reports
-                // success without changing the model.
+                // success without changing the model. A wall that could not be aligned fails the
+                // command.
                 if (arclear.ShowDialog() == DialogResult.OK)
                 {
                     AlignsManager baseOperationManager = new AlignsManager(commandData, arclear);
-                    baseOperationManager.AlignsBeamsAndFloor();
+                    if (!baseOperationManager.AlignsBeamsAndFloor())
+                    {
+                        return Result.Failed;
+                    }
                 }
                 return Result.Succeeded;
             }

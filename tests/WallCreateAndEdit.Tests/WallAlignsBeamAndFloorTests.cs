@@ -83,7 +83,8 @@ view 20 plan level=1 active
         [Fact]
         public void Aligns_PutsWallBasesOnTheFloorBelow_KeepsTheirTops()
         {
-            // 100 (top on 2F) and 101 (unconnected) stand 100 deep in the 1F floor; 102 stops 200 above it.
+            // 100 (top on 2F) and 101 (unconnected) stand 100 deep in the 1F floor; 102 stops 200 above it, where
+            // the lookups find nothing (hidden names): it stays, and the command fails.
             const string model = @"
 level 1 1F 0
 level 2 2F 3000
@@ -100,11 +101,40 @@ view 20 plan level=1 active
                 host.Answer<AlignsSetForm>(f => { Check(f, false, true, true, false); TestHost.Click(f, "m_setBtn"); });
                 Result result = host.Run(new CmdWallAlignsBeamAndFloor(), "100 101 102");
 
-                Assert.Equal(Result.Succeeded, result);
+                Assert.Equal(Result.Failed, result);
                 Assert.Equal(new[] { 0.0, 0.0, 200.0 }, new[] { 100, 101, 102 }.Select(id => Mm(host.Get<Wall>(id).get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble())));
                 Assert.Equal(-500.0, TopOffset(host, 100));
                 Assert.Equal(2400.0, Mm(host.Get<Wall>(101).get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble()));
                 Assert.All(new[] { 100, 101, 102 }, id => Assert.True(EndsJoinable(host, id)));
+            }
+        }
+
+        [Fact]
+        public void Aligns_RollsBackAWallItCannotAlign_GoesOnWithTheNext_AndFails()
+        {
+            // 102 reaches into the 2F floor and stands 200 above the 1F floor, whose lookups find
+            // nothing (hidden names), 106 is stacked (no geometry of its own), 100 reaches into the 2F floor.
+            const string model = @"
+level 1 1F 0
+level 2 2F 3000
+walltype 10 墙-200 basic Structure:200
+walltype 11 叠层墙 stacked 10:1200 10
+floortype 30 楼板-150 Structure:150
+wall 100 type=10 base=1 top=2 line 0,0 4000,0
+wall 102 type=10 base=1 baseoffset=200 top=2 line 0,2000 4000,2000
+wall 106 type=11 base=1 top=2 line 0,6000 4000,6000
+floor 200 type=30 level=2 outline -500,-500 4500,-500 4500,2500 -500,2500
+floor 201 type=30 level=1 outline -500,1500 4500,1500 4500,2500 -500,2500
+view 20 plan level=1 active
+";
+            using (var host = new TestHost(model))
+            {
+                host.Answer<AlignsSetForm>(f => { Check(f, true, true, true, false); TestHost.Click(f, "m_setBtn"); });
+                Result result = host.Run(new CmdWallAlignsBeamAndFloor(), "102 106 100");
+
+                Assert.Equal(Result.Failed, result);
+                Assert.Equal(new[] { 0.0, -150.0 }, new[] { 102, 100 }.Select(id => TopOffset(host, id)));
+                Assert.Equal(200.0, Mm(host.Get<Wall>(102).get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble()));
             }
         }
 

@@ -299,7 +299,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// Rebuilds the wall from a profile fitted to the slab's edge, copying its type, level,
         /// orientation, instance properties and hosted elements, then deletes the original. cID 0
         /// adds the extension measured by the profile builder, and cID 1 keeps the original value
-        /// of the same parameter. Returns the new wall, or null on failure.
+        /// of the same parameter. Returns the new wall; on failure its changes are rolled back and
+        /// the error goes on to the caller.
         /// </summary>
         private Wall CreateNewWall(Wall wall, Element slab, PlanarFace topFace, int cID, bool isTopChanged)
         {
@@ -352,14 +353,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             catch (Exception)
             {
                 // On any exception the wall is recorded in the failure list. The sub-transaction
-                // is committed rather than rolled back, so any changes made before the failure
-                // stay in the model.
+                // is rolled back, so no change made before the failure stays in the model, and the
+                // error goes on so that the wall's own transaction is rolled back too.
                 concrtElems.Add((Element)wall);
                 if (subTransaction.HasStarted())
                 {
-                    subTransaction.Commit();
+                    subTransaction.RollBack();
                 }
-                return null;
+                throw;
             }
         }
 
@@ -382,10 +383,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     {
                         continue;
                     }
-                    SubTransaction val3 = new SubTransaction(document);
+                    using SubTransaction val3 = new SubTransaction(document);
                     val3.Start();
                     // The opening is re-created from the two corners of the original boundary
-                    // rectangle, so it keeps the same position and size on the new wall.
+                    // rectangle, so it keeps the same position and size on the new wall. If that
+                    // fails, leaving the block disposes the sub-transaction, which rolls it back.
                     Opening val4 = document.Create.NewOpening(newWall, val2.BoundaryRect[0], val2.BoundaryRect[1]);
                     val3.Commit();
                     AddPropertyToElement(val4, elementInstanceProperties);
@@ -402,7 +404,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     {
                         XYZ handOrientation = val5.HandOrientation;
                         XYZ facingOrientation = val5.FacingOrientation;
-                        SubTransaction val6 = new SubTransaction(document);
+                        using SubTransaction val6 = new SubTransaction(document);
                         val6.Start();
                         XYZ point = (((Element)val5).Location as LocationPoint).Point;
                         // A newly placed instance can come out facing either way, so its hand and

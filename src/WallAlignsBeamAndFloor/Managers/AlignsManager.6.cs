@@ -121,9 +121,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         List<Curve> GetBoundaryFaceCurves(Wall wall)//以边界面贴靠
         {
             // The joins are deleted inside a sub-transaction so the wall's solid is read unjoined.
-            // The sub-transaction is rolled back once the edges are collected, so the deletion
-            // never reaches the document.
-            var sub = new SubTransaction(document);
+            // The sub-transaction is rolled back once the edges are collected (or when a failure
+            // leaves the method), so the deletion never reaches the document.
+            using var sub = new SubTransaction(document);
             sub.Start();
             var joins = WhichElementHostWall(wall);
             document.Delete(joins);
@@ -211,7 +211,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         List<Curve> GetDrawLineCurves(Wall wall)
         {
-            var sub = new SubTransaction(document);
+            using var sub = new SubTransaction(document);
             sub.Start();
             var joins = WhichElementHostWall(wall);
             document.Delete(joins);

@@ -17,6 +17,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         private List<Element> concrtElems;
         private List<ElementId> alignsElemIds;
         private int elevOffset;
+        private bool isWallFailed;
         public bool m_chkAlignsBeam;
         public bool m_chkAlignsDown;
         public bool m_chkAlignsFloor;
@@ -85,19 +86,20 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     GetWallSetBeamsAlign(new List<Element>(concrtElems));
                 }
                 // All per-wall transactions are merged into one undo step. Assimilate also runs on
-                // failure, so walls already committed are kept instead of rolled back.
+                // failure, so walls already committed are kept instead of rolled back. A wall that
+                // failed (and was rolled back) makes the result false.
                 transG.Assimilate();
-                return true;
+                return !isWallFailed;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // A cancelled pick or any other exception ends up here. Any work already done is
-                // still assimilated rather than discarded.
+                // still assimilated rather than discarded; only a cancelled pick is no failure.
                 if (transG.HasStarted())
                 {
                     transG.Assimilate();
                 }
-                return false;
+                return ex is Autodesk.Revit.Exceptions.OperationCanceledException;
             }
         }
 
@@ -109,19 +111,19 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         private void GetWallSetBeamsAlign(List<Element> wallElems)
         {
             // Each wall gets its own transaction, so a failure on one wall does not undo earlier
-            // walls. The catch still commits whatever part of the current wall was changed.
+            // walls. The catch rolls back whatever part of the current wall was changed.
             foreach (var item in wallElems)
             {
                 Wall wall = item as Wall;
                 curTargetWall = null;
-                // This fills the shared fields (direction, end points, width, XYZUp, XYZDown,
-                // wallSolid) that the rest of the loop reads. It must run before anything below
-                // that uses them.
-                GetWallInvolvedInformation(wall);
                 Transaction transaction = new Transaction(document, "墙与楼面梁对齐事物");
                 transaction.Start();
                 try
                 {
+                    // This fills the shared fields (direction, end points, width, XYZUp, XYZDown,
+                    // wallSolid) that the rest of the loop reads. It must run before anything below
+                    // that uses them.
+                    GetWallInvolvedInformation(wall);
                     // elevOffset is overwritten for every wall. The -8 set in the constructor is
                     // only used if this call throws before assigning it.
                     elevOffset = GetWallIfJoin(wall);
@@ -194,13 +196,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 catch (Exception)
                 {
-                    // Failures are swallowed and the partial result is committed, so a
-                    // half-aligned wall can remain in the model. Its joins are put back first.
-                    SetWallIfJoin(curTargetWall ?? wall, elevOffset);
-                    SetWallConnetionElement(curTargetWall ?? wall, alignsElemIds);
+                    // A failed wall is rolled back whole (its joins with it) and marked as failed;
+                    // the next wall goes on.
+                    isWallFailed = true;
                     if (transaction.HasStarted())
                     {
-                        transaction.Commit();
+                        transaction.RollBack();
                     }
                 }
             }
@@ -215,7 +216,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         {
             Curve curve = (wall.Location as LocationCurve).Curve;
             // This cast assumes a straight wall. On a curved wall Direction is read through null
-            // and throws, which the caller's catch absorbs.
+            // and throws, and the caller's catch fails that wall.
             XYZDirection = (curve as Line).Direction;
             pointStart = curve.GetEndPoint(0);
             pointEnd = curve.GetEndPoint(1);
