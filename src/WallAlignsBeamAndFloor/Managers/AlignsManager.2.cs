@@ -31,9 +31,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 // the first wall is left untouched.
                 w = o;
             }
-            Floor floor2 = FindLowestFloorSolid(floorList, planarFace2);
-            FamilyInstance famliyinstance = FindLowestBeamSolid(familyInstanceList, planarFace2);
-            FootPrintRoof footPrintRoof2 = FindLowestRoofSolid(footPrintRoofList, planarFace2);
+            // Of the elements below the wall base, the highest (the nearest) is taken.
+            Floor floor2 = FindHighestFloorSolid(floorList, planarFace2);
+            FamilyInstance famliyinstance = FindHighestBeamSolid(familyInstanceList, planarFace2);
+            FootPrintRoof footPrintRoof2 = FindHighestRoofSolid(footPrintRoofList, planarFace2);
             // When this is true, the footprint roof is taken as the element to align to, and the
             // floor found above is ignored in both floor branches.
             bool flag = IsSlabMinWithoutRoof(floor2, footPrintRoof2, planarFace2);

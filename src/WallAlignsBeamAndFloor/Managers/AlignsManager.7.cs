@@ -169,10 +169,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     XYZ ttop1 = new XYZ();
                     XYZ tbot = new XYZ();
                     FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop1.Z - top1.Z < 1e-6)//小于等于最高点，规定极小数为精度
+                    if (ttop1.Z - top1.Z > 1e-6)//高于最高点，规定极小数为精度
                     {
 
                         fhigh = ele;
+                        top1 = ttop1;
                     }
 
                 }
@@ -203,10 +204,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     XYZ ttop1 = new XYZ();
                     XYZ tbot = new XYZ();
                     FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop0.Z - top0.Z > 1e-6)//大于等于最低点，规定极小数为精度
+                    if (ttop0.Z - top0.Z < -1e-6)//低于最低点，规定极小数为精度
                     {
 
                         flow = ele;
+                        top0 = ttop0;
                     }
 
                 }
@@ -239,10 +241,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     XYZ ttop1 = new XYZ();
                     XYZ tbot = new XYZ();
                     FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop1.Z - top1.Z < 1e-6)//小于等于最高点，规定极小数为精度
+                    if (ttop1.Z - top1.Z > 1e-6)//高于最高点，规定极小数为精度
                     {
 
                         fhigh = ele;
+                        top1 = ttop1;
                     }
 
                 }
@@ -273,10 +276,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     XYZ ttop1 = new XYZ();
                     XYZ tbot = new XYZ();
                     FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop0.Z - top0.Z > 1e-6)//大于等于最低点，规定极小数为精度
+                    if (ttop0.Z - top0.Z < -1e-6)//低于最低点，规定极小数为精度
                     {
 
                         flow = ele;
+                        top0 = ttop0;
                     }
 
                 }
@@ -307,10 +311,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     XYZ ttop1 = new XYZ();
                     XYZ tbot = new XYZ();
                     FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop1.Z - top1.Z < 1e-6)//小于等于最高点，规定极小数为精度
+                    if (ttop1.Z - top1.Z > 1e-6)//高于最高点，规定极小数为精度
                     {
 
                         fhigh = ele;
+                        top1 = ttop1;
                     }
 
                 }
@@ -341,10 +346,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     XYZ ttop1 = new XYZ();
                     XYZ tbot = new XYZ();
                     FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop0.Z - top0.Z > 1e-6)//大于等于最低点，规定极小数为精度
+                    if (ttop0.Z - top0.Z < -1e-6)//低于最低点，规定极小数为精度
                     {
 
                         flow = ele;
+                        top0 = ttop0;
                     }
 
                 }

@@ -428,10 +428,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 solid, out floors, out fis, out fprs);
             // planarFace is the face of the probe solid facing the wall. Every floor, beam and
             // roof choice below is measured against it.
+            // Of the elements above the wall top, the lowest (the nearest) is taken.
             PlanarFace planarFace = GetNormalPlanarFace(tar_wall, solid, 1);
-            Floor tempFloor = FindHighestFloorSolid(floors, planarFace);
-            FamilyInstance tempFI = FindHighestBeamSolid(fis, planarFace);
-            FootPrintRoof tempFpr = FindHighestRoofSolid(fprs, planarFace);
+            Floor tempFloor = FindLowestFloorSolid(floors, planarFace);
+            FamilyInstance tempFI = FindLowestBeamSolid(fis, planarFace);
+            FootPrintRoof tempFpr = FindLowestRoofSolid(fprs, planarFace);
             // isback is true when the roof, not the floor, is chosen as the structure above the
             // wall.
             bool isback = IsSlabMaxWithoutRoof(tempFloor, tempFpr, planarFace);
