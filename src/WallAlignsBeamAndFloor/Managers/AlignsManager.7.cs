@@ -417,8 +417,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 XYZ pBot = new XYZ();
                 FindTopAndBottomPointofElement(_fhigh, curFace, out pTop, out pTop1, out pBot);
                 // The roof point is compared with the slab's second top point from
-                // FindTopAndBottomPointofElement, within a 1e-6 tolerance.
-                if (wTop.Z - pTop1.Z < 1e-6)
+                // FindTopAndBottomPointofElement, within a 1e-6 tolerance; a roof that does not
+                // meet the wall face is not taken.
+                if (wTop != null && wTop.Z - pTop1.Z < 1e-6)
                 {
                     return true;
                 }
@@ -481,8 +482,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 XYZ pBot = new XYZ();
                 FindTopAndBottomPointofElement(_flow, curFace, out pTop, out pTop1, out pBot);
                 // Here the roof point is compared with the slab's first top point, the one the
-                // lowest-element search also uses.
-                if (wTop.Z - pTop.Z > 1e-6)
+                // lowest-element search also uses; a roof that does not meet the wall face is not
+                // taken.
+                if (wTop != null && wTop.Z - pTop.Z > 1e-6)
                 {
                     return true;
                 }
@@ -543,7 +545,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 XYZ pTop1 = new XYZ();
                 XYZ pBot = new XYZ();
                 FindTopAndBottomPointofElement(_fhigh, curFace, out pTop, out pTop1, out pBot);
-                if (wTop.Z - pTop1.Z < 1e-6)
+                if (wTop != null && wTop.Z - pTop1.Z < 1e-6)
                 {
                     return true;
                 }
@@ -603,7 +605,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 XYZ pTop1 = new XYZ();
                 XYZ pBot = new XYZ();
                 FindTopAndBottomPointofElement(_flow, curFace, out pTop, out pTop1, out pBot);
-                if (wTop.Z - pTop.Z > 1e-6)
+                if (wTop != null && wTop.Z - pTop.Z > 1e-6)
                 {
                     return true;
                 }
