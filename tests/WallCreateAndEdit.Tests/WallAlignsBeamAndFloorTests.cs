@@ -110,10 +110,10 @@ view 20 plan level=1 active
         }
 
         [Fact]
-        public void Aligns_TakesTheHighestAndLowestFloorInTheWall_AndTheNearestAbove()
+        public void Aligns_TakesTheHighestAndLowestFloorInTheWall_TheNearestAbove_NoneBesideItsAxis()
         {
             // 100 reaches from the 1F floor into the 2F floor; 101 stops 300 below 2F, under floors
-            // on 4F, 2F and 3F (in that order).
+            // on 4F, 2F and 3F (in that order); 102 reaches into a 2F floor that covers only its side.
             const string model = @"
 level 1 1F 0
 level 2 2F 3000
@@ -123,20 +123,22 @@ walltype 10 墙-200 basic Structure:200
 floortype 30 楼板-150 Structure:150
 wall 100 type=10 base=1 baseoffset=-100 top=2 line 0,0 4000,0
 wall 101 type=10 base=1 top=2 topoffset=-300 line 0,2000 4000,2000
+wall 102 type=10 base=1 top=2 line 0,6000 4000,6000
 floor 200 type=30 level=1 outline -500,-500 4500,-500 4500,500 -500,500
 floor 201 type=30 level=2 outline -500,-500 4500,-500 4500,500 -500,500
 floor 202 type=30 level=4 outline -500,1500 4500,1500 4500,2500 -500,2500
 floor 203 type=30 level=2 outline -500,1500 4500,1500 4500,2500 -500,2500
 floor 204 type=30 level=3 outline -500,1500 4500,1500 4500,2500 -500,2500
+floor 205 type=30 level=2 outline -500,6050 4500,6050 4500,6500 -500,6500
 view 20 plan level=1 active
 ";
             using (var host = new TestHost(model))
             {
                 host.Answer<AlignsSetForm>(f => { Check(f, true, true, true, false); TestHost.Click(f, "m_setBtn"); });
-                Result result = host.Run(new CmdWallAlignsBeamAndFloor(), "100 101");
+                Result result = host.Run(new CmdWallAlignsBeamAndFloor(), "100 101 102");
 
                 Assert.Equal(Result.Succeeded, result);
-                Assert.Equal(new[] { -150.0, -150.0 }, new[] { 100, 101 }.Select(id => TopOffset(host, id)));
+                Assert.Equal(new[] { -150.0, -150.0, 0.0 }, new[] { 100, 101, 102 }.Select(id => TopOffset(host, id)));
                 Assert.Equal(0.0, Mm(host.Get<Wall>(100).get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble()));
             }
         }

@@ -144,9 +144,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         [MethodImpl(MethodImplOptions.NoInlining)]
         private XYZ GetDinPoint(List<Curve> ales, int type)
         {
-            // Any type other than 0 or 1 gives the origin point, not null, so callers cannot tell
-            // it apart from a real point at the origin.
-            if (type != 0 && type != 1)
+            // Any type other than 0 or 1, or no curve at all (the element does not meet the wall
+            // face), gives the origin point, not null, as FindTopAndBottomPointofElement gives for
+            // other elements; callers cannot tell it apart from a real point at the origin.
+            if ((type != 0 && type != 1) || ales.Count == 0)
             {
                 return new XYZ();
             }
