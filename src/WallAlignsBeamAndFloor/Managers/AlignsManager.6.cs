@@ -409,10 +409,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         var face = fac as PlanarFace;
                         if (face != null)
                         {
-                            // Direction 0 takes every planar face whose normal Z is below 1e-6.
-                            // That includes vertical side faces as well as downward ones.
-                            // Direction 1 takes only faces pointing upward.
-                            if (face.FaceNormal.Z < 0.000001 && direction == 0)
+                            // Direction 0 takes only faces pointing downward and direction 1
+                            // only faces pointing upward; vertical side faces are in neither.
+                            if (face.FaceNormal.Z < -0.000001 && direction == 0)
                             {
                                 faces.Add(face);
                             }
@@ -607,9 +606,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             {
                 foreach (Face fac in tempSolid.Faces)
                 {
-                    var faceTmp = fac as PlanarFace;
-                    // Every face is treated as planar here.
-                    foreach (EdgeArray newLoop in faceTmp.EdgeLoops)
+                    // The edges of every face, planar or curved, are read.
+                    foreach (EdgeArray newLoop in fac.EdgeLoops)
                     {
                         foreach (Edge edgeTmp in newLoop)
                         {
