@@ -346,12 +346,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             {
                                 // wallRec is null on this branch, so wallMoved is still the
                                 // original wall; both branches cut the same wall the earlier
-                                // assignment chose.
-                                CreateNewWall(wallMoved, floor, beamBottomFace, 0, true);
+                                // assignment chose. Its top is on a level, so it is kept there.
+                                CreateNewWall(wallMoved, floor, beamBottomFace, 0, false);
                             }
                             else
                             {
-                                CreateNewWall(wallRec, floor, beamBottomFace, 0, true);
+                                CreateNewWall(wallRec, floor, beamBottomFace, 0, false);
                             }
                         }
                         else
@@ -377,11 +377,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             }
                             else if (wallRec == null)
                             {
-                                CreateNewWall(wallMoved, floor, beamBottomFace, 0, false);
+                                CreateNewWall(wallMoved, floor, beamBottomFace, 0, true);
                             }
                             else
                             {
-                                CreateNewWall(wallRec, floor, beamBottomFace, 0, false);
+                                CreateNewWall(wallRec, floor, beamBottomFace, 0, true);
                             }
                         }
                         else
