@@ -222,26 +222,25 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     IntersectionResultArray results = null;
                     face.Intersect(middleStartLine, out results);
-                    // When the face reports contact but returns no points, this face is skipped
-                    // for both ends, unlike the top-side version, which still tests the end ray.
-                    if (results == null)
+                    // When the face reports contact but returns no points, only the start is
+                    // skipped; the end ray is still tested, as in the top-side version.
+                    if (results != null)
                     {
-                        continue;
+                        XYZ intersectPoint = results[0].XYZPoint;
+                        Line secondMiddleLine = Line.CreateBound(middleLineStartPoint, intersectPoint);
+                        XYZ itemHeightXYZ = null;
+                        GetItemHeightPoint(intersectPoint, intersectLines, middleLineStartPoint, middleLineEndPoint, out itemHeightXYZ);
+                        if (itemHeightXYZ != null)
+                        {
+                            // When a contact line already reaches the hit height, lines on that face
+                            // are cleared so the vertical line is not doubled by them.
+                            AdjustLoopEnds(ref intersectLines, intersectPoint);
+                        }
+                        intersectLines.Add(secondMiddleLine);
+                        isIntersectStart = true;
+                        intersectPointStart = intersectPoint;
+                        startHas = true;
                     }
-                    XYZ intersectPoint = results[0].XYZPoint;
-                    Line secondMiddleLine = Line.CreateBound(middleLineStartPoint, intersectPoint);
-                    XYZ itemHeightXYZ = null;
-                    GetItemHeightPoint(intersectPoint, intersectLines, middleLineStartPoint, middleLineEndPoint, out itemHeightXYZ);
-                    if (itemHeightXYZ != null)
-                    {
-                        // When a contact line already reaches the hit height, lines on that face
-                        // are cleared so the vertical line is not doubled by them.
-                        AdjustLoopEnds(ref intersectLines, intersectPoint);
-                    }
-                    intersectLines.Add(secondMiddleLine);
-                    isIntersectStart = true;
-                    intersectPointStart = intersectPoint;
-                    startHas = true;
                 }
                 if (face.Intersect(middleEndLine) != SetComparisonResult.Disjoint)
                 {
