@@ -170,10 +170,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
             }
 
-            // The start elevation parameter is added even after the writable pass; it throws if
-            // the element lacks this parameter.
+            // The start elevation parameter is added even after the writable pass, when the element
+            // has it (walls, openings, doors and windows, which are copied here, do not).
             var para = e.GetParameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION);
-            infos.Add(new ParameterInfo(para.Definition, para.StorageType, para.AsDouble()));
+            if (para != null)
+                infos.Add(new ParameterInfo(para.Definition, para.StorageType, para.AsDouble()));
             return infos;
         }
 
