@@ -124,8 +124,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     // wallSolid) that the rest of the loop reads. It must run before anything below
                     // that uses them.
                     GetWallInvolvedInformation(wall);
-                    // elevOffset is overwritten for every wall. The -8 set in the constructor is
-                    // only used if this call throws before assigning it.
+                    // elevOffset is overwritten for every wall before it is read, so the -8 set in
+                    // the constructor is never used.
                     elevOffset = GetWallIfJoin(wall);
                     alignsElemIds = GetWallConnetionElement(wall);
                     // Regenerate runs before geometry is read, so the solids reflect any model
@@ -503,7 +503,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 Parameter z_Param = tempFI.LookupParameter("起点标高偏移");
                 Parameter z_Param2 = tempFI.LookupParameter("终点标高偏移");
                 // This lookup assumes the beam has both parameters. A missing one gives null, and
-                // the throw is absorbed by the caller's catch.
+                // the throw fails the wall in the caller's catch.
                 if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
                 {
                     if (!sizeSFT.IsReadOnly)
