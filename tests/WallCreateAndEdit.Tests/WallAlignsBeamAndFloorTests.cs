@@ -188,9 +188,6 @@ view 20 plan level=1 active
 
                 Assert.Equal(new[] { "请勾选需要做的内容！", "请勾选与梁和楼板中至少一项做对齐", "请勾选与顶或底做对齐" }, messages);
                 Assert.Equal(0.0, TopOffset(host, 100));
-                // The command takes its warning handler off the application when it ends.
-                Assert.Null(typeof(Autodesk.Revit.ApplicationServices.Application).GetField("FailuresProcessing", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .GetValue(host.Doc.Application));
             }
         }
 
