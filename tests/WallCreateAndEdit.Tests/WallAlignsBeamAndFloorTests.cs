@@ -113,7 +113,8 @@ view 20 plan level=1 active
         public void Aligns_TakesTheHighestAndLowestFloorInTheWall_TheNearestAbove_NoneBesideItsAxis()
         {
             // 100 reaches from the 1F floor into the 2F floor; 101 stops 300 below 2F, under floors
-            // on 4F, 2F and 3F (in that order); 102 reaches into a 2F floor that covers only its side.
+            // on 4F, 2F and 3F (in that order) and a 3F roof beside its axis; 102 reaches into a 2F floor
+            // that covers only its side.
             const string model = @"
 level 1 1F 0
 level 2 2F 3000
@@ -121,6 +122,7 @@ level 3 3F 6000
 level 4 4F 9000
 walltype 10 墙-200 basic Structure:200
 floortype 30 楼板-150 Structure:150
+rooftype 31 屋顶-150 Structure:150
 wall 100 type=10 base=1 baseoffset=-100 top=2 line 0,0 4000,0
 wall 101 type=10 base=1 top=2 topoffset=-300 line 0,2000 4000,2000
 wall 102 type=10 base=1 top=2 line 0,6000 4000,6000
@@ -130,6 +132,7 @@ floor 202 type=30 level=4 outline -500,1500 4500,1500 4500,2500 -500,2500
 floor 203 type=30 level=2 outline -500,1500 4500,1500 4500,2500 -500,2500
 floor 204 type=30 level=3 outline -500,1500 4500,1500 4500,2500 -500,2500
 floor 205 type=30 level=2 outline -500,6050 4500,6050 4500,6500 -500,6500
+roof 206 type=31 level=3 outline -500,2050 4500,2050 4500,2500 -500,2500
 view 20 plan level=1 active
 ";
             using (var host = new TestHost(model))
