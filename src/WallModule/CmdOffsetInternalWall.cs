@@ -41,15 +41,22 @@ namespace WallCreateAndEdit.WallModule
                 HideWarningAndErroringKit hideWarningAndErroring = new HideWarningAndErroringKit(new List<string> { "警告墙" });
                 // Subscribes to the application's failure processing so warnings matching the
                 // listed text are handled before they reach the user; this runs before the offset
-                // so its warnings are covered.
+                // so its warnings are covered, and is detached once the offset is done.
                 cmdData.Application.Application.FailuresProcessing += hideWarningAndErroring.OnFailuresProcessing;
-                // The false argument and the shared msg go straight to WallsOffset; any message it
-                // writes is passed back to Revit on failure.
-                if(new WallControler(cmdData).WallsOffset(false, ref msg) != Result.Succeeded)
+                try
                 {
-                    return Result.Failed;
+                    // The false argument and the shared msg go straight to WallsOffset; any message it
+                    // writes is passed back to Revit on failure.
+                    if(new WallControler(cmdData).WallsOffset(false, ref msg) != Result.Succeeded)
+                    {
+                        return Result.Failed;
+                    }
+                    return Result.Succeeded;
                 }
-                return Result.Succeeded;
+                finally
+                {
+                    cmdData.Application.Application.FailuresProcessing -= hideWarningAndErroring.OnFailuresProcessing;
+                }
             }
             catch(Exception e)
             {

@@ -23,7 +23,7 @@ namespace WallCreateAndEdit.WallModule
         {
             try
             {
-                // Checked first so a null argument is reported through msg as Cancelled.
+                // Checked first so a null argument is reported through msg as Failed.
                 if (cmdData == null)
                 {
                     throw new ArgumentNullException("cmdData");
@@ -45,23 +45,29 @@ namespace WallCreateAndEdit.WallModule
 
                 HYArchMethodLibrary.Utils.HideWarningAndErroringKit hideWarnKit
                  = new HYArchMethodLibrary.Utils.HideWarningAndErroringKit();
-                // The handler is attached to the application, not a single transaction, and it is
-                // not detached here, so it stays attached after this command returns.
+                // The handler is attached to the application, not a single transaction, so it is
+                // detached again below once the type change is done.
                 cmdData.Application.Application.FailuresProcessing += hideWarnKit.OnFailuresProcessing;
-
-                EditWall.WallControler outer = new EditWall.WallControler(cmdData);
-                // Any non-success from the controller, user cancel included, is reported as
-                // Cancelled.
-                if (outer.OutWallsChangeType(ref msg) != Result.Succeeded)
+                try
                 {
-                    return Result.Cancelled;
+                    EditWall.WallControler outer = new EditWall.WallControler(cmdData);
+                    // Any non-success from the controller, user cancel included, is reported as
+                    // Cancelled.
+                    if (outer.OutWallsChangeType(ref msg) != Result.Succeeded)
+                    {
+                        return Result.Cancelled;
+                    }
+                    return Result.Succeeded;
                 }
-                return Result.Succeeded;
+                finally
+                {
+                    cmdData.Application.Application.FailuresProcessing -= hideWarnKit.OnFailuresProcessing;
+                }
             }
             catch (System.Exception e)
             {
                 msg = e.Message;
-                return Result.Cancelled;
+                return Result.Failed;
             }
 
         }

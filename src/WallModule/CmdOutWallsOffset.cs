@@ -42,23 +42,29 @@ namespace WallCreateAndEdit.WallModule
                 }
                 HYArchMethodLibrary.Utils.HideWarningAndErroringKit hideWarnKit
                  = new HYArchMethodLibrary.Utils.HideWarningAndErroringKit();
-                // Attached to the application and not detached here, so it stays active after this
-                // command ends.
+                // Attached to the application for this command's work only: detached again below,
+                // so later work shows its warnings.
                 cmdData.Application.Application.FailuresProcessing += hideWarnKit.OnFailuresProcessing;
-
-                EditWall.WallControler outer = new EditWall.WallControler(cmdData);
-                // The true argument is passed to WallsOffset; any non-success is reported as
-                // Cancelled.
-                if (outer.WallsOffset(true, ref msg) != Result.Succeeded)
+                try
                 {
-                    return Result.Cancelled;
+                    EditWall.WallControler outer = new EditWall.WallControler(cmdData);
+                    // The true argument is passed to WallsOffset; any non-success is reported as
+                    // Cancelled.
+                    if (outer.WallsOffset(true, ref msg) != Result.Succeeded)
+                    {
+                        return Result.Cancelled;
+                    }
+                    return Result.Succeeded;
                 }
-                return Result.Succeeded;
+                finally
+                {
+                    cmdData.Application.Application.FailuresProcessing -= hideWarnKit.OnFailuresProcessing;
+                }
             }
             catch (System.Exception e)
             {
                 msg = e.Message;
-                return Result.Cancelled;
+                return Result.Failed;
             }
 
         }

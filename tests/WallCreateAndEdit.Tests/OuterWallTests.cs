@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
@@ -144,6 +145,31 @@ view 20 plan level=1 active
                 Assert.Equal(4580, Mm(host.Get<FamilyInstance>(301).point.X));
                 Assert.Equal(0, LocLine(host.Get<Wall>(105)));
                 Assert.Equal(0, LocLine(host.Get<Wall>(101)));
+            }
+        }
+
+        [Fact]
+        public void OuterAndInnerWallCommands_LeaveNoWarningHandlerBehind()
+        {
+            using (var host = new TestHost(Model))
+            {
+                host.Answer<ChangeOutWallTypeForm>(f => TestHost.Click(f, "buttonCancel"));
+                host.Run(new CmdOutWallsChangeType());
+                host.Answer<OutWallOffsetForm>(f => TestHost.Click(f, "Local_67ece95c_63bf_4487_ad1e_2497c8ac8edf"));
+                host.Run(new CmdOutWallsOffset());
+                host.Answer<OffsetInternalWallForm>(f => TestHost.Click(f, "buttonCancel"));
+                host.Run(new CmdOffsetInternalWall());
+
+                // A warning of later, unrelated work reaches a handler added after the commands.
+                var seen = new List<string>();
+                host.UiApp.Application.FailuresProcessing += (s, e) => seen.AddRange(e.GetFailuresAccessor().GetFailureMessages().Select(m => m.GetDescriptionText()));
+                using (var t = new Transaction(host.Doc, "later"))
+                {
+                    t.Start();
+                    host.Doc.PostFailure(new FailureMessage(new FailureDefinitionId(Guid.NewGuid())) { Description = "警告墙" });
+                    t.Commit();
+                }
+                Assert.Equal(new[] { "警告墙" }, seen);
             }
         }
 
