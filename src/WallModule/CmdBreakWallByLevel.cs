@@ -80,9 +80,9 @@ namespace WallCreateAndEdit.WallModule
     BreakWallByLevelForm dlg = new BreakWallByLevelForm(cmdData,m_levels);
             dlg.Show(_hWndRevit);
             const uint WM_ACTIVATE = 7;
-            // Activating Revit after Show returns focus there, so the rectangle pick can start
-            // while the form stays visible.
-            SendMessage(_hWndRevit.Handle, (int)WM_ACTIVATE, IntPtr.Zero, IntPtr.Zero);
+            // Activating Revit (wParam 1, WA_ACTIVE) after Show returns focus there, so the
+            // rectangle pick can start while the form stays visible.
+            SendMessage(_hWndRevit.Handle, (int)WM_ACTIVATE, (IntPtr)1, IntPtr.Zero);
 
             try
             {
@@ -155,7 +155,8 @@ namespace WallCreateAndEdit.WallModule
             catch (Exception e)
             {
                 dlg.Close();
-                return Result.Cancelled;
+                message = e.Message;
+                return Result.Failed;
             }
     }
     /// <summary>
@@ -170,10 +171,10 @@ namespace WallCreateAndEdit.WallModule
             while (it.MoveNext())
             {
                 Level level = it.Current as Level;
-                if (null != level)
+                // Keyed by elevation, so levels sort bottom to top. Of two levels at the same
+                // elevation only the first is listed: both would split walls at the same height.
+                if (null != level && !m_levels.ContainsKey(level.Elevation))
                 {
-                    // Keyed by elevation, so levels sort bottom to top. Two levels at the same
-                    // elevation make Add throw a duplicate-key exception.
                     m_levels.Add(level.Elevation, level);
                 }
             }

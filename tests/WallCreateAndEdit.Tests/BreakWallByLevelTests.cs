@@ -98,6 +98,16 @@ view 20 plan level=1 active
         }
 
         [Fact]
+        public void BreakWallByLevel_TwoLevelsAtOneElevationSplitThereOnce()
+        {
+            using (var host = new TestHost(Model.Replace("level 3 3F 6000", "level 3 3F 6000\nlevel 5 3F结构 6000")))
+            {
+                Assert.Equal(Result.Succeeded, host.Run(new CmdBreakWallByLevel(), "-100,-100 6500,100"));
+                Assert.Equal(new[] { "1F+0/2F+0", "2F+0/3F+0", "3F+0/屋顶+0", "屋顶+0/屋顶+600" }, Storeys(host, 0, 0));
+            }
+        }
+
+        [Fact]
         public void ClosingTheForm_SendsEscAndEndsThePick()
         {
             using (var host = new TestHost(Model))
