@@ -35,8 +35,9 @@ namespace WallCreateAndEdit.WallModule
                     HYMessageBox.Show("执行完成");
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                msg = e.Message;
                 return Result.Failed;
             }
             return Result.Succeeded;

@@ -65,9 +65,9 @@ namespace WallCreateAndEdit.WallModule
                 form.Show(_hWndRevit);
 
                 int WM_ACTIVATE = 0x0007;
-                // Sends WM_ACTIVATE to the Revit window so focus goes back to it and the user can
-                // pick walls straight away instead of clicking the panel first.
-                SendMessage(_hWndRevit.Handle, WM_ACTIVATE, System.IntPtr.Zero, System.IntPtr.Zero);
+                // Sends WM_ACTIVATE (wParam 1, WA_ACTIVE) to the Revit window so focus goes back to
+                // it and the user can pick walls straight away instead of clicking the panel first.
+                SendMessage(_hWndRevit.Handle, WM_ACTIVATE, (System.IntPtr)1, System.IntPtr.Zero);
 
                 Transaction transaction = null;
                 transaction = new Transaction(doc);
@@ -127,7 +127,7 @@ namespace WallCreateAndEdit.WallModule
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
                     // Rolls back only a transaction still open, so no rejoin from this run is kept
                     // when an exception occurs.
@@ -136,6 +136,7 @@ namespace WallCreateAndEdit.WallModule
                         transaction.RollBack();
                     }
                     form.Close();
+                    msg = e.Message;
                     return Result.Failed;
                 }
 
