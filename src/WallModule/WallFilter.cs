@@ -21,8 +21,9 @@ namespace WallCreateAndEdit.WallModule
                 return false;
             }
             // The type-name check runs before the category test, so the excluded type is rejected
-            // even inside an allowed category.
-            if(elem.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM).AsValueString() == "系统嵌板:幕墙")
+            // even inside an allowed category. Elements without a type (rooms, levels) have no
+            // type parameter and go on to the category test.
+            if(elem.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM)?.AsValueString() == "系统嵌板:幕墙")
             {
                 return false;
             }

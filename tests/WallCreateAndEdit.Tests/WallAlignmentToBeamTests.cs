@@ -57,6 +57,16 @@ view 20 plan level=1 underlay=2 active
         }
 
         [Fact]
+        public void AlignmentToBeam_RefusesAPickedRoomAndAlignsThePickedWall()
+        {
+            using (var host = new TestHost(Model + "room 400 level=1 at 2000,2000\n"))
+            {
+                Assert.Equal(Result.Succeeded, host.Run(new CmdWallAlignmentToBeam(), "400 101"));
+                Assert.Equal(3300, Mm(host.Get<Wall>(101), BuiltInParameter.WALL_USER_HEIGHT_PARAM));
+            }
+        }
+
+        [Fact]
         public void AlignmentToBeam_SkipsAWallWithAttachedComponentsAndSaysSo()
         {
             using (var host = new TestHost(Model))
