@@ -152,6 +152,15 @@ detailline 54 style=隔墙线 line 0,6000 0,0
         }
 
         [Fact]
+        public void MapNode_RemoveEdge_RemovesTheFirstEdgeToo()
+        {
+            XYZ o = P(0, 0);
+            var node = new MapNode(o, new List<MapEdge> { MapEdge.NewEdge(new ElementId(0), o, P(1000, 0), 0, 0), MapEdge.NewEdge(new ElementId(1), o, P(0, 1000), 0, 0) });
+            node.RemoveEdge(0);
+            Assert.Equal(new[] { 1 }, node.EdgeList.Select(e => e.ComponentId.IntegerValue));
+        }
+
+        [Fact]
         public void FormatCurve_SplitsAtCrossingsAndDropsOrKeepsTheEnds()
         {
             using (var host = new TestHost(Levels))

@@ -45,7 +45,7 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
         /// <param name="index"></param>
         public void RemoveEdge(int index)
         {
-            if (index > 0 && index < edges.Count)
+            if (index >= 0 && index < edges.Count)
             {
                 edges.RemoveAt(index);
                 // The list is re-sorted after a removal so the edges stay in angle order around
