@@ -70,14 +70,16 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
             transaction.Start("墙——对齐");
             for (int i = 0; i < walls.Count; i++)
             {
-                // A failure on one wall skips only that wall; the others are still aligned in the
-                // same transaction.
+                // A failure on one wall skips only that wall, which gets its height from before the
+                // raise back; the others are still aligned in the same transaction.
                 try
                 {
                     WallAlignment(walls[i], oldWallValue[i]);
                 }
                 catch (Exception)
                 {
+                    bool unconnected = walls[i].get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).AsElementId() == ElementId.InvalidElementId;
+                    walls[i].get_Parameter(unconnected ? BuiltInParameter.WALL_USER_HEIGHT_PARAM : BuiltInParameter.WALL_TOP_OFFSET).Set(oldWallValue[i]);
                     continue;
                 }
             }
