@@ -145,6 +145,13 @@ namespace WallCreateAndEdit.WallModule
                         transaction.RollBack();
                         continue;
                     }
+                    // A stacked wall left the re-pick above without a crossing: picking starts again.
+                    if (null == insectPoint || wall.Id == wall2.Id)
+                    {
+                        WelviVio.Controls.HYMessageBox.Show("请选择平面上非独立的两条相交的墙");
+                        transaction.RollBack();
+                        continue;
+                    }
                
                     if (dlg2.m_bChamfer)
                     {
@@ -182,8 +189,8 @@ namespace WallCreateAndEdit.WallModule
 
                     }
 
-                    // A failed corner closes the dialog and ends the loop, returning Succeeded
-                    // with message left set by the builder.
+                    // A failed corner closes the dialog and ends the loop, returning the builder's
+                    // result with the message it set.
                     if (result == Result.Succeeded)
                     {
                         transaction.Commit();
@@ -217,7 +224,7 @@ namespace WallCreateAndEdit.WallModule
 
             }
 
-            return Result.Succeeded;
+            return result;
         }
 
 
