@@ -348,8 +348,9 @@ namespace WallCreateAndEdit.WallModule
             const double tolerance = 0.001;
             // Both checks must hold: the angle must be within 0.001 rad of π/2 and also within
             // 0.001 of 1.571. Since π/2 ≈ 1.5708, an accepted angle falls roughly in the range
-            // 1.5700 to 1.5718 rad.
-            if (Math.Abs(radian - Math.PI / 2) < tolerance && Utils.Geometry.IsEqual(radian, piece, tolerance))
+            // 1.5700 to 1.5718 rad. The two location lines must also meet.
+            if (Math.Abs(radian - Math.PI / 2) < tolerance && Utils.Geometry.IsEqual(radian, piece, tolerance)
+                && curveWall.Intersect(curveWall1) != SetComparisonResult.Disjoint)
             {
                 isVertical = true;
             }
@@ -875,7 +876,10 @@ namespace WallCreateAndEdit.WallModule
             }
             catch
             {
-                trans.RollBack();
+                if (trans.HasStarted())
+                {
+                    trans.RollBack();
+                }
                 return false;
             }
             return true;
