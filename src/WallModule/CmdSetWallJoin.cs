@@ -60,9 +60,10 @@ namespace WallCreateAndEdit.WallModule
                     WallJoinOperator wallJoinOper = new WallJoinOperator();
                     while (wallJoinOper.SetSingleUnJoinWall(_cmdData)); // 单循环方式
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
-                    // An exception inside the loop returns Failed without setting msg.
+                    // An exception inside the loop returns Failed with its message.
+                    msg = e.Message;
                     return Result.Failed;
                 }
                 return Result.Succeeded;
