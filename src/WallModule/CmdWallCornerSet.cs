@@ -59,9 +59,10 @@ namespace WallCreateAndEdit.WallModule
             // and distances are read fresh on every pass.
             dlg2.Show(_hWndRevit);
             int msg = 7;
-            // Message 7 is sent to the main window after the dialog opens, before picking starts.
+            // Message 7 (WM_ACTIVATE, wParam 1: WA_ACTIVE) is sent to the main window after the
+            // dialog opens, before picking starts.
             SendMessage(_hWndRevit.Handle, msg,
-                IntPtr.Zero, IntPtr.Zero);
+                (IntPtr)1, IntPtr.Zero);
             Result result = Result.Succeeded;
 
             // Loops until the user cancels a pick or a corner build fails; each successful corner
@@ -144,6 +145,13 @@ namespace WallCreateAndEdit.WallModule
                         transaction.RollBack();
                         continue;
                     }
+                    // A stacked wall left the re-pick above without a crossing: picking starts again.
+                    if (null == insectPoint || wall.Id == wall2.Id)
+                    {
+                        WelviVio.Controls.HYMessageBox.Show("请选择平面上非独立的两条相交的墙");
+                        transaction.RollBack();
+                        continue;
+                    }
                
                     if (dlg2.m_bChamfer)
                     {
@@ -181,8 +189,8 @@ namespace WallCreateAndEdit.WallModule
 
                     }
 
-                    // A failed corner closes the dialog and ends the loop, returning Succeeded
-                    // with message left set by the builder.
+                    // A failed corner closes the dialog and ends the loop, returning the builder's
+                    // result with the message it set.
                     if (result == Result.Succeeded)
                     {
                         transaction.Commit();
@@ -216,7 +224,7 @@ namespace WallCreateAndEdit.WallModule
 
             }
 
-            return Result.Succeeded;
+            return result;
         }
 
 
