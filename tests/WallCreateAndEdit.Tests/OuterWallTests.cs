@@ -122,6 +122,48 @@ view 20 plan level=1 active
             }
         }
 
+        static void OffsetToExteriorFace(TestHost host)
+        {
+            host.Answer<OutWallOffsetForm>(f =>
+            {
+                TestHost.Control<ComboBox>(f, "Local_ad1f3f4a_4307_4b59_ae10_11e349f8dda6").SelectedIndex = (int)WallRefLineType.WRT_FinishFaceExterior;
+                TestHost.Control<RadioButton>(f, "vqFYNd1ERY").Checked = true;
+                TestHost.Click(f, "pWWXKSmVD");
+            });
+            host.Answer<ViewResultsForm>(f => TestHost.Click(f, "btnOK"));
+        }
+
+        [Fact]
+        public void OutWallsOffset_PutsAFaceBasedInstanceOnTheNewWall()
+        {
+            using (var host = new TestHost(Model.Replace("line 0,0 9000,0", "line 9000,0 0,0")
+                + "family 44 标牌 category=GenericModel hosting=5\nsymbol 45 A family=44\nwindow 303 type=45 host=100 sill=1000 at -120,3000\n"))
+            {
+                OffsetToExteriorFace(host);
+                Assert.Equal(Result.Succeeded, host.Run(new CmdOutWallsOffset()));
+
+                FamilyInstance sign = new FilteredElementCollector(host.Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(f => f.Symbol.Id.IntegerValue == 45);
+                Assert.Equal(2, LocLine(host.Get<Wall>(sign.Host.Id.IntegerValue)));
+                Assert.Equal("-120,3000", $"{Mm(sign.point.X)},{Mm(sign.point.Y)}");
+            }
+        }
+
+        [Fact]
+        public void OutWallsOffset_WhenAHostedElementCannotBeRebuilt_ChangesNothing()
+        {
+            // A face-based instance on an arc wall: the arc has no planar face to take it.
+            using (var host = new TestHost(Model.Replace("line 0,0 9000,0", "line 9000,0 0,0").Replace("line 0,6000 9000,6000", "arc 0,6000 9000,6000 4500,7500")
+                + "family 44 标牌 category=GenericModel hosting=5\nsymbol 45 A family=44\nwindow 303 type=45 host=101 sill=1000 at 2366.4,7315.2\n"))
+            {
+                OffsetToExteriorFace(host);
+                Result result = host.Run(new CmdOutWallsOffset());
+
+                Assert.NotEqual(Result.Succeeded, result);
+                Assert.Equal(101, host.Get<FamilyInstance>(303).Host.Id.IntegerValue);
+                Assert.All(new[] { 100, 101, 102, 103 }, id => Assert.Equal(0, LocLine(host.Get<Wall>(id))));
+            }
+        }
+
         [Fact]
         public void OffsetInternalWall_MovesTheInnerWallSoThatTheChosenLineLiesOnItsLocationLine()
         {

@@ -439,12 +439,12 @@ namespace WallCreateAndEdit.WallModule.EditWall
                     // Outer walls are moved with their corners recomputed together. Inner walls
                     // are moved one by one with their joins toggled.
                     Result resultPianyi = OffsetOutWall(wallsMsg, wallRefLineType);
-                    if (resultPianyi != Result.Succeeded) return resultPianyi;
+                    if (resultPianyi != Result.Succeeded) { trans.RollBack(); return resultPianyi; }
                 }
                 else
                 {
                     Result resultPianyi = HandleInterWallOffset(wallsMsg, (int) wallRefLineType); //偏移内墙
-                    if (resultPianyi != Result.Succeeded) return resultPianyi;
+                    if (resultPianyi != Result.Succeeded) { trans.RollBack(); return resultPianyi; }
                 }
 
                 RevitVersionFuncs.ClearSelection(_commandData.Application.ActiveUIDocument.Selection);
@@ -500,7 +500,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
                     XYZ newEnd = newEnds[i];
                     // The new start and end come from the corner intersections, or stay at the
                     // plain offset ends when there is no linked neighbour.
-                    wallEditor.Offset(wall, offsetVectors[i], newStart, newEnd);
+                    if (!wallEditor.Offset(wall, offsetVectors[i], newStart, newEnd)) return Result.Failed;
                 }
             }
 
@@ -557,8 +557,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
                 Curve curve = null;
 
-                // One failed curve offset makes the whole batch return Failed. Location lines
-                // already set in this loop then belong to the caller's transaction.
+                // One failed curve offset makes the whole batch return Failed, and the caller rolls
+                // back the location lines already set in this loop.
                 if (!wallEditor.OffsetCurve(wall, offsetVector * dValue, ref curve)) return Result.Failed;
 
                 curves.Add(curve);

@@ -20,6 +20,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
         {
             m_cmdData = cmdData;
             m_options = m_cmdData.Application.Application.Create.NewGeometryOptions();
+            // Face references are needed to place face-based instances on the new wall.
+            m_options.ComputeReferences = true;
         }
 
         #endregion
@@ -163,7 +165,10 @@ namespace WallCreateAndEdit.WallModule.EditWall
 			{
 				Element current = parasiticElementInfo.TheElement;
 				List<ElementId> eids = new List<ElementId>();
-				CreateParasiticElement(current, newWall,parasiticElementInfo.Offset, ref eids);
+				// The old wall is kept when a hosted element cannot be recreated, so the element is
+				// not lost; the caller rolls back.
+				if (!CreateParasiticElement(current, newWall,parasiticElementInfo.Offset, ref eids))
+					return false;
 			}
 			doc.DeleteElement(wall);
 			ElementTransformUtils.MoveElement(doc,newWall.Id, -delta);

@@ -101,7 +101,9 @@ namespace Autodesk.Revit.DB
         public GeometryElement get_Geometry(Options options)
         {
             var objects = BuildGeometry(options ?? new Options()).ToList();
-            foreach (GeometryObject o in objects) TagReferences(o);
+            // Faces and edges get references only when the options ask for them, as in Revit.
+            if (options != null && options.ComputeReferences)
+                foreach (GeometryObject o in objects) TagReferences(o);
             return objects.Count == 0 ? null : new GeometryElement(objects);
         }
 
