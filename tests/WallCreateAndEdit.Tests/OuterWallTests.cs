@@ -76,6 +76,25 @@ view 20 plan level=1 active
         }
 
         [Fact]
+        public void OutWallsChangeType_RefusesAPickedInPlaceWall()
+        {
+            // 106: an in-place wall, a family instance of the walls category.
+            using (var host = new TestHost(Model + "family 46 内建墙 category=Walls\nsymbol 47 内建墙 family=46\nbeam 106 type=47 level=1 line 0,-2000 9000,-2000\n"))
+            {
+                host.Answer<ChangeOutWallTypeForm>(f =>
+                {
+                    TestHost.Control<ComboBox>(f, "comboBoxWallType").SelectedIndex = 1;
+                    TestHost.Control<CheckBox>(f, "checkBoxSelectWall").Checked = true;
+                    TestHost.Click(f, "buttonOK");
+                });
+                host.Answer<ViewResultsForm>(f => TestHost.Click(f, "btnOK"));
+
+                Assert.Equal(Result.Succeeded, host.Run(new CmdOutWallsChangeType(), "106 100"));
+                Assert.Equal(new[] { 11, 10 }, new[] { 100, 101 }.Select(id => host.Get<Wall>(id).WallType.Id.IntegerValue));
+            }
+        }
+
+        [Fact]
         public void OutWallsChangeType_WithoutAType_Fails()
         {
             using (var host = new TestHost(Model))

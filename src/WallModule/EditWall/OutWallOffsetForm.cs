@@ -19,7 +19,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
         }
 
         /// <summary>
-        /// 查询用户是否勾选了【选关联外墙】
+        /// 查询用户是否勾选了【仅修改自身偏移】，是则由用户选取要偏移的墙
         /// </summary>
         public bool SelectOutWall
         {

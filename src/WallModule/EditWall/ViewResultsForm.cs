@@ -139,7 +139,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             SetSelection(curWall);
 
             // The element may have no box in the active view. In that case a flat box is built
-            // from the wall's location line or arc, with Z set to 0.
+            // from the wall's location line or arc, with Z set to 0; without either, no zoom.
             var bb = curWall.get_BoundingBox(_uiDoc.ActiveView);
             if (bb == null)
             {
@@ -150,7 +150,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
                 var c =
                     (tmpWall.Location as LocationCurve)?.Curve;
-                var cType = c.GetType();
+                var cType = c?.GetType();
                 if (cType == typeof(Line))
                 {
                     var lineBoundingBox = Geometry.CalculateBoundingBox2D(c as Line);
@@ -164,6 +164,10 @@ namespace WallCreateAndEdit.WallModule.EditWall
                     bb = new BoundingBoxXYZ();
                     bb.Min = new XYZ(arcBoundingBox.Min.U, arcBoundingBox.Min.V, 0);
                     bb.Max = new XYZ(arcBoundingBox.Max.U, arcBoundingBox.Max.V, 0);
+                }
+                if (bb == null)
+                {
+                    return;
                 }
             }
 

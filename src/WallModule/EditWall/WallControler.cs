@@ -520,14 +520,18 @@ namespace WallCreateAndEdit.WallModule.EditWall
         Result AnalyzeCurves(List<WallData> outWalls, int refLineType, WallEditor wallEditor, ref List<Curve> curves,
             ref List<XYZ> offsetVectors)
         {
-            foreach (WallData data in outWalls)
+            // A wall that is skipped leaves the list too, so that outWalls keeps one entry per curve.
+            foreach (WallData data in new List<WallData>(outWalls))
             {
                 Wall wall = _commandData.Application.ActiveUIDocument.Document.GetElement(data.Id) as Wall;
                 if (wall == null)
+                {
+                    outWalls.Remove(data);
                     continue;
+                }
 
                 XYZ offsetVector = null;
-                if (!data.GetOrientation(true, ref offsetVector)) continue;
+                if (!data.GetOrientation(true, ref offsetVector)) { outWalls.Remove(data); continue; }
 
                 // The current location line must be read before the parameter is overwritten
                 // below. Otherwise both offsets would be measured from the new line and dValue
@@ -562,8 +566,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 if (!wallEditor.OffsetCurve(wall, offsetVector * dValue, ref curve)) return Result.Failed;
 
                 curves.Add(curve);
-                // curves and offsetVectors grow together, one entry per wall that was not skipped,
-                // so the same index refers to the same wall in both lists.
+                // curves and offsetVectors grow together, one entry per wall left in outWalls, so
+                // the same index refers to the same wall in all three lists.
                 offsetVectors.Add(offsetVector * dValue);
             }
 

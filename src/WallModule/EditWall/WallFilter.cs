@@ -32,12 +32,12 @@ namespace WallCreateAndEdit.WallModule.EditWall
 				}
 				else
 				{
-					// Category id -2000011 is compared as a raw integer; only elements of that
-					// category reach the Wall cast below.
+					// Category id -2000011 is compared as a raw integer; an element of that category
+					// that is not a Wall (an in-place wall) is refused.
 					bool flag3 = -2000011 == elem.Category.Id.IntegerValue;
 					if (flag3)
 					{
-						bool flag4 = (elem as Wall).WallType.Kind != WallKind.Basic;
+						bool flag4 = !(elem is Wall wall) || wall.WallType.Kind != WallKind.Basic;
 						if (flag4)
 						{
 							result = false;

@@ -159,7 +159,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 if (wall != null)
                 {
                     WallData wallData = MakeWallData(wall);
-                    m_wallDatas.Add(wallData);
+                    if (wallData != null)
+                        m_wallDatas.Add(wallData);
                 }
             }
             return true;
@@ -192,8 +193,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 return new WallData(offsetOfPositiveInt, offsetNegativeInt, locationArcEdge, wall.Id);
             }
 
-            // Walls whose location curve is neither a line nor an arc yield null, and the null is
-            // still added to the wall list.
+            // Walls whose location curve is neither a line nor an arc yield null and are left out
+            // of the wall list.
             return null;
         }
 
