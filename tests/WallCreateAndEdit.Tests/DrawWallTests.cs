@@ -191,6 +191,30 @@ view 20 plan level=1 active
         }
 
         [Fact]
+        public void WallTypeManager_InsulationOnOneSideIsTheShell()
+        {
+            using (var host = new TestHost(Model))
+            {
+                var types = new FilteredElementCollector(host.Doc).OfClass(typeof(WallType)).Cast<WallType>().ToList();
+                var manager = new WallTypeManager(host.Doc, types, new ExternalCommandData(host.UiApp));
+                // Key(1282) is the width text that stands for no insulation.
+                foreach (var (left, right, core) in new[] { ("40", Key(1282), 1), (Key(1282), "60", 0) })
+                {
+                    manager.SetUseData(new UseData
+                    {
+                        strPurpose = "内墙", strLeftKeepWarmWidth = left, strWallWidth = "180", strRightKeepWarmWidth = right,
+                        strLeftKeepWarmId = new ElementId(6), strRightKeepWarmId = new ElementId(6),
+                        strMaterial2FillName = new KeyValuePair<string, string>("砖", "砌体-砖")
+                    });
+                    CompoundStructure cs = manager.CreateNewWallType().GetCompoundStructure();
+                    Assert.Equal(2, cs.LayerCount);
+                    Assert.Equal(core, cs.GetFirstCoreLayerIndex());
+                    Assert.Equal(core, cs.GetLastCoreLayerIndex());
+                }
+            }
+        }
+
+        [Fact]
         public void DrawWall_EscAtTheFirstPointAfterAFailedSegment_EndsTheCommand()
         {
             using (var host = new TestHost(Model))

@@ -150,17 +150,17 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 else if (lengthOfLayers == 2)
                 {
                     // Two layers means insulation on one side only. With the wall second, index 1
-                    // gives exterior 0 and interior 1; with the wall first, index 0 gives exterior
-                    // 1 and interior 0.
+                    // gives exterior 1 and interior 0; with the wall first, index 0 gives exterior
+                    // 0 and interior 1, so the insulation is always the shell.
                     if (lstClayer[1].Function == MaterialFunctionAssignment.Structure)
                     {
-                        compoundStructure.SetNumberOfShellLayers(ShellLayerType.Exterior, firstStructure - 1);
-                        compoundStructure.SetNumberOfShellLayers(ShellLayerType.Interior, lstClayer.Count - firstStructure);
+                        compoundStructure.SetNumberOfShellLayers(ShellLayerType.Interior, firstStructure - 1);
+                        compoundStructure.SetNumberOfShellLayers(ShellLayerType.Exterior, lstClayer.Count - firstStructure);
                     }
                     else
                     {
-                        compoundStructure.SetNumberOfShellLayers(ShellLayerType.Exterior, lstClayer.Count - firstStructure - 1);
-                        compoundStructure.SetNumberOfShellLayers(ShellLayerType.Interior, firstStructure);
+                        compoundStructure.SetNumberOfShellLayers(ShellLayerType.Interior, lstClayer.Count - firstStructure - 1);
+                        compoundStructure.SetNumberOfShellLayers(ShellLayerType.Exterior, firstStructure);
                     }
                 }
                 else
