@@ -215,6 +215,21 @@ view 20 plan level=1 active
         }
 
         [Fact]
+        public void DrawWall_AChainWhoseWallsCannotBeMade_IsReported()
+        {
+            using (var host = new TestHost(Model))
+            {
+                var messages = new List<string>();
+                host.Answer<HYMessageBox>(box => { messages.Add(box.Message); TestHost.Click(box, "buttonOK"); });
+                Action<DrawWallForm> pastedHeight = f => C<ComboBox>(f, "cmbWallHeightSecond").Text = "3000mm";
+                Draw(host, Page1, pastedHeight, "0,0", "6000,0", "6000,4000", "esc", "esc");
+
+                Assert.Single(messages);
+                Assert.Empty(Walls(host));
+            }
+        }
+
+        [Fact]
         public void DrawWall_EscAtTheFirstPointAfterAFailedSegment_EndsTheCommand()
         {
             using (var host = new TestHost(Model))

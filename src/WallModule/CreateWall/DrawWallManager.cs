@@ -227,9 +227,11 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                             wall.WallType.get_Parameter(BuiltInParameter.FUNCTION_PARAM).Set(wallPurpose(item.strPurpose));//墙的功能
                     }
                 }
-                catch (System.Exception)
+                catch (System.Exception ex)
                 {
+                    // The batch is undone as a whole, and the user is told why its walls are gone.
                     trun.RollBack();
+                    HYMessageBox.Show(ex.Message);
                     return Result.Failed;
                 }
             }
