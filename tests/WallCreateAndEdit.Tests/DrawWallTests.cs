@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using HYArchMethodLibrary.Utils;
+using HYArchMethodLibrary.Utils.SelectMaterial;
 using WallCreateAndEdit.WallModule.CreateWall;
 using WelviVio.Controls;
 using Xunit;
@@ -226,6 +227,25 @@ view 20 plan level=1 active
 
                 Assert.Single(messages);
                 Assert.Empty(Walls(host));
+            }
+        }
+
+        [Fact]
+        public void DrawWall_AMaterialPickedAfterACancelGoesToItsOwnSide()
+        {
+            using (var host = new TestHost(Model))
+            {
+                host.Answer<MaterialSelectForm>(f => TestHost.Click(f, "buttonCancel"));
+                host.Answer<MaterialSelectForm>(f => { f.List.SelectedIndex = f.List.Items.IndexOf("保温层"); TestHost.Click(f, "buttonOK"); });
+                Action<DrawWallForm> materials = f =>
+                {
+                    C<Button>(f, "btnLeftMaterial").PerformClick();
+                    C<Button>(f, "btnRightMaterial").PerformClick();
+                };
+                Draw(host, Page0, materials, "0,0", "6000,0", "esc", "esc");
+
+                Assert.Equal(new[] { -1, 6 }, Walls(host).Single().WallType.GetCompoundStructure().GetLayers()
+                    .Where(l => l.Function == MaterialFunctionAssignment.Insulation).Select(l => l.MaterialId.IntegerValue));
             }
         }
 

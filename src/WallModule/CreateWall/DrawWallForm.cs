@@ -251,7 +251,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// Opens the material picker inside a transaction on the document. A chosen material goes
         /// to whichever side flag is set, and that flag is then cleared. Cancelling resets both
-        /// sides to InvalidElementId, not only the clicked one.
+        /// sides to InvalidElementId, not only the clicked one, and clears both flags.
         /// </summary>
         public void ChangeMaterialType()
         {
@@ -275,6 +275,8 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             {
                 m_controlData.strRightKeepWarmId = ElementId.InvalidElementId;
                 m_controlData.strLeftKeepWarmId = ElementId.InvalidElementId;
+                m_isRightMaterialClick = false;
+                m_isLeftMaterialClick = false;
             }
             transaction.Commit();
         }
