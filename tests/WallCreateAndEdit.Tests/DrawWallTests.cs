@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -246,6 +247,26 @@ view 20 plan level=1 active
 
                 Assert.Equal(new[] { -1, 6 }, Walls(host).Single().WallType.GetCompoundStructure().GetLayers()
                     .Where(l => l.Function == MaterialFunctionAssignment.Insulation).Select(l => l.MaterialId.IntegerValue));
+            }
+        }
+
+        [Fact]
+        public void DrawWall_ANewHeightIsRememberedAcrossRuns()
+        {
+            using (var host = new TestHost(Model))
+            {
+                Action<DrawWallForm> newHeight = f =>
+                {
+                    ComboBox height = C<ComboBox>(f, "cmbWallHeight");
+                    height.Text = "3500";
+                    typeof(Control).GetMethod("OnMouseLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(height, new object[] { EventArgs.Empty });
+                };
+                var heights = new List<string>();
+                Draw(host, Page0, newHeight, "esc");
+                Draw(host, "esc");
+                Draw(host, (Action<DrawWallForm>)(f => heights.AddRange(C<ComboBox>(f, "cmbWallHeight").Items.Cast<string>())), "esc");
+
+                Assert.Contains("3500", heights);
             }
         }
 

@@ -1433,10 +1433,14 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 if (childNode.Name == DataDefine.m_strNodeWallHeight)
                 {
                     XmlElement xmlElement2 = childNode as XmlElement;
+                    // The remembered heights fill both the combo and the list that it is rebuilt
+                    // from and that SaveConfig writes back.
                     cmbWallHeight.Items.Clear();
+                    m_lstWallHeight.Clear();
                     foreach (string item in SplitValues(xmlElement2.GetAttribute(DataDefine.m_strValueAttribute)))
                     {
                         cmbWallHeight.Items.Add(item);
+                        m_lstWallHeight.Add(item);
                     }
                     continue;
                 }
@@ -1444,9 +1448,11 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 {
                     XmlElement xmlElement3 = childNode as XmlElement;
                     cmbWallHeightSecond.Items.Clear();
+                    m_lstWallHeightSecond.Clear();
                     foreach (string item2 in SplitValues(xmlElement3.GetAttribute(DataDefine.m_strValueAttribute)))
                     {
                         cmbWallHeightSecond.Items.Add(item2);
+                        m_lstWallHeightSecond.Add(item2);
                     }
                     continue;
                 }
