@@ -43,6 +43,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         public static string m_strMaterialName10 = WallCreateAndEdit.Resource.FlyAshShalecoalcinderHollowBrick;
         /// <summary> 各材料的截面填充图案名称 </summary>
         public static string m_strMaterialFill1 = "砌体-砖";
+        public static string m_strMaterialFill2 = "砌体-加气混凝土砌块";
         public static string m_strMaterialFill3 = "砌体-加气混凝土";
         public static string m_strMaterialFill4 = "隔热层-挤塑板";
         public static string m_strMaterialFill5 = "砌体-空心砖";

@@ -43,8 +43,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 DrawWallManager drawWallManager = new DrawWallManager(commandData);
                 return drawWallManager.DrawWallLoop(m_strWallFSType);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                message = ex.Message;
                 return Result.Failed;
             }
         }

@@ -25,6 +25,8 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
         private string m_WallWidthPre;
 
+        private string m_WallWidthPreSecond;
+
         private Document m_OriginalDoc;
 
         private ControlData m_controlData;
@@ -174,6 +176,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             m_isExist = true;
             m_lstWallTypes = new List<WallType>();
             m_WallWidthPre = "300";
+            m_WallWidthPreSecond = "300";
             m_lstWallHeight = new List<string>();
             m_lstWallHeightSecond = new List<string>();
             m_lstXYZ1 = new List<XYZ>();
@@ -1082,8 +1085,8 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             double num = 1.0;
             Autodesk.Revit.DB.Line line = null;
             XYZ item = null;
-            // A zero width returns before anything changes, so neither the outline nor
-            // m_WallWidthPre moves.
+            // A zero width returns before anything changes, so neither the outline nor its
+            // previous width moves.
             if (dwallWidth == 0.0)
             {
                 return;
@@ -1111,13 +1114,15 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             }
             double num2 = line.Length;
             // The ratio is taken from the text forms of the widths, so equal text keeps a factor
-            // of 1. m_WallWidthPre is updated afterwards, which makes the next call scale from
-            // this width.
-            if (m_controlData.strWallWidth != "" && m_controlData.strWallWidth != m_WallWidthPre)
+            // of 1. Each outline keeps its own previous width (m_WallWidthPre for the left one,
+            // m_WallWidthPreSecond for the right), updated afterwards, which makes its next call
+            // scale from this width.
+            string widthPre = isLeft ? m_WallWidthPre : m_WallWidthPreSecond;
+            if (m_controlData.strWallWidth != "" && m_controlData.strWallWidth != widthPre)
             {
-                num = double.Parse(m_controlData.strWallWidth) / double.Parse(m_WallWidthPre);
+                num = double.Parse(m_controlData.strWallWidth) / double.Parse(widthPre);
             }
-            m_WallWidthPre = dwallWidth.ToString();
+            if (isLeft) m_WallWidthPre = dwallWidth.ToString(); else m_WallWidthPreSecond = dwallWidth.ToString();
             num2 *= num;
             if (isLeft)
             {
@@ -1261,7 +1266,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             }
             if (materialString == DataDefine.m_strMaterialName2)
             {
-                return new KeyValuePair<string, string>(materialString, DataDefine.m_strMaterialName2);
+                return new KeyValuePair<string, string>(materialString, DataDefine.m_strMaterialFill2);
             }
             if (materialString == DataDefine.m_strMaterialName3)
             {

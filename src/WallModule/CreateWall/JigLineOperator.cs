@@ -833,13 +833,15 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             t_Tran.Start();
             try
             {
-                // All recorded previews are deleted in a single transaction. If any deletion
-                // fails, none of them are removed, but the record is cleared either way.
+                // All recorded previews are deleted in a single transaction; one already gone, for
+                // example by undo, is skipped. If any deletion fails, none of them are removed, but
+                // the record is cleared either way.
                 foreach (var _list in m_lstAll_list)
                 {
                     foreach (var item in _list)
                     {
-                        doc.Delete(item.Id);
+                        if (item.IsValidObject)
+                            doc.Delete(item.Id);
                     }
                 }
                 t_Tran.Commit();
