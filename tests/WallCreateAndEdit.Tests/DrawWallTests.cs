@@ -158,6 +158,24 @@ view 20 plan level=1 active
         }
 
         [Fact]
+        public void DrawWall_ACurtainWallTypeWithoutThickness_DrawsItsWalls()
+        {
+            using (var host = new TestHost(Model + "walltype 13 幕墙-1 curtain width=0\n"))
+            {
+                Action<DrawWallForm> curtain = f =>
+                {
+                    TreeView tree = C<TreeView>(f, "treeWallTypes");
+                    tree.SelectedNode = tree.Nodes.Find("13", true).Single();
+                };
+                Action<DrawWallForm> toArc = f => Arc(f, true);
+                Draw(host, Page1, curtain, "0,0", "6000,0", toArc, "0,0", "3000,3000", "esc", "esc");
+
+                Assert.Equal(new[] { "line 0,0 6000,0", "arc 6000,0 0,0 3000,3000" }, Walls(host).Select(Shape));
+                Assert.All(Walls(host), w => Assert.Equal(13, w.WallType.Id.IntegerValue));
+            }
+        }
+
+        [Fact]
         public void WallTypeManager_NamesTheTypeAndLaysInsulationRoundTheCore()
         {
             using (var host = new TestHost(Model))

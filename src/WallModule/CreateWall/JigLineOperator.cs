@@ -161,6 +161,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             double width = GetWallWidth(m);
 
             CreateStraightLine(m, inputPt1, inputPt2, ref line);
+            // A wall type without thickness, such as a curtain wall, has no outline: only its line
+            // is previewed.
+            if (width == 0) return new List<Curve>() { line };
 
             // The pair of offsets is measured from the location line: +width/2 gives one face,
             // then -width from that face gives the other, so both faces stay width apart whatever
@@ -194,6 +197,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             double width = GetWallWidth(m);
 
             CreateArcLine(m, inputPt1, inputPt2, inputPt3, ref line);
+            if (width == 0) return new List<Curve>() { line };
 
             // This is the same face construction as the straight case, applied to arcs. A failed
             // cast to Arc here would leave null and break the caps below.
