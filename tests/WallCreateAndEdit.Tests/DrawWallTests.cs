@@ -240,12 +240,16 @@ view 20 plan level=1 active
             using (var host = new TestHost(Model))
             {
                 var messages = new List<string>();
-                host.Answer<HYMessageBox>(box => { messages.Add(box.Message); TestHost.Click(box, "buttonOK"); });
+                for (int i = 0; i < 2; i++)
+                    host.Answer<HYMessageBox>(box => { messages.Add(box.Message); TestHost.Click(box, "buttonOK"); });
                 Action<DrawWallForm> pastedHeight = f => C<ComboBox>(f, "cmbWallHeightSecond").Text = "3000mm";
-                Draw(host, Page1, pastedHeight, "0,0", "6000,0", "6000,4000", "esc", "esc");
+                Action<DrawWallForm> halfTypedOffset = f => C<TextBox>(f, "txtWallOffsetSecond").Text = "-";
+                Draw(host, Page1, "0,-2000", "6000,-2000", "esc", pastedHeight, "0,0", "6000,0", "6000,4000", "esc",
+                    Page1, halfTypedOffset, "0,2000", "6000,2000", "esc", "esc");
 
-                Assert.Single(messages);
-                Assert.Empty(Walls(host));
+                // Each failed chain is reported; the chain drawn before them stays.
+                Assert.Equal(2, messages.Count);
+                Assert.Equal(new[] { "line 0,-2000 6000,-2000" }, Walls(host).Select(Shape));
             }
         }
 

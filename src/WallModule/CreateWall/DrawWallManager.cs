@@ -193,12 +193,12 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             trun.Start();
             foreach (var item in pointDatas)
             {
-                // An empty offset string keeps the offset of the previous segment in this batch,
-                // starting from 0.
-                if (item.strWallOffset != DataDefine.m_strEmpty)
-                    wallOffset = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(item.strWallOffset));
                 try
                 {
+                    // An empty offset string keeps the offset of the previous segment in this
+                    // batch, starting from 0; one that is not a number fails the batch.
+                    if (item.strWallOffset != DataDefine.m_strEmpty)
+                        wallOffset = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(item.strWallOffset));
                     // Sets m_chooseLevel and m_LeveloffsetHeigt as a side effect; the top
                     // parameters below read them.
                     getLevelAndHeigt(item, out wallHeight);
