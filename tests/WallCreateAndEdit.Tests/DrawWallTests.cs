@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using HYArchMethodLibrary.Utils;
+using HYArchMethodLibrary.Utils.SelectMaterial;
 using WallCreateAndEdit.WallModule.CreateWall;
 using WelviVio.Controls;
 using Xunit;
@@ -156,6 +158,24 @@ view 20 plan level=1 active
         }
 
         [Fact]
+        public void DrawWall_ACurtainWallTypeWithoutThickness_DrawsItsWalls()
+        {
+            using (var host = new TestHost(Model + "walltype 13 幕墙-1 curtain width=0\n"))
+            {
+                Action<DrawWallForm> curtain = f =>
+                {
+                    TreeView tree = C<TreeView>(f, "treeWallTypes");
+                    tree.SelectedNode = tree.Nodes.Find("13", true).Single();
+                };
+                Action<DrawWallForm> toArc = f => Arc(f, true);
+                Draw(host, Page1, curtain, "0,0", "6000,0", toArc, "0,0", "3000,3000", "esc", "esc");
+
+                Assert.Equal(new[] { "line 0,0 6000,0", "arc 6000,0 0,0 3000,3000" }, Walls(host).Select(Shape));
+                Assert.All(Walls(host), w => Assert.Equal(13, w.WallType.Id.IntegerValue));
+            }
+        }
+
+        [Fact]
         public void WallTypeManager_NamesTheTypeAndLaysInsulationRoundTheCore()
         {
             using (var host = new TestHost(Model))
@@ -187,6 +207,88 @@ view 20 plan level=1 active
                 Assert.Same(type, manager.CreateNewWallType());
                 Assert.Equal(5, type.GetCompoundStructure().GetLayers()[0].MaterialId.IntegerValue);
                 Assert.Equal(3, new FilteredElementCollector(host.Doc).OfClass(typeof(WallType)).GetElementCount());
+            }
+        }
+
+        [Fact]
+        public void WallTypeManager_InsulationOnOneSideIsTheShell()
+        {
+            using (var host = new TestHost(Model))
+            {
+                var types = new FilteredElementCollector(host.Doc).OfClass(typeof(WallType)).Cast<WallType>().ToList();
+                var manager = new WallTypeManager(host.Doc, types, new ExternalCommandData(host.UiApp));
+                // Key(1282) is the width text that stands for no insulation.
+                foreach (var (left, right, core) in new[] { ("40", Key(1282), 1), (Key(1282), "60", 0) })
+                {
+                    manager.SetUseData(new UseData
+                    {
+                        strPurpose = "内墙", strLeftKeepWarmWidth = left, strWallWidth = "180", strRightKeepWarmWidth = right,
+                        strLeftKeepWarmId = new ElementId(6), strRightKeepWarmId = new ElementId(6),
+                        strMaterial2FillName = new KeyValuePair<string, string>("砖", "砌体-砖")
+                    });
+                    CompoundStructure cs = manager.CreateNewWallType().GetCompoundStructure();
+                    Assert.Equal(2, cs.LayerCount);
+                    Assert.Equal(core, cs.GetFirstCoreLayerIndex());
+                    Assert.Equal(core, cs.GetLastCoreLayerIndex());
+                }
+            }
+        }
+
+        [Fact]
+        public void DrawWall_AChainWhoseWallsCannotBeMade_IsReported()
+        {
+            using (var host = new TestHost(Model))
+            {
+                var messages = new List<string>();
+                for (int i = 0; i < 2; i++)
+                    host.Answer<HYMessageBox>(box => { messages.Add(box.Message); TestHost.Click(box, "buttonOK"); });
+                Action<DrawWallForm> pastedHeight = f => C<ComboBox>(f, "cmbWallHeightSecond").Text = "3000mm";
+                Action<DrawWallForm> halfTypedOffset = f => C<TextBox>(f, "txtWallOffsetSecond").Text = "-";
+                Draw(host, Page1, "0,-2000", "6000,-2000", "esc", pastedHeight, "0,0", "6000,0", "6000,4000", "esc",
+                    Page1, halfTypedOffset, "0,2000", "6000,2000", "esc", "esc");
+
+                // Each failed chain is reported; the chain drawn before them stays.
+                Assert.Equal(2, messages.Count);
+                Assert.Equal(new[] { "line 0,-2000 6000,-2000" }, Walls(host).Select(Shape));
+            }
+        }
+
+        [Fact]
+        public void DrawWall_AMaterialPickedAfterACancelGoesToItsOwnSide()
+        {
+            using (var host = new TestHost(Model))
+            {
+                host.Answer<MaterialSelectForm>(f => TestHost.Click(f, "buttonCancel"));
+                host.Answer<MaterialSelectForm>(f => { f.List.SelectedIndex = f.List.Items.IndexOf("保温层"); TestHost.Click(f, "buttonOK"); });
+                Action<DrawWallForm> materials = f =>
+                {
+                    C<Button>(f, "btnLeftMaterial").PerformClick();
+                    C<Button>(f, "btnRightMaterial").PerformClick();
+                };
+                Draw(host, Page0, materials, "0,0", "6000,0", "esc", "esc");
+
+                Assert.Equal(new[] { -1, 6 }, Walls(host).Single().WallType.GetCompoundStructure().GetLayers()
+                    .Where(l => l.Function == MaterialFunctionAssignment.Insulation).Select(l => l.MaterialId.IntegerValue));
+            }
+        }
+
+        [Fact]
+        public void DrawWall_ANewHeightIsRememberedAcrossRuns()
+        {
+            using (var host = new TestHost(Model))
+            {
+                Action<DrawWallForm> newHeight = f =>
+                {
+                    ComboBox height = C<ComboBox>(f, "cmbWallHeight");
+                    height.Text = "3500";
+                    typeof(Control).GetMethod("OnMouseLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(height, new object[] { EventArgs.Empty });
+                };
+                var heights = new List<string>();
+                Draw(host, Page0, newHeight, "esc");
+                Draw(host, "esc");
+                Draw(host, (Action<DrawWallForm>)(f => heights.AddRange(C<ComboBox>(f, "cmbWallHeight").Items.Cast<string>())), "esc");
+
+                Assert.Contains("3500", heights);
             }
         }
 

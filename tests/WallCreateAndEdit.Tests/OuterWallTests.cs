@@ -77,6 +77,25 @@ view 20 plan level=1 active
         }
 
         [Fact]
+        public void OutWallsChangeType_RefusesAPickedInPlaceWall()
+        {
+            // 106: an in-place wall, a family instance of the walls category.
+            using (var host = new TestHost(Model + "family 46 内建墙 category=Walls\nsymbol 47 内建墙 family=46\nbeam 106 type=47 level=1 line 0,-2000 9000,-2000\n"))
+            {
+                host.Answer<ChangeOutWallTypeForm>(f =>
+                {
+                    TestHost.Control<ComboBox>(f, "comboBoxWallType").SelectedIndex = 1;
+                    TestHost.Control<CheckBox>(f, "checkBoxSelectWall").Checked = true;
+                    TestHost.Click(f, "buttonOK");
+                });
+                host.Answer<ViewResultsForm>(f => TestHost.Click(f, "btnOK"));
+
+                Assert.Equal(Result.Succeeded, host.Run(new CmdOutWallsChangeType(), "106 100"));
+                Assert.Equal(new[] { 11, 10 }, new[] { 100, 101 }.Select(id => host.Get<Wall>(id).WallType.Id.IntegerValue));
+            }
+        }
+
+        [Fact]
         public void OutWallsChangeType_WithoutAType_Fails()
         {
             using (var host = new TestHost(Model))
@@ -120,6 +139,48 @@ view 20 plan level=1 active
                 Assert.Equal(outer[1].Id, door.Host.Id);
                 Assert.Equal("3000,6000", $"{Mm(door.point.X)},{Mm(door.point.Y)}");
                 Assert.Equal(0, LocLine(host.Get<Wall>(104)));
+            }
+        }
+
+        static void OffsetToExteriorFace(TestHost host)
+        {
+            host.Answer<OutWallOffsetForm>(f =>
+            {
+                TestHost.Control<ComboBox>(f, "Local_ad1f3f4a_4307_4b59_ae10_11e349f8dda6").SelectedIndex = (int)WallRefLineType.WRT_FinishFaceExterior;
+                TestHost.Control<RadioButton>(f, "vqFYNd1ERY").Checked = true;
+                TestHost.Click(f, "pWWXKSmVD");
+            });
+            host.Answer<ViewResultsForm>(f => TestHost.Click(f, "btnOK"));
+        }
+
+        [Fact]
+        public void OutWallsOffset_PutsAFaceBasedInstanceOnTheNewWall()
+        {
+            using (var host = new TestHost(Model.Replace("line 0,0 9000,0", "line 9000,0 0,0")
+                + "family 44 标牌 category=GenericModel hosting=5\nsymbol 45 A family=44\nwindow 303 type=45 host=100 sill=1000 at -120,3000\n"))
+            {
+                OffsetToExteriorFace(host);
+                Assert.Equal(Result.Succeeded, host.Run(new CmdOutWallsOffset()));
+
+                FamilyInstance sign = new FilteredElementCollector(host.Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(f => f.Symbol.Id.IntegerValue == 45);
+                Assert.Equal(2, LocLine(host.Get<Wall>(sign.Host.Id.IntegerValue)));
+                Assert.Equal("-120,3000", $"{Mm(sign.point.X)},{Mm(sign.point.Y)}");
+            }
+        }
+
+        [Fact]
+        public void OutWallsOffset_WhenAHostedElementCannotBeRebuilt_ChangesNothing()
+        {
+            // A face-based instance on an arc wall: the arc has no planar face to take it.
+            using (var host = new TestHost(Model.Replace("line 0,0 9000,0", "line 9000,0 0,0").Replace("line 0,6000 9000,6000", "arc 0,6000 9000,6000 4500,7500")
+                + "family 44 标牌 category=GenericModel hosting=5\nsymbol 45 A family=44\nwindow 303 type=45 host=101 sill=1000 at 2366.4,7315.2\n"))
+            {
+                OffsetToExteriorFace(host);
+                Result result = host.Run(new CmdOutWallsOffset());
+
+                Assert.NotEqual(Result.Succeeded, result);
+                Assert.Equal(101, host.Get<FamilyInstance>(303).Host.Id.IntegerValue);
+                Assert.All(new[] { 100, 101, 102, 103 }, id => Assert.Equal(0, LocLine(host.Get<Wall>(id))));
             }
         }
 

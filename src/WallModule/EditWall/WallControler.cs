@@ -439,12 +439,12 @@ namespace WallCreateAndEdit.WallModule.EditWall
                     // Outer walls are moved with their corners recomputed together. Inner walls
                     // are moved one by one with their joins toggled.
                     Result resultPianyi = OffsetOutWall(wallsMsg, wallRefLineType);
-                    if (resultPianyi != Result.Succeeded) return resultPianyi;
+                    if (resultPianyi != Result.Succeeded) { trans.RollBack(); return resultPianyi; }
                 }
                 else
                 {
                     Result resultPianyi = HandleInterWallOffset(wallsMsg, (int) wallRefLineType); //偏移内墙
-                    if (resultPianyi != Result.Succeeded) return resultPianyi;
+                    if (resultPianyi != Result.Succeeded) { trans.RollBack(); return resultPianyi; }
                 }
 
                 RevitVersionFuncs.ClearSelection(_commandData.Application.ActiveUIDocument.Selection);
@@ -500,7 +500,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
                     XYZ newEnd = newEnds[i];
                     // The new start and end come from the corner intersections, or stay at the
                     // plain offset ends when there is no linked neighbour.
-                    wallEditor.Offset(wall, offsetVectors[i], newStart, newEnd);
+                    if (!wallEditor.Offset(wall, offsetVectors[i], newStart, newEnd)) return Result.Failed;
                 }
             }
 
@@ -520,14 +520,18 @@ namespace WallCreateAndEdit.WallModule.EditWall
         Result AnalyzeCurves(List<WallData> outWalls, int refLineType, WallEditor wallEditor, ref List<Curve> curves,
             ref List<XYZ> offsetVectors)
         {
-            foreach (WallData data in outWalls)
+            // A wall that is skipped leaves the list too, so that outWalls keeps one entry per curve.
+            foreach (WallData data in new List<WallData>(outWalls))
             {
                 Wall wall = _commandData.Application.ActiveUIDocument.Document.GetElement(data.Id) as Wall;
                 if (wall == null)
+                {
+                    outWalls.Remove(data);
                     continue;
+                }
 
                 XYZ offsetVector = null;
-                if (!data.GetOrientation(true, ref offsetVector)) continue;
+                if (!data.GetOrientation(true, ref offsetVector)) { outWalls.Remove(data); continue; }
 
                 // The current location line must be read before the parameter is overwritten
                 // below. Otherwise both offsets would be measured from the new line and dValue
@@ -557,13 +561,13 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
                 Curve curve = null;
 
-                // One failed curve offset makes the whole batch return Failed. Location lines
-                // already set in this loop then belong to the caller's transaction.
+                // One failed curve offset makes the whole batch return Failed, and the caller rolls
+                // back the location lines already set in this loop.
                 if (!wallEditor.OffsetCurve(wall, offsetVector * dValue, ref curve)) return Result.Failed;
 
                 curves.Add(curve);
-                // curves and offsetVectors grow together, one entry per wall that was not skipped,
-                // so the same index refers to the same wall in both lists.
+                // curves and offsetVectors grow together, one entry per wall left in outWalls, so
+                // the same index refers to the same wall in all three lists.
                 offsetVectors.Add(offsetVector * dValue);
             }
 
