@@ -206,8 +206,8 @@ namespace WallCreateAndEdit.WallModule
         public void GetWallData(ref WallData data)
         {
             Document document = m_Revit.Application.ActiveUIDocument.Document;
-            data.OutType = AssistFunc.GetWallTypeByName(document, cmbOutWallType.SelectedItem.ToString());
-            data.InType = AssistFunc.GetWallTypeByName(document, cmbWallCurveType.SelectedItem.ToString());
+            data.OutType = AssistFunc.GetWallTypeByName(document, cmbOutWallType.SelectedItem?.ToString());
+            data.InType = AssistFunc.GetWallTypeByName(document, cmbWallCurveType.SelectedItem?.ToString());
             // This reads the last accepted text kept in OutOffset, not the text box.
             // Convert.ToInt32 therefore sees a value that already passed txtOutOffset_TextChanged.
             data.OutOffset = AssistFunc.mmToFeet(Convert.ToInt32(OutOffset));
@@ -431,13 +431,13 @@ namespace WallCreateAndEdit.WallModule
                 base.Location = new Point(x, y);
                 OutHeight = streamReader.ReadLine();
                 // A missing or empty height line falls back to the default of 8000 mm.
-                if (OutHeight.CompareTo("") == 0)
+                if (string.IsNullOrEmpty(OutHeight))
                 {
                     OutHeight = "8000";
                 }
                 txtOutWallHeight.Text = OutHeight;
                 InHeight = streamReader.ReadLine();
-                if (InHeight.CompareTo("") == 0)
+                if (string.IsNullOrEmpty(InHeight))
                 {
                     InHeight = "8000";
                 }
@@ -513,9 +513,9 @@ namespace WallCreateAndEdit.WallModule
         private void cmbOutWallType_SelectedIndexChanged(object sender, EventArgs e)
         {
             double num = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem.ToString()).Width);
-            // The label shows the full type width in millimetres. txtOutOffset_TextChanged accepts
-            // up to half of it. For example, a 200 mm type accepts -100 through 100.
-            label14.Text = "（偏移范围[-" + num + "]mm）";
+            // The label shows the range that txtOutOffset_TextChanged accepts: up to half the type
+            // width either way. For example, a 200 mm type accepts -100 through 100.
+            label14.Text = "（偏移范围[-" + num / 2.0 + "," + num / 2.0 + "]mm）";
             // The offset is reset to 0 whenever the outer type changes, because an old offset may
             // be outside the new type's range.
             txtYXOffset.Text = "0";
@@ -589,12 +589,13 @@ namespace WallCreateAndEdit.WallModule
 
         /// <summary>
         /// Accepts an integer offset in millimetres whose absolute value is at most half the outer
-        /// type width. Empty text returns without changing OutOffset. Invalid input restores the
-        /// last accepted text, which fires this handler again with that text.
+        /// type width, so only 0 while the type box is empty. Empty text returns without changing
+        /// OutOffset. Invalid input restores the last accepted text, which fires this handler again
+        /// with that text.
         /// </summary>
         private void txtOutOffset_TextChanged(object sender, EventArgs e)
         {
-            double num = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem.ToString()).Width);
+            double num = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem?.ToString())?.Width ?? 0.0);
             try
             {
                 if (txtYXOffset.Text.CompareTo("") == 0)
@@ -608,7 +609,7 @@ namespace WallCreateAndEdit.WallModule
                     return;
                 }
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 HYMessageBox.Show("请输入正确的偏移数值!");
                 txtYXOffset.Text = OutOffset;
@@ -629,7 +630,7 @@ namespace WallCreateAndEdit.WallModule
                     return;
                 }
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 HYMessageBox.Show("请输入正确的墙高度值!");
                 txtInWallHeight.Text = InHeight;
@@ -650,7 +651,7 @@ namespace WallCreateAndEdit.WallModule
                     return;
                 }
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 HYMessageBox.Show("请输入正确的墙高度值!");
                 txtOutWallHeight.Text = OutHeight;

@@ -175,7 +175,7 @@ namespace WallCreateAndEdit.WallModule
 
             // These defaults are set before LoadPosition, so they stand when no memory file
             // exists.
-            preWallThick = "200";  // 墙体定位线的偏移
+            preWallThick = "0";  // 墙体定位线的偏移
             txbWallThickOffset.Text = preWallThick;
 
             m_preWallHeight = "3000";  // 墙高
@@ -192,7 +192,7 @@ namespace WallCreateAndEdit.WallModule
             Document doc = m_Revit.Application.ActiveUIDocument.Document;
 
             // 墙类型
-            data.OutType = AssistFunc.GetWallTypeByName(doc, cbxWallType.SelectedItem.ToString());
+            data.OutType = AssistFunc.GetWallTypeByName(doc, cbxWallType.SelectedItem?.ToString());
 
             // 墙偏移
             data.OutOffset = AssistFunc.mmToFeet( (int)Convert.ToDouble( preWallThick ) );  // 偏移值
@@ -428,7 +428,7 @@ namespace WallCreateAndEdit.WallModule
                 // the catch and its defaults.
                 preWallThick = sr.ReadLine();
                 if ( preWallThick.CompareTo("") == 0 )
-                    preWallThick = "200";
+                    preWallThick = "0";
                 // Setting the text runs txbWallOffset_TextChanged, which validates it against the
                 // selected wall type's width.
                 txbWallThickOffset.Text = preWallThick;
@@ -443,7 +443,7 @@ namespace WallCreateAndEdit.WallModule
                 UIEnable();
             }
             catch ( Exception ex ) {
-                preWallThick = "200";
+                preWallThick = "0";
                 txbWallThickOffset.Text = preWallThick;
 
                 m_preWallHeight = "3000";
@@ -484,20 +484,24 @@ namespace WallCreateAndEdit.WallModule
             FileStream fs1 = new FileStream(
                 System.IO.Path.GetTempPath() + "基墙拾取记忆文件.txt", FileMode.Create);
             StreamWriter sm1 = new StreamWriter(fs1);
-            // Line order must match what LoadPosition reads back.
-            sm1.WriteLine(cbxMode.SelectedItem.ToString());
-            sm1.WriteLine(cbxWallType.SelectedItem.ToString());
-            sm1.WriteLine(combBoxLevel.SelectedItem.ToString());
-            sm1.WriteLine(cbxBreak.Checked.ToString());
-            sm1.WriteLine(Location.X);
-            sm1.WriteLine(Location.Y);
+            try {
+                // Line order must match what LoadPosition reads back.
+                sm1.WriteLine(cbxMode.SelectedItem.ToString());
+                sm1.WriteLine(cbxWallType.SelectedItem?.ToString());
+                sm1.WriteLine(combBoxLevel.SelectedItem.ToString());
+                sm1.WriteLine(cbxBreak.Checked.ToString());
+                sm1.WriteLine(Location.X);
+                sm1.WriteLine(Location.Y);
 
-            sm1.WriteLine(preWallThick);
-            sm1.WriteLine(m_preWallHeight);
+                sm1.WriteLine(preWallThick);
+                sm1.WriteLine(m_preWallHeight);
 
-            sm1.Flush();
-            sm1.Close();
-            fs1.Close();
+                sm1.Flush();
+            }
+            finally {
+                sm1.Close();
+                fs1.Close();
+            }
         }
         #endregion
 
@@ -538,9 +542,9 @@ namespace WallCreateAndEdit.WallModule
             // The label shows the type width over two, which is the largest offset allowed below.
             lbWallThickOffset.Text = "墙体偏移量("+width.ToString()+"/2mm)";
 
-            // Changing the type resets the offset, which runs its validation against the new
-            // width.
-            txbWallThickOffset.Text = "200";  // 初始偏移值
+            // Changing the type resets the offset to 0, which every width takes; an old offset may
+            // be outside the new type's range.
+            txbWallThickOffset.Text = "0";  // 初始偏移值
         }
 
         /// <summary>
@@ -591,7 +595,7 @@ namespace WallCreateAndEdit.WallModule
         private void txbWallOffset_TextChanged(object sender, EventArgs e)
         {
             double width = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document,
-                cbxWallType.SelectedItem.ToString()).Width);
+                cbxWallType.SelectedItem?.ToString())?.Width ?? 0.0);
 
             try {
                 // A lone minus sign is let through so a negative value can be typed.
@@ -607,7 +611,7 @@ namespace WallCreateAndEdit.WallModule
                     return;
                 }
             }
-            catch ( System.FormatException fe ) {
+            catch ( System.Exception fe ) when ( fe is System.FormatException || fe is System.OverflowException ) {
                 HYMessageBox.Show("偏移量格式不对,偏移量为整数!");
                 txbWallThickOffset.Text = preWallThick;            
             }   
@@ -716,7 +720,7 @@ namespace WallCreateAndEdit.WallModule
                     return;
                 }
             }
-            catch ( System.FormatException fe ) {
+            catch ( System.Exception fe ) when ( fe is System.FormatException || fe is System.OverflowException ) {
                 HYMessageBox.Show("墙高应大于0");
                 txbWallHeight.Text = m_preWallHeight;
             }

@@ -73,7 +73,8 @@ namespace WallCreateAndEdit.WallModule
             List<List<Wall>> wallList = new List<List<Wall>>();
 
             Level currentViewLevel = Assist.AssistFunc.GetCurrentViewLevel(this.doc);
-            if (currentViewLevel == null)
+            // No wall type (the dialog's type box is empty) makes no walls either.
+            if (currentViewLevel == null || wallType == null)
             {
                 return wallList;
             }

@@ -112,8 +112,6 @@ detailline 53 style=墙线 line 4000,-1000 4000,3000
 detailline 54 style=隔墙线 line 0,6000 0,0
 "))
             {
-                // The first basic type in the list is 240 mm wide: the starting offset of 200 mm is refused.
-                host.Answer<HYMessageBox>(box => TestHost.Click(box, "buttonOK"));
                 CheckedListBox styles = null;
                 host.Answer<DlgCurvesToWall>(f =>
                 {
@@ -131,6 +129,69 @@ detailline 54 style=隔墙线 line 0,6000 0,0
                 List<Wall> walls = Walls(host);
                 Assert.Equal(new[] { "0,0 4000,0", "0,6000 8000,6000 arc", "4000,-1000 4000,0", "4000,0 4000,3000", "4000,0 8000,0", "8000,0 8000,6000" }, Texts(walls.Select(CurveOf)));
                 Assert.All(walls, w => Assert.Equal(3000.0, Math.Round(w.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble() * 304.8, 6)));
+            }
+        }
+
+        [Fact]
+        public void WallCreateByAxis_AHeightTooLongIsRefusedAndAFamilyWithoutTypesMakesNoWalls()
+        {
+            var gate = new ManualResetEventSlim();
+            var messages = new List<string>();
+            Exception typed = null;
+            using (var host = new TestHost(Levels + @"
+grid 30 1 line 0,-1000 0,13000
+grid 31 2 line 6000,-1000 6000,13000
+grid 32 3 line 12000,-1000 12000,13000
+grid 33 A line -1000,0 13000,0
+grid 34 B line -1000,6000 13000,6000
+grid 35 C line -1000,12000 13000,12000
+"))
+            {
+                // Typed once the timer's answer has returned, so that the timer answers the message too.
+                host.Answer<DlgAxisToWall>(f => f.BeginInvoke(new Action(() =>
+                {
+                    // The inner family box is named cmbOutCurveType; the model has no stacked types.
+                    TestHost.Control<ComboBox>(f, "cmbOutCurveType").SelectedItem = "叠层墙";
+                    typed = Record.Exception(() => TestHost.Control<TextBox>(f, "txtOutWallHeight").Text = "12345678901");
+                    gate.Set();
+                })));
+                host.Answer<HYMessageBox>(box => { messages.Add(box.Message); TestHost.Click(box, "buttonOK"); });
+                Result result = Run(host, new CmdWallCreateByAxis(), gate, "30 31 32 33 34 35", "esc");
+
+                Assert.Null(typed);
+                Assert.Equal(new[] { "请输入正确的墙高度值!" }, messages);
+                Assert.Equal(Result.Succeeded, result);
+                List<Wall> walls = Walls(host);
+                Assert.Equal(Perimeter, Texts(walls.Select(CurveOf)));
+                Assert.All(walls, w => Assert.Equal(8000.0, Math.Round(w.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble() * 304.8, 6)));
+            }
+        }
+
+        [Fact]
+        public void DlgCurvesToWall_StartsAtAnOffsetEveryTypeTakesAndKeepsOnAfterBadInput()
+        {
+            using (var host = new TestHost(Levels))
+            {
+                File.Delete(Path.GetTempPath() + "基墙拾取记忆文件.txt");
+                var messages = new List<string>();
+                for (int i = 0; i < 2; i++) host.Answer<HYMessageBox>(box => { messages.Add(box.Message); TestHost.Click(box, "buttonOK"); });
+                var dialog = new DlgCurvesToWall(new ExternalCommandData(host.UiApp));
+                var data = new WallData();
+                dialog.GetWallData(ref data);
+                Assert.Equal(0.0, data.OutOffset);
+
+                TextBox offset = TestHost.Control<TextBox>(dialog, "txbWallThickOffset");
+                offset.Text = "12345678901";
+                Assert.Equal(new[] { "偏移量格式不对,偏移量为整数!" }, messages);
+                Assert.Equal("0", offset.Text);
+
+                // A mode without types (no stacked types here) leaves the type box empty.
+                dialog.Show();
+                TestHost.Control<ComboBox>(dialog, "cbxMode").SelectedIndex = 1;
+                dialog.GetWallData(ref data);
+                Assert.Null(data.OutType);
+                dialog.Close();
+                Assert.Equal("", File.ReadAllLines(Path.GetTempPath() + "基墙拾取记忆文件.txt")[1]);
             }
         }
 
