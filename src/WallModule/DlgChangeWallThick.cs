@@ -54,7 +54,15 @@ namespace WallCreateAndEdit.WallModule
 
 		private void OnCreateClick(object sender, EventArgs e)
 		{
-			m_dNewThick = Convert.ToDouble(m_wallThickBox.Text);
+			try
+			{
+				m_dNewThick = Convert.ToDouble(m_wallThickBox.Text);
+			}
+			catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+			{
+				WelviVio.Controls.HYMessageBox.Show("请输入正确的墙厚度值!");
+				return;
+			}
 			new CmdSetNewThick
 			{
 				m_dNewThick = m_dNewThick,

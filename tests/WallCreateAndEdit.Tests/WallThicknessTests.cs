@@ -98,6 +98,23 @@ view 20 plan level=1 active
         }
 
         [Fact]
+        public void ChangeThick_ReportsAThicknessThatIsNoNumber()
+        {
+            using (var host = new TestHost(Model))
+            {
+                host.Run(new ChangeThick(), "100");
+                var dialog = TestHost.OpenForm<DlgChangeWallThick>();
+                var messages = new List<string>();
+                host.Answer<HYMessageBox>(box => { messages.Add(box.Message); TestHost.Click(box, "buttonOK"); });
+                TestHost.Control<TextBox>(dialog, "m_wallThickBox").Text = "abc";
+                TestHost.Control<Button>(dialog, "m_btnCreate").PerformClick();
+
+                Assert.Equal(new[] { "请输入正确的墙厚度值!" }, messages);
+                Assert.Equal(new[] { 20.0, 200.0, 20.0 }, host.Get<WallType>(10).GetCompoundStructure().GetLayers().Select(l => System.Math.Round(l.Width * 304.8, 6)));
+            }
+        }
+
+        [Fact]
         public void ShowSameWalls_SelectsEveryWallOfThePickedWallsType()
         {
             using (var host = new TestHost(Model))
