@@ -84,24 +84,24 @@ namespace WallCreateAndEdit.WallModule
             StreamReader sr = new StreamReader(fs);
             sr.BaseStream.Seek(0, SeekOrigin.Begin);
             String str = null;
-            str = sr.ReadLine();
-            this.m_bChamfer = Convert.ToBoolean(str);
-            this.radChamfer.Checked = this.m_bChamfer;
-            this.radRads.Checked = !this.m_bChamfer;
-            this.txtDist1.Enabled = this.m_bChamfer;
-            this.txtDist2.Enabled = this.m_bChamfer;
-            this.txtRadius.Enabled = !this.m_bChamfer;
-            this.txtDist1.Text = sr.ReadLine();
-            this.txtDist2.Text = sr.ReadLine();
-            this.txtRadius.Text = sr.ReadLine();
-
-            this.m_bChamfer = radChamfer.Checked;
-            this.m_dDist1 = this.txtDist1.Text==""?0:Convert.ToDouble(this.txtDist1.Text);
-            this.m_dDist2 = this.txtDist2.Text == "" ? 0 : Convert.ToDouble(this.txtDist2.Text);
-            this.m_dRadius = this.txtRadius.Text == "" ? 0 : Convert.ToDouble(this.txtRadius.Text);
-
             try
             {
+                str = sr.ReadLine();
+                this.m_bChamfer = Convert.ToBoolean(str);
+                this.radChamfer.Checked = this.m_bChamfer;
+                this.radRads.Checked = !this.m_bChamfer;
+                this.txtDist1.Enabled = this.m_bChamfer;
+                this.txtDist2.Enabled = this.m_bChamfer;
+                this.txtRadius.Enabled = !this.m_bChamfer;
+                this.txtDist1.Text = sr.ReadLine();
+                this.txtDist2.Text = sr.ReadLine();
+                this.txtRadius.Text = sr.ReadLine();
+
+                this.m_bChamfer = radChamfer.Checked;
+                this.m_dDist1 = this.txtDist1.Text==""?0:Convert.ToDouble(this.txtDist1.Text);
+                this.m_dDist2 = this.txtDist2.Text == "" ? 0 : Convert.ToDouble(this.txtDist2.Text);
+                this.m_dRadius = this.txtRadius.Text == "" ? 0 : Convert.ToDouble(this.txtRadius.Text);
+
                 int sLoc_X, sLoc_Y;
                 str = sr.ReadLine();
                 sLoc_X = Convert.ToInt32(str);
@@ -113,6 +113,10 @@ namespace WallCreateAndEdit.WallModule
             }
             catch (Exception)
             {
+                //读不出的值换回可用的值
+                this.txtDist1.Text = this.m_dDist1.ToString();
+                this.txtDist2.Text = this.m_dDist2.ToString();
+                this.txtRadius.Text = this.m_dRadius.ToString();
                 sr.Close();
                 fs.Close();
                 return true;

@@ -60,6 +60,19 @@ view 20 plan level=1 active
         }
 
         [Fact]
+        public void Chamfer_ADistanceSavedAsNoNumberFallsBackToTheDefault()
+        {
+            LastSettings("True", "abc", "1000", "1000");
+            using (var host = new TestHost(Model))
+            {
+                Result result = host.Run(new CmdWallCornerSet(), "100@1000,0", "101@6000,3000", "esc");
+
+                Assert.Equal(Result.Succeeded, result);
+                Assert.Equal("line 5000,0 6000,1000", Curve(NewWall(host)));
+            }
+        }
+
+        [Fact]
         public void Fillet_CutsCrossingWallsAtTheTangentPointsOnThePickedSides()
         {
             LastSettings("False", "1000", "1000", "1500");
