@@ -68,6 +68,8 @@ namespace WallCreateAndEdit.WallModule
             TextBox wallThicknessNameTextBox = e.Control as TextBox;
             if (wallThicknessNameTextBox != null)
             {
+                // The grid reuses its editing box, so the handler is taken off before it is added.
+                wallThicknessNameTextBox.TextChanged -= new EventHandler(WallThicknessEditValueWait);
                 wallThicknessNameTextBox.TextChanged +=
                     new EventHandler(WallThicknessEditValueWait);
             }

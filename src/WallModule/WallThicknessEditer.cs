@@ -137,7 +137,7 @@ namespace WallCreateAndEdit.WallModule
                     }
                     else if(clFunction == MaterialFunctionAssignment.Finish1)
                     {
-                        function = "面层 2 [5]";
+                        function = "面层 1 [4]";
                     }
                     else if(clFunction == MaterialFunctionAssignment.Substrate)
                     {
