@@ -174,6 +174,7 @@ grid 35 C line -1000,12000 13000,12000
             {
                 File.Delete(Path.GetTempPath() + "基墙拾取记忆文件.txt");
                 var messages = new List<string>();
+                // Two answers stand by, so that a message on opening is counted instead of blocking.
                 for (int i = 0; i < 2; i++) host.Answer<HYMessageBox>(box => { messages.Add(box.Message); TestHost.Click(box, "buttonOK"); });
                 var dialog = new DlgCurvesToWall(new ExternalCommandData(host.UiApp));
                 var data = new WallData();
