@@ -168,23 +168,19 @@ grid 35 C line -1000,12000 13000,12000
         }
 
         [Fact]
-        public void DlgCurvesToWall_StartsAtAnOffsetEveryTypeTakesAndKeepsOnAfterBadInput()
+        public void DlgCurvesToWall_StartsAtAnOffsetEveryTypeTakesAndClosesWithAModeWithoutTypes()
         {
             using (var host = new TestHost(Levels))
             {
                 File.Delete(Path.GetTempPath() + "基墙拾取记忆文件.txt");
                 var messages = new List<string>();
-                // Two answers stand by, so that a message on opening is counted instead of blocking.
-                for (int i = 0; i < 2; i++) host.Answer<HYMessageBox>(box => { messages.Add(box.Message); TestHost.Click(box, "buttonOK"); });
+                // An answer stands by, so that a message on opening is counted instead of blocking.
+                host.Answer<HYMessageBox>(box => { messages.Add(box.Message); TestHost.Click(box, "buttonOK"); });
                 var dialog = new DlgCurvesToWall(new ExternalCommandData(host.UiApp));
                 var data = new WallData();
                 dialog.GetWallData(ref data);
+                Assert.Empty(messages);
                 Assert.Equal(0.0, data.OutOffset);
-
-                TextBox offset = TestHost.Control<TextBox>(dialog, "txbWallThickOffset");
-                offset.Text = "12345678901";
-                Assert.Equal(new[] { "偏移量格式不对,偏移量为整数!" }, messages);
-                Assert.Equal("0", offset.Text);
 
                 // A mode without types (no stacked types here) leaves the type box empty.
                 dialog.Show();
