@@ -80,9 +80,9 @@ namespace WallCreateAndEdit.WallModule
     BreakWallByLevelForm dlg = new BreakWallByLevelForm(cmdData,m_levels);
             dlg.Show(_hWndRevit);
             const uint WM_ACTIVATE = 7;
-            // Activating Revit (wParam 1, WA_ACTIVE) after Show returns focus there, so the
-            // rectangle pick can start while the form stays visible.
-            SendMessage(_hWndRevit.Handle, (int)WM_ACTIVATE, (IntPtr)1, IntPtr.Zero);
+            // Activating Revit after Show returns focus there, so the rectangle pick can start
+            // while the form stays visible.
+            SendMessage(_hWndRevit.Handle, (int)WM_ACTIVATE, IntPtr.Zero, IntPtr.Zero);
 
             try
             {

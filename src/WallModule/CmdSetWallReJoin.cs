@@ -65,9 +65,9 @@ namespace WallCreateAndEdit.WallModule
                 form.Show(_hWndRevit);
 
                 int WM_ACTIVATE = 0x0007;
-                // Sends WM_ACTIVATE (wParam 1, WA_ACTIVE) to the Revit window so focus goes back to
-                // it and the user can pick walls straight away instead of clicking the panel first.
-                SendMessage(_hWndRevit.Handle, WM_ACTIVATE, (System.IntPtr)1, System.IntPtr.Zero);
+                // Sends WM_ACTIVATE to the Revit window so focus goes back to it and the user can
+                // pick walls straight away instead of clicking the panel first.
+                SendMessage(_hWndRevit.Handle, WM_ACTIVATE, System.IntPtr.Zero, System.IntPtr.Zero);
 
                 Transaction transaction = null;
                 transaction = new Transaction(doc);

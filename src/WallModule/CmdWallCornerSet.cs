@@ -59,10 +59,9 @@ namespace WallCreateAndEdit.WallModule
             // and distances are read fresh on every pass.
             dlg2.Show(_hWndRevit);
             int msg = 7;
-            // Message 7 (WM_ACTIVATE, wParam 1: WA_ACTIVE) is sent to the main window after the
-            // dialog opens, before picking starts.
+            // Message 7 is sent to the main window after the dialog opens, before picking starts.
             SendMessage(_hWndRevit.Handle, msg,
-                (IntPtr)1, IntPtr.Zero);
+                IntPtr.Zero, IntPtr.Zero);
             Result result = Result.Succeeded;
 
             // Loops until the user cancels a pick or a corner build fails; each successful corner

@@ -58,9 +58,9 @@ public class CmdWallCreateByAxis : Assist.HYCommandManual
         }
 
         var wMsg = 7;
-        // Message 7 (WM_ACTIVATE, wParam 1: WA_ACTIVE) goes to the Revit main window after the
-        // dialog is shown and before the first pick.
-        SendMessage(_hWndRevit.Handle, wMsg, 1, System.IntPtr.Zero);
+        // Message 7 goes to the Revit main window after the dialog is shown and before the first
+        // pick.
+        SendMessage(_hWndRevit.Handle, wMsg, System.IntPtr.Zero, System.IntPtr.Zero);
         // The loop has no exit condition. It ends only through the returns in the pick catch
         // blocks, and cancelling the pick counts as success.
         while (true)

@@ -39,7 +39,7 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
         {
             dlgCurvesToWall.Show(_hWndRevit);
             var wMsg = 7;
-            SendMessage(_hWndRevit.Handle, wMsg, 1, System.IntPtr.Zero);
+            SendMessage(_hWndRevit.Handle, wMsg, System.IntPtr.Zero, System.IntPtr.Zero);
             // Each round takes one of three paths. A successful pick creates walls and repeats. A
             // failed pick with SendESC set may change the line style and then repeats. Any other
             // failed pick leaves the loop.
