@@ -24,6 +24,16 @@ walltype 11 内墙-200 basic Structure:200
 view 20 plan level=1 active
 ";
 
+        // A 3x3 layout of grids 6000 apart.
+        const string Grids = @"
+grid 30 1 line 0,-1000 0,13000
+grid 31 2 line 6000,-1000 6000,13000
+grid 32 3 line 12000,-1000 12000,13000
+grid 33 A line -1000,0 13000,0
+grid 34 B line -1000,6000 13000,6000
+grid 35 C line -1000,12000 13000,12000
+";
+
         /// <summary>Picks that wait until the modeless dialog has been set, then come one a line.</summary>
         sealed class GatedReader : StringReader
         {
@@ -55,14 +65,8 @@ view 20 plan level=1 active
         public void WallCreateByAxis_WallsTheOuterLoopPerLevelAndTheInnerGrids()
         {
             var gate = new ManualResetEventSlim();
-            using (var host = new TestHost(Levels + @"
+            using (var host = new TestHost(Levels + Grids + @"
 wall 100 type=11 base=1 height=3000 line 6000,6000 6000,12000
-grid 30 1 line 0,-1000 0,13000
-grid 31 2 line 6000,-1000 6000,13000
-grid 32 3 line 12000,-1000 12000,13000
-grid 33 A line -1000,0 13000,0
-grid 34 B line -1000,6000 13000,6000
-grid 35 C line -1000,12000 13000,12000
 "))
             {
                 host.Answer<DlgAxisToWall>(f =>
@@ -138,14 +142,7 @@ detailline 54 style=隔墙线 line 0,6000 0,0
             var gate = new ManualResetEventSlim();
             var messages = new List<string>();
             Exception typed = null;
-            using (var host = new TestHost(Levels + @"
-grid 30 1 line 0,-1000 0,13000
-grid 31 2 line 6000,-1000 6000,13000
-grid 32 3 line 12000,-1000 12000,13000
-grid 33 A line -1000,0 13000,0
-grid 34 B line -1000,6000 13000,6000
-grid 35 C line -1000,12000 13000,12000
-"))
+            using (var host = new TestHost(Levels + Grids))
             {
                 // Typed once the timer's answer has returned, so that the timer answers the message too.
                 host.Answer<DlgAxisToWall>(f => f.BeginInvoke(new Action(() =>
