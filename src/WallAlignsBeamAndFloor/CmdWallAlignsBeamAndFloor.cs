@@ -50,7 +50,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor
         {
             hideWarningAndErroringKit = new HideWarningAndErroringKit()
             {
-                WarningNameList = new List<string>() { Extra.IQrQXr(8520), Extra.IQrQXr(8530) },
+                WarningNameList = new List<string>() { Extra.GetString(8520), Extra.GetString(8530) },
                 hideKit = HideWarningAndErroringKit.HideKitEnum.IgnoreWarning
             };
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Selection;
-using SXkScUUniDmf4hH5hc;
 
 namespace WallCreateAndEdit.WallModule;
 
@@ -67,13 +66,13 @@ public class CmdWallCreateByAxis : Assist.HYCommandManual
         {
             // Each pick round gets its own transaction. It is rolled back on cancel or error, so
             // nothing from an unfinished round remains.
-            var transaction = new Autodesk.Revit.DB.Transaction(m_doc, zcXtEaZeAvJUXLBLZr.Dv32qrXshD(828));
+            var transaction = new Autodesk.Revit.DB.Transaction(m_doc, HiddenStrings.GetString(828));
             transaction.Start();
             var filter = new Assist.AxisFilter();
             var pickedElements = new List<Element>();
             try
             {
-                foreach (var reference in m_uiDoc.Selection.PickObjects(ObjectType.Element, filter, zcXtEaZeAvJUXLBLZr.Dv32qrXshD(856)))
+                foreach (var reference in m_uiDoc.Selection.PickObjects(ObjectType.Element, filter, HiddenStrings.GetString(856)))
                 {
                     pickedElements.Add(m_doc.GetElement(reference));
                 }
@@ -125,7 +124,7 @@ public class CmdWallCreateByAxis : Assist.HYCommandManual
             var list5 = wallCreatorByCurve.CreateWallByCurve(list3, m_data.InType, m_data.IdInLevel, 0.0, m_data.InsideWallHeight, dlgAxisToWall.cbxBreak.Checked);
             if (list4.Count == 0 && list5.Count == 0)
             {
-                WelviVio.Controls.HYMessageBox.Show(zcXtEaZeAvJUXLBLZr.Dv32qrXshD(872));
+                WelviVio.Controls.HYMessageBox.Show(HiddenStrings.GetString(872));
             }
 
             // Joining runs after commit, outside this round's transaction.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Selection;
-using SXkScUUniDmf4hH5hc;
 
 namespace WallCreateAndEdit.WallModule;
 
@@ -92,7 +91,7 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
                     }
 
                     var wallCreatorByCurve = new WallCreatorByCurve(m_uiApp, m_doc);
-                    var transaction = new Transaction(m_doc, zcXtEaZeAvJUXLBLZr.Dv32qrXshD(898));
+                    var transaction = new Transaction(m_doc, HiddenStrings.GetString(898));
                     transaction.Start();
                     List<List<Wall>> list3 = null;
                     try
@@ -102,7 +101,7 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
                         list3 = wallCreatorByCurve.CreateWallByCurve(list2, m_data.OutType, m_data.IdOutLevel, m_data.OutOffset, m_data.OutWallHeight, dlgCurvesToWall.cbxBreak.Checked);
                         if (list3.Count == 0)
                         {
-                            WelviVio.Controls.HYMessageBox.Show(zcXtEaZeAvJUXLBLZr.Dv32qrXshD(872));
+                            WelviVio.Controls.HYMessageBox.Show(HiddenStrings.GetString(872));
                         }
                     }
                     catch (Exception ex)
@@ -160,7 +159,7 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
         {
             // Any exception, including cancellation, makes this return false, and the caller
             // decides from SendESC whether to keep looping.
-            references = m_uiDoc.Selection.PickObjects(ObjectType.Element, new ModelCurveFilter(styleNames), zcXtEaZeAvJUXLBLZr.Dv32qrXshD(928));
+            references = m_uiDoc.Selection.PickObjects(ObjectType.Element, new ModelCurveFilter(styleNames), HiddenStrings.GetString(928));
             return true;
         }
         catch (Exception)
@@ -179,7 +178,7 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
         {
             // This filter has no style names, so any curve it accepts can be picked to read its
             // style.
-            reference = selection.PickObject(ObjectType.Element, new ModelCurveFilter(), zcXtEaZeAvJUXLBLZr.Dv32qrXshD(954));
+            reference = selection.PickObject(ObjectType.Element, new ModelCurveFilter(), HiddenStrings.GetString(954));
         }
         catch (Exception)
         {

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Autodesk.Revit.UI;
 using WelviVio.LIB;
-using SXkScUUniDmf4hH5hc;
 using WallCreateAndEdit.Properties;
 
 namespace WallCreateAndEdit.WallModule
@@ -183,7 +182,7 @@ namespace WallCreateAndEdit.WallModule
 		{
 			// FileMode.Create truncates any earlier file, so each save replaces the three lines:
 			// X, Y, then join type.
-			FileStream o = new FileStream(Path.GetTempPath() + zcXtEaZeAvJUXLBLZr.Dv32qrXshD(3500), FileMode.Create);
+			FileStream o = new FileStream(Path.GetTempPath() + HiddenStrings.GetString(3500), FileMode.Create);
 			StreamWriter streamWriter = new StreamWriter(o);
 			streamWriter.WriteLine(base.Location.X);
 			streamWriter.WriteLine(base.Location.Y);
@@ -196,7 +195,7 @@ namespace WallCreateAndEdit.WallModule
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool ReadDlgData()
 		{
-			string path = Path.GetTempPath() + zcXtEaZeAvJUXLBLZr.Dv32qrXshD(3500);
+			string path = Path.GetTempPath() + HiddenStrings.GetString(3500);
 			if (!File.Exists(path))
 			{
 				base.StartPosition = FormStartPosition.CenterScreen;
@@ -297,28 +296,28 @@ namespace WallCreateAndEdit.WallModule
 			SuspendLayout();
 			btnType2.Image = Resources.RwofO3HDRm();
 			btnType2.Location = new Point(148, 10);
-			btnType2.Name = zcXtEaZeAvJUXLBLZr.Dv32qrXshD(3542);
+			btnType2.Name = HiddenStrings.GetString(3542);
 			btnType2.Size = new Size(44, 40);
 			btnType2.TabIndex = 2;
-			btnType2.Tag = zcXtEaZeAvJUXLBLZr.Dv32qrXshD(3562);
+			btnType2.Tag = HiddenStrings.GetString(3562);
 			btnType2.UseVisualStyleBackColor = true;
 			btnType2.Click += btnType2_Click;
 			btnType2.MouseMove += btnType2_MouseMove;
 			btnType1.Image = Resources.BjwfwXHUXX();
 			btnType1.Location = new Point(83, 10);
-			btnType1.Name = zcXtEaZeAvJUXLBLZr.Dv32qrXshD(3604);
+			btnType1.Name = HiddenStrings.GetString(3604);
 			btnType1.Size = new Size(44, 40);
 			btnType1.TabIndex = 1;
-			btnType1.Tag = zcXtEaZeAvJUXLBLZr.Dv32qrXshD(3620);
+			btnType1.Tag = HiddenStrings.GetString(3620);
 			btnType1.UseVisualStyleBackColor = true;
 			btnType1.Click += btnType1_Click;
 			btnType1.MouseMove += btnType1_MouseMove;
 			btnType0.Image = Resources.CUNf43v8OF();
 			btnType0.Location = new Point(18, 10);
-			btnType0.Name = zcXtEaZeAvJUXLBLZr.Dv32qrXshD(3658);
+			btnType0.Name = HiddenStrings.GetString(3658);
 			btnType0.Size = new Size(44, 40);
 			btnType0.TabIndex = 0;
-			btnType0.Tag = zcXtEaZeAvJUXLBLZr.Dv32qrXshD(3680);
+			btnType0.Tag = HiddenStrings.GetString(3680);
 			btnType0.UseVisualStyleBackColor = true;
 			btnType0.Click += btnType0_Click;
 			btnType0.MouseMove += btnType0_MouseMove;
@@ -329,12 +328,12 @@ namespace WallCreateAndEdit.WallModule
 			base.Controls.Add(btnType1);
 			base.Controls.Add(btnType0);
 			base.FormBorderStyle = FormBorderStyle.FixedSingle;
-			base.Icon = (Icon)componentResourceManager.GetObject(zcXtEaZeAvJUXLBLZr.Dv32qrXshD(52));
+			base.Icon = (Icon)componentResourceManager.GetObject(HiddenStrings.GetString(52));
 			base.MaximizeBox = false;
 			base.MinimizeBox = false;
-			base.Name = zcXtEaZeAvJUXLBLZr.Dv32qrXshD(3724);
+			base.Name = HiddenStrings.GetString(3724);
 			base.ShowInTaskbar = false;
-			Text = zcXtEaZeAvJUXLBLZr.Dv32qrXshD(3758);
+			Text = HiddenStrings.GetString(3758);
 			FormClosing += SetWallJoinForm_FormClosing;
 			FormClosed += SetWallJoinForm_FormClosed;
 			Load += SetWallJoinForm_Load;

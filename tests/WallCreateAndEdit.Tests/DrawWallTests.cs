@@ -102,7 +102,7 @@ view 20 plan level=1 active
 
         static double Mm(Parameter p) => Math.Round(p.AsDouble() * 304.8, 6);
 
-        static string Key(int key) => Extra.IQrQXr(key);
+        static string Key(int key) => Extra.GetString(key);
 
         [Fact]
         public void DrawWall_Page0ThenPage1_ChainsOfTwoLinesAndAnArc()

@@ -6,6 +6,6 @@ namespace HYArchMethodLibrary.Utils
     /// </summary>
     public static class Extra
     {
-        public static string IQrQXr(int key) => key.ToString();
+        public static string GetString(int key) => key.ToString();
     }
 }

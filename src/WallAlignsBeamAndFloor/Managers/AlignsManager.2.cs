@@ -40,8 +40,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             bool flag = IsSlabMinWithoutRoof(floor2, footPrintRoof2, planarFace2);
             if (m_chkAlignsFloor && !m_chkAlignsBeam)
             {
-                Parameter parameter = ((Element)w).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8566));
-                Parameter parameter1 = ((Element)w).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8650));
+                Parameter parameter = ((Element)w).LookupParameter(HiddenStrings.GetString(8566));
+                Parameter parameter1 = ((Element)w).LookupParameter(HiddenStrings.GetString(8650));
                 if (!flag)
                 {
                     if (floor2 == null)
@@ -97,7 +97,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             else if (!m_chkAlignsFloor && m_chkAlignsBeam)
             {
-                Parameter parameter = ((Element)w).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8566));
+                Parameter parameter = ((Element)w).LookupParameter(HiddenStrings.GetString(8566));
                 // Beam-only mode does nothing when no family instance lies under the face.
                 if (famliyinstance == null)
                 {
@@ -114,8 +114,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             else if (m_chkAlignsFloor && m_chkAlignsBeam)
             {
-                Parameter parameter2 = ((Element)w).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8566));
-                Parameter parameter3 = ((Element)w).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8650));
+                Parameter parameter2 = ((Element)w).LookupParameter(HiddenStrings.GetString(8566));
+                Parameter parameter3 = ((Element)w).LookupParameter(HiddenStrings.GetString(8650));
                 if (!flag)
                 {
                     if (famliyinstance == null && floor2 == null)
@@ -276,7 +276,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             {
                 // When neither floor nor beam alignment is selected, only a message is shown and
                 // the model is not changed.
-                HYMessageBox.Show(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8624));
+                HYMessageBox.Show(HiddenStrings.GetString(8624));
             }
         }
 
@@ -287,12 +287,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         private void MKWallProperties(Wall onWall, XYZ pt)
         {
-            Parameter parameter = ((Element)onWall).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8674));
+            Parameter parameter = ((Element)onWall).LookupParameter(HiddenStrings.GetString(8674));
             Level level = GetLevelClosedToTopOfValue(pt.Z);
             if (!(parameter.AsElementId() == ((Element)level).Id))
             {
-                ((Element)onWall).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8662)).Set(((Element)level).Id);
-                ((Element)onWall).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8580)).Set(0);
+                ((Element)onWall).LookupParameter(HiddenStrings.GetString(8662)).Set(((Element)level).Id);
+                ((Element)onWall).LookupParameter(HiddenStrings.GetString(8580)).Set(0);
             }
         }
 
@@ -313,7 +313,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 // InvalidElementId before its data is read for the new wall.
                 if (isTopChanged)
                 {
-                    ((Element)wall).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8662)).Set(ElementId.InvalidElementId);
+                    ((Element)wall).LookupParameter(HiddenStrings.GetString(8662)).Set(ElementId.InvalidElementId);
                 }
                 ElementId typeId = ((Element)wall.WallType).Id;
                 ElementId levelId = ((Element)wall).LevelId;
@@ -325,13 +325,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 document.Regenerate();
                 if (cID == 0)
                 {
-                    Parameter parameter = ((Element)val).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8650));
+                    Parameter parameter = ((Element)val).LookupParameter(HiddenStrings.GetString(8650));
                     parameter.Set(parameter.AsDouble() + extendValue);
                 }
                 if (cID == 1)
                 {
-                    Parameter val2 = ((Element)val).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8650));
-                    Parameter val3 = ((Element)wall).LookupParameter(SXkScUUniDmf4hH5hc.zcXtEaZeAvJUXLBLZr.Dv32qrXshD(8650));
+                    Parameter val2 = ((Element)val).LookupParameter(HiddenStrings.GetString(8650));
+                    Parameter val3 = ((Element)wall).LookupParameter(HiddenStrings.GetString(8650));
                     if (val3.AsDouble() != val2.AsDouble())
                     {
                         val2.Set(val3.AsDouble());

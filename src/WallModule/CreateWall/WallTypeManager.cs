@@ -56,7 +56,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             IDictionary<int, int> dicMergeLayerMap = null;
 
             //开始创建族类
-            Transaction tr = new Transaction(m_doc, Extra.IQrQXr(8472));
+            Transaction tr = new Transaction(m_doc, Extra.GetString(8472));
             tr.Start();
             try
             {
@@ -87,7 +87,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 List<CompoundStructureLayer> lstClayer = new List<CompoundStructureLayer>();
 
                 //左侧保温层
-                if (m_useData.strLeftKeepWarmWidth != Extra.IQrQXr(1282))
+                if (m_useData.strLeftKeepWarmWidth != Extra.GetString(1282))
                 {
                     // Widths are entered in millimetres and converted to feet; double.Parse throws
                     // on text that is not a number, which also ends in rollback.
@@ -102,7 +102,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 lstClayer.Add(clayer1);
 
                 //右侧保温层
-                if (m_useData.strRightKeepWarmWidth != Extra.IQrQXr(1282))
+                if (m_useData.strRightKeepWarmWidth != Extra.GetString(1282))
                 {
                     CompoundStructureLayer clayer2 = null;
                     clayer2 = new CompoundStructureLayer(Common.MMToFeet(double.Parse(m_useData.strRightKeepWarmWidth)),
@@ -259,24 +259,24 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // The name encodes purpose, layer widths and fill material, so any change in these
             // inputs yields a new type instead of reusing an existing one; CreateNewWallType looks
             // up existing types by exactly this text.
-            if (m_useData.strLeftKeepWarmWidth != Extra.IQrQXr(1282) && m_useData.strRightKeepWarmWidth != Extra.IQrQXr(1282))
+            if (m_useData.strLeftKeepWarmWidth != Extra.GetString(1282) && m_useData.strRightKeepWarmWidth != Extra.GetString(1282))
             {
                 //左保温+右保温
-                strProTypeName = m_useData.strPurpose + Extra.IQrQXr(1390) + m_useData.strLeftKeepWarmWidth + Extra.IQrQXr(8514) + m_useData.strWallWidth + Extra.IQrQXr(8514) + m_useData.strRightKeepWarmWidth + Extra.IQrQXr(1390) + m_useData.strMaterial2FillName.Key;
+                strProTypeName = m_useData.strPurpose + Extra.GetString(1390) + m_useData.strLeftKeepWarmWidth + Extra.GetString(8514) + m_useData.strWallWidth + Extra.GetString(8514) + m_useData.strRightKeepWarmWidth + Extra.GetString(1390) + m_useData.strMaterial2FillName.Key;
             }
-            else if (m_useData.strLeftKeepWarmWidth != Extra.IQrQXr(1282))
+            else if (m_useData.strLeftKeepWarmWidth != Extra.GetString(1282))
             {
                 //左保温+墙体
-                strProTypeName = m_useData.strPurpose + Extra.IQrQXr(1390) + m_useData.strLeftKeepWarmWidth + Extra.IQrQXr(8514) + m_useData.strWallWidth + Extra.IQrQXr(1390) + m_useData.strMaterial2FillName.Key;
+                strProTypeName = m_useData.strPurpose + Extra.GetString(1390) + m_useData.strLeftKeepWarmWidth + Extra.GetString(8514) + m_useData.strWallWidth + Extra.GetString(1390) + m_useData.strMaterial2FillName.Key;
             }
-            else if (m_useData.strRightKeepWarmWidth != Extra.IQrQXr(1282))
+            else if (m_useData.strRightKeepWarmWidth != Extra.GetString(1282))
             {
                 //墙体 + 右保温
-                strProTypeName = m_useData.strPurpose + Extra.IQrQXr(1390) + m_useData.strWallWidth + Extra.IQrQXr(8514) + m_useData.strRightKeepWarmWidth + Extra.IQrQXr(1390) + m_useData.strMaterial2FillName.Key;
+                strProTypeName = m_useData.strPurpose + Extra.GetString(1390) + m_useData.strWallWidth + Extra.GetString(8514) + m_useData.strRightKeepWarmWidth + Extra.GetString(1390) + m_useData.strMaterial2FillName.Key;
             }
             else
             {
-                strProTypeName = m_useData.strPurpose + Extra.IQrQXr(1390) + m_useData.strWallWidth + Extra.IQrQXr(1390) + m_useData.strMaterial2FillName.Key;
+                strProTypeName = m_useData.strPurpose + Extra.GetString(1390) + m_useData.strWallWidth + Extra.GetString(1390) + m_useData.strMaterial2FillName.Key;
             }
             return strProTypeName;
         }
