@@ -58,7 +58,6 @@ namespace WallCreateAndEdit
         public static string AIR_GAP_QH_HOUSNAME => "0";
         public static string BASE_FSHOUS_NAME => "基本墙";
         public static string BASE_MXQ_QHOUS_NAME => "叠层墙";
-        public static string YSNA48916 => "幕墙";
         public static string G200 => "200";
 
         public static string RoomSegmentStart => "房间边界";

@@ -20,9 +20,7 @@ namespace HYView
         ParallelView = 32,
         LayoutElevationView = 64,
         FloorPlan3DView = Plan | ParallelView,
-        视图3D = Plan | ParallelView,
-        DrawWall = Plan,
-        WallCreateAndEdit_0 = Plan
+        DrawWall = Plan
     }
 
     /// <summary>

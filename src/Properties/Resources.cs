@@ -27,16 +27,16 @@ namespace WallCreateAndEdit.Properties
 
         internal static Bitmap Spacer2 => new Bitmap(32, 32);
 
-        internal static Bitmap LQbflaPtum() => new Bitmap(32, 32);
+        internal static Bitmap Type0HighlightedImage() => new Bitmap(32, 32);
 
-        internal static Bitmap BjwfwXHUXX() => new Bitmap(32, 32);
+        internal static Bitmap Type1Image() => new Bitmap(32, 32);
 
-        internal static Bitmap RwofO3HDRm() => new Bitmap(32, 32);
+        internal static Bitmap Type2Image() => new Bitmap(32, 32);
 
-        internal static Bitmap CUNf43v8OF() => new Bitmap(32, 32);
+        internal static Bitmap Type0Image() => new Bitmap(32, 32);
 
-        internal static Bitmap jhMf5VXghM() => new Bitmap(32, 32);
+        internal static Bitmap Type1HighlightedImage() => new Bitmap(32, 32);
 
-        internal static Bitmap kcvfHQeMkO() => new Bitmap(32, 32);
+        internal static Bitmap Type2HighlightedImage() => new Bitmap(32, 32);
     }
 }

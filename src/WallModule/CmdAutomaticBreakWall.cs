@@ -18,7 +18,7 @@ namespace WallCreateAndEdit.WallModule
         public Result Execute(ExternalCommandData cmdData, ref string msg, ElementSet elems)
         {
             // 视图可用判断
-            CmdViewType usableView = CmdViewType.视图3D;
+            CmdViewType usableView = CmdViewType.FloorPlan3DView;
             if (SwitchView.SetUsableView(usableView, cmdData) != Result.Succeeded)
             {
                 return Result.Failed;

@@ -30,7 +30,7 @@ namespace WallCreateAndEdit.WallModule
                     throw new ArgumentNullException("cmdData");
                 }
                 //视图可用判断
-                CmdViewType usableView = CmdViewType.视图3D;
+                CmdViewType usableView = CmdViewType.FloorPlan3DView;
                 // Stops here unless a view usable by this command (the 3D view type) can be made
                 // active; no wall is touched otherwise.
                 if (SwitchView.SetUsableView(usableView, cmdData) != Result.Succeeded)

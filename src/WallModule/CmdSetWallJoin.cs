@@ -39,7 +39,7 @@ namespace WallCreateAndEdit.WallModule
                 _hWndRevit = new WindowHandle(Process.GetCurrentProcess().MainWindowHandle);
             }
             // 视图可用判断
-            CmdViewType usableView = CmdViewType.视图3D;
+            CmdViewType usableView = CmdViewType.FloorPlan3DView;
             if (SwitchView.SetUsableView(usableView, cmdData) != Result.Succeeded)
             {
                 return Result.Failed;

@@ -43,7 +43,7 @@ namespace WallCreateAndEdit.WallModule
                 _hWndRevit = new WindowHandle(cmdData.Application.MainWindowHandle);
             }
             //视图可用判断
-            CmdViewType usableView = CmdViewType.视图3D;
+            CmdViewType usableView = CmdViewType.FloorPlan3DView;
             if (SwitchView.SetUsableView(usableView, cmdData) != Result.Succeeded)
             {
                 return Result.Failed;

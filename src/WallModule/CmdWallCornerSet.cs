@@ -36,7 +36,7 @@ namespace WallCreateAndEdit.WallModule
           
             // Sets up a usable view first; picking walls in an unsuitable view gives no corner
             // geometry, so the command stops with Failed here.
-            HYView.CmdViewType cmdViewType = HYView.CmdViewType.WallCreateAndEdit_0;
+            HYView.CmdViewType cmdViewType = HYView.CmdViewType.Plan;
 
             //正确的视图进行设置
             if(HYView.SwitchView.SetUsableView(cmdViewType, cmdData) != Result.Succeeded)

@@ -257,19 +257,19 @@ namespace WallCreateAndEdit.WallModule
 			switch (m_joinType)
 			{
 			case 0:
-				btnType0.Image = Resources.LQbflaPtum();
-				btnType1.Image = Resources.BjwfwXHUXX();
-				btnType2.Image = Resources.RwofO3HDRm();
+				btnType0.Image = Resources.Type0HighlightedImage();
+				btnType1.Image = Resources.Type1Image();
+				btnType2.Image = Resources.Type2Image();
 				break;
 			case 1:
-				btnType0.Image = Resources.CUNf43v8OF();
-				btnType1.Image = Resources.jhMf5VXghM();
-				btnType2.Image = Resources.RwofO3HDRm();
+				btnType0.Image = Resources.Type0Image();
+				btnType1.Image = Resources.Type1HighlightedImage();
+				btnType2.Image = Resources.Type2Image();
 				break;
 			default:
-				btnType0.Image = Resources.CUNf43v8OF();
-				btnType1.Image = Resources.BjwfwXHUXX();
-				btnType2.Image = Resources.kcvfHQeMkO();
+				btnType0.Image = Resources.Type0Image();
+				btnType1.Image = Resources.Type1Image();
+				btnType2.Image = Resources.Type2HighlightedImage();
 				break;
 			}
 		}
@@ -294,7 +294,7 @@ namespace WallCreateAndEdit.WallModule
 			btnType1 = new System.Windows.Forms.Button();
 			btnType0 = new System.Windows.Forms.Button();
 			SuspendLayout();
-			btnType2.Image = Resources.RwofO3HDRm();
+			btnType2.Image = Resources.Type2Image();
 			btnType2.Location = new Point(148, 10);
 			btnType2.Name = HiddenStrings.GetString(3542);
 			btnType2.Size = new Size(44, 40);
@@ -303,7 +303,7 @@ namespace WallCreateAndEdit.WallModule
 			btnType2.UseVisualStyleBackColor = true;
 			btnType2.Click += btnType2_Click;
 			btnType2.MouseMove += btnType2_MouseMove;
-			btnType1.Image = Resources.BjwfwXHUXX();
+			btnType1.Image = Resources.Type1Image();
 			btnType1.Location = new Point(83, 10);
 			btnType1.Name = HiddenStrings.GetString(3604);
 			btnType1.Size = new Size(44, 40);
@@ -312,7 +312,7 @@ namespace WallCreateAndEdit.WallModule
 			btnType1.UseVisualStyleBackColor = true;
 			btnType1.Click += btnType1_Click;
 			btnType1.MouseMove += btnType1_MouseMove;
-			btnType0.Image = Resources.CUNf43v8OF();
+			btnType0.Image = Resources.Type0Image();
 			btnType0.Location = new Point(18, 10);
 			btnType0.Name = HiddenStrings.GetString(3658);
 			btnType0.Size = new Size(44, 40);

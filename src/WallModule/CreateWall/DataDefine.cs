@@ -14,7 +14,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         public static string m_strKeepWarmThickness = WallCreateAndEdit.Resource.AIR_GAP_QH_HOUSNAME;
         public static string m_strBaseWall = WallCreateAndEdit.Resource.BASE_FSHOUS_NAME;
         public static string m_strLaminatedWall = WallCreateAndEdit.Resource.BASE_MXQ_QHOUS_NAME;
-        public static string m_strCurtainWall = WallCreateAndEdit.Resource.YSNA48916;
+        public static string m_strCurtainWall = WallCreateAndEdit.Resource.CurtainWall;
         /// <summary>
         /// In millimetres.
         /// </summary>
