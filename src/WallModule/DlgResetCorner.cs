@@ -53,9 +53,7 @@ namespace WallCreateAndEdit.WallModule
         {
             FileStream fs = new FileStream(System.IO.Path.GetTempPath() + @"\WallCornerSet.txt", FileMode.Create);
             StreamWriter sw = new StreamWriter(fs);
-            String str = "";
-            str = Convert.ToString(m_bChamfer);
-            sw.WriteLine(str);
+            sw.WriteLine(Convert.ToString(m_bChamfer));
             sw.WriteLine(txtDist1.Text);
             sw.WriteLine(txtDist2.Text);
             sw.WriteLine(txtRadius.Text);
@@ -127,7 +125,7 @@ namespace WallCreateAndEdit.WallModule
             return true;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void txtWidth_KeyPress(object sender, KeyPressEventArgs e)
+        private void txtDist1_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar != (char)8)
             {
@@ -138,7 +136,7 @@ namespace WallCreateAndEdit.WallModule
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void txtOffset_KeyPress(object sender, KeyPressEventArgs e)
+        private void txtDist2_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar != (char)8)
             {
@@ -150,7 +148,7 @@ namespace WallCreateAndEdit.WallModule
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void set_KeyPress(object sender, KeyPressEventArgs e)
+        private void txtRadius_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar != (char)8)
             {
@@ -189,7 +187,7 @@ namespace WallCreateAndEdit.WallModule
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void radDim_CheckedChanged(object sender, EventArgs e)
+        private void radChamfer_CheckedChanged(object sender, EventArgs e)
         {
             m_bChamfer = radChamfer.Checked;
             txtDist1.Enabled = true;
@@ -218,12 +216,11 @@ namespace WallCreateAndEdit.WallModule
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void txtDist1_LostFocus(object sender, EventArgs e)
+        private void txtDist1_MouseLeave(object sender, EventArgs e)
         {
             try
             {
-                double value = double.Parse(this.txtDist1.Text);
-                this.m_dDist1 = value;
+                this.m_dDist1 = double.Parse(this.txtDist1.Text);
             }
             catch
             {
@@ -233,12 +230,11 @@ namespace WallCreateAndEdit.WallModule
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void txtDist2_LostFocus(object sender, EventArgs e)
+        private void txtDist2_MouseLeave(object sender, EventArgs e)
         {
             try
             {
-                double value = double.Parse(this.txtDist2.Text);
-                this.m_dDist2 = value;
+                this.m_dDist2 = double.Parse(this.txtDist2.Text);
             }
             catch
             {
@@ -248,12 +244,11 @@ namespace WallCreateAndEdit.WallModule
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void txtRadius_LostFocus(object sender, EventArgs e)
+        private void txtRadius_MouseLeave(object sender, EventArgs e)
         {
             try
             {
-                double value = double.Parse(this.txtRadius.Text);
-                this.m_dRadius = value;
+                this.m_dRadius = double.Parse(this.txtRadius.Text);
             }
             catch
             {
@@ -333,7 +328,7 @@ namespace WallCreateAndEdit.WallModule
             this.radChamfer.TabStop = true;
             this.radChamfer.Text = "倒角:";
             this.radChamfer.UseVisualStyleBackColor = true;
-            this.radChamfer.CheckedChanged += new System.EventHandler(this.radDim_CheckedChanged);
+            this.radChamfer.CheckedChanged += new System.EventHandler(this.radChamfer_CheckedChanged);
             // 
             // radRads
             // 
@@ -362,8 +357,8 @@ namespace WallCreateAndEdit.WallModule
             this.txtDist1.Size = new System.Drawing.Size(50, 21);
             this.txtDist1.TabIndex = 2;
             this.txtDist1.Text = "1000";
-            this.txtDist1.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtWidth_KeyPress);
-            this.txtDist1.MouseLeave += new System.EventHandler(this.txtDist1_LostFocus);
+            this.txtDist1.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtDist1_KeyPress);
+            this.txtDist1.MouseLeave += new System.EventHandler(this.txtDist1_MouseLeave);
             // 
             // label2
             // 
@@ -378,12 +373,12 @@ namespace WallCreateAndEdit.WallModule
             // 
             this.txtRadius.Enabled = false;
             this.txtRadius.Location = new System.Drawing.Point(126, 39);
-            this.txtRadius.Name = "txtDist2";
+            this.txtRadius.Name = "txtRadius";
             this.txtRadius.Size = new System.Drawing.Size(50, 21);
             this.txtRadius.TabIndex = 2;
             this.txtRadius.Text = "1000";
-            this.txtRadius.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.set_KeyPress);
-            this.txtRadius.MouseLeave += new System.EventHandler(this.txtRadius_LostFocus);
+            this.txtRadius.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtRadius_KeyPress);
+            this.txtRadius.MouseLeave += new System.EventHandler(this.txtRadius_MouseLeave);
             // 
             // label3
             // 
@@ -397,12 +392,12 @@ namespace WallCreateAndEdit.WallModule
             // txtDist2
             // 
             this.txtDist2.Location = new System.Drawing.Point(239, 10);
-            this.txtDist2.Name = "TextDist2";
+            this.txtDist2.Name = "txtDist2";
             this.txtDist2.Size = new System.Drawing.Size(50, 21);
             this.txtDist2.TabIndex = 2;
             this.txtDist2.Text = "1000";
-            this.txtDist2.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtOffset_KeyPress);
-            this.txtDist2.MouseLeave += new System.EventHandler(this.txtDist2_LostFocus);
+            this.txtDist2.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtDist2_KeyPress);
+            this.txtDist2.MouseLeave += new System.EventHandler(this.txtDist2_MouseLeave);
             // 
             // DlgChamferOfWall
             // 
