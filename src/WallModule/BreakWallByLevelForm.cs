@@ -87,13 +87,13 @@ namespace WallCreateAndEdit.WallModule
     private void BreakWallByLevelForm_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
     {
             const int VK_ESCAPE = 0x1b;
-            const uint WM_ACTIVATE = 7;
-            const int KEYEVENTF_EXTENDEDKEY = 0x0;
+            const int WM_SETFOCUS = 7;
+            const int KEYEVENTF_KEYDOWN = 0x0;
             const int KEYEVENTF_KEYUP = 0x2;
-            // WM_ACTIVATE must go first, so the synthetic Escape reaches Revit rather than another
+            // WM_SETFOCUS must go first, so the synthetic Escape reaches Revit rather than another
             // window.
-            SendMessage(CmdBreakWallByLevel._hWndRevit.Handle, (int)WM_ACTIVATE, IntPtr.Zero, IntPtr.Zero);
-            keybd_event(VK_ESCAPE, 0, KEYEVENTF_EXTENDEDKEY, 0);
+            SendMessage(CmdBreakWallByLevel._hWndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
+            keybd_event(VK_ESCAPE, 0, KEYEVENTF_KEYDOWN, 0);
             keybd_event(VK_ESCAPE, 0, KEYEVENTF_KEYUP, 0);
     }
 
@@ -121,8 +121,8 @@ namespace WallCreateAndEdit.WallModule
     {
         // The same fixed file name in the temp folder is used by Load_POINT; both must change
         // together. FileMode.Create overwrites the previous point.
-        string folderName = System.IO.Path.GetTempPath() + @"EC1759C0-EB70-2322-9D4C-717D03326AC1.txt";
-        System.IO.FileStream fs = new System.IO.FileStream(folderName, System.IO.FileMode.Create);
+        string fileName = System.IO.Path.GetTempPath() + @"EC1759C0-EB70-2322-9D4C-717D03326AC1.txt";
+        System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Create);
         System.IO.StreamWriter sw = new System.IO.StreamWriter(fs);
 
         // Two lines, X then Y, as Load_POINT reads them.
@@ -136,11 +136,11 @@ namespace WallCreateAndEdit.WallModule
     // 读取上次关闭的窗体的左上角点
     private bool Load_POINT()
     {
-        string folderName = System.IO.Path.GetTempPath() + @"EC1759C0-EB70-2322-9D4C-717D03326AC1.txt";
+        string fileName = System.IO.Path.GetTempPath() + @"EC1759C0-EB70-2322-9D4C-717D03326AC1.txt";
         // No file yet, so the caller falls back to the default position.
-        if (!System.IO.File.Exists(folderName))
+        if (!System.IO.File.Exists(fileName))
             return false;
-        System.IO.FileStream fs = new System.IO.FileStream(folderName,System.IO.FileMode.Open);
+        System.IO.FileStream fs = new System.IO.FileStream(fileName,System.IO.FileMode.Open);
         System.IO.StreamReader sr = new System.IO.StreamReader(fs);
         sr.BaseStream.Seek(0, System.IO.SeekOrigin.Begin);
         // A missing or non-numeric line throws here and yields false. The streams are still closed
