@@ -50,9 +50,9 @@ namespace WallCreateAndEdit.WallModule
 
         private Label label17;
 
-        private ComboBox cmbCurveLoopType;
+        private ComboBox cmbInCurveType;
 
-        private HYComboBox cmbWallCurveType;
+        private HYComboBox cmbInWallType;
 
         private ComboBox cmbInsideLevel;
 
@@ -78,7 +78,7 @@ namespace WallCreateAndEdit.WallModule
 
         private Label lbl;
 
-        private TextBox txtYXOffset;
+        private TextBox txtOutOffset;
 
         private Label label5;
 
@@ -86,7 +86,7 @@ namespace WallCreateAndEdit.WallModule
 
         private Label label7;
 
-        private Label label14;
+        private Label lblOffsetRange;
 
         private TextBox txtOutWallHeight;
 
@@ -148,11 +148,11 @@ namespace WallCreateAndEdit.WallModule
                 }
             }
             cmbOutCurveType.Items.Add("直墙");
-            cmbCurveLoopType.Items.Add("直墙");
+            cmbInCurveType.Items.Add("直墙");
             cmbOutCurveType.Items.Add("叠层墙");
-            cmbCurveLoopType.Items.Add("叠层墙");
+            cmbInCurveType.Items.Add("叠层墙");
             cmbOutCurveType.Items.Add("幕墙");
-            cmbCurveLoopType.Items.Add("幕墙");
+            cmbInCurveType.Items.Add("幕墙");
             // "未连接" is added before any level, so index 0 always means no base level. Only that
             // entry enables the height box (see ControlInWallHeightEnable).
             cmbInsideLevel.Items.Add("未连接");
@@ -180,7 +180,7 @@ namespace WallCreateAndEdit.WallModule
             // Setting the family index fires the SelectedIndexChanged handler, which fills the
             // wall type box and selects its first item.
             cmbOutCurveType.SelectedIndex = 0;
-            cmbCurveLoopType.SelectedIndex = 0;
+            cmbInCurveType.SelectedIndex = 0;
             if (cmbOutLevel.Items.Count > 0)
             {
                 cmbOutLevel.SelectedIndex = 0;
@@ -190,7 +190,7 @@ namespace WallCreateAndEdit.WallModule
                 cmbInsideLevel.SelectedIndex = 0;
             }
             OutOffset = "0";
-            txtYXOffset.Text = OutOffset;
+            txtOutOffset.Text = OutOffset;
             OutHeight = "8000";
             txtOutWallHeight.Text = OutHeight;
             InHeight = "8000";
@@ -207,7 +207,7 @@ namespace WallCreateAndEdit.WallModule
         {
             Document document = m_Revit.Application.ActiveUIDocument.Document;
             data.OutType = AssistFunc.GetWallTypeByName(document, cmbOutWallType.SelectedItem?.ToString());
-            data.InType = AssistFunc.GetWallTypeByName(document, cmbWallCurveType.SelectedItem?.ToString());
+            data.InType = AssistFunc.GetWallTypeByName(document, cmbInWallType.SelectedItem?.ToString());
             // This reads the last accepted text kept in OutOffset, not the text box.
             // Convert.ToInt32 therefore sees a value that already passed txtOutOffset_TextChanged.
             data.OutOffset = AssistFunc.mmToFeet(Convert.ToInt32(OutOffset));
@@ -271,13 +271,13 @@ namespace WallCreateAndEdit.WallModule
             }
         }
 
-        private void cmbCurveLoopType_SelectedIndexChanged(object sender, EventArgs e)
+        private void cmbInCurveType_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (cmbOutCurveType.SelectedIndex == -1)
             {
                 return;
             }
-            string text = cmbCurveLoopType.SelectedItem.ToString();
+            string text = cmbInCurveType.SelectedItem.ToString();
             if ("叠层墙" == text || "幕墙" == text)
             {
                 btnNewInWall.Enabled = false;
@@ -286,10 +286,10 @@ namespace WallCreateAndEdit.WallModule
             {
                 btnNewInWall.Enabled = true;
             }
-            FillComboBox(text, isOuter: false, cmbWallCurveType);
-            if (cmbWallCurveType.Items.Count > 0)
+            FillComboBox(text, isOuter: false, cmbInWallType);
+            if (cmbInWallType.Items.Count > 0)
             {
-                cmbWallCurveType.SelectedIndex = 0;
+                cmbInWallType.SelectedIndex = 0;
             }
         }
 
@@ -354,8 +354,8 @@ namespace WallCreateAndEdit.WallModule
             streamWriter.WriteLine(cmbOutCurveType.SelectedIndex);
             streamWriter.WriteLine(cmbOutWallType.SelectedIndex);
             streamWriter.WriteLine(cmbOutLevel.SelectedIndex);
-            streamWriter.WriteLine(cmbCurveLoopType.SelectedIndex);
-            streamWriter.WriteLine(cmbWallCurveType.SelectedIndex);
+            streamWriter.WriteLine(cmbInCurveType.SelectedIndex);
+            streamWriter.WriteLine(cmbInWallType.SelectedIndex);
             streamWriter.WriteLine(cmbInsideLevel.SelectedIndex);
             streamWriter.WriteLine(cbxBreak.Checked.ToString());
             streamWriter.WriteLine(base.Location.X);
@@ -407,14 +407,14 @@ namespace WallCreateAndEdit.WallModule
                     cmbOutLevel.SelectedIndex = num;
                 }
                 num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbCurveLoopType.Items.Count)
+                if (num > -1 && num < cmbInCurveType.Items.Count)
                 {
-                    cmbCurveLoopType.SelectedIndex = num;
+                    cmbInCurveType.SelectedIndex = num;
                 }
                 num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbWallCurveType.Items.Count)
+                if (num > -1 && num < cmbInWallType.Items.Count)
                 {
-                    cmbWallCurveType.SelectedIndex = num;
+                    cmbInWallType.SelectedIndex = num;
                 }
                 num = Convert.ToInt32(streamReader.ReadLine());
                 if (num > -1 && num < cmbInsideLevel.Items.Count)
@@ -515,10 +515,10 @@ namespace WallCreateAndEdit.WallModule
             double num = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem.ToString()).Width);
             // The label shows the range that txtOutOffset_TextChanged accepts: up to half the type
             // width either way. For example, a 200 mm type accepts -100 through 100.
-            label14.Text = "（偏移范围[-" + num / 2.0 + "," + num / 2.0 + "]mm）";
+            lblOffsetRange.Text = "（偏移范围[-" + num / 2.0 + "," + num / 2.0 + "]mm）";
             // The offset is reset to 0 whenever the outer type changes, because an old offset may
             // be outside the new type's range.
-            txtYXOffset.Text = "0";
+            txtOutOffset.Text = "0";
         }
 
         private void btnNewOutWall_Click(object sender, EventArgs e)
@@ -549,7 +549,7 @@ namespace WallCreateAndEdit.WallModule
         private void btnNewInWall_Click(object sender, EventArgs e)
         {
             Document document = m_Revit.Application.ActiveUIDocument.Document;
-            WallType wallTypeByName = AssistFunc.GetWallTypeByName(document, cmbWallCurveType.SelectedItem.ToString());
+            WallType wallTypeByName = AssistFunc.GetWallTypeByName(document, cmbInWallType.SelectedItem.ToString());
             WallThicknessEditer wallThicknessEditer = new WallThicknessEditer(m_Revit);
             SubTransaction subTransaction = new SubTransaction(document);
             subTransaction.Start();
@@ -565,10 +565,10 @@ namespace WallCreateAndEdit.WallModule
                 return;
             }
             subTransaction.Commit();
-            string text = cmbCurveLoopType.SelectedItem.ToString();
+            string text = cmbInCurveType.SelectedItem.ToString();
             UpdateWallVerticalHorizontal(text, val);
-            cmbWallCurveType.Items.Add(val.Name);
-            cmbWallCurveType.Text = val.Name;
+            cmbInWallType.Items.Add(val.Name);
+            cmbInWallType.Text = val.Name;
         }
 
         private void UpdateWallVerticalHorizontal(string selecttype, WallType newType)
@@ -598,23 +598,23 @@ namespace WallCreateAndEdit.WallModule
             double num = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem?.ToString())?.Width ?? 0.0);
             try
             {
-                if (txtYXOffset.Text.CompareTo("") == 0)
+                if (txtOutOffset.Text.CompareTo("") == 0)
                 {
                     return;
                 }
-                if (!Geometry.Lessthan_Or_Equal(Math.Abs(int.Parse(txtYXOffset.Text)), num / 2.0))
+                if (!Geometry.Lessthan_Or_Equal(Math.Abs(int.Parse(txtOutOffset.Text)), num / 2.0))
                 {
                     HYMessageBox.Show("偏移值不在指定范围内!");
-                    txtYXOffset.Text = OutOffset;
+                    txtOutOffset.Text = OutOffset;
                     return;
                 }
             }
             catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 HYMessageBox.Show("请输入正确的偏移数值!");
-                txtYXOffset.Text = OutOffset;
+                txtOutOffset.Text = OutOffset;
             }
-            OutOffset = txtYXOffset.Text;
+            OutOffset = txtOutOffset.Text;
         }
 
         private void txtInWallHeight_TextChanged(object sender, EventArgs e)
@@ -699,17 +699,17 @@ namespace WallCreateAndEdit.WallModule
             this.label16 = new System.Windows.Forms.Label();
             this.label17 = new System.Windows.Forms.Label();
             this.label15 = new System.Windows.Forms.Label();
-            this.cmbCurveLoopType = new System.Windows.Forms.ComboBox();
-            this.cmbWallCurveType = new Assist.HYComboBox();
+            this.cmbInCurveType = new System.Windows.Forms.ComboBox();
+            this.cmbInWallType = new Assist.HYComboBox();
             this.cmbInsideLevel = new System.Windows.Forms.ComboBox();
             this.hygroupBoxBlackSide2 = new WelviVio.LIB.HYControls.HYGroupBoxBlackSide();
             this.label18 = new System.Windows.Forms.Label();
             this.txtOutWallHeight = new System.Windows.Forms.TextBox();
             this.label12 = new System.Windows.Forms.Label();
             this.btnNewOutWall = new System.Windows.Forms.Button();
-            this.label14 = new System.Windows.Forms.Label();
+            this.lblOffsetRange = new System.Windows.Forms.Label();
             this.label7 = new System.Windows.Forms.Label();
-            this.txtYXOffset = new System.Windows.Forms.TextBox();
+            this.txtOutOffset = new System.Windows.Forms.TextBox();
             this.label5 = new System.Windows.Forms.Label();
             this.label11 = new System.Windows.Forms.Label();
             this.label13 = new System.Windows.Forms.Label();
@@ -731,8 +731,8 @@ namespace WallCreateAndEdit.WallModule
             this.hygroupBoxBlackSide1.Controls.Add(this.label16);
             this.hygroupBoxBlackSide1.Controls.Add(this.label17);
             this.hygroupBoxBlackSide1.Controls.Add(this.label15);
-            this.hygroupBoxBlackSide1.Controls.Add(this.cmbCurveLoopType);
-            this.hygroupBoxBlackSide1.Controls.Add(this.cmbWallCurveType);
+            this.hygroupBoxBlackSide1.Controls.Add(this.cmbInCurveType);
+            this.hygroupBoxBlackSide1.Controls.Add(this.cmbInWallType);
             this.hygroupBoxBlackSide1.Controls.Add(this.cmbInsideLevel);
             this.hygroupBoxBlackSide1.Location = new System.Drawing.Point(8, 155);
             this.hygroupBoxBlackSide1.Name = "hygroupBoxBlackSide1";
@@ -771,7 +771,7 @@ namespace WallCreateAndEdit.WallModule
             // btnNewInWall
             // 
             this.btnNewInWall.Location = new System.Drawing.Point(189, 44);
-            this.btnNewInWall.Name = "btnNewOutWall";
+            this.btnNewInWall.Name = "btnNewInWall";
             this.btnNewInWall.Size = new System.Drawing.Size(38, 22);
             this.btnNewInWall.TabIndex = 15;
             this.btnNewInWall.Text = "复制";
@@ -805,25 +805,25 @@ namespace WallCreateAndEdit.WallModule
             this.label15.TabIndex = 14;
             this.label15.Text = "墙族：";
             // 
-            // cmbCurveLoopType
+            // cmbInCurveType
             // 
-            this.cmbCurveLoopType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cmbCurveLoopType.FormattingEnabled = true;
-            this.cmbCurveLoopType.Location = new System.Drawing.Point(61, 19);
-            this.cmbCurveLoopType.Name = "cmbOutCurveType";
-            this.cmbCurveLoopType.Size = new System.Drawing.Size(165, 20);
-            this.cmbCurveLoopType.TabIndex = 10;
-            this.cmbCurveLoopType.SelectedIndexChanged += new System.EventHandler(this.cmbCurveLoopType_SelectedIndexChanged);
+            this.cmbInCurveType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cmbInCurveType.FormattingEnabled = true;
+            this.cmbInCurveType.Location = new System.Drawing.Point(61, 19);
+            this.cmbInCurveType.Name = "cmbInCurveType";
+            this.cmbInCurveType.Size = new System.Drawing.Size(165, 20);
+            this.cmbInCurveType.TabIndex = 10;
+            this.cmbInCurveType.SelectedIndexChanged += new System.EventHandler(this.cmbInCurveType_SelectedIndexChanged);
             // 
-            // cmbWallCurveType
+            // cmbInWallType
             // 
-            this.cmbWallCurveType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cmbWallCurveType.FormattingEnabled = true;
-            this.cmbWallCurveType.Location = new System.Drawing.Point(61, 45);
-            this.cmbWallCurveType.Name = "cmbWallCurveType";
-            this.cmbWallCurveType.Size = new System.Drawing.Size(124, 20);
-            this.cmbWallCurveType.Sorted = true;
-            this.cmbWallCurveType.TabIndex = 9;
+            this.cmbInWallType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cmbInWallType.FormattingEnabled = true;
+            this.cmbInWallType.Location = new System.Drawing.Point(61, 45);
+            this.cmbInWallType.Name = "cmbInWallType";
+            this.cmbInWallType.Size = new System.Drawing.Size(124, 20);
+            this.cmbInWallType.Sorted = true;
+            this.cmbInWallType.TabIndex = 9;
             // 
             // cmbInsideLevel
             // 
@@ -841,9 +841,9 @@ namespace WallCreateAndEdit.WallModule
             this.hygroupBoxBlackSide2.Controls.Add(this.txtOutWallHeight);
             this.hygroupBoxBlackSide2.Controls.Add(this.label12);
             this.hygroupBoxBlackSide2.Controls.Add(this.btnNewOutWall);
-            this.hygroupBoxBlackSide2.Controls.Add(this.label14);
+            this.hygroupBoxBlackSide2.Controls.Add(this.lblOffsetRange);
             this.hygroupBoxBlackSide2.Controls.Add(this.label7);
-            this.hygroupBoxBlackSide2.Controls.Add(this.txtYXOffset);
+            this.hygroupBoxBlackSide2.Controls.Add(this.txtOutOffset);
             this.hygroupBoxBlackSide2.Controls.Add(this.label5);
             this.hygroupBoxBlackSide2.Controls.Add(this.label11);
             this.hygroupBoxBlackSide2.Controls.Add(this.label13);
@@ -888,21 +888,21 @@ namespace WallCreateAndEdit.WallModule
             // btnNewOutWall
             // 
             this.btnNewOutWall.Location = new System.Drawing.Point(189, 44);
-            this.btnNewOutWall.Name = "btnNewInWall";
+            this.btnNewOutWall.Name = "btnNewOutWall";
             this.btnNewOutWall.Size = new System.Drawing.Size(38, 22);
             this.btnNewOutWall.TabIndex = 14;
             this.btnNewOutWall.Text = "复制";
             this.btnNewOutWall.UseVisualStyleBackColor = true;
             this.btnNewOutWall.Click += new System.EventHandler(this.btnNewOutWall_Click);
             // 
-            // label14
+            // lblOffsetRange
             // 
-            this.label14.AutoSize = true;
-            this.label14.Location = new System.Drawing.Point(128, 100);
-            this.label14.Name = "label14";
-            this.label14.Size = new System.Drawing.Size(29, 12);
-            this.label14.TabIndex = 12;
-            this.label14.Text = "偏移";
+            this.lblOffsetRange.AutoSize = true;
+            this.lblOffsetRange.Location = new System.Drawing.Point(128, 100);
+            this.lblOffsetRange.Name = "lblOffsetRange";
+            this.lblOffsetRange.Size = new System.Drawing.Size(29, 12);
+            this.lblOffsetRange.TabIndex = 12;
+            this.lblOffsetRange.Text = "偏移";
             // 
             // label7
             // 
@@ -913,14 +913,14 @@ namespace WallCreateAndEdit.WallModule
             this.label7.TabIndex = 11;
             this.label7.Text = "mm";
             // 
-            // txtYXOffset
+            // txtOutOffset
             // 
-            this.txtYXOffset.ImeMode = System.Windows.Forms.ImeMode.Disable;
-            this.txtYXOffset.Location = new System.Drawing.Point(61, 97);
-            this.txtYXOffset.Name = "txtYXOffset";
-            this.txtYXOffset.Size = new System.Drawing.Size(34, 21);
-            this.txtYXOffset.TabIndex = 10;
-            this.txtYXOffset.TextChanged += new System.EventHandler(this.txtOutOffset_TextChanged);
+            this.txtOutOffset.ImeMode = System.Windows.Forms.ImeMode.Disable;
+            this.txtOutOffset.Location = new System.Drawing.Point(61, 97);
+            this.txtOutOffset.Name = "txtOutOffset";
+            this.txtOutOffset.Size = new System.Drawing.Size(34, 21);
+            this.txtOutOffset.TabIndex = 10;
+            this.txtOutOffset.TextChanged += new System.EventHandler(this.txtOutOffset_TextChanged);
             // 
             // label5
             // 
@@ -963,7 +963,7 @@ namespace WallCreateAndEdit.WallModule
             this.cmbOutCurveType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cmbOutCurveType.FormattingEnabled = true;
             this.cmbOutCurveType.Location = new System.Drawing.Point(61, 19);
-            this.cmbOutCurveType.Name = "cmbCurveLoopType";
+            this.cmbOutCurveType.Name = "cmbOutCurveType";
             this.cmbOutCurveType.Size = new System.Drawing.Size(165, 20);
             this.cmbOutCurveType.TabIndex = 4;
             this.cmbOutCurveType.SelectedIndexChanged += new System.EventHandler(this.cmbOutCurveType_SelectedIndexChanged);

@@ -73,11 +73,11 @@ wall 100 type=11 base=1 height=3000 line 6000,6000 6000,12000
                 {
                     TestHost.Control<ComboBox>(f, "cmbOutWallType").SelectedItem = "外墙-240";
                     TestHost.Control<ComboBox>(f, "cmbOutLevel").SelectedItem = "3F";
-                    TestHost.Control<ComboBox>(f, "cmbWallCurveType").SelectedItem = "内墙-200";
+                    TestHost.Control<ComboBox>(f, "cmbInWallType").SelectedItem = "内墙-200";
                     TestHost.Control<TextBox>(f, "txtInWallHeight").Text = "3000";
                     f.cbxBreak.Checked = true;
-                    // The outer "复制" button (named btnNewInWall) copies the outer type.
-                    TestHost.Click(f, "btnNewInWall");
+                    // The outer "复制" button (named btnNewOutWall) copies the outer type.
+                    TestHost.Click(f, "btnNewOutWall");
                 });
                 host.Answer<EditWallThicknessForm>(f =>
                 {
@@ -147,8 +147,8 @@ detailline 54 style=隔墙线 line 0,6000 0,0
                 // Typed once the timer's answer has returned, so that the timer answers the message too.
                 host.Answer<DlgAxisToWall>(f => f.BeginInvoke(new Action(() =>
                 {
-                    // The inner family box is named cmbOutCurveType; the model has no stacked types.
-                    TestHost.Control<ComboBox>(f, "cmbOutCurveType").SelectedItem = "叠层墙";
+                    // The inner family box is named cmbInCurveType; the model has no stacked types.
+                    TestHost.Control<ComboBox>(f, "cmbInCurveType").SelectedItem = "叠层墙";
                     typed = Record.Exception(() => TestHost.Control<TextBox>(f, "txtOutWallHeight").Text = "12345678901");
                     gate.Set();
                 })));
