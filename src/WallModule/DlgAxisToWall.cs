@@ -28,11 +28,11 @@ namespace WallCreateAndEdit.WallModule
     {
         public ExternalCommandData m_Revit;
 
-        private List<WallType> WallVerticality;
+        private List<WallType> BasicWallTypes;
 
-        private List<WallType> WallHorizontal;
+        private List<WallType> StackedWallTypes;
 
-        private List<WallType> WallComposite;
+        private List<WallType> CurtainWallTypes;
 
         private string OutOffset = "0";
 
@@ -118,32 +118,32 @@ namespace WallCreateAndEdit.WallModule
 
         /// <summary>
         /// Sorts document wall types into three lists by kind and fills the family and level boxes.
-        /// Basic types go to WallVerticality, Curtain types to WallComposite and Stacked types to
-        /// WallHorizontal. The family captions "直墙", "叠层墙" and "幕墙" select those lists in
+        /// Basic types go to BasicWallTypes, Curtain types to CurtainWallTypes and Stacked types to
+        /// StackedWallTypes. The family captions "直墙", "叠层墙" and "幕墙" select those lists in
         /// FillComboBox.
         /// </summary>
         public void InitControls()
         {
             Document document = m_Revit.Application.ActiveUIDocument.Document;
-            WallVerticality = new List<WallType>();
-            WallComposite = new List<WallType>();
-            WallHorizontal = new List<WallType>();
-            foreach (Element wallType in Common.GetWallTypes(document))
+            BasicWallTypes = new List<WallType>();
+            CurtainWallTypes = new List<WallType>();
+            StackedWallTypes = new List<WallType>();
+            foreach (Element element in Common.GetWallTypes(document))
             {
-                if (wallType is WallType wallType2)
+                if (element is WallType wallType)
                 {
-                    wallType2.get_Parameter((BuiltInParameter)(-1001006)).AsInteger();
-                    if (wallType2.Kind == WallKind.Basic)
+                    wallType.get_Parameter(BuiltInParameter.FUNCTION_PARAM).AsInteger();
+                    if (wallType.Kind == WallKind.Basic)
                     {
-                        WallVerticality.Add(wallType2);
+                        BasicWallTypes.Add(wallType);
                     }
-                    else if (wallType2.Kind == WallKind.Curtain)
+                    else if (wallType.Kind == WallKind.Curtain)
                     {
-                        WallComposite.Add(wallType2);
+                        CurtainWallTypes.Add(wallType);
                     }
-                    else if (wallType2.Kind == WallKind.Stacked)
+                    else if (wallType.Kind == WallKind.Stacked)
                     {
-                        WallHorizontal.Add(wallType2);
+                        StackedWallTypes.Add(wallType);
                     }
                 }
             }
@@ -154,7 +154,7 @@ namespace WallCreateAndEdit.WallModule
             cmbOutCurveType.Items.Add("幕墙");
             cmbInCurveType.Items.Add("幕墙");
             // "未连接" is added before any level, so index 0 always means no base level. Only that
-            // entry enables the height box (see ControlInWallHeightEnable).
+            // entry enables the height box (see ControlWallHeightEnable).
             cmbInsideLevel.Items.Add("未连接");
             cmbOutLevel.Items.Add("未连接");
             Level currentViewLevel = AssistFunc.GetCurrentViewLevel(document);
@@ -227,19 +227,19 @@ namespace WallCreateAndEdit.WallModule
             {
                 data.InsideWallHeight = 0.0;
             }
-            Level levelByName = AssistFunc.GetLevelByName(document, cmbOutLevel.SelectedItem.ToString());
-            if (levelByName != null)
+            Level outLevel = AssistFunc.GetLevelByName(document, cmbOutLevel.SelectedItem.ToString());
+            if (outLevel != null)
             {
-                data.IdOutLevel = levelByName.Id;
+                data.IdOutLevel = outLevel.Id;
             }
             else
             {
                 data.IdOutLevel = ElementId.InvalidElementId;
             }
-            Level levelByName2 = AssistFunc.GetLevelByName(document, cmbInsideLevel.SelectedItem.ToString());
-            if (levelByName2 != null)
+            Level inLevel = AssistFunc.GetLevelByName(document, cmbInsideLevel.SelectedItem.ToString());
+            if (inLevel != null)
             {
-                data.IdInLevel = levelByName2.Id;
+                data.IdInLevel = inLevel.Id;
             }
             else
             {
@@ -253,8 +253,8 @@ namespace WallCreateAndEdit.WallModule
             {
                 return;
             }
-            string text = cmbOutCurveType.SelectedItem.ToString();
-            if ("叠层墙" == text || "幕墙" == text)
+            string family = cmbOutCurveType.SelectedItem.ToString();
+            if ("叠层墙" == family || "幕墙" == family)
             {
                 btnNewOutWall.Enabled = false;
             }
@@ -264,7 +264,7 @@ namespace WallCreateAndEdit.WallModule
             }
             // The wall type list is rebuilt from scratch each time the family changes. Any earlier
             // type selection is lost.
-            FillComboBox(text, isOuter: true, cmbOutWallType);
+            FillComboBox(family, isOuter: true, cmbOutWallType);
             if (cmbOutWallType.Items.Count > 0)
             {
                 cmbOutWallType.SelectedIndex = 0;
@@ -277,8 +277,8 @@ namespace WallCreateAndEdit.WallModule
             {
                 return;
             }
-            string text = cmbInCurveType.SelectedItem.ToString();
-            if ("叠层墙" == text || "幕墙" == text)
+            string family = cmbInCurveType.SelectedItem.ToString();
+            if ("叠层墙" == family || "幕墙" == family)
             {
                 btnNewInWall.Enabled = false;
             }
@@ -286,7 +286,7 @@ namespace WallCreateAndEdit.WallModule
             {
                 btnNewInWall.Enabled = true;
             }
-            FillComboBox(text, isOuter: false, cmbInWallType);
+            FillComboBox(family, isOuter: false, cmbInWallType);
             if (cmbInWallType.Items.Count > 0)
             {
                 cmbInWallType.SelectedIndex = 0;
@@ -298,31 +298,31 @@ namespace WallCreateAndEdit.WallModule
             combo.Items.Clear();
             if (type.CompareTo("直墙") == 0)
             {
-                for (int i = 0; i < WallVerticality.Count; i++)
+                for (int i = 0; i < BasicWallTypes.Count; i++)
                 {
-                    if (WallVerticality[i] is WallType type2)
+                    if (BasicWallTypes[i] is WallType wallType)
                     {
-                        FillDataToComboBox(type2, isOuter, combo);
+                        FillDataToComboBox(wallType, isOuter, combo);
                     }
                 }
             }
             else if (type.CompareTo("叠层墙") == 0)
             {
-                for (int j = 0; j < WallHorizontal.Count; j++)
+                for (int j = 0; j < StackedWallTypes.Count; j++)
                 {
-                    if (WallHorizontal[j] is WallType type3)
+                    if (StackedWallTypes[j] is WallType wallType)
                     {
-                        FillDataToComboBox(type3, isOuter, combo);
+                        FillDataToComboBox(wallType, isOuter, combo);
                     }
                 }
             }
             else if (type.CompareTo("幕墙") == 0)
             {
-                for (int k = 0; k < WallComposite.Count; k++)
+                for (int k = 0; k < CurtainWallTypes.Count; k++)
                 {
-                    if (WallComposite[k] is WallType type4)
+                    if (CurtainWallTypes[k] is WallType wallType)
                     {
-                        FillDataToComboBox(type4, isOuter, combo);
+                        FillDataToComboBox(wallType, isOuter, combo);
                     }
                 }
             }
@@ -331,15 +331,15 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// Both branches add the type name, so isOuter has no effect on the items.
         /// </summary>
-        private void FillDataToComboBox(WallType val, bool isOuter, ComboBox combo)
+        private void FillDataToComboBox(WallType wallType, bool isOuter, ComboBox combo)
         {
             if (isOuter)
             {
-                combo.Items.Add(val.Name);
+                combo.Items.Add(wallType.Name);
             }
             else if (!isOuter)
             {
-                combo.Items.Add(val.Name);
+                combo.Items.Add(wallType.Name);
             }
         }
 
@@ -386,44 +386,43 @@ namespace WallCreateAndEdit.WallModule
             streamReader.BaseStream.Seek(0L, SeekOrigin.Begin);
             try
             {
-                int num = Convert.ToInt32(streamReader.ReadLine());
+                int index = Convert.ToInt32(streamReader.ReadLine());
                 // Each saved index is applied only if it is inside the current item count. Levels
                 // or types may have changed since the save, and a stale index is then ignored.
-                if (num > -1 && num < cmbOutCurveType.Items.Count)
+                if (index > -1 && index < cmbOutCurveType.Items.Count)
                 {
-                    cmbOutCurveType.SelectedIndex = num;
+                    cmbOutCurveType.SelectedIndex = index;
                 }
                 // The wall type index is read after the family index on purpose. Restoring the
                 // family refills cmbOutWallType, and restoring the type first would be
                 // overwritten.
-                num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbOutWallType.Items.Count)
+                index = Convert.ToInt32(streamReader.ReadLine());
+                if (index > -1 && index < cmbOutWallType.Items.Count)
                 {
-                    cmbOutWallType.SelectedIndex = num;
+                    cmbOutWallType.SelectedIndex = index;
                 }
-                num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbOutLevel.Items.Count)
+                index = Convert.ToInt32(streamReader.ReadLine());
+                if (index > -1 && index < cmbOutLevel.Items.Count)
                 {
-                    cmbOutLevel.SelectedIndex = num;
+                    cmbOutLevel.SelectedIndex = index;
                 }
-                num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbInCurveType.Items.Count)
+                index = Convert.ToInt32(streamReader.ReadLine());
+                if (index > -1 && index < cmbInCurveType.Items.Count)
                 {
-                    cmbInCurveType.SelectedIndex = num;
+                    cmbInCurveType.SelectedIndex = index;
                 }
-                num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbInWallType.Items.Count)
+                index = Convert.ToInt32(streamReader.ReadLine());
+                if (index > -1 && index < cmbInWallType.Items.Count)
                 {
-                    cmbInWallType.SelectedIndex = num;
+                    cmbInWallType.SelectedIndex = index;
                 }
-                num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbInsideLevel.Items.Count)
+                index = Convert.ToInt32(streamReader.ReadLine());
+                if (index > -1 && index < cmbInsideLevel.Items.Count)
                 {
-                    cmbInsideLevel.SelectedIndex = num;
+                    cmbInsideLevel.SelectedIndex = index;
                 }
-                string s = streamReader.ReadLine();
-                bool.TryParse(s, out var result);
-                cbxBreak.Checked = result;
+                bool.TryParse(streamReader.ReadLine(), out var isBreak);
+                cbxBreak.Checked = isBreak;
                 int x = Convert.ToInt32(streamReader.ReadLine());
                 int y = Convert.ToInt32(streamReader.ReadLine());
                 // This takes effect because StartPosition was set to Manual above, before the form
@@ -444,7 +443,7 @@ namespace WallCreateAndEdit.WallModule
                 txtInWallHeight.Text = InHeight;
                 // The enabled state is refreshed here because the level indices restored above
                 // decide whether the height boxes may be edited.
-                ControlInWallHeightEnable();
+                ControlWallHeightEnable();
                 streamReader.Close();
                 fileStream.Close();
                 return true;
@@ -462,7 +461,7 @@ namespace WallCreateAndEdit.WallModule
         /// A height is editable only when its base level is "未连接". With a real level chosen, the
         /// height box is disabled and GetWallData sends 0.
         /// </summary>
-        private void ControlInWallHeightEnable()
+        private void ControlWallHeightEnable()
         {
             if (cmbInsideLevel.SelectedItem != null && cmbInsideLevel.SelectedItem.ToString().CompareTo("未连接") == 0)
             {
@@ -489,8 +488,8 @@ namespace WallCreateAndEdit.WallModule
                 // When the pointer leaves the dialog, a message is sent to the window handle held
                 // by CmdWallCreateByAxis. When the pointer is still inside, the dialog takes focus
                 // again.
-                int msg = 7;
-                SendMessage(CmdWallCreateByAxis._hWndRevit.Handle, msg, IntPtr.Zero, IntPtr.Zero);
+                int wmSetFocus = 7;
+                SendMessage(CmdWallCreateByAxis._hWndRevit.Handle, wmSetFocus, IntPtr.Zero, IntPtr.Zero);
             }
             else
             {
@@ -502,20 +501,20 @@ namespace WallCreateAndEdit.WallModule
         {
             // State is saved on every close, including a close from ProcessCmdKey.
             SaveFormState();
-            byte bVk = 27;
-            int dwFlags = 0;
-            int dwFlags2 = 2;
+            byte escKey = 27;
+            int keyDown = 0;
+            int keyUp = 2;
             // Sends a press and then a release of the same key, so no key is left held down.
-            keybd_event(bVk, 0, dwFlags, 0);
-            keybd_event(bVk, 0, dwFlags2, 0);
+            keybd_event(escKey, 0, keyDown, 0);
+            keybd_event(escKey, 0, keyUp, 0);
         }
 
         private void cmbOutWallType_SelectedIndexChanged(object sender, EventArgs e)
         {
-            double num = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem.ToString()).Width);
+            double width = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem.ToString()).Width);
             // The label shows the range that txtOutOffset_TextChanged accepts: up to half the type
             // width either way. For example, a 200 mm type accepts -100 through 100.
-            lblOffsetRange.Text = "（偏移范围[-" + num / 2.0 + "," + num / 2.0 + "]mm）";
+            lblOffsetRange.Text = "（偏移范围[-" + width / 2.0 + "," + width / 2.0 + "]mm）";
             // The offset is reset to 0 whenever the outer type changes, because an old offset may
             // be outside the new type's range.
             txtOutOffset.Text = "0";
@@ -524,38 +523,38 @@ namespace WallCreateAndEdit.WallModule
         private void btnNewOutWall_Click(object sender, EventArgs e)
         {
             Document document = m_Revit.Application.ActiveUIDocument.Document;
-            WallType wallTypeByName = AssistFunc.GetWallTypeByName(document, cmbOutWallType.SelectedItem.ToString());
+            WallType selectedType = AssistFunc.GetWallTypeByName(document, cmbOutWallType.SelectedItem.ToString());
             WallThicknessEditer wallThicknessEditer = new WallThicknessEditer(m_Revit);
             // The new type is created inside a SubTransaction, so a failed copy is rolled back and
             // leaves the document unchanged. This needs an open Transaction around the dialog.
             SubTransaction subTransaction = new SubTransaction(document);
             subTransaction.Start();
-            WallType val = null;
+            WallType newType = null;
             string msg = "";
-            if (!wallThicknessEditer.NewWallType(wallTypeByName, ref val, ref msg))
+            if (!wallThicknessEditer.NewWallType(selectedType, ref newType, ref msg))
             {
                 subTransaction.RollBack();
                 return;
             }
             subTransaction.Commit();
-            string text = cmbOutCurveType.SelectedItem.ToString();
+            string family = cmbOutCurveType.SelectedItem.ToString();
             // The new type is added both to the cached list and to the box. Without the list
             // update, the next family switch would rebuild the box without it.
-            UpdateWallVerticalHorizontal(text, val);
-            cmbOutWallType.Items.Add(val.Name);
-            cmbOutWallType.Text = val.Name;
+            AddToWallTypeList(family, newType);
+            cmbOutWallType.Items.Add(newType.Name);
+            cmbOutWallType.Text = newType.Name;
         }
 
         private void btnNewInWall_Click(object sender, EventArgs e)
         {
             Document document = m_Revit.Application.ActiveUIDocument.Document;
-            WallType wallTypeByName = AssistFunc.GetWallTypeByName(document, cmbInWallType.SelectedItem.ToString());
+            WallType selectedType = AssistFunc.GetWallTypeByName(document, cmbInWallType.SelectedItem.ToString());
             WallThicknessEditer wallThicknessEditer = new WallThicknessEditer(m_Revit);
             SubTransaction subTransaction = new SubTransaction(document);
             subTransaction.Start();
-            WallType val = null;
+            WallType newType = null;
             string msg = "";
-            if (!wallThicknessEditer.NewWallType(wallTypeByName, ref val, ref msg))
+            if (!wallThicknessEditer.NewWallType(selectedType, ref newType, ref msg))
             {
                 if (msg.CompareTo("") != 0)
                 {
@@ -565,25 +564,25 @@ namespace WallCreateAndEdit.WallModule
                 return;
             }
             subTransaction.Commit();
-            string text = cmbInCurveType.SelectedItem.ToString();
-            UpdateWallVerticalHorizontal(text, val);
-            cmbInWallType.Items.Add(val.Name);
-            cmbInWallType.Text = val.Name;
+            string family = cmbInCurveType.SelectedItem.ToString();
+            AddToWallTypeList(family, newType);
+            cmbInWallType.Items.Add(newType.Name);
+            cmbInWallType.Text = newType.Name;
         }
 
-        private void UpdateWallVerticalHorizontal(string selecttype, WallType newType)
+        private void AddToWallTypeList(string selecttype, WallType newType)
         {
             if (selecttype.CompareTo("直墙") == 0)
             {
-                WallVerticality.Add(newType);
+                BasicWallTypes.Add(newType);
             }
             else if (selecttype.CompareTo("叠层墙") == 0)
             {
-                WallHorizontal.Add(newType);
+                StackedWallTypes.Add(newType);
             }
             else if (selecttype.CompareTo("幕墙") == 0)
             {
-                WallComposite.Add(newType);
+                CurtainWallTypes.Add(newType);
             }
         }
 
@@ -595,14 +594,14 @@ namespace WallCreateAndEdit.WallModule
         /// </summary>
         private void txtOutOffset_TextChanged(object sender, EventArgs e)
         {
-            double num = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem?.ToString())?.Width ?? 0.0);
+            double width = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem?.ToString())?.Width ?? 0.0);
             try
             {
                 if (txtOutOffset.Text.CompareTo("") == 0)
                 {
                     return;
                 }
-                if (!Geometry.Lessthan_Or_Equal(Math.Abs(int.Parse(txtOutOffset.Text)), num / 2.0))
+                if (!Geometry.Lessthan_Or_Equal(Math.Abs(int.Parse(txtOutOffset.Text)), width / 2.0))
                 {
                     HYMessageBox.Show("偏移值不在指定范围内!");
                     txtOutOffset.Text = OutOffset;
@@ -661,12 +660,12 @@ namespace WallCreateAndEdit.WallModule
 
         private void cmbOutLevel_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ControlInWallHeightEnable();
+            ControlWallHeightEnable();
         }
 
         private void cmbInsideLevel_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ControlInWallHeightEnable();
+            ControlWallHeightEnable();
         }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
