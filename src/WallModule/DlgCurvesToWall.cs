@@ -41,15 +41,15 @@ namespace WallCreateAndEdit.WallModule
 
         private List<string> m_listLayerStyle = new List<string>();  // 墙图层列表
         private List<WallType> mListTypeBasic = null;                // 基本墙类型列表
-        private List<WallType> mListTypeCurved = null;               // 层叠墙类型列表
+        private List<WallType> mListTypeStacked = null;              // 层叠墙类型列表
         private List<WallType> mListTypeCurtainWall = null;          // 幕墙类型列表
 
-        private string preWallThick = "200";                         // 原先的偏移值
+        private string preWallOffset = "200";                        // 原先的偏移值
         private string m_preWallHeight = "3000";                        // 原先的墙高
-        private bool fromdata = false;                               // 初始化完成
+        private bool initialized = false;                            // 初始化完成
         private bool sendESC = false;                                // 是否发送ESC消息
         private bool pickBotton = false;                             // 按键状态
-        private bool flyestate = false;                              // 忽略下一次列表选择改变
+        private bool skipSelectionChange = false;                    // 忽略下一次列表选择改变
 
         private System.ComponentModel.IContainer components = null;
         private HYGroupBoxBlackSide groupBoxWall;
@@ -109,7 +109,7 @@ namespace WallCreateAndEdit.WallModule
         {
             m_Revit = cmdData;
 
-            fromdata = false;
+            initialized = false;
 
             InitializeComponent();
 
@@ -119,7 +119,7 @@ namespace WallCreateAndEdit.WallModule
 
             LoadPosition();                  // 载入窗口位置信息
 
-            fromdata = true;    
+            initialized = true;    
         }
 
         /// <summary>
@@ -133,17 +133,16 @@ namespace WallCreateAndEdit.WallModule
 
             mListTypeBasic = new List<WallType>();
             mListTypeCurtainWall = new List<WallType>();
-            mListTypeCurved = new List<WallType>();
+            mListTypeStacked = new List<WallType>();
 
             // 筛选不同类型的墙体图层
-            foreach ( WallType wallType in Common.GetWallTypes(doc) ) {
-                WallType wt = wallType as WallType;
+            foreach ( WallType wt in Common.GetWallTypes(doc) ) {
                 if (wt.Kind == WallKind.Basic)                             // 基本墙类型
                     mListTypeBasic.Add(wt);
                 else if (wt.Kind == WallKind.Curtain)                     // 幕墙类型
                     mListTypeCurtainWall.Add(wt);
                 else if (wt.Kind == WallKind.Stacked)                      // 层叠墙类型
-                    mListTypeCurved.Add(wt);
+                    mListTypeStacked.Add(wt);
             }
 
             // 墙标高列表
@@ -175,8 +174,8 @@ namespace WallCreateAndEdit.WallModule
 
             // These defaults are set before LoadPosition, so they stand when no memory file
             // exists.
-            preWallThick = "0";  // 墙体定位线的偏移
-            txbWallThickOffset.Text = preWallThick;
+            preWallOffset = "0";  // 墙体定位线的偏移
+            txbWallThickOffset.Text = preWallOffset;
 
             m_preWallHeight = "3000";  // 墙高
             txbWallHeight.Text = m_preWallHeight;
@@ -195,7 +194,7 @@ namespace WallCreateAndEdit.WallModule
             data.OutType = AssistFunc.GetWallTypeByName(doc, cbxWallType.SelectedItem?.ToString());
 
             // 墙偏移
-            data.OutOffset = AssistFunc.mmToFeet( (int)Convert.ToDouble( preWallThick ) );  // 偏移值
+            data.OutOffset = AssistFunc.mmToFeet( (int)Convert.ToDouble( preWallOffset ) );  // 偏移值
 
             // 墙高
             if ( txbWallHeight.Enabled ) {
@@ -242,7 +241,7 @@ namespace WallCreateAndEdit.WallModule
                 listBoxLayerStyle.SetItemChecked(index, true);
                 // The flag is set before SelectedIndex so that the selection-changed handler skips
                 // this one programmatic change and does not restart picking.
-                flyestate = true;
+                skipSelectionChange = true;
                 listBoxLayerStyle.SelectedIndex = index;
             }
         }
@@ -317,20 +316,17 @@ namespace WallCreateAndEdit.WallModule
             // match the items of cbxMode.
             if ( index == 0 ) {         // 基墙
                 foreach ( WallType wt in mListTypeBasic) {
-                    WallType wallType = wt as WallType;
-                    AddWallTypeToWallTypeLayer(wallType, combobox);
+                    AddWallTypeToWallTypeLayer(wt, combobox);
                 }
             }
             else if ( index == 1 ) {    // 层叠墙列表
-                foreach ( WallType wt in mListTypeCurved ) {
-                    WallType wallType = wt as WallType;
-                    AddWallTypeToWallTypeLayer(wallType, combobox);
+                foreach ( WallType wt in mListTypeStacked ) {
+                    AddWallTypeToWallTypeLayer(wt, combobox);
                 }
             }
             else if ( index == 2 ) {    // 幕墙列表
                 foreach ( WallType wt in mListTypeCurtainWall ) {
-                    WallType wallType = wt as WallType;
-                    AddWallTypeToWallTypeLayer(wallType, combobox);
+                    AddWallTypeToWallTypeLayer(wt, combobox);
                 }
             }
 
@@ -355,7 +351,7 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// 保存窗口位置信息
         /// </summary>
-        private void collideLines_FormClosing(object sender, FormClosingEventArgs e)
+        private void DlgCurvesToWall_FormClosing(object sender, FormClosingEventArgs e)
         {
             // 数据到文件
             DataToFile();
@@ -363,10 +359,10 @@ namespace WallCreateAndEdit.WallModule
             // Closing the form also sends an ESC keystroke, so any pick still running in Revit is
             // ended once the settings are saved.
             int VK_ESCAPE = 0x1B;    //This is 27 
-            int KEYEVENTF_EXTENDEDKEY = 0x0000;
+            int KEYEVENTF_KEYDOWN = 0x0000;
             int KEYEVENTF_KEYUP = 0x0002;
             // A key-down followed by a key-up, so the ESC is seen as one complete press.
-            keybd_event((byte)VK_ESCAPE, 0, KEYEVENTF_EXTENDEDKEY, 0);       // 按下
+            keybd_event((byte)VK_ESCAPE, 0, KEYEVENTF_KEYDOWN, 0);       // 按下
             keybd_event((byte)VK_ESCAPE, 0, KEYEVENTF_KEYUP, 0);             // 释放
         }
 
@@ -411,10 +407,10 @@ namespace WallCreateAndEdit.WallModule
 
             // 定位线
             line = sr.ReadLine();
-            bool tempb = false;
+            bool isBreak = false;
             // An unreadable flag line leaves the box unchecked, since TryParse yields false.
-            Boolean.TryParse(line, out tempb);
-            cbxBreak.Checked = tempb;
+            Boolean.TryParse(line, out isBreak);
+            cbxBreak.Checked = isBreak;
 
             // 数据
             try {
@@ -426,12 +422,12 @@ namespace WallCreateAndEdit.WallModule
 
                 // A missing line gives null, and CompareTo on it throws, which sends control to
                 // the catch and its defaults.
-                preWallThick = sr.ReadLine();
-                if ( preWallThick.CompareTo("") == 0 )
-                    preWallThick = "0";
+                preWallOffset = sr.ReadLine();
+                if ( preWallOffset.CompareTo("") == 0 )
+                    preWallOffset = "0";
                 // Setting the text runs txbWallOffset_TextChanged, which validates it against the
                 // selected wall type's width.
-                txbWallThickOffset.Text = preWallThick;
+                txbWallThickOffset.Text = preWallOffset;
 
                 m_preWallHeight = sr.ReadLine();
                 if ( m_preWallHeight.CompareTo("") == 0 )
@@ -443,8 +439,8 @@ namespace WallCreateAndEdit.WallModule
                 UIEnable();
             }
             catch ( Exception ex ) {
-                preWallThick = "0";
-                txbWallThickOffset.Text = preWallThick;
+                preWallOffset = "0";
+                txbWallThickOffset.Text = preWallOffset;
 
                 m_preWallHeight = "3000";
                 txbWallHeight.Text = m_preWallHeight;
@@ -481,26 +477,26 @@ namespace WallCreateAndEdit.WallModule
         private void DataToFile()
         {
             // 保存窗口位置信息
-            FileStream fs1 = new FileStream(
+            FileStream fs = new FileStream(
                 System.IO.Path.GetTempPath() + "基墙拾取记忆文件.txt", FileMode.Create);
-            StreamWriter sm1 = new StreamWriter(fs1);
+            StreamWriter sw = new StreamWriter(fs);
             try {
                 // Line order must match what LoadPosition reads back.
-                sm1.WriteLine(cbxMode.SelectedItem.ToString());
-                sm1.WriteLine(cbxWallType.SelectedItem?.ToString());
-                sm1.WriteLine(combBoxLevel.SelectedItem.ToString());
-                sm1.WriteLine(cbxBreak.Checked.ToString());
-                sm1.WriteLine(Location.X);
-                sm1.WriteLine(Location.Y);
+                sw.WriteLine(cbxMode.SelectedItem.ToString());
+                sw.WriteLine(cbxWallType.SelectedItem?.ToString());
+                sw.WriteLine(combBoxLevel.SelectedItem.ToString());
+                sw.WriteLine(cbxBreak.Checked.ToString());
+                sw.WriteLine(Location.X);
+                sw.WriteLine(Location.Y);
 
-                sm1.WriteLine(preWallThick);
-                sm1.WriteLine(m_preWallHeight);
+                sw.WriteLine(preWallOffset);
+                sw.WriteLine(m_preWallHeight);
 
-                sm1.Flush();
+                sw.Flush();
             }
             finally {
-                sm1.Close();
-                fs1.Close();
+                sw.Close();
+                fs.Close();
             }
         }
         #endregion
@@ -550,10 +546,10 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// 自定义墙图层
         /// </summary>
-        private void myWallLayerStyle_Click(object sender, EventArgs e)
+        private void btnNewWallType_Click(object sender, EventArgs e)
         {
             Document doc = m_Revit.Application.ActiveUIDocument.Document;
-            WallType pwt = AssistFunc.GetWallTypeByName(doc, cbxWallType.SelectedItem.ToString());
+            WallType selectedType = AssistFunc.GetWallTypeByName(doc, cbxWallType.SelectedItem.ToString());
 
             WallThicknessEditer editer = new WallThicknessEditer(m_Revit);
 
@@ -564,7 +560,7 @@ namespace WallCreateAndEdit.WallModule
 
             WallType newWallType = null; ;                       // 新建的墙类型
             string newName = "";
-            if (!editer.NewWallType(pwt, ref newWallType, ref newName) ) {
+            if (!editer.NewWallType(selectedType, ref newWallType, ref newName) ) {
                 transaction.RollBack();
                 return;
             }
@@ -576,7 +572,7 @@ namespace WallCreateAndEdit.WallModule
             if ( 0 == sel )			// 基墙
                 mListTypeBasic.Add(newWallType);                      // 加入到现有墙表
             else if ( 1 == sel )		// 层叠墙列表
-                mListTypeCurved.Add(newWallType);
+                mListTypeStacked.Add(newWallType);
             else if ( 2 == sel )		// 幕墙列表
                 mListTypeCurtainWall.Add(newWallType);
             
@@ -607,18 +603,18 @@ namespace WallCreateAndEdit.WallModule
                     HYMessageBox.Show("墙体偏移值必须小于等于墙体厚度的一半!");
                     // Restoring the previous text raises this handler again with the old, already
                     // valid value.
-                    txbWallThickOffset.Text = preWallThick;
+                    txbWallThickOffset.Text = preWallOffset;
                     return;
                 }
             }
             catch ( System.Exception fe ) when ( fe is System.FormatException || fe is System.OverflowException ) {
                 HYMessageBox.Show("偏移量格式不对,偏移量为整数!");
-                txbWallThickOffset.Text = preWallThick;            
+                txbWallThickOffset.Text = preWallOffset;            
             }   
 
             // Reached after a format error too; by then the text holds the restored previous
             // value.
-            preWallThick = txbWallThickOffset.Text;    
+            preWallOffset = txbWallThickOffset.Text;    
         }
 
         /// <summary>
@@ -638,9 +634,9 @@ namespace WallCreateAndEdit.WallModule
             SendMessage(CmdWallCreateByCurves._hWndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
 
             int VK_ESCAPE = 0x1B;    //This is 27 
-            int KEYEVENTF_EXTENDEDKEY = 0x0000;
+            int KEYEVENTF_KEYDOWN = 0x0000;
             int KEYEVENTF_KEYUP = 0x0002;
-            keybd_event((byte)VK_ESCAPE, 0, KEYEVENTF_EXTENDEDKEY, 0);       // 按下
+            keybd_event((byte)VK_ESCAPE, 0, KEYEVENTF_KEYDOWN, 0);       // 按下
             keybd_event((byte)VK_ESCAPE, 0, KEYEVENTF_KEYUP, 0);             // 释放
         }
 
@@ -650,11 +646,11 @@ namespace WallCreateAndEdit.WallModule
         private void listBoxLayerStyle_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Skips selection changes made while the constructor is still filling the dialog.
-            if ( !fromdata ) return;
+            if ( !initialized ) return;
 
             // 重新获取……重新拾取
-            if ( flyestate ) {
-                flyestate = false;
+            if ( skipSelectionChange ) {
+                skipSelectionChange = false;
                 return;
             }
 
@@ -667,9 +663,9 @@ namespace WallCreateAndEdit.WallModule
             SendMessage(CmdWallCreateByCurves._hWndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
 
             int VK_ESCAPE = 0x1B;    //This is 27 
-            int KEYEVENTF_EXTENDEDKEY = 0x0000;
+            int KEYEVENTF_KEYDOWN = 0x0000;
             int KEYEVENTF_KEYUP = 0x0002;
-            keybd_event((byte)VK_ESCAPE, 0, KEYEVENTF_EXTENDEDKEY, 0);       // 按下
+            keybd_event((byte)VK_ESCAPE, 0, KEYEVENTF_KEYDOWN, 0);       // 按下
             keybd_event((byte)VK_ESCAPE, 0, KEYEVENTF_KEYUP, 0);             // 释放
         }      
         
@@ -701,7 +697,7 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// 加载事件
         /// </summary>
-        private void collideLines_Load(object sender, EventArgs e)
+        private void DlgCurvesToWall_Load(object sender, EventArgs e)
         {
             Icon = WelviVio.LIB.Resource.WelviVioIcon;  // 图标
         }
@@ -714,7 +710,7 @@ namespace WallCreateAndEdit.WallModule
             try {
                 // Height must be a whole number above 0; empty or non-numeric text fails parsing
                 // and is reset to the last good value.
-                if ( HYArchMethodLibrary.Utils.Geometry.Lessthan_Or_Equal( (double)int.Parse(txbWallHeight.Text), 0 ) ) {
+                if ( HYArchMethodLibrary.Utils.Geometry.Lessthan_Or_Equal( int.Parse(txbWallHeight.Text), 0 ) ) {
                     HYMessageBox.Show("墙高应大于0");
                     txbWallHeight.Text = m_preWallHeight;
                     return;
@@ -838,7 +834,7 @@ namespace WallCreateAndEdit.WallModule
             this.btnNewWallType.TabIndex = 14;
             this.btnNewWallType.Text = "";
             this.btnNewWallType.UseVisualStyleBackColor = true;
-            this.btnNewWallType.Click += new System.EventHandler(this.myWallLayerStyle_Click);
+            this.btnNewWallType.Click += new System.EventHandler(this.btnNewWallType_Click);
             // 
             // lbWallThickOffset
             // 
@@ -998,8 +994,8 @@ namespace WallCreateAndEdit.WallModule
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterParent;
             this.Text = "";
-            this.FormClosing += new FormClosingEventHandler(this.collideLines_FormClosing);
-            this.Load += new System.EventHandler(this.collideLines_Load);
+            this.FormClosing += new FormClosingEventHandler(this.DlgCurvesToWall_FormClosing);
+            this.Load += new System.EventHandler(this.DlgCurvesToWall_Load);
             this.MouseLeave += new System.EventHandler(this.DlgCurvesToWall_MouseLeave);
             this.groupBoxWall.ResumeLayout(false);
             this.groupBoxWall.PerformLayout();
