@@ -65,13 +65,13 @@ namespace WallCreateAndEdit.WallModule
         private void ThicknessEditValue(object sender,
             DataGridViewEditingControlShowingEventArgs e)
         {
-            TextBox wallThicknessNameTextBox = e.Control as TextBox;
-            if (wallThicknessNameTextBox != null)
+            TextBox editingTextBox = e.Control as TextBox;
+            if (editingTextBox != null)
             {
                 // The grid reuses its editing box, so the handler is taken off before it is added.
-                wallThicknessNameTextBox.TextChanged -= new EventHandler(WallThicknessEditValueWait);
-                wallThicknessNameTextBox.TextChanged +=
-                    new EventHandler(WallThicknessEditValueWait);
+                editingTextBox.TextChanged -= new EventHandler(WallThicknessEditValueChanged);
+                editingTextBox.TextChanged +=
+                    new EventHandler(WallThicknessEditValueChanged);
             }
         }
 
@@ -80,25 +80,24 @@ namespace WallCreateAndEdit.WallModule
         /// </summary>
         private void RefreshdataGridView()
         {
-            dataGridViewParameters.Rows.Clear();
+            dataGridViewThickness.Rows.Clear();
             if (thicknessInfos.Count > 0)
             {
                 // Setting RowCount creates the empty rows that the loop then fills by index.
-                dataGridViewParameters.RowCount = thicknessInfos.Count;
+                dataGridViewThickness.RowCount = thicknessInfos.Count;
                 for (int i = 0; i < thicknessInfos.Count; i++)
                 {
                     //标识名称
-                    dataGridViewParameters.Rows[i].Cells[0].Value =
+                    dataGridViewThickness.Rows[i].Cells[0].Value =
                         thicknessInfos[i].m_Name;
                     //厚度值
-                    double thk = thicknessInfos[i].m_Width;
-                    dataGridViewParameters.Rows[i].Cells[1].Value = thk.ToString();
+                    dataGridViewThickness.Rows[i].Cells[1].Value = thicknessInfos[i].m_Width.ToString();
                     //若非基本墙
                     if (wallKind != WallKind.Basic)
                     {
-                        dataGridViewParameters.Rows[i].ReadOnly = true;
-                        dataGridViewParameters.Rows[i].DefaultCellStyle.BackColor = System.Drawing.Color.LightGray;
-                        dataGridViewParameters.Rows[i].DefaultCellStyle.ForeColor = System.Drawing.Color.Black;
+                        dataGridViewThickness.Rows[i].ReadOnly = true;
+                        dataGridViewThickness.Rows[i].DefaultCellStyle.BackColor = System.Drawing.Color.LightGray;
+                        dataGridViewThickness.Rows[i].DefaultCellStyle.ForeColor = System.Drawing.Color.Black;
                     }
                 }
             }
@@ -107,12 +106,12 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// 校验输入的宽度
         /// </summary>
-        private void WallThicknessEditValueWait(object sender, EventArgs e)
+        private void WallThicknessEditValueChanged(object sender, EventArgs e)
         {
             int rightColumnIndex = 1;
-            if (dataGridViewParameters.CurrentCell.ColumnIndex == rightColumnIndex)
+            if (dataGridViewThickness.CurrentCell.ColumnIndex == rightColumnIndex)
             {
-                int rowIndex = dataGridViewParameters.CurrentCell.RowIndex;
+                int rowIndex = dataGridViewThickness.CurrentCell.RowIndex;
                 string strWidth = (sender as TextBox).Text;
                 double width = 0;
                 try
@@ -148,7 +147,7 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// 检查可用字符
         /// </summary>
-        private bool CheckName(string targetString)
+        private bool HasInvalidChar(string targetString)
         {
             char[] invalidFileNameChars = { '/', '\\', ':', '*', '?', '\"', '<', '>', '|' };
             if (targetString.Split(invalidFileNameChars).Length == 1)
@@ -183,7 +182,7 @@ namespace WallCreateAndEdit.WallModule
                 HYMessageBox.Show("已经创建了同名墙类型，请重新输入其他的名称。");
                 e.Cancel = true;
             }
-            if (CheckName(typeName))
+            if (HasInvalidChar(typeName))
             {
                 HYMessageBox.Show("名称不能包含 : \\ / : * ? \" < > | 这些字符串");
                 e.Cancel = true;
@@ -193,7 +192,7 @@ namespace WallCreateAndEdit.WallModule
                 // The core boundary layer must have zero width; a negative width cannot reach here
                 // because the edit handler rejects it.
                 if (item.m_Name.CompareTo("核心边界") == 0 &&
-                    !LessOrEqal(item.m_Width, 0))
+                    !AlmostEqual(item.m_Width, 0))
                 {
                     HYMessageBox.Show("核心边界的宽度不能大于0。");
                     e.Cancel = true;
@@ -212,11 +211,11 @@ namespace WallCreateAndEdit.WallModule
             return left - right < tolerence;
         }
         /// <summary>
-        /// Despite the name, this is true only when the two values are within 1E-9 of each other,
+        /// True only when the two values are within 1E-9 of each other,
         /// so the core boundary check below accepts 0 or 5E-10 but rejects any width at or above
         /// about 1E-9.
         /// </summary>
-        private bool LessOrEqal(double left, double right)
+        private bool AlmostEqual(double left, double right)
         {
             return !LessThan(left, right) && !LessThan(right, left);
         }
@@ -227,10 +226,10 @@ namespace WallCreateAndEdit.WallModule
         /// </summary>
         private void AdaptiveWinFormControl()
         {
-            for (int i = 0; i < dataGridViewParameters.ColumnCount; i++)
+            for (int i = 0; i < dataGridViewThickness.ColumnCount; i++)
             {
-                int columnWidth = dataGridViewParameters.Columns[i].Width;
-                dataGridViewParameters.Columns[i].Width =
+                int columnWidth = dataGridViewThickness.Columns[i].Width;
+                dataGridViewThickness.Columns[i].Width =
                     (int)(columnWidth * scaleFactorX);
             }
         }
@@ -253,12 +252,12 @@ namespace WallCreateAndEdit.WallModule
                 new System.ComponentModel.ComponentResourceManager(typeof(EditWallThicknessForm));
             this.buttonOK = new System.Windows.Forms.Button();
             this.buttonCancel = new System.Windows.Forms.Button();
-            this.dataGridViewParameters = new System.Windows.Forms.DataGridView();
+            this.dataGridViewThickness = new System.Windows.Forms.DataGridView();
             this.dataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.dataGridViewTextBoxColumn2 = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.textBoxTypeName = new System.Windows.Forms.TextBox();
             this.labelTypeName = new System.Windows.Forms.Label();
-            ((System.ComponentModel.ISupportInitialize)(this.dataGridViewParameters)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.dataGridViewThickness)).BeginInit();
             this.SuspendLayout();
             // 
             // buttonOK
@@ -285,29 +284,29 @@ namespace WallCreateAndEdit.WallModule
             // 
             // dataGridViewThickness
             // 
-            this.dataGridViewParameters.AllowUserToAddRows = false;
-            this.dataGridViewParameters.AllowUserToDeleteRows = false;
-            this.dataGridViewParameters.BackgroundColor = System.Drawing.SystemColors.Window;
-            this.dataGridViewParameters.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            this.dataGridViewParameters.ClipboardCopyMode =
+            this.dataGridViewThickness.AllowUserToAddRows = false;
+            this.dataGridViewThickness.AllowUserToDeleteRows = false;
+            this.dataGridViewThickness.BackgroundColor = System.Drawing.SystemColors.Window;
+            this.dataGridViewThickness.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            this.dataGridViewThickness.ClipboardCopyMode =
                 System.Windows.Forms.DataGridViewClipboardCopyMode.EnableWithoutHeaderText;
-            this.dataGridViewParameters.ColumnHeadersHeightSizeMode =
+            this.dataGridViewThickness.ColumnHeadersHeightSizeMode =
                 System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            this.dataGridViewParameters.Columns.AddRange(
+            this.dataGridViewThickness.Columns.AddRange(
                 new System.Windows.Forms.DataGridViewColumn[] {
             this.dataGridViewTextBoxColumn1,
             this.dataGridViewTextBoxColumn2});
-            this.dataGridViewParameters.Location = new System.Drawing.Point(20, 72);
-            this.dataGridViewParameters.Margin = new System.Windows.Forms.Padding(4);
-            this.dataGridViewParameters.MultiSelect = false;
-            this.dataGridViewParameters.Name = "dataGridViewThickness";
-            this.dataGridViewParameters.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.Single;
-            this.dataGridViewParameters.RowHeadersVisible = false;
-            this.dataGridViewParameters.RowTemplate.Height = 18;
-            this.dataGridViewParameters.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.CellSelect;
-            this.dataGridViewParameters.Size = new System.Drawing.Size(260, 252);
-            this.dataGridViewParameters.TabIndex = 30;
-            this.dataGridViewParameters.EditingControlShowing
+            this.dataGridViewThickness.Location = new System.Drawing.Point(20, 72);
+            this.dataGridViewThickness.Margin = new System.Windows.Forms.Padding(4);
+            this.dataGridViewThickness.MultiSelect = false;
+            this.dataGridViewThickness.Name = "dataGridViewThickness";
+            this.dataGridViewThickness.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.Single;
+            this.dataGridViewThickness.RowHeadersVisible = false;
+            this.dataGridViewThickness.RowTemplate.Height = 18;
+            this.dataGridViewThickness.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.CellSelect;
+            this.dataGridViewThickness.Size = new System.Drawing.Size(260, 252);
+            this.dataGridViewThickness.TabIndex = 30;
+            this.dataGridViewThickness.EditingControlShowing
                 += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler(this.ThicknessEditValue);
             // 
             // dataGridViewTextBoxColumn1
@@ -354,7 +353,7 @@ namespace WallCreateAndEdit.WallModule
             this.ClientSize = new System.Drawing.Size(298, 386);
             this.Controls.Add(this.labelTypeName);
             this.Controls.Add(this.textBoxTypeName);
-            this.Controls.Add(this.dataGridViewParameters);
+            this.Controls.Add(this.dataGridViewThickness);
             this.Controls.Add(this.buttonCancel);
             this.Controls.Add(this.buttonOK);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -367,7 +366,7 @@ namespace WallCreateAndEdit.WallModule
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "设置墙类型";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.formClosingHandler);
-            ((System.ComponentModel.ISupportInitialize)(this.dataGridViewParameters)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.dataGridViewThickness)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
         }
@@ -377,7 +376,7 @@ namespace WallCreateAndEdit.WallModule
         private IContainer components = null;
         private Button buttonOK;
         private Button buttonCancel;
-        private DataGridView dataGridViewParameters;
+        private DataGridView dataGridViewThickness;
         private DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
         private DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
         private TextBox textBoxTypeName;
