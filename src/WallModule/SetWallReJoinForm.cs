@@ -47,7 +47,7 @@ namespace WallCreateAndEdit.WallModule
             InitializeComponent();
         }
 
-        private void WallOKBtn_Click(Object m, EventArgs o)
+        private void WallOKBtn_Click(Object sender, EventArgs e)
         {
             _type = 0;
             UpdateImage();
@@ -55,64 +55,64 @@ namespace WallCreateAndEdit.WallModule
             _pickButton = true;
         
             int bVK_ESCAPE = 27;
-            int v = 0;
-            int w = (int)2;
-            int x = 7;
+            int keyDown = 0;
+            int keyUp = 2;
+            int wmSetFocus = 7;
 
             // Message 7 is sent to the host window before the key events so that Escape reaches
             // the host and not this palette.
-            SendMessage(CmdSetWallReJoin._hWndRevit.Handle, x, IntPtr.Zero, IntPtr.Zero);
+            SendMessage(CmdSetWallReJoin._hWndRevit.Handle, wmSetFocus, IntPtr.Zero, IntPtr.Zero);
 
             // Escape is sent as a key-down (flag 0) followed by a key-up (flag 2), which cancels
             // the host's current pick so that it can restart with the new mode.
-            keybd_event((byte)bVK_ESCAPE, 0, v, 0);
-            keybd_event((byte)bVK_ESCAPE, 0, w, 0);
+            keybd_event((byte)bVK_ESCAPE, 0, keyDown, 0);
+            keybd_event((byte)bVK_ESCAPE, 0, keyUp, 0);
         }
 
-        private void WallJoint90_Click(Object m, EventArgs o)
+        private void WallJoint90_Click(Object sender, EventArgs e)
         {
             _type = 1;
             UpdateImage();
             _pickButton = true;
             
             int bVK_ESCAPE = 27;
-            int v = 0;
-            int w = (int)2;
-            int x = 7;
+            int keyDown = 0;
+            int keyUp = 2;
+            int wmSetFocus = 7;
 
-            SendMessage(CmdSetWallReJoin._hWndRevit.Handle, x, IntPtr.Zero, IntPtr.Zero);
+            SendMessage(CmdSetWallReJoin._hWndRevit.Handle, wmSetFocus, IntPtr.Zero, IntPtr.Zero);
 
-            keybd_event((byte)bVK_ESCAPE, 0, v, 0);
-            keybd_event((byte)bVK_ESCAPE, 0, w, 0);
+            keybd_event((byte)bVK_ESCAPE, 0, keyDown, 0);
+            keybd_event((byte)bVK_ESCAPE, 0, keyUp, 0);
         }
 
-        private void WallSpacer_Click(Object m, EventArgs o)
+        private void WallSpacer_Click(Object sender, EventArgs e)
         {
             _type = 2;
             UpdateImage();
             _pickButton = true;
             
             int bVK_ESCAPE = 27;
-            int v = 0;
-            int w = (int)2;
-            int x = 7;
+            int keyDown = 0;
+            int keyUp = 2;
+            int wmSetFocus = 7;
 
-            SendMessage(CmdSetWallReJoin._hWndRevit.Handle, x, IntPtr.Zero, IntPtr.Zero);
+            SendMessage(CmdSetWallReJoin._hWndRevit.Handle, wmSetFocus, IntPtr.Zero, IntPtr.Zero);
 
-            keybd_event((byte)bVK_ESCAPE, 0, v, 0);
-            keybd_event((byte)bVK_ESCAPE, 0, w, 0);
+            keybd_event((byte)bVK_ESCAPE, 0, keyDown, 0);
+            keybd_event((byte)bVK_ESCAPE, 0, keyUp, 0);
         }
 
         /// <summary>
         /// The host gets the message only when the cursor has really left the client area. If a
         /// child button raised the leave, the palette keeps focus.
         /// </summary>
-        private void SetWallReJoinForm_MouseLeave(Object m, EventArgs o)
+        private void SetWallReJoinForm_MouseLeave(Object sender, EventArgs e)
         {
             if (!this.ClientRectangle.Contains(this.PointToClient(System.Windows.Forms.Cursor.Position)))
             {
-                int w = (int)7;
-                SendMessage(CmdSetWallReJoin._hWndRevit.Handle, w, IntPtr.Zero, IntPtr.Zero);
+                int wmSetFocus = 7;
+                SendMessage(CmdSetWallReJoin._hWndRevit.Handle, wmSetFocus, IntPtr.Zero, IntPtr.Zero);
             }
             else
             {
@@ -123,14 +123,14 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// Sending Escape on close ends any pick still running in the host.
         /// </summary>
-        private void SetWallReJoinForm_FormClosed(Object m, FormClosedEventArgs o)
+        private void SetWallReJoinForm_FormClosed(Object sender, FormClosedEventArgs e)
         {
             int bVK_ESCAPE = 27;
-            int v = 0;
-            int w = (int)2;
+            int keyDown = 0;
+            int keyUp = 2;
 
-            keybd_event((byte)bVK_ESCAPE, 0, v, 0);
-            keybd_event((byte)bVK_ESCAPE, 0, w, 0);
+            keybd_event((byte)bVK_ESCAPE, 0, keyDown, 0);
+            keybd_event((byte)bVK_ESCAPE, 0, keyUp, 0);
 
         }
 
@@ -138,7 +138,7 @@ namespace WallCreateAndEdit.WallModule
         /// The tooltip is set only when its text differs from the tag, which avoids resetting it on
         /// every mouse move.
         /// </summary>
-        private void WallOKBtn_MouseMove(Object m, MouseEventArgs o)
+        private void WallOKBtn_MouseMove(Object sender, MouseEventArgs e)
         {
             if (toolTip1.GetToolTip(WallOKBtn) == WallOKBtn.Tag.ToString())
             {
@@ -147,7 +147,7 @@ namespace WallCreateAndEdit.WallModule
             toolTip1.SetToolTip(WallOKBtn, WallOKBtn.Tag.ToString());
         }
 
-        private void WallJoint90_MouseMove(Object m, MouseEventArgs o)
+        private void WallJoint90_MouseMove(Object sender, MouseEventArgs e)
         { 
             if (toolTip1.GetToolTip(WallJoint90) == WallJoint90.Tag.ToString())
             {
@@ -156,7 +156,7 @@ namespace WallCreateAndEdit.WallModule
             toolTip1.SetToolTip(WallJoint90, WallJoint90.Tag.ToString());
         }
 
-        private void WallSpacer_MouseMove(Object m, MouseEventArgs o)
+        private void WallSpacer_MouseMove(Object sender, MouseEventArgs e)
         {
             if (toolTip1.GetToolTip(WallSpacer) == WallSpacer.Tag.ToString())
             {
@@ -165,13 +165,13 @@ namespace WallCreateAndEdit.WallModule
             toolTip1.SetToolTip(WallSpacer, WallSpacer.Tag.ToString());
         }
 
-        private void SetWallReJoinForm_Load(Object m, EventArgs o)
+        private void SetWallReJoinForm_Load(Object sender, EventArgs e)
         {
             this.Icon = WelviVio.LIB.Resource.WelviVioIcon;
             ReadDialogInfo();
         }
 
-        private void SetWallReJoinForm_FormClosing(Object m, FormClosingEventArgs o)
+        private void SetWallReJoinForm_FormClosing(Object sender, FormClosingEventArgs e)
         {
             // The state is saved while closing, when Location still holds the palette's last
             // position.
