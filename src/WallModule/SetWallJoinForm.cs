@@ -182,14 +182,14 @@ namespace WallCreateAndEdit.WallModule
 		{
 			// FileMode.Create truncates any earlier file, so each save replaces the three lines:
 			// X, Y, then join type.
-			FileStream o = new FileStream(Path.GetTempPath() + HiddenStrings.GetString(3500), FileMode.Create);
-			StreamWriter streamWriter = new StreamWriter(o);
+			FileStream fileStream = new FileStream(Path.GetTempPath() + HiddenStrings.GetString(3500), FileMode.Create);
+			StreamWriter streamWriter = new StreamWriter(fileStream);
 			streamWriter.WriteLine(base.Location.X);
 			streamWriter.WriteLine(base.Location.Y);
 			streamWriter.WriteLine(m_joinType);
 			streamWriter.Flush();
 			streamWriter.Close();
-			o.Close();
+			fileStream.Close();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
