@@ -28,11 +28,11 @@ namespace WallCreateAndEdit.WallModule
     {
         public ExternalCommandData m_Revit;
 
-        private List<WallType> WallVerticality;
+        private List<WallType> BasicWallTypes;
 
-        private List<WallType> WallHorizontal;
+        private List<WallType> StackedWallTypes;
 
-        private List<WallType> WallComposite;
+        private List<WallType> CurtainWallTypes;
 
         private string OutOffset = "0";
 
@@ -50,9 +50,9 @@ namespace WallCreateAndEdit.WallModule
 
         private Label label17;
 
-        private ComboBox cmbCurveLoopType;
+        private ComboBox cmbInCurveType;
 
-        private HYComboBox cmbWallCurveType;
+        private HYComboBox cmbInWallType;
 
         private ComboBox cmbInsideLevel;
 
@@ -78,7 +78,7 @@ namespace WallCreateAndEdit.WallModule
 
         private Label lbl;
 
-        private TextBox txtYXOffset;
+        private TextBox txtOutOffset;
 
         private Label label5;
 
@@ -86,7 +86,7 @@ namespace WallCreateAndEdit.WallModule
 
         private Label label7;
 
-        private Label label14;
+        private Label lblOffsetRange;
 
         private TextBox txtOutWallHeight;
 
@@ -118,43 +118,43 @@ namespace WallCreateAndEdit.WallModule
 
         /// <summary>
         /// Sorts document wall types into three lists by kind and fills the family and level boxes.
-        /// Basic types go to WallVerticality, Curtain types to WallComposite and Stacked types to
-        /// WallHorizontal. The family captions "直墙", "叠层墙" and "幕墙" select those lists in
+        /// Basic types go to BasicWallTypes, Curtain types to CurtainWallTypes and Stacked types to
+        /// StackedWallTypes. The family captions "直墙", "叠层墙" and "幕墙" select those lists in
         /// FillComboBox.
         /// </summary>
         public void InitControls()
         {
             Document document = m_Revit.Application.ActiveUIDocument.Document;
-            WallVerticality = new List<WallType>();
-            WallComposite = new List<WallType>();
-            WallHorizontal = new List<WallType>();
-            foreach (Element wallType in Common.GetWallTypes(document))
+            BasicWallTypes = new List<WallType>();
+            CurtainWallTypes = new List<WallType>();
+            StackedWallTypes = new List<WallType>();
+            foreach (Element element in Common.GetWallTypes(document))
             {
-                if (wallType is WallType wallType2)
+                if (element is WallType wallType)
                 {
-                    wallType2.get_Parameter((BuiltInParameter)(-1001006)).AsInteger();
-                    if (wallType2.Kind == WallKind.Basic)
+                    wallType.get_Parameter(BuiltInParameter.FUNCTION_PARAM).AsInteger();
+                    if (wallType.Kind == WallKind.Basic)
                     {
-                        WallVerticality.Add(wallType2);
+                        BasicWallTypes.Add(wallType);
                     }
-                    else if (wallType2.Kind == WallKind.Curtain)
+                    else if (wallType.Kind == WallKind.Curtain)
                     {
-                        WallComposite.Add(wallType2);
+                        CurtainWallTypes.Add(wallType);
                     }
-                    else if (wallType2.Kind == WallKind.Stacked)
+                    else if (wallType.Kind == WallKind.Stacked)
                     {
-                        WallHorizontal.Add(wallType2);
+                        StackedWallTypes.Add(wallType);
                     }
                 }
             }
             cmbOutCurveType.Items.Add("直墙");
-            cmbCurveLoopType.Items.Add("直墙");
+            cmbInCurveType.Items.Add("直墙");
             cmbOutCurveType.Items.Add("叠层墙");
-            cmbCurveLoopType.Items.Add("叠层墙");
+            cmbInCurveType.Items.Add("叠层墙");
             cmbOutCurveType.Items.Add("幕墙");
-            cmbCurveLoopType.Items.Add("幕墙");
+            cmbInCurveType.Items.Add("幕墙");
             // "未连接" is added before any level, so index 0 always means no base level. Only that
-            // entry enables the height box (see ControlInWallHeightEnable).
+            // entry enables the height box (see ControlWallHeightEnable).
             cmbInsideLevel.Items.Add("未连接");
             cmbOutLevel.Items.Add("未连接");
             Level currentViewLevel = AssistFunc.GetCurrentViewLevel(document);
@@ -180,7 +180,7 @@ namespace WallCreateAndEdit.WallModule
             // Setting the family index fires the SelectedIndexChanged handler, which fills the
             // wall type box and selects its first item.
             cmbOutCurveType.SelectedIndex = 0;
-            cmbCurveLoopType.SelectedIndex = 0;
+            cmbInCurveType.SelectedIndex = 0;
             if (cmbOutLevel.Items.Count > 0)
             {
                 cmbOutLevel.SelectedIndex = 0;
@@ -190,7 +190,7 @@ namespace WallCreateAndEdit.WallModule
                 cmbInsideLevel.SelectedIndex = 0;
             }
             OutOffset = "0";
-            txtYXOffset.Text = OutOffset;
+            txtOutOffset.Text = OutOffset;
             OutHeight = "8000";
             txtOutWallHeight.Text = OutHeight;
             InHeight = "8000";
@@ -207,7 +207,7 @@ namespace WallCreateAndEdit.WallModule
         {
             Document document = m_Revit.Application.ActiveUIDocument.Document;
             data.OutType = AssistFunc.GetWallTypeByName(document, cmbOutWallType.SelectedItem?.ToString());
-            data.InType = AssistFunc.GetWallTypeByName(document, cmbWallCurveType.SelectedItem?.ToString());
+            data.InType = AssistFunc.GetWallTypeByName(document, cmbInWallType.SelectedItem?.ToString());
             // This reads the last accepted text kept in OutOffset, not the text box.
             // Convert.ToInt32 therefore sees a value that already passed txtOutOffset_TextChanged.
             data.OutOffset = AssistFunc.mmToFeet(Convert.ToInt32(OutOffset));
@@ -227,19 +227,19 @@ namespace WallCreateAndEdit.WallModule
             {
                 data.InsideWallHeight = 0.0;
             }
-            Level levelByName = AssistFunc.GetLevelByName(document, cmbOutLevel.SelectedItem.ToString());
-            if (levelByName != null)
+            Level outLevel = AssistFunc.GetLevelByName(document, cmbOutLevel.SelectedItem.ToString());
+            if (outLevel != null)
             {
-                data.IdOutLevel = levelByName.Id;
+                data.IdOutLevel = outLevel.Id;
             }
             else
             {
                 data.IdOutLevel = ElementId.InvalidElementId;
             }
-            Level levelByName2 = AssistFunc.GetLevelByName(document, cmbInsideLevel.SelectedItem.ToString());
-            if (levelByName2 != null)
+            Level inLevel = AssistFunc.GetLevelByName(document, cmbInsideLevel.SelectedItem.ToString());
+            if (inLevel != null)
             {
-                data.IdInLevel = levelByName2.Id;
+                data.IdInLevel = inLevel.Id;
             }
             else
             {
@@ -253,8 +253,8 @@ namespace WallCreateAndEdit.WallModule
             {
                 return;
             }
-            string text = cmbOutCurveType.SelectedItem.ToString();
-            if ("叠层墙" == text || "幕墙" == text)
+            string family = cmbOutCurveType.SelectedItem.ToString();
+            if ("叠层墙" == family || "幕墙" == family)
             {
                 btnNewOutWall.Enabled = false;
             }
@@ -264,21 +264,21 @@ namespace WallCreateAndEdit.WallModule
             }
             // The wall type list is rebuilt from scratch each time the family changes. Any earlier
             // type selection is lost.
-            FillComboBox(text, isOuter: true, cmbOutWallType);
+            FillComboBox(family, isOuter: true, cmbOutWallType);
             if (cmbOutWallType.Items.Count > 0)
             {
                 cmbOutWallType.SelectedIndex = 0;
             }
         }
 
-        private void cmbCurveLoopType_SelectedIndexChanged(object sender, EventArgs e)
+        private void cmbInCurveType_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (cmbOutCurveType.SelectedIndex == -1)
             {
                 return;
             }
-            string text = cmbCurveLoopType.SelectedItem.ToString();
-            if ("叠层墙" == text || "幕墙" == text)
+            string family = cmbInCurveType.SelectedItem.ToString();
+            if ("叠层墙" == family || "幕墙" == family)
             {
                 btnNewInWall.Enabled = false;
             }
@@ -286,10 +286,10 @@ namespace WallCreateAndEdit.WallModule
             {
                 btnNewInWall.Enabled = true;
             }
-            FillComboBox(text, isOuter: false, cmbWallCurveType);
-            if (cmbWallCurveType.Items.Count > 0)
+            FillComboBox(family, isOuter: false, cmbInWallType);
+            if (cmbInWallType.Items.Count > 0)
             {
-                cmbWallCurveType.SelectedIndex = 0;
+                cmbInWallType.SelectedIndex = 0;
             }
         }
 
@@ -298,31 +298,31 @@ namespace WallCreateAndEdit.WallModule
             combo.Items.Clear();
             if (type.CompareTo("直墙") == 0)
             {
-                for (int i = 0; i < WallVerticality.Count; i++)
+                for (int i = 0; i < BasicWallTypes.Count; i++)
                 {
-                    if (WallVerticality[i] is WallType type2)
+                    if (BasicWallTypes[i] is WallType wallType)
                     {
-                        FillDataToComboBox(type2, isOuter, combo);
+                        FillDataToComboBox(wallType, isOuter, combo);
                     }
                 }
             }
             else if (type.CompareTo("叠层墙") == 0)
             {
-                for (int j = 0; j < WallHorizontal.Count; j++)
+                for (int j = 0; j < StackedWallTypes.Count; j++)
                 {
-                    if (WallHorizontal[j] is WallType type3)
+                    if (StackedWallTypes[j] is WallType wallType)
                     {
-                        FillDataToComboBox(type3, isOuter, combo);
+                        FillDataToComboBox(wallType, isOuter, combo);
                     }
                 }
             }
             else if (type.CompareTo("幕墙") == 0)
             {
-                for (int k = 0; k < WallComposite.Count; k++)
+                for (int k = 0; k < CurtainWallTypes.Count; k++)
                 {
-                    if (WallComposite[k] is WallType type4)
+                    if (CurtainWallTypes[k] is WallType wallType)
                     {
-                        FillDataToComboBox(type4, isOuter, combo);
+                        FillDataToComboBox(wallType, isOuter, combo);
                     }
                 }
             }
@@ -331,15 +331,15 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// Both branches add the type name, so isOuter has no effect on the items.
         /// </summary>
-        private void FillDataToComboBox(WallType val, bool isOuter, ComboBox combo)
+        private void FillDataToComboBox(WallType wallType, bool isOuter, ComboBox combo)
         {
             if (isOuter)
             {
-                combo.Items.Add(val.Name);
+                combo.Items.Add(wallType.Name);
             }
             else if (!isOuter)
             {
-                combo.Items.Add(val.Name);
+                combo.Items.Add(wallType.Name);
             }
         }
 
@@ -354,8 +354,8 @@ namespace WallCreateAndEdit.WallModule
             streamWriter.WriteLine(cmbOutCurveType.SelectedIndex);
             streamWriter.WriteLine(cmbOutWallType.SelectedIndex);
             streamWriter.WriteLine(cmbOutLevel.SelectedIndex);
-            streamWriter.WriteLine(cmbCurveLoopType.SelectedIndex);
-            streamWriter.WriteLine(cmbWallCurveType.SelectedIndex);
+            streamWriter.WriteLine(cmbInCurveType.SelectedIndex);
+            streamWriter.WriteLine(cmbInWallType.SelectedIndex);
             streamWriter.WriteLine(cmbInsideLevel.SelectedIndex);
             streamWriter.WriteLine(cbxBreak.Checked.ToString());
             streamWriter.WriteLine(base.Location.X);
@@ -386,44 +386,43 @@ namespace WallCreateAndEdit.WallModule
             streamReader.BaseStream.Seek(0L, SeekOrigin.Begin);
             try
             {
-                int num = Convert.ToInt32(streamReader.ReadLine());
+                int index = Convert.ToInt32(streamReader.ReadLine());
                 // Each saved index is applied only if it is inside the current item count. Levels
                 // or types may have changed since the save, and a stale index is then ignored.
-                if (num > -1 && num < cmbOutCurveType.Items.Count)
+                if (index > -1 && index < cmbOutCurveType.Items.Count)
                 {
-                    cmbOutCurveType.SelectedIndex = num;
+                    cmbOutCurveType.SelectedIndex = index;
                 }
                 // The wall type index is read after the family index on purpose. Restoring the
                 // family refills cmbOutWallType, and restoring the type first would be
                 // overwritten.
-                num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbOutWallType.Items.Count)
+                index = Convert.ToInt32(streamReader.ReadLine());
+                if (index > -1 && index < cmbOutWallType.Items.Count)
                 {
-                    cmbOutWallType.SelectedIndex = num;
+                    cmbOutWallType.SelectedIndex = index;
                 }
-                num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbOutLevel.Items.Count)
+                index = Convert.ToInt32(streamReader.ReadLine());
+                if (index > -1 && index < cmbOutLevel.Items.Count)
                 {
-                    cmbOutLevel.SelectedIndex = num;
+                    cmbOutLevel.SelectedIndex = index;
                 }
-                num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbCurveLoopType.Items.Count)
+                index = Convert.ToInt32(streamReader.ReadLine());
+                if (index > -1 && index < cmbInCurveType.Items.Count)
                 {
-                    cmbCurveLoopType.SelectedIndex = num;
+                    cmbInCurveType.SelectedIndex = index;
                 }
-                num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbWallCurveType.Items.Count)
+                index = Convert.ToInt32(streamReader.ReadLine());
+                if (index > -1 && index < cmbInWallType.Items.Count)
                 {
-                    cmbWallCurveType.SelectedIndex = num;
+                    cmbInWallType.SelectedIndex = index;
                 }
-                num = Convert.ToInt32(streamReader.ReadLine());
-                if (num > -1 && num < cmbInsideLevel.Items.Count)
+                index = Convert.ToInt32(streamReader.ReadLine());
+                if (index > -1 && index < cmbInsideLevel.Items.Count)
                 {
-                    cmbInsideLevel.SelectedIndex = num;
+                    cmbInsideLevel.SelectedIndex = index;
                 }
-                string s = streamReader.ReadLine();
-                bool.TryParse(s, out var result);
-                cbxBreak.Checked = result;
+                bool.TryParse(streamReader.ReadLine(), out var isBreak);
+                cbxBreak.Checked = isBreak;
                 int x = Convert.ToInt32(streamReader.ReadLine());
                 int y = Convert.ToInt32(streamReader.ReadLine());
                 // This takes effect because StartPosition was set to Manual above, before the form
@@ -444,7 +443,7 @@ namespace WallCreateAndEdit.WallModule
                 txtInWallHeight.Text = InHeight;
                 // The enabled state is refreshed here because the level indices restored above
                 // decide whether the height boxes may be edited.
-                ControlInWallHeightEnable();
+                ControlWallHeightEnable();
                 streamReader.Close();
                 fileStream.Close();
                 return true;
@@ -462,7 +461,7 @@ namespace WallCreateAndEdit.WallModule
         /// A height is editable only when its base level is "未连接". With a real level chosen, the
         /// height box is disabled and GetWallData sends 0.
         /// </summary>
-        private void ControlInWallHeightEnable()
+        private void ControlWallHeightEnable()
         {
             if (cmbInsideLevel.SelectedItem != null && cmbInsideLevel.SelectedItem.ToString().CompareTo("未连接") == 0)
             {
@@ -489,8 +488,8 @@ namespace WallCreateAndEdit.WallModule
                 // When the pointer leaves the dialog, a message is sent to the window handle held
                 // by CmdWallCreateByAxis. When the pointer is still inside, the dialog takes focus
                 // again.
-                int msg = 7;
-                SendMessage(CmdWallCreateByAxis._hWndRevit.Handle, msg, IntPtr.Zero, IntPtr.Zero);
+                int wmSetFocus = 7;
+                SendMessage(CmdWallCreateByAxis._hWndRevit.Handle, wmSetFocus, IntPtr.Zero, IntPtr.Zero);
             }
             else
             {
@@ -502,60 +501,60 @@ namespace WallCreateAndEdit.WallModule
         {
             // State is saved on every close, including a close from ProcessCmdKey.
             SaveFormState();
-            byte bVk = 27;
-            int dwFlags = 0;
-            int dwFlags2 = 2;
+            byte escKey = 27;
+            int keyDown = 0;
+            int keyUp = 2;
             // Sends a press and then a release of the same key, so no key is left held down.
-            keybd_event(bVk, 0, dwFlags, 0);
-            keybd_event(bVk, 0, dwFlags2, 0);
+            keybd_event(escKey, 0, keyDown, 0);
+            keybd_event(escKey, 0, keyUp, 0);
         }
 
         private void cmbOutWallType_SelectedIndexChanged(object sender, EventArgs e)
         {
-            double num = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem.ToString()).Width);
+            double width = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem.ToString()).Width);
             // The label shows the range that txtOutOffset_TextChanged accepts: up to half the type
             // width either way. For example, a 200 mm type accepts -100 through 100.
-            label14.Text = "（偏移范围[-" + num / 2.0 + "," + num / 2.0 + "]mm）";
+            lblOffsetRange.Text = "（偏移范围[-" + width / 2.0 + "," + width / 2.0 + "]mm）";
             // The offset is reset to 0 whenever the outer type changes, because an old offset may
             // be outside the new type's range.
-            txtYXOffset.Text = "0";
+            txtOutOffset.Text = "0";
         }
 
         private void btnNewOutWall_Click(object sender, EventArgs e)
         {
             Document document = m_Revit.Application.ActiveUIDocument.Document;
-            WallType wallTypeByName = AssistFunc.GetWallTypeByName(document, cmbOutWallType.SelectedItem.ToString());
+            WallType selectedType = AssistFunc.GetWallTypeByName(document, cmbOutWallType.SelectedItem.ToString());
             WallThicknessEditer wallThicknessEditer = new WallThicknessEditer(m_Revit);
             // The new type is created inside a SubTransaction, so a failed copy is rolled back and
             // leaves the document unchanged. This needs an open Transaction around the dialog.
             SubTransaction subTransaction = new SubTransaction(document);
             subTransaction.Start();
-            WallType val = null;
+            WallType newType = null;
             string msg = "";
-            if (!wallThicknessEditer.NewWallType(wallTypeByName, ref val, ref msg))
+            if (!wallThicknessEditer.NewWallType(selectedType, ref newType, ref msg))
             {
                 subTransaction.RollBack();
                 return;
             }
             subTransaction.Commit();
-            string text = cmbOutCurveType.SelectedItem.ToString();
+            string family = cmbOutCurveType.SelectedItem.ToString();
             // The new type is added both to the cached list and to the box. Without the list
             // update, the next family switch would rebuild the box without it.
-            UpdateWallVerticalHorizontal(text, val);
-            cmbOutWallType.Items.Add(val.Name);
-            cmbOutWallType.Text = val.Name;
+            AddToWallTypeList(family, newType);
+            cmbOutWallType.Items.Add(newType.Name);
+            cmbOutWallType.Text = newType.Name;
         }
 
         private void btnNewInWall_Click(object sender, EventArgs e)
         {
             Document document = m_Revit.Application.ActiveUIDocument.Document;
-            WallType wallTypeByName = AssistFunc.GetWallTypeByName(document, cmbWallCurveType.SelectedItem.ToString());
+            WallType selectedType = AssistFunc.GetWallTypeByName(document, cmbInWallType.SelectedItem.ToString());
             WallThicknessEditer wallThicknessEditer = new WallThicknessEditer(m_Revit);
             SubTransaction subTransaction = new SubTransaction(document);
             subTransaction.Start();
-            WallType val = null;
+            WallType newType = null;
             string msg = "";
-            if (!wallThicknessEditer.NewWallType(wallTypeByName, ref val, ref msg))
+            if (!wallThicknessEditer.NewWallType(selectedType, ref newType, ref msg))
             {
                 if (msg.CompareTo("") != 0)
                 {
@@ -565,25 +564,25 @@ namespace WallCreateAndEdit.WallModule
                 return;
             }
             subTransaction.Commit();
-            string text = cmbCurveLoopType.SelectedItem.ToString();
-            UpdateWallVerticalHorizontal(text, val);
-            cmbWallCurveType.Items.Add(val.Name);
-            cmbWallCurveType.Text = val.Name;
+            string family = cmbInCurveType.SelectedItem.ToString();
+            AddToWallTypeList(family, newType);
+            cmbInWallType.Items.Add(newType.Name);
+            cmbInWallType.Text = newType.Name;
         }
 
-        private void UpdateWallVerticalHorizontal(string selecttype, WallType newType)
+        private void AddToWallTypeList(string selecttype, WallType newType)
         {
             if (selecttype.CompareTo("直墙") == 0)
             {
-                WallVerticality.Add(newType);
+                BasicWallTypes.Add(newType);
             }
             else if (selecttype.CompareTo("叠层墙") == 0)
             {
-                WallHorizontal.Add(newType);
+                StackedWallTypes.Add(newType);
             }
             else if (selecttype.CompareTo("幕墙") == 0)
             {
-                WallComposite.Add(newType);
+                CurtainWallTypes.Add(newType);
             }
         }
 
@@ -595,26 +594,26 @@ namespace WallCreateAndEdit.WallModule
         /// </summary>
         private void txtOutOffset_TextChanged(object sender, EventArgs e)
         {
-            double num = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem?.ToString())?.Width ?? 0.0);
+            double width = AssistFunc.feetToMM(AssistFunc.GetWallTypeByName(m_Revit.Application.ActiveUIDocument.Document, cmbOutWallType.SelectedItem?.ToString())?.Width ?? 0.0);
             try
             {
-                if (txtYXOffset.Text.CompareTo("") == 0)
+                if (txtOutOffset.Text.CompareTo("") == 0)
                 {
                     return;
                 }
-                if (!Geometry.Lessthan_Or_Equal(Math.Abs(int.Parse(txtYXOffset.Text)), num / 2.0))
+                if (!Geometry.Lessthan_Or_Equal(Math.Abs(int.Parse(txtOutOffset.Text)), width / 2.0))
                 {
                     HYMessageBox.Show("偏移值不在指定范围内!");
-                    txtYXOffset.Text = OutOffset;
+                    txtOutOffset.Text = OutOffset;
                     return;
                 }
             }
             catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 HYMessageBox.Show("请输入正确的偏移数值!");
-                txtYXOffset.Text = OutOffset;
+                txtOutOffset.Text = OutOffset;
             }
-            OutOffset = txtYXOffset.Text;
+            OutOffset = txtOutOffset.Text;
         }
 
         private void txtInWallHeight_TextChanged(object sender, EventArgs e)
@@ -661,12 +660,12 @@ namespace WallCreateAndEdit.WallModule
 
         private void cmbOutLevel_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ControlInWallHeightEnable();
+            ControlWallHeightEnable();
         }
 
         private void cmbInsideLevel_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ControlInWallHeightEnable();
+            ControlWallHeightEnable();
         }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
@@ -699,17 +698,17 @@ namespace WallCreateAndEdit.WallModule
             this.label16 = new System.Windows.Forms.Label();
             this.label17 = new System.Windows.Forms.Label();
             this.label15 = new System.Windows.Forms.Label();
-            this.cmbCurveLoopType = new System.Windows.Forms.ComboBox();
-            this.cmbWallCurveType = new Assist.HYComboBox();
+            this.cmbInCurveType = new System.Windows.Forms.ComboBox();
+            this.cmbInWallType = new Assist.HYComboBox();
             this.cmbInsideLevel = new System.Windows.Forms.ComboBox();
             this.hygroupBoxBlackSide2 = new WelviVio.LIB.HYControls.HYGroupBoxBlackSide();
             this.label18 = new System.Windows.Forms.Label();
             this.txtOutWallHeight = new System.Windows.Forms.TextBox();
             this.label12 = new System.Windows.Forms.Label();
             this.btnNewOutWall = new System.Windows.Forms.Button();
-            this.label14 = new System.Windows.Forms.Label();
+            this.lblOffsetRange = new System.Windows.Forms.Label();
             this.label7 = new System.Windows.Forms.Label();
-            this.txtYXOffset = new System.Windows.Forms.TextBox();
+            this.txtOutOffset = new System.Windows.Forms.TextBox();
             this.label5 = new System.Windows.Forms.Label();
             this.label11 = new System.Windows.Forms.Label();
             this.label13 = new System.Windows.Forms.Label();
@@ -731,8 +730,8 @@ namespace WallCreateAndEdit.WallModule
             this.hygroupBoxBlackSide1.Controls.Add(this.label16);
             this.hygroupBoxBlackSide1.Controls.Add(this.label17);
             this.hygroupBoxBlackSide1.Controls.Add(this.label15);
-            this.hygroupBoxBlackSide1.Controls.Add(this.cmbCurveLoopType);
-            this.hygroupBoxBlackSide1.Controls.Add(this.cmbWallCurveType);
+            this.hygroupBoxBlackSide1.Controls.Add(this.cmbInCurveType);
+            this.hygroupBoxBlackSide1.Controls.Add(this.cmbInWallType);
             this.hygroupBoxBlackSide1.Controls.Add(this.cmbInsideLevel);
             this.hygroupBoxBlackSide1.Location = new System.Drawing.Point(8, 155);
             this.hygroupBoxBlackSide1.Name = "hygroupBoxBlackSide1";
@@ -771,7 +770,7 @@ namespace WallCreateAndEdit.WallModule
             // btnNewInWall
             // 
             this.btnNewInWall.Location = new System.Drawing.Point(189, 44);
-            this.btnNewInWall.Name = "btnNewOutWall";
+            this.btnNewInWall.Name = "btnNewInWall";
             this.btnNewInWall.Size = new System.Drawing.Size(38, 22);
             this.btnNewInWall.TabIndex = 15;
             this.btnNewInWall.Text = "复制";
@@ -805,25 +804,25 @@ namespace WallCreateAndEdit.WallModule
             this.label15.TabIndex = 14;
             this.label15.Text = "墙族：";
             // 
-            // cmbCurveLoopType
+            // cmbInCurveType
             // 
-            this.cmbCurveLoopType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cmbCurveLoopType.FormattingEnabled = true;
-            this.cmbCurveLoopType.Location = new System.Drawing.Point(61, 19);
-            this.cmbCurveLoopType.Name = "cmbOutCurveType";
-            this.cmbCurveLoopType.Size = new System.Drawing.Size(165, 20);
-            this.cmbCurveLoopType.TabIndex = 10;
-            this.cmbCurveLoopType.SelectedIndexChanged += new System.EventHandler(this.cmbCurveLoopType_SelectedIndexChanged);
+            this.cmbInCurveType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cmbInCurveType.FormattingEnabled = true;
+            this.cmbInCurveType.Location = new System.Drawing.Point(61, 19);
+            this.cmbInCurveType.Name = "cmbInCurveType";
+            this.cmbInCurveType.Size = new System.Drawing.Size(165, 20);
+            this.cmbInCurveType.TabIndex = 10;
+            this.cmbInCurveType.SelectedIndexChanged += new System.EventHandler(this.cmbInCurveType_SelectedIndexChanged);
             // 
-            // cmbWallCurveType
+            // cmbInWallType
             // 
-            this.cmbWallCurveType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cmbWallCurveType.FormattingEnabled = true;
-            this.cmbWallCurveType.Location = new System.Drawing.Point(61, 45);
-            this.cmbWallCurveType.Name = "cmbWallCurveType";
-            this.cmbWallCurveType.Size = new System.Drawing.Size(124, 20);
-            this.cmbWallCurveType.Sorted = true;
-            this.cmbWallCurveType.TabIndex = 9;
+            this.cmbInWallType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cmbInWallType.FormattingEnabled = true;
+            this.cmbInWallType.Location = new System.Drawing.Point(61, 45);
+            this.cmbInWallType.Name = "cmbInWallType";
+            this.cmbInWallType.Size = new System.Drawing.Size(124, 20);
+            this.cmbInWallType.Sorted = true;
+            this.cmbInWallType.TabIndex = 9;
             // 
             // cmbInsideLevel
             // 
@@ -841,9 +840,9 @@ namespace WallCreateAndEdit.WallModule
             this.hygroupBoxBlackSide2.Controls.Add(this.txtOutWallHeight);
             this.hygroupBoxBlackSide2.Controls.Add(this.label12);
             this.hygroupBoxBlackSide2.Controls.Add(this.btnNewOutWall);
-            this.hygroupBoxBlackSide2.Controls.Add(this.label14);
+            this.hygroupBoxBlackSide2.Controls.Add(this.lblOffsetRange);
             this.hygroupBoxBlackSide2.Controls.Add(this.label7);
-            this.hygroupBoxBlackSide2.Controls.Add(this.txtYXOffset);
+            this.hygroupBoxBlackSide2.Controls.Add(this.txtOutOffset);
             this.hygroupBoxBlackSide2.Controls.Add(this.label5);
             this.hygroupBoxBlackSide2.Controls.Add(this.label11);
             this.hygroupBoxBlackSide2.Controls.Add(this.label13);
@@ -888,21 +887,21 @@ namespace WallCreateAndEdit.WallModule
             // btnNewOutWall
             // 
             this.btnNewOutWall.Location = new System.Drawing.Point(189, 44);
-            this.btnNewOutWall.Name = "btnNewInWall";
+            this.btnNewOutWall.Name = "btnNewOutWall";
             this.btnNewOutWall.Size = new System.Drawing.Size(38, 22);
             this.btnNewOutWall.TabIndex = 14;
             this.btnNewOutWall.Text = "复制";
             this.btnNewOutWall.UseVisualStyleBackColor = true;
             this.btnNewOutWall.Click += new System.EventHandler(this.btnNewOutWall_Click);
             // 
-            // label14
+            // lblOffsetRange
             // 
-            this.label14.AutoSize = true;
-            this.label14.Location = new System.Drawing.Point(128, 100);
-            this.label14.Name = "label14";
-            this.label14.Size = new System.Drawing.Size(29, 12);
-            this.label14.TabIndex = 12;
-            this.label14.Text = "偏移";
+            this.lblOffsetRange.AutoSize = true;
+            this.lblOffsetRange.Location = new System.Drawing.Point(128, 100);
+            this.lblOffsetRange.Name = "lblOffsetRange";
+            this.lblOffsetRange.Size = new System.Drawing.Size(29, 12);
+            this.lblOffsetRange.TabIndex = 12;
+            this.lblOffsetRange.Text = "偏移";
             // 
             // label7
             // 
@@ -913,14 +912,14 @@ namespace WallCreateAndEdit.WallModule
             this.label7.TabIndex = 11;
             this.label7.Text = "mm";
             // 
-            // txtYXOffset
+            // txtOutOffset
             // 
-            this.txtYXOffset.ImeMode = System.Windows.Forms.ImeMode.Disable;
-            this.txtYXOffset.Location = new System.Drawing.Point(61, 97);
-            this.txtYXOffset.Name = "txtYXOffset";
-            this.txtYXOffset.Size = new System.Drawing.Size(34, 21);
-            this.txtYXOffset.TabIndex = 10;
-            this.txtYXOffset.TextChanged += new System.EventHandler(this.txtOutOffset_TextChanged);
+            this.txtOutOffset.ImeMode = System.Windows.Forms.ImeMode.Disable;
+            this.txtOutOffset.Location = new System.Drawing.Point(61, 97);
+            this.txtOutOffset.Name = "txtOutOffset";
+            this.txtOutOffset.Size = new System.Drawing.Size(34, 21);
+            this.txtOutOffset.TabIndex = 10;
+            this.txtOutOffset.TextChanged += new System.EventHandler(this.txtOutOffset_TextChanged);
             // 
             // label5
             // 
@@ -963,7 +962,7 @@ namespace WallCreateAndEdit.WallModule
             this.cmbOutCurveType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cmbOutCurveType.FormattingEnabled = true;
             this.cmbOutCurveType.Location = new System.Drawing.Point(61, 19);
-            this.cmbOutCurveType.Name = "cmbCurveLoopType";
+            this.cmbOutCurveType.Name = "cmbOutCurveType";
             this.cmbOutCurveType.Size = new System.Drawing.Size(165, 20);
             this.cmbOutCurveType.TabIndex = 4;
             this.cmbOutCurveType.SelectedIndexChanged += new System.EventHandler(this.cmbOutCurveType_SelectedIndexChanged);
