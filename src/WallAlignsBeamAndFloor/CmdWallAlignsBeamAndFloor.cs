@@ -26,14 +26,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor
             DealFailureWarning();
             try
             {
-                AlignsSetForm arclear = new AlignsSetForm(commandData);
+                AlignsSetForm setForm = new AlignsSetForm(commandData);
                 // Alignment runs only when the dialog returns OK; any other result still reports
                 // success without changing the model. A wall that could not be aligned fails the
                 // command.
-                if (arclear.ShowDialog() == DialogResult.OK)
+                if (setForm.ShowDialog() == DialogResult.OK)
                 {
-                    AlignsManager baseOperationManager = new AlignsManager(commandData, arclear);
-                    if (!baseOperationManager.AlignsBeamsAndFloor())
+                    AlignsManager alignsManager = new AlignsManager(commandData, setForm);
+                    if (!alignsManager.AlignsBeamsAndFloor())
                     {
                         return Result.Failed;
                     }

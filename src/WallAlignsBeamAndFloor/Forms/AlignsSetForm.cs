@@ -196,7 +196,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Forms
             m_chkLinkDoc = this.chkLinkDoc.Checked;
 
             /******************保存参数********************/
-            m_SerializeManger.TryWriteAPersistentClassByXML(m_SerializeFilePath, (object)SaveData(), ref m_exception, true);
+            m_SerializeManger.TryWriteAPersistentClassByXML(m_SerializeFilePath, SaveData(), ref m_exception, true);
         }
 
         /// <summary>
