@@ -13,7 +13,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         {
             // The search solid is pushed 300000 internal units straight down, so every floor, beam
             // or footprint roof anywhere below the outline is collected, not just the nearest one.
-            Solid solid = GeometryCreationUtilities.CreateExtrusionGeometry(RoofSketchCurveLoops, new XYZ(0.0, 0.0, -1.0), 300000.0);
+            Solid solid = GeometryCreationUtilities.CreateExtrusionGeometry(downwardProbeLoops, new XYZ(0.0, 0.0, -1.0), 300000.0);
             List<Floor> floorList = new List<Floor>();
             List<FamilyInstance> familyInstanceList = new List<FamilyInstance>();
             List<FootPrintRoof> footPrintRoofList = new List<FootPrintRoof>();
@@ -59,7 +59,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         if (floor2.SlabShapeEditor != null && !floor2.SlabShapeEditor.IsEnabled)
                         {
                             double num9 = GetFloorExtremePoint(floor2, 1).Z;
-                            double z9 = XYZDown.Z;
+                            double z9 = wallBottomPoint.Z;
                             // The gap is the reference Z minus the slab height. For example, a
                             // reference Z of 10.0 and a slab at 9.0 give 1.0, and the second
                             // parameter is lowered by 1.0.
@@ -74,7 +74,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     else if (floor2.SlabShapeEditor != null && !floor2.SlabShapeEditor.IsEnabled)
                     {
                         double num11 = GetFloorExtremePoint(floor2, 1).Z;
-                        double z10 = XYZDown.Z;
+                        double z10 = wallBottomPoint.Z;
                         double num12 = z10 - num11;
                         parameter1.Set(parameter1.AsDouble() - num12);
                         // The first parameter rises by the same amount the second falls. With a
@@ -129,7 +129,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             if (floor2.SlabShapeEditor != null && !floor2.SlabShapeEditor.IsEnabled)
                             {
                                 double num = GetFloorExtremePoint(floor2, 1).Z;
-                                double z = XYZDown.Z;
+                                double z = wallBottomPoint.Z;
                                 double num2 = z - num;
                                 parameter3.Set(parameter3.AsDouble() - num2);
                             }
@@ -141,7 +141,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         else if (floor2.SlabShapeEditor != null && !floor2.SlabShapeEditor.IsEnabled)
                         {
                             double num3 = GetFloorExtremePoint(floor2, 1).Z;
-                            double z2 = XYZDown.Z;
+                            double z2 = wallBottomPoint.Z;
                             double num4 = z2 - num3;
                             parameter3.Set(parameter3.AsDouble() - num4);
                             parameter2.Set(parameter2.AsDouble() + num4);
@@ -170,7 +170,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         FindTopAndBottomPointofElement(famliyinstance, planarFace2, out var lowestPoint2, out var _, out var _);
                         double z3 = lowestPoint.Z;
                         double z4 = lowestPoint2.Z;
-                        double z5 = XYZDown.Z;
+                        double z5 = wallBottomPoint.Z;
                         double num5 = z5 - z3;
                         double num6 = z5 - z4;
                         if (((APIObject)parameter2).IsReadOnly)
@@ -245,7 +245,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         FindTopAndBottomPointofElement(famliyinstance, planarFace2, out var lowestPoint4, out var _, out var _);
                         double z6 = lowestPoint3.Z;
                         double z7 = lowestPoint4.Z;
-                        double z8 = XYZDown.Z;
+                        double z8 = wallBottomPoint.Z;
                         double num7 = z8 - z6;
                         double num8 = z8 - z7;
                         if (((APIObject)parameter2).IsReadOnly)
@@ -356,7 +356,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 // On any exception the wall is recorded in the failure list. The sub-transaction
                 // is rolled back, so no change made before the failure stays in the model, and the
                 // error goes on so that the wall's own transaction is rolled back too.
-                concrtElems.Add((Element)wall);
+                wallsToRetry.Add((Element)wall);
                 if (subTransaction.HasStarted())
                 {
                     subTransaction.RollBack();
@@ -465,7 +465,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         private void GetWallProfileCurveLoops(ref IList<CurveLoop> loops0, ref IList<CurveLoop> loops2)
         {
-            XYZ val = XYZDirection.CrossProduct(XYZ.BasisZ);
+            XYZ val = wallDirection.CrossProduct(XYZ.BasisZ);
             double z = pointStart.Z;
             XYZ val2 = pointStart + val * (width / 2.0);
             XYZ val3 = pointStart - val * (width / 2.0);
@@ -479,10 +479,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             {
                 // The vertical move is the target Z minus the start point's Z. For example, a
                 // start at 3.0 and a target of 10.0 lift the rectangle by 7.0.
-                Line val10 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val6, XYZUp.Z - z, false) as Line;
-                Line val11 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val7, XYZUp.Z - z, false) as Line;
-                Line val12 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val8, XYZUp.Z - z, false) as Line;
-                Line val13 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val9, XYZUp.Z - z, false) as Line;
+                Line val10 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val6, wallTopPoint.Z - z, false) as Line;
+                Line val11 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val7, wallTopPoint.Z - z, false) as Line;
+                Line val12 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val8, wallTopPoint.Z - z, false) as Line;
+                Line val13 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val9, wallTopPoint.Z - z, false) as Line;
                 List<CurveLoop> list = new List<CurveLoop>();
                 CurveLoop val14 = new CurveLoop();
                 val14.Append(val10);
@@ -494,10 +494,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             if (m_chkAlignsDown)
             {
-                Line val15 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val6, XYZDown.Z - z, false) as Line;
-                Line val16 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val7, XYZDown.Z - z, false) as Line;
-                Line val17 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val8, XYZDown.Z - z, false) as Line;
-                Line val18 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val9, XYZDown.Z - z, false) as Line;
+                Line val15 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val6, wallBottomPoint.Z - z, false) as Line;
+                Line val16 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val7, wallBottomPoint.Z - z, false) as Line;
+                Line val17 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val8, wallBottomPoint.Z - z, false) as Line;
+                Line val18 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val9, wallBottomPoint.Z - z, false) as Line;
                 List<CurveLoop> list2 = new List<CurveLoop>();
                 CurveLoop val19 = new CurveLoop();
                 val19.Append(val15);

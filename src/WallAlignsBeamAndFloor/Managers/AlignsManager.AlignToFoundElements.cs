@@ -24,11 +24,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             {
                 // The top profile is moved to the bottom point, and the bottom profile to the top
                 // point; the results are kept in fields for later steps.
-                FloorSketchCurveLoops = MoveCurveLoopsToPoint(wallClTopMoved, bottomPoint);
+                upwardProbeLoops = MoveCurveLoopsToPoint(wallClTopMoved, bottomPoint);
             }
             if (wallClBottomMoved != null)
             {
-                RoofSketchCurveLoops = MoveCurveLoopsToPoint(wallClBottomMoved, topPoint);
+                downwardProbeLoops = MoveCurveLoopsToPoint(wallClBottomMoved, topPoint);
             }
 
             XYZ centerLocationPoint = new XYZ();
@@ -525,11 +525,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
             if (wallClTopMoved != null)
             {
-                FloorSketchCurveLoops = MoveCurveLoopsToPoint(wallClTopMoved, bottomPoint);
+                upwardProbeLoops = MoveCurveLoopsToPoint(wallClTopMoved, bottomPoint);
             }
             if (wallClBottomMoved != null)
             {
-                RoofSketchCurveLoops = MoveCurveLoopsToPoint(wallClBottomMoved, topPoint);
+                downwardProbeLoops = MoveCurveLoopsToPoint(wallClBottomMoved, topPoint);
             }
 
             Solid wallSolid = null;

@@ -241,9 +241,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     // When an upper profile is set, the floor solid is cut by a prism 300000 feet
                     // high that is extruded upward from it. Its faces then replace the plain top
                     // faces, but only when the cut finds some.
-                    if (FloorSketchCurveLoops != null)
+                    if (upwardProbeLoops != null)
                     {
-                        Solid solid2 = GeometryCreationUtilities.CreateExtrusionGeometry(FloorSketchCurveLoops, new XYZ(0, 0, 1), height);
+                        Solid solid2 = GeometryCreationUtilities.CreateExtrusionGeometry(upwardProbeLoops, new XYZ(0, 0, 1), height);
                         var tp = GetIntersectSideFaces(solid, solid2, 1);
                         if (tp.Count != 0)
                         {
@@ -252,9 +252,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     }
                     // When a lower profile is set, the same cut is made downward, and the bottom
                     // faces are replaced in the same way.
-                    if (RoofSketchCurveLoops != null)
+                    if (downwardProbeLoops != null)
                     {
-                        Solid solid3 = GeometryCreationUtilities.CreateExtrusionGeometry(RoofSketchCurveLoops, new XYZ(0, 0, -1), height);
+                        Solid solid3 = GeometryCreationUtilities.CreateExtrusionGeometry(downwardProbeLoops, new XYZ(0, 0, -1), height);
                         var tp = GetIntersectSideFaces(solid, solid3, 0);
                         if (tp.Count != 0)
                         {

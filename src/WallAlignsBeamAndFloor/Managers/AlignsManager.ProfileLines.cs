@@ -52,7 +52,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         // The profile is extruded 300000 feet upward so the solid reaches any
                         // element above; faces are narrowed to those it hits only when there are
                         // some, otherwise all side faces are kept.
-                        Solid wall_Extru = GeometryCreationUtilities.CreateExtrusionGeometry(this.FloorSketchCurveLoops, new XYZ(0.0, 0.0, 1.0), 300000.0);
+                        Solid wall_Extru = GeometryCreationUtilities.CreateExtrusionGeometry(this.upwardProbeLoops, new XYZ(0.0, 0.0, 1.0), 300000.0);
                         if (GetIntersectSideFaces(element_BottomSolid, wall_Extru, wall_Flip).Count != 0)
                         {
                             element_Bottom_SideFaces = GetIntersectSideFaces(element_BottomSolid, wall_Extru, wall_Flip);
@@ -63,7 +63,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         Solid element_BottomSolid2 = null;
                         FootPrintRoof roof = element as FootPrintRoof;
                         element_Bottom_SideFaces = GetGeometryFacesWithZDirection(roof, 0, out element_BottomSolid2);
-                        Solid wall_Extru2 = GeometryCreationUtilities.CreateExtrusionGeometry(this.FloorSketchCurveLoops, new XYZ(0.0, 0.0, 1.0), 300000.0);
+                        Solid wall_Extru2 = GeometryCreationUtilities.CreateExtrusionGeometry(this.upwardProbeLoops, new XYZ(0.0, 0.0, 1.0), 300000.0);
                         if (GetIntersectSideFaces(element_BottomSolid2, wall_Extru2, wall_Flip).Count != 0)
                         {
                             element_Bottom_SideFaces = GetIntersectSideFaces(element_BottomSolid2, wall_Extru2, wall_Flip);
@@ -130,7 +130,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             element_Bottom_SideFaces = GetFloorFaces(f2, 1, out element_BottomSolid4);
                             // Mirror of the upward case: the other profile is extruded downward to
                             // reach elements below the wall.
-                            Solid wall_Extru3 = GeometryCreationUtilities.CreateExtrusionGeometry(this.RoofSketchCurveLoops, new XYZ(0.0, 0.0, -1.0), 300000.0);
+                            Solid wall_Extru3 = GeometryCreationUtilities.CreateExtrusionGeometry(this.downwardProbeLoops, new XYZ(0.0, 0.0, -1.0), 300000.0);
                             if (GetIntersectSideFaces(element_BottomSolid4, wall_Extru3, wall_Flip).Count != 0)
                             {
                                 element_Bottom_SideFaces = GetIntersectSideFaces(element_BottomSolid4, wall_Extru3, wall_Flip);
@@ -141,7 +141,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             Solid element_BottomSolid5 = null;
                             FootPrintRoof roof2 = element as FootPrintRoof;
                             element_Bottom_SideFaces = GetGeometryFacesWithZDirection(roof2, 1, out element_BottomSolid5);
-                            Solid wall_Extru4 = GeometryCreationUtilities.CreateExtrusionGeometry(this.RoofSketchCurveLoops, new XYZ(0.0, 0.0, -1.0), 300000.0);
+                            Solid wall_Extru4 = GeometryCreationUtilities.CreateExtrusionGeometry(this.downwardProbeLoops, new XYZ(0.0, 0.0, -1.0), 300000.0);
                             if (GetIntersectSideFaces(element_BottomSolid5, wall_Extru4, wall_Flip).Count != 0)
                             {
                                 element_Bottom_SideFaces = GetIntersectSideFaces(element_BottomSolid5, wall_Extru4, wall_Flip);

@@ -14,9 +14,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
     {
         private ExternalCommandData commandData;
         private static Document document;
-        private List<Element> concrtElems;
-        private List<ElementId> alignsElemIds;
-        private int elevOffset;
+        private List<Element> wallsToRetry;
+        private List<ElementId> joinedElemIds;
+        private int disallowedJoinEnds;
         private bool isWallFailed;
         public bool m_chkAlignsBeam;
         public bool m_chkAlignsDown;
@@ -26,13 +26,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         private XYZ pointStart;
         private XYZ pointEnd;
         private Wall curTargetWall;
-        private XYZ XYZDirection;
+        private XYZ wallDirection;
         private double width;
-        private XYZ XYZUp;
-        private XYZ XYZDown;
+        private XYZ wallTopPoint;
+        private XYZ wallBottomPoint;
         private Solid wallSolid;
-        private IList<CurveLoop> FloorSketchCurveLoops;
-        private IList<CurveLoop> RoofSketchCurveLoops;
+        private IList<CurveLoop> upwardProbeLoops;
+        private IList<CurveLoop> downwardProbeLoops;
 
         /// <summary>
         /// commandData 传入ExternalCommand Execute方法中的commandData，
@@ -43,9 +43,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         [MethodImpl(MethodImplOptions.NoInlining)]
         public AlignsManager(ExternalCommandData commandData, AlignsSetForm form)
         {
-            concrtElems = new List<Element>();
-            alignsElemIds = new List<ElementId>();
-            elevOffset = -8;
+            wallsToRetry = new List<Element>();
+            joinedElemIds = new List<ElementId>();
+            disallowedJoinEnds = -8;
             document = commandData.Application.ActiveUIDocument.Document;
             this.commandData = commandData;
             m_chkAlignsBeam = form.m_chkAlignsBeam;
@@ -63,7 +63,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         public bool AlignsBeamsAndFloor()
         {
             // times starts at zero and is never reset here, so the second pass below can run at
-            // most once per call even if it adds more entries to concrtElems.
+            // most once per call even if it adds more entries to wallsToRetry.
             int times = 0;
             TransactionGroup transG = new TransactionGroup(document, "墙与楼面梁对齐");
             transG.Start();
@@ -78,12 +78,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     wallElems.Add(itemElem);
                 }
                 GetWallSetBeamsAlign(wallElems);
-                // Walls collected into concrtElems during the first pass get one more alignment
+                // Walls collected into wallsToRetry during the first pass get one more alignment
                 // pass. This is the only place that list is consumed.
-                if (concrtElems.Count != 0 && times == 0)
+                if (wallsToRetry.Count != 0 && times == 0)
                 {
                     times++;
-                    GetWallSetBeamsAlign(new List<Element>(concrtElems));
+                    GetWallSetBeamsAlign(new List<Element>(wallsToRetry));
                 }
                 // All per-wall transactions are merged into one undo step. Assimilate also runs on
                 // failure, so walls already committed are kept instead of rolled back. A wall that
@@ -120,14 +120,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 transaction.Start();
                 try
                 {
-                    // This fills the shared fields (direction, end points, width, XYZUp, XYZDown,
+                    // This fills the shared fields (direction, end points, width, wallTopPoint, wallBottomPoint,
                     // wallSolid) that the rest of the loop reads. It must run before anything below
                     // that uses them.
                     GetWallInvolvedInformation(wall);
-                    // elevOffset is overwritten for every wall before it is read, so the -8 set in
+                    // disallowedJoinEnds is overwritten for every wall before it is read, so the -8 set in
                     // the constructor is never used.
-                    elevOffset = GetWallIfJoin(wall);
-                    alignsElemIds = GetWallConnetionElement(wall);
+                    disallowedJoinEnds = GetWallIfJoin(wall);
+                    joinedElemIds = GetWallConnetionElement(wall);
                     // Regenerate runs before geometry is read, so the solids reflect any model
                     // changes made earlier in this transaction.
                     document.Regenerate();
@@ -178,18 +178,18 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     // re-creation apply to that wall instead of the selected one.
                     if (curTargetWall != null)
                     {
-                        SetWallIfJoin(curTargetWall, elevOffset);
-                        if (alignsElemIds.Count != 0)
+                        SetWallIfJoin(curTargetWall, disallowedJoinEnds);
+                        if (joinedElemIds.Count != 0)
                         {
-                            SetWallConnetionElement(curTargetWall, alignsElemIds);
+                            SetWallConnetionElement(curTargetWall, joinedElemIds);
                         }
                     }
                     else
                     {
-                        SetWallIfJoin(wall, elevOffset);
-                        if (alignsElemIds.Count != 0)
+                        SetWallIfJoin(wall, disallowedJoinEnds);
+                        if (joinedElemIds.Count != 0)
                         {
-                            SetWallConnetionElement(wall, alignsElemIds);
+                            SetWallConnetionElement(wall, joinedElemIds);
                         }
                     }
                     transaction.Commit();
@@ -217,14 +217,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             Curve curve = (wall.Location as LocationCurve).Curve;
             // This cast assumes a straight wall. On a curved wall Direction is read through null
             // and throws, and the caller's catch fails that wall.
-            XYZDirection = (curve as Line).Direction;
+            wallDirection = (curve as Line).Direction;
             pointStart = curve.GetEndPoint(0);
             pointEnd = curve.GetEndPoint(1);
             width = wall.Width;
             // The list holds [lowest, highest] points. It is empty for a stacked wall or missing
             // geometry, and indexing it then throws.
-            XYZUp = GetWallFaceThatNotAligns(wall)[1];
-            XYZDown = GetWallFaceThatNotAligns(wall)[0];
+            wallTopPoint = GetWallFaceThatNotAligns(wall)[1];
+            wallBottomPoint = GetWallFaceThatNotAligns(wall)[0];
             // wallSolid is the volume that GetElementsInSolid searches for floors,
             // beams and roofs.
             wallSolid = GetWallMaxSolid(wall);
@@ -377,13 +377,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         {
             // Both outline lists are refreshed through ref before the null checks below. A null
             // list means that kind of outline is skipped.
-            GetWallProfileCurveLoops(ref FloorSketchCurveLoops, ref RoofSketchCurveLoops);
+            GetWallProfileCurveLoops(ref upwardProbeLoops, ref downwardProbeLoops);
             Wall tempWall = null;
-            if (FloorSketchCurveLoops != null)
+            if (upwardProbeLoops != null)
             {
                 GetRoomCurveLoopsAndAssignment(tar_wall, out tempWall);
             }
-            if (RoofSketchCurveLoops != null)
+            if (downwardProbeLoops != null)
             {
                 // The roof pass receives the wall produced by the floor pass, or null if the floor
                 // pass did not cut the wall.
@@ -398,7 +398,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         private void CreateWallByElement(Wall tar_wall, out Wall tempWall)
         {
             IList<CurveLoop> bottomLoops = null;
-            GetWallProfileCurveLoops(ref FloorSketchCurveLoops, ref bottomLoops);
+            GetWallProfileCurveLoops(ref upwardProbeLoops, ref bottomLoops);
             GetRoomCurveLoopsAndAssignment(tar_wall, out tempWall);
         }
 
@@ -409,7 +409,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         private void UpdateWallOffset(Wall tar_wall, Wall tempWall)
         {
             IList<CurveLoop> topLoops = null;
-            GetWallProfileCurveLoops(ref topLoops, ref RoofSketchCurveLoops);
+            GetWallProfileCurveLoops(ref topLoops, ref downwardProbeLoops);
             GetRoomCurveLoopsAndAssignment(tar_wall, tempWall);
         }
 
@@ -420,7 +420,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             // The floor outlines are extruded 3e5 internal units, in feet, straight up. This makes
             // a tall probe solid that catches any structure above the outline.
             Solid solid = GeometryCreationUtilities.CreateExtrusionGeometry(
-                FloorSketchCurveLoops, new XYZ(0, 0, 1), 3e5);
+                upwardProbeLoops, new XYZ(0, 0, 1), 3e5);
             List<Floor> floors = new List<Floor>();
             List<FamilyInstance> fis = new List<FamilyInstance>();
             List<FootPrintRoof> fprs = new List<FootPrintRoof>();
@@ -450,14 +450,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     if (!sizeForType.IsReadOnly)
                     {
                         // A floor with no shape editing has a flat top, so the parameter is raised
-                        // by the gap. For example, a top at 12.0 with XYZUp.Z at 10.5 adds 1.5. A
+                        // by the gap. For example, a top at 12.0 with wallTopPoint.Z at 10.5 adds 1.5. A
                         // shape-edited floor is cut against its face instead.
                         if (tempFloor.SlabShapeEditor != null && !tempFloor.SlabShapeEditor.IsEnabled)
                         {
                             double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                            double bottom_Z = XYZUp.Z;
-                            // This adds the gap between the floor underside and XYZUp.Z. It assumes
-                            // XYZUp is the wall top; it is the maximum Z point.
+                            double bottom_Z = wallTopPoint.Z;
+                            // This adds the gap between the floor underside and wallTopPoint.Z. It assumes
+                            // wallTopPoint is the wall top; it is the maximum Z point.
                             sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
                         }
                         else
@@ -472,7 +472,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                             double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                            double bottom_Z = XYZUp.Z;
+                            double bottom_Z = wallTopPoint.Z;
                             sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
                         }
                         else
@@ -509,14 +509,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     if (!sizeSFT.IsReadOnly)
                     {
                         double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                        double bottom_Z = XYZUp.Z;
+                        double bottom_Z = wallTopPoint.Z;
                         sizeSFT.Set(sizeSFT.AsDouble() + (topLoc_z - bottom_Z));
                     }
                     else
                     {
                         Parameter sizeMAT = tar_wall.LookupParameter("无连接高度");
                         double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                        double bottom_Z = XYZUp.Z;
+                        double bottom_Z = wallTopPoint.Z;
                         sizeMAT.Set(sizeMAT.AsDouble() + (topLoc_z - bottom_Z));
                     }
                 }
@@ -561,7 +561,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
                             {
                                 double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = XYZUp.Z;
+                                double bottom_Z = wallTopPoint.Z;
                                 sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
                             }
                             else
@@ -580,7 +580,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             // Both a beam and a roof are present. The helper keeps whichever top
                             // is lower above the wall base.
                             tempWall = CutWallByIfIsCertainHeight(
-                                tar_wall, XYZUp, planarFace, tempFI, tempFpr,
+                                tar_wall, wallTopPoint, planarFace, tempFI, tempFpr,
                             z_Param, z_Param2, sizeForType, false);
                         }
                     }
@@ -596,7 +596,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             {
                                 Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                                 double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = XYZUp.Z;
+                                double bottom_Z = wallTopPoint.Z;
                                 sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
                             }
                             else
@@ -614,7 +614,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                             tempWall = CutWallByIfIsCertainHeight(
-                                tar_wall, XYZUp,
+                                tar_wall, wallTopPoint,
                                 planarFace, tempFI, tempFpr,
                                 z_Param, z_Param2, sizeForMaterial, true);
                         }
@@ -634,7 +634,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
                             {
                                 double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = XYZUp.Z;
+                                double bottom_Z = wallTopPoint.Z;
                                 sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
                             }
                             else
@@ -649,7 +649,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                                 && !tempFloor.SlabShapeEditor.IsEnabled)
                             {
                                 double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                                double bottom_Z = XYZUp.Z;
+                                double bottom_Z = wallTopPoint.Z;
                                 sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
                             }
                             else
@@ -663,7 +663,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             // The argument order differs from the roof call above, floor first and
                             // beam second. This picks the overload that takes a Floor.
                             tempWall = CutWallByIfIsCertainHeight(
-                                tar_wall, XYZUp,
+                                tar_wall, wallTopPoint,
                                 planarFace, tempFloor, tempFI,
                                 z_Param, z_Param2, sizeForType, false);
                         }
@@ -680,7 +680,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             {
                                 Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                                 double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = XYZUp.Z;
+                                double bottom_Z = wallTopPoint.Z;
                                 sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
                             }
                             else
@@ -695,7 +695,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                                 && !tempFloor.SlabShapeEditor.IsEnabled)
                             {
                                 double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                                double bottom_Z = XYZUp.Z;
+                                double bottom_Z = wallTopPoint.Z;
                                 Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                                 sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
                             }
@@ -709,7 +709,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
                             tempWall = CutWallByIfIsCertainHeight
-                                (tar_wall, XYZUp, planarFace, tempFloor, tempFI,
+                                (tar_wall, wallTopPoint, planarFace, tempFloor, tempFI,
                             z_Param, z_Param2, sizeForMaterial, true);
                         }
                     }
