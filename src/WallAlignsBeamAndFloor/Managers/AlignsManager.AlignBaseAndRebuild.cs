@@ -9,7 +9,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 {
     public partial class AlignsManager
     {
-        private void GetRoomCurveLoopsAndAssignment(Wall w, Wall o)
+        private void AlignBaseToNearestBelow(Wall w, Wall o)
         {
             // The search solid is pushed 300000 internal units straight down, so every floor, beam
             // or footprint roof anywhere below the outline is collected, not just the nearest one.

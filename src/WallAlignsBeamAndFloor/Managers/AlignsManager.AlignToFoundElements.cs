@@ -143,7 +143,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                         else if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) > 0.000001)
                         {
-                            CreateWallByElement(wall, out wallRec);
+                            SearchUpAndAlignTop(wall, out wallRec);
                         }
                         else
                         {
@@ -170,7 +170,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                         else if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) > 1E-06)
                         {
-                            CreateWallByElement(wall, out wallRec);
+                            SearchUpAndAlignTop(wall, out wallRec);
                         }
                         else
                         {
@@ -182,7 +182,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     // The wall is rebuilt when only beams may change, because the floor here must
                     // stay as it is.
-                    CreateWallByElement(wall, out wallRec);
+                    SearchUpAndAlignTop(wall, out wallRec);
                 }
                 else
                 {
@@ -214,7 +214,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     }
                     else if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) > 0.000001)
                     {
-                        CreateWallByElement(wall, out wallRec);
+                        SearchUpAndAlignTop(wall, out wallRec);
                     }
                     else
                     {
@@ -223,7 +223,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else if (isBeamChange == true && isFloorChange == false)
                 {
-                    CreateWallByElement(wall, out wallRec);
+                    SearchUpAndAlignTop(wall, out wallRec);
                 }
                 else
                 {
@@ -264,7 +264,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                         else if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) > 0.000001)
                         {
-                            CreateWallByElement(wall, out wallRec);
+                            SearchUpAndAlignTop(wall, out wallRec);
                         }
                         else
                         {
@@ -287,7 +287,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                         else if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) > 0.000001)
                         {
-                            CreateWallByElement(wall, out wallRec);
+                            SearchUpAndAlignTop(wall, out wallRec);
                         }
                         else
                         {
@@ -297,7 +297,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else if (isFloorChange == true && isBeamChange == false)
                 {
-                    CreateWallByElement(wall, out wallRec);
+                    SearchUpAndAlignTop(wall, out wallRec);
                 }
                 else
                 {
@@ -331,7 +331,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     {
                         if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) < 0.000001)
                         {
-                            UpdateWallOffset(wallMoved, wallRec);
+                            SearchDownAndAlignBase(wallMoved, wallRec);
                         }
                         else if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) > 0.000001)
                         {
@@ -363,7 +363,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     {
                         if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) < 0.000001)
                         {
-                            UpdateWallOffset(wallMoved, wallRec);
+                            SearchDownAndAlignBase(wallMoved, wallRec);
                         }
                         else if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) > 0.000001)
                         {
@@ -392,7 +392,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else if (isBeamChange == true && isFloorChange == false)
                 {
-                    UpdateWallOffset(wallMoved, wallRec);
+                    SearchDownAndAlignBase(wallMoved, wallRec);
                 }
                 else
                 {
@@ -413,7 +413,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) < 0.000001)
                     {
-                        UpdateWallOffset(wallMoved, wallRec);
+                        SearchDownAndAlignBase(wallMoved, wallRec);
                     }
                     else if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) > 1E-06)
                     {
@@ -435,7 +435,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else if (isBeamChange == true && isFloorChange == false)
                 {
-                    UpdateWallOffset(wallMoved, wallRec);
+                    SearchDownAndAlignBase(wallMoved, wallRec);
                 }
                 else
                 {
@@ -465,7 +465,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) < 0.000001)
                             {
-                                UpdateWallOffset(wallMoved, wallRec);
+                                SearchDownAndAlignBase(wallMoved, wallRec);
                             }
                             else if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) > 0.000001)
                             {
@@ -482,7 +482,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) < 0.000001)
                             {
-                                UpdateWallOffset(wallMoved, wallRec);
+                                SearchDownAndAlignBase(wallMoved, wallRec);
                             }
                             else if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) > 1E-06)
                             {
@@ -498,7 +498,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else if (isBeamChange == false && isFloorChange == true)
                 {
-                    UpdateWallOffset(wallMoved, wallRec);
+                    SearchDownAndAlignBase(wallMoved, wallRec);
                 }
                 else
                 {

@@ -44,7 +44,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					{
 						if (floor == null)
 						{
-							CreateWallByElement(wall, out newWall);
+							SearchUpAndAlignTop(wall, out newWall);
 						}
 						else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 						{
@@ -63,7 +63,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					}
 					else if (floor == null)
 					{
-						CreateWallByElement(wall, out newWall);
+						SearchUpAndAlignTop(wall, out newWall);
 					}
 					else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 					{
@@ -95,7 +95,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				{
 					if (beam == null)
 					{
-						CreateWallByElement(wall, out newWall);
+						SearchUpAndAlignTop(wall, out newWall);
 						return;
 					}
 					Parameter parameter4 = beam.LookupParameter("全局 Z");
@@ -113,7 +113,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				}
 				else if (beam == null)
 				{
-					CreateWallByElement(wall, out newWall);
+					SearchUpAndAlignTop(wall, out newWall);
 				}
 				else
 				{
@@ -140,7 +140,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					{
 						if (floor == null && beam == null)
 						{
-							CreateWallByElement(wall, out newWall);
+							SearchUpAndAlignTop(wall, out newWall);
 							return;
 						}
 						if (beam != null && floor == null)
@@ -208,7 +208,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					// through the unconnected height or the true flag.
 					if (floor == null && beam == null)
 					{
-						CreateWallByElement(wall, out newWall);
+						SearchUpAndAlignTop(wall, out newWall);
 						return;
 					}
 					if (beam != null && floor == null)
@@ -277,7 +277,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				{
 					if (roof == null && beam == null)
 					{
-						CreateWallByElement(wall, out newWall);
+						SearchUpAndAlignTop(wall, out newWall);
 						return;
 					}
 					if (beam != null && roof == null)
@@ -321,7 +321,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				}
 				if (roof == null && beam == null)
 				{
-					CreateWallByElement(wall, out newWall);
+					SearchUpAndAlignTop(wall, out newWall);
 					return;
 				}
 				if (beam != null && roof == null)
@@ -398,7 +398,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			if (newWall != null)
 			{
 				// After this, the replacement wall is the one edited, but newWall itself is still
-				// passed on to UpdateWallOffset.
+				// passed on to SearchDownAndAlignBase.
 				wall = newWall;
 			}
 			if (hasFloor && !hasBeam)
@@ -409,7 +409,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				{
 					if (floor == null)
 					{
-						UpdateWallOffset(wall, newWall);
+						SearchDownAndAlignBase(wall, newWall);
 					}
 					else if (parameter.IsReadOnly)
 					{
@@ -439,7 +439,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				}
 				else if (roof == null)
 				{
-					UpdateWallOffset(wall, newWall);
+					SearchDownAndAlignBase(wall, newWall);
 				}
 				else if (parameter.IsReadOnly)
 				{
@@ -457,7 +457,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				Parameter parameter4 = wall.LookupParameter("底部偏移");
 				if (beam == null)
 				{
-					UpdateWallOffset(wall, newWall);
+					SearchDownAndAlignBase(wall, newWall);
 				}
 				else if (parameter4 != null)
 				{
@@ -485,7 +485,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						{
 							if (floor == null && beam == null)
 							{
-								UpdateWallOffset(wall, newWall);
+								SearchDownAndAlignBase(wall, newWall);
 							}
 							else if (beam != null && floor == null)
 							{
@@ -528,7 +528,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						}
 						else if (floor == null && beam == null)
 						{
-							UpdateWallOffset(wall, newWall);
+							SearchDownAndAlignBase(wall, newWall);
 						}
 						else if (beam != null && floor == null)
 						{
@@ -575,7 +575,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						{
 							if (roof == null && beam == null)
 							{
-								UpdateWallOffset(wall, newWall);
+								SearchDownAndAlignBase(wall, newWall);
 							}
 							else if (beam != null && roof == null)
 							{
@@ -596,7 +596,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						}
 						else if (roof == null && beam == null)
 						{
-							UpdateWallOffset(wall, newWall);
+							SearchDownAndAlignBase(wall, newWall);
 						}
 						else if (beam != null && roof == null)
 						{

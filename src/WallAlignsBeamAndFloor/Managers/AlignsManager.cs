@@ -145,7 +145,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     // floor and roof sketch outlines.
                     if (floors.Count == 0 && fis.Count == 0 && fprs.Count == 0)
                     {
-                        GetAlignUpAndDownForConcrt(wall, solids);
+                        AlignToNearestAboveAndBelow(wall, solids);
                     }
                     else if ((floors.Count == 1 && fis.Count == 0 && fprs.Count == 0)
                         || (floors.Count == 0 && fis.Count == 1 && fprs.Count == 0)
@@ -373,7 +373,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="tar_wall"></param>
         /// <param name="solids"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GetAlignUpAndDownForConcrt(Wall tar_wall, List<Solid> solids)
+        private void AlignToNearestAboveAndBelow(Wall tar_wall, List<Solid> solids)
         {
             // Both outline lists are refreshed through ref before the null checks below. A null
             // list means that kind of outline is skipped.
@@ -381,13 +381,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             Wall tempWall = null;
             if (upwardProbeLoops != null)
             {
-                GetRoomCurveLoopsAndAssignment(tar_wall, out tempWall);
+                AlignTopToNearestAbove(tar_wall, out tempWall);
             }
             if (downwardProbeLoops != null)
             {
                 // The roof pass receives the wall produced by the floor pass, or null if the floor
                 // pass did not cut the wall.
-                GetRoomCurveLoopsAndAssignment(tar_wall, tempWall);
+                AlignBaseToNearestBelow(tar_wall, tempWall);
             }
         }
 
@@ -395,26 +395,26 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 上方无对齐构件时，以墙顶轮廓向上查找最近的构件对齐
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void CreateWallByElement(Wall tar_wall, out Wall tempWall)
+        private void SearchUpAndAlignTop(Wall tar_wall, out Wall tempWall)
         {
             IList<CurveLoop> bottomLoops = null;
             GetWallProfileCurveLoops(ref upwardProbeLoops, ref bottomLoops);
-            GetRoomCurveLoopsAndAssignment(tar_wall, out tempWall);
+            AlignTopToNearestAbove(tar_wall, out tempWall);
         }
 
         /// <summary>
         /// 下方无对齐构件时，以墙底轮廓向下查找最近的构件对齐；tempWall 为顶部对齐生成的墙
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateWallOffset(Wall tar_wall, Wall tempWall)
+        private void SearchDownAndAlignBase(Wall tar_wall, Wall tempWall)
         {
             IList<CurveLoop> topLoops = null;
             GetWallProfileCurveLoops(ref topLoops, ref downwardProbeLoops);
-            GetRoomCurveLoopsAndAssignment(tar_wall, tempWall);
+            AlignBaseToNearestBelow(tar_wall, tempWall);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GetRoomCurveLoopsAndAssignment(Wall tar_wall, out Wall tempWall)
+        private void AlignTopToNearestAbove(Wall tar_wall, out Wall tempWall)
         {
             tempWall = null;
             // The floor outlines are extruded 3e5 internal units, in feet, straight up. This makes
