@@ -11,7 +11,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 向下对齐
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AlignBottom(Wall wall, Element element, List<Solid> solids, bool isRec, bool isCover, bool isFloorChange, bool isBeamChange)
+        private void AlignToElement(Wall wall, Element element, List<Solid> solids, bool isRec, bool isCover, bool isFloorChange, bool isBeamChange)
         {
             // Both profile lists are filled together; each null list skips its side of the
             // alignment below.
@@ -53,11 +53,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                 if (wallClTopMoved != null)
                 {
-                    AlignFloor(floor, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignTopToElement(floor, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isRec, isCover, isFloorChange, isBeamChange);
                 }
                 if (wallClBottomMoved != null)
                 {
-                    AddBeamAttributeToFloorChangePara(floor, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignBaseToElement(floor, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isRec, isCover, isFloorChange, isBeamChange);
                 }
             }
             else if (element is FootPrintRoof)
@@ -72,11 +72,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                 if (wallClTopMoved != null)
                 {
-                    AlignFloor(footPrintRoof, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignTopToElement(footPrintRoof, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isRec, isCover, isFloorChange, isBeamChange);
                 }
                 if (wallClBottomMoved != null)
                 {
-                    AddBeamAttributeToFloorChangePara(footPrintRoof, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignBaseToElement(footPrintRoof, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isRec, isCover, isFloorChange, isBeamChange);
                 }
             }
             else//如果是梁
@@ -91,11 +91,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                 if (wallClTopMoved != null)
                 {
-                    AlignFloor(beam, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignTopToElement(beam, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isRec, isCover, isFloorChange, isBeamChange);
                 }
                 if (wallClBottomMoved != null)
                 {
-                    AddBeamAttributeToFloorChangePara(beam, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignBaseToElement(beam, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isRec, isCover, isFloorChange, isBeamChange);
                 }
             }
 
@@ -105,10 +105,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 对齐（向楼板对齐）
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AlignFloor(Element ele, Wall wall, out Wall wallRec, XYZ topPoint, XYZ bottomPoint, double eleoffset, XYZ wallElevationOriginMid, PlanarFace face, IList<CurveLoop> curveLoops, bool isRec, bool isCover, bool isFloorChange, bool isBeamChange)
+        private void AlignTopToElement(Element ele, Wall wall, out Wall wallRec, XYZ topPoint, XYZ bottomPoint, double eleoffset, XYZ wallElevationOriginMid, PlanarFace face, IList<CurveLoop> curveLoops, bool isRec, bool isCover, bool isFloorChange, bool isBeamChange)
         {
             // Stays null unless a new wall is built or a cut returns one;
-            // AddBeamAttributeToFloorChangePara reads it to decide which wall to edit.
+            // AlignBaseToElement reads it to decide which wall to edit.
             wallRec = null;
 
             if (ele is Floor)//构件是楼板
@@ -310,13 +310,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 向楼板对齐
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddBeamAttributeToFloorChangePara(Element m, Wall wallMoved, Wall wallRec, XYZ topPoint, XYZ bottomPoint, double eleOffset, XYZ centerPoint, PlanarFace beamBottomFace, IList<CurveLoop> curveLoops, bool isRec, bool isCover, bool isFloorChange, bool isBeamChange)
+        private void AlignBaseToElement(Element m, Wall wallMoved, Wall wallRec, XYZ topPoint, XYZ bottomPoint, double eleOffset, XYZ centerPoint, PlanarFace beamBottomFace, IList<CurveLoop> curveLoops, bool isRec, bool isCover, bool isFloorChange, bool isBeamChange)
         {
             if (m is Floor)//构件是楼板
             {
                 Floor floor = m as Floor;
 
-                // If AlignFloor produced a new wall, the bottom side is applied to that wall
+                // If AlignTopToElement produced a new wall, the bottom side is applied to that wall
                 // rather than to the original.
                 if (wallRec != null)
                 {
@@ -629,11 +629,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             {
                 // The top is aligned first because its out parameter, wallCreated, is passed to
                 // the bottom alignment so that a wall built there is the one adjusted next.
-                AlignWallBottom(wall, hasTopElement, topFloor, wallClTopMoved, bottomBeam, face, topPoint, out wallCreated, topBeam, topRoof, topFloorOffset, beamOffsetZ, isRec, isCover, isFloorChange, isBeamChange);
+                AlignTopToElements(wall, hasTopElement, topFloor, wallClTopMoved, bottomBeam, face, topPoint, out wallCreated, topBeam, topRoof, topFloorOffset, beamOffsetZ, isRec, isCover, isFloorChange, isBeamChange);
             }
             if (wallClBottomMoved != null)
             {
-                AlignWallTop(wall, hasBottomElement, bottomFloor, wallClBottomMoved, bottomBeam, face, bottomPoint, wallCreated, topBeam, bottomRoof, bottomFloorOffset, beamOffsetZ, beamCenterZ, isRec, isCover, isFloorChange, isBeamChange);
+                AlignBaseToElements(wall, hasBottomElement, bottomFloor, wallClBottomMoved, bottomBeam, face, bottomPoint, wallCreated, topBeam, bottomRoof, bottomFloorOffset, beamOffsetZ, beamCenterZ, isRec, isCover, isFloorChange, isBeamChange);
             }
         }
     }

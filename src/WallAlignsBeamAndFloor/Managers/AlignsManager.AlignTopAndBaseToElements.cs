@@ -15,7 +15,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 		/// an offset parameter. Any other target reshapes the wall through CreateNewWall, whose result
 		/// goes to newWall. newWall stays null whenever an offset was changed instead.
 		/// </summary>
-		private void AlignWallBottom(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance referenceBeam, PlanarFace face, XYZ point, out Wall newWall, FamilyInstance beam, FootPrintRoof roof, double floorElevation, double beamElevation, bool optionA, bool optionB, bool hasFloor, bool hasBeam)
+		private void AlignTopToElements(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance referenceBeam, PlanarFace face, XYZ point, out Wall newWall, FamilyInstance beam, FootPrintRoof roof, double floorElevation, double beamElevation, bool optionA, bool optionB, bool hasFloor, bool hasBeam)
 		{
 			newWall = null;
 			double num = 0.0;
@@ -373,11 +373,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 		}
 
 		/// <summary>
-		/// Moves a wall's bottom onto the top of the target below it. It mirrors AlignWallBottom but passes 0
-		/// instead of 1 to CreateNewWall. When newWall came from the bottom step, that wall is edited
+		/// Moves a wall's bottom onto the top of the target below it. It mirrors AlignTopToElements but passes 0
+		/// instead of 1 to CreateNewWall. When newWall came from the top step, that wall is edited
 		/// instead of the original.
 		/// </summary>
-		private void AlignWallTop(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance beam, PlanarFace face, XYZ point, Wall newWall, FamilyInstance otherBeam, FootPrintRoof roof, double floorElevation, double beamElevation, double extraElevation, bool optionA, bool optionB, bool hasFloor, bool hasBeam)
+		private void AlignBaseToElements(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance beam, PlanarFace face, XYZ point, Wall newWall, FamilyInstance otherBeam, FootPrintRoof roof, double floorElevation, double beamElevation, double extraElevation, bool optionA, bool optionB, bool hasFloor, bool hasBeam)
 		{
 			double num = 0.0;
 			if (beam != null)
@@ -507,7 +507,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 								FindTopAndBottomPointofElement(floor, face, out var ptRef, out var ptRef2, out var ptRef3);
 								FindTopAndBottomPointofElement(beam, face, out var ptRef4, out var ptRef5, out var _);
 								// Here the first point returned by FindTopAndBottomPointofElement is compared, not the
-								// middle one the bottom step uses. The smaller gap above the point
+								// middle one the top step uses. The smaller gap above the point
 								// wins, so the lower surface is chosen: a larger floor gap picks
 								// the beam.
 								double num2 = ptRef.Z - point.Z;

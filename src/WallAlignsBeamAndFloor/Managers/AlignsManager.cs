@@ -77,13 +77,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     Element itemElem = document.GetElement(objref);
                     wallElems.Add(itemElem);
                 }
-                GetWallSetBeamsAlign(wallElems);
+                AlignWalls(wallElems);
                 // Walls collected into wallsToRetry during the first pass get one more alignment
                 // pass. This is the only place that list is consumed.
                 if (wallsToRetry.Count != 0 && times == 0)
                 {
                     times++;
-                    GetWallSetBeamsAlign(new List<Element>(wallsToRetry));
+                    AlignWalls(new List<Element>(wallsToRetry));
                 }
                 // All per-wall transactions are merged into one undo step. Assimilate also runs on
                 // failure, so walls already committed are kept instead of rolled back. A wall that
@@ -108,7 +108,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="wallElems"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GetWallSetBeamsAlign(List<Element> wallElems)
+        private void AlignWalls(List<Element> wallElems)
         {
             // Each wall gets its own transaction, so a failure on one wall does not undo earlier
             // walls. The catch rolls back whatever part of the current wall was changed.
@@ -153,17 +153,17 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     {
                         if (floors.Count == 1)
                         {
-                            AlignBottom(wall, floors[0], solids,
+                            AlignToElement(wall, floors[0], solids,
                                 m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
                         }
                         else if (fprs.Count == 1)
                         {
-                            AlignBottom(wall, fprs[0], solids,
+                            AlignToElement(wall, fprs[0], solids,
                                 m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
                         }
                         else
                         {
-                            AlignBottom(wall, fis[0], solids,
+                            AlignToElement(wall, fis[0], solids,
                                 m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
                         }
                     }
@@ -579,7 +579,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             // Both a beam and a roof are present. The helper keeps whichever top
                             // is lower above the wall base.
-                            tempWall = CutWallByIfIsCertainHeight(
+                            tempWall = AlignTopToLowerElement(
                                 tar_wall, wallTopPoint, planarFace, tempFI, tempFpr,
                             z_Param, z_Param2, sizeForType, false);
                         }
@@ -613,7 +613,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         else
                         {
                             Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                            tempWall = CutWallByIfIsCertainHeight(
+                            tempWall = AlignTopToLowerElement(
                                 tar_wall, wallTopPoint,
                                 planarFace, tempFI, tempFpr,
                                 z_Param, z_Param2, sizeForMaterial, true);
@@ -662,7 +662,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             // The argument order differs from the roof call above, floor first and
                             // beam second. This picks the overload that takes a Floor.
-                            tempWall = CutWallByIfIsCertainHeight(
+                            tempWall = AlignTopToLowerElement(
                                 tar_wall, wallTopPoint,
                                 planarFace, tempFloor, tempFI,
                                 z_Param, z_Param2, sizeForType, false);
@@ -708,7 +708,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         else
                         {
                             Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                            tempWall = CutWallByIfIsCertainHeight
+                            tempWall = AlignTopToLowerElement
                                 (tar_wall, wallTopPoint, planarFace, tempFloor, tempFI,
                             z_Param, z_Param2, sizeForMaterial, true);
                         }
@@ -728,7 +728,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// nearer one wins.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Wall CutWallByIfIsCertainHeight(Wall tar_wall, XYZ targetWallBottomPoint,
+        private Wall AlignTopToLowerElement(Wall tar_wall, XYZ targetWallBottomPoint,
             PlanarFace tarConcret, FamilyInstance fi, FootPrintRoof fpr,
             Parameter z_Param, Parameter z_Param2, Parameter sizeForMaterial, bool isSelectedHoleForWall
             )
@@ -784,7 +784,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// overload.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Wall CutWallByIfIsCertainHeight(
+        private Wall AlignTopToLowerElement(
             Wall tar_wall, XYZ targetWallBottomPoint, PlanarFace tarConcret,
             Floor tarFloor, FamilyInstance fi, Parameter z_Param, Parameter z_Param2,
             Parameter sizeForMaterial, bool isSelectedHoleForWall
