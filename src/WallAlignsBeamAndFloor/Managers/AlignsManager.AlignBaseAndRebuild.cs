@@ -32,12 +32,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 w = o;
             }
             // Of the elements below the wall base, the highest (the nearest) is taken.
-            Floor floor2 = FindHighestFloorSolid(floorList, planarFace2);
-            FamilyInstance famliyinstance = FindHighestBeamSolid(familyInstanceList, planarFace2);
-            FootPrintRoof footPrintRoof2 = FindHighestRoofSolid(footPrintRoofList, planarFace2);
+            Floor floor2 = FindHighestFloor(floorList, planarFace2);
+            FamilyInstance famliyinstance = FindHighestBeam(familyInstanceList, planarFace2);
+            FootPrintRoof footPrintRoof2 = FindHighestRoof(footPrintRoofList, planarFace2);
             // When this is true, the footprint roof is taken as the element to align to, and the
             // floor found above is ignored in both floor branches.
-            bool flag = IsSlabMinWithoutRoof(floor2, footPrintRoof2, planarFace2);
+            bool flag = IsRoofOverSlab(floor2, footPrintRoof2, planarFace2);
             if (m_chkAlignsFloor && !m_chkAlignsBeam)
             {
                 Parameter parameter = ((Element)w).LookupParameter(HiddenStrings.GetString(8566));

@@ -545,8 +545,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
             PlanarFace face = GetNormalPlanarFace(wall, wallSolid, 1);
 
-            Floor topFloor = FindHighestFloorSolid(floors, face);
-            Floor bottomFloor = FindLowestFloorSolid(floors, face);
+            Floor topFloor = FindHighestFloor(floors, face);
+            Floor bottomFloor = FindLowestFloor(floors, face);
             // When the same floor is found both above and below, only the top match is kept.
             if (topFloor != null && bottomFloor != null && topFloor.Id.IntegerValue == bottomFloor.Id.IntegerValue)
             {
@@ -557,8 +557,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 bottomFloor = null;
             }
 
-            FootPrintRoof topRoof = FindHighestRoofSolid(roofs, face);
-            FootPrintRoof bottomRoof = FindLowestRoofSolid(roofs, face);
+            FootPrintRoof topRoof = FindHighestRoof(roofs, face);
+            FootPrintRoof bottomRoof = FindLowestRoof(roofs, face);
 
             double topFloorOffset = 0;
             if (topFloor != null)
@@ -582,8 +582,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 bottomFloorOffset = centerLocationPoint.Z;
             }
 
-            FamilyInstance topBeam = FindHighestBeamSolid(beams, face);
-            FamilyInstance bottomBeam = FindLowestBeamSolid(beams, face);
+            FamilyInstance topBeam = FindHighestBeam(beams, face);
+            FamilyInstance bottomBeam = FindLowestBeam(beams, face);
             // A beam found on both sides is kept only on the side of midPoint where its bounding
             // box top lies; overlapping beams are settled the same way.
             if (topBeam != null && bottomBeam != null && topBeam.Id.IntegerValue == bottomBeam.Id.IntegerValue)
@@ -609,8 +609,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
             }
 
-            bool hasTopElement = IsSlabMaxWithoutRoof(topFloor, topRoof, face);
-            bool hasBottomElement = IsSlabMinWithoutRoof(bottomFloor, bottomRoof, face);
+            bool hasTopElement = IsRoofUnderSlab(topFloor, topRoof, face);
+            bool hasBottomElement = IsRoofOverSlab(bottomFloor, bottomRoof, face);
 
             // Both values stay 0 when there is no top beam.
             double beamCenterZ = 0;

@@ -270,7 +270,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					return;
 				}
 				// Roof branch: a roof is never moved by an offset, only by CreateNewWall. When both a
-				// roof and a beam exist, IsBeamMaxWithoutRoof decides which one is used. A false result
+				// roof and a beam exist, IsRoofUnderBeam decides which one is used. A false result
 				// chooses the beam.
 				Parameter parameter9 = wall.LookupParameter("顶部偏移");
 				if (!parameter9.IsReadOnly)
@@ -299,7 +299,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						newWall = CreateNewWall(wall, roof, face, 1, false);
 						return;
 					}
-					if (!IsBeamMaxWithoutRoof(beam, roof, face))
+					if (!IsRoofUnderBeam(beam, roof, face))
 					{
 						Parameter parameter24 = beam.LookupParameter("全局 Z");
 						Parameter parameter25 = beam.LookupParameter("全局 Z2");
@@ -344,7 +344,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					newWall = CreateNewWall(wall, roof, face, 1, true);
 					return;
 				}
-				if (!IsBeamMaxWithoutRoof(beam, roof, face))
+				if (!IsRoofUnderBeam(beam, roof, face))
 				{
 					Parameter parameter29 = beam.LookupParameter("全局 Z");
 					Parameter parameter30 = beam.LookupParameter("全局 Z2");
@@ -585,7 +585,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 							{
 								CreateNewWall(wall, roof, face, 0, true);
 							}
-							else if (!IsBeamMinWithoutRoof(beam, roof, face))
+							else if (!IsRoofOverBeam(beam, roof, face))
 							{
 								newWall = CreateNewWall(wall, beam, face, 0, true);
 							}
@@ -606,7 +606,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						{
 							CreateNewWall(wall, roof, face, 0, false);
 						}
-						else if (!IsBeamMinWithoutRoof(beam, roof, face))
+						else if (!IsRoofOverBeam(beam, roof, face))
 						{
 							newWall = CreateNewWall(wall, beam, face, 0, false);
 						}

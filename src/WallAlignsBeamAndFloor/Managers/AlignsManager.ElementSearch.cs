@@ -142,7 +142,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="forFace">墙面</param>
         /// <returns>相交构件</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Floor FindHighestFloorSolid(List<Floor> slist, PlanarFace forFace)
+        private Floor FindHighestFloor(List<Floor> slist, PlanarFace forFace)
         {
             // Null input returns null; an empty list also returns null because the loop never
             // runs.
@@ -181,7 +181,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             return fhigh;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Floor FindLowestFloorSolid(List<Floor> slist, PlanarFace forFace)
+        private Floor FindLowestFloor(List<Floor> slist, PlanarFace forFace)
         {
             Floor flow = null;
             if (slist == null)
@@ -218,7 +218,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private FamilyInstance FindHighestBeamSolid(List<FamilyInstance> slist, PlanarFace forFace)
+        private FamilyInstance FindHighestBeam(List<FamilyInstance> slist, PlanarFace forFace)
         {
             FamilyInstance fhigh = null;
             if (slist == null)
@@ -253,7 +253,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             return fhigh;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private FamilyInstance FindLowestBeamSolid(List<FamilyInstance> slist, PlanarFace forFace)
+        private FamilyInstance FindLowestBeam(List<FamilyInstance> slist, PlanarFace forFace)
         {
             FamilyInstance flow = null;
             if (slist == null)
@@ -288,7 +288,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             return flow;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private FootPrintRoof FindHighestRoofSolid(List<FootPrintRoof> slist, PlanarFace forFace)
+        private FootPrintRoof FindHighestRoof(List<FootPrintRoof> slist, PlanarFace forFace)
         {
             FootPrintRoof fhigh = null;
             if (slist == null)
@@ -323,7 +323,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             return fhigh;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private FootPrintRoof FindLowestRoofSolid(List<FootPrintRoof> slist, PlanarFace forFace)
+        private FootPrintRoof FindLowestRoof(List<FootPrintRoof> slist, PlanarFace forFace)
         {
             FootPrintRoof flow = null;
             if (slist == null)
@@ -360,7 +360,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool IsSlabMaxWithoutRoof(Floor _fhigh, FootPrintRoof _rhigh, PlanarFace curFace)
+        private bool IsRoofUnderSlab(Floor _fhigh, FootPrintRoof _rhigh, PlanarFace curFace)
         {
             // Rules: no slab and no roof gives false, only a roof gives true, only a slab gives
             // false; only when both exist are their heights on the wall face compared.
@@ -427,7 +427,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool IsSlabMinWithoutRoof(Floor _flow, FootPrintRoof _rlow, PlanarFace curFace)
+        private bool IsRoofOverSlab(Floor _flow, FootPrintRoof _rlow, PlanarFace curFace)
         {
             // Same null rules as the maximum check: only a roof gives true, only a slab or neither
             // gives false.
@@ -493,7 +493,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool IsBeamMaxWithoutRoof(FamilyInstance _fhigh, FootPrintRoof _rhigh, PlanarFace curFace)
+        private bool IsRoofUnderBeam(FamilyInstance _fhigh, FootPrintRoof _rhigh, PlanarFace curFace)
         {
             // Same null rules as the slab check, applied to a beam and a roof.
             if (_fhigh == null && _rhigh == null)
@@ -553,7 +553,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool IsBeamMinWithoutRoof(FamilyInstance _flow, FootPrintRoof _rlow, PlanarFace curFace)
+        private bool IsRoofOverBeam(FamilyInstance _flow, FootPrintRoof _rlow, PlanarFace curFace)
         {
             // Same null rules as the other checks, applied to a beam and a roof.
             if (_flow == null && _rlow == null)

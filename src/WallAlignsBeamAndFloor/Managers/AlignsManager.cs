@@ -430,12 +430,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             // roof choice below is measured against it.
             // Of the elements above the wall top, the lowest (the nearest) is taken.
             PlanarFace planarFace = GetNormalPlanarFace(tar_wall, solid, 1);
-            Floor tempFloor = FindLowestFloorSolid(floors, planarFace);
-            FamilyInstance tempFI = FindLowestBeamSolid(fis, planarFace);
-            FootPrintRoof tempFpr = FindLowestRoofSolid(fprs, planarFace);
+            Floor tempFloor = FindLowestFloor(floors, planarFace);
+            FamilyInstance tempFI = FindLowestBeam(fis, planarFace);
+            FootPrintRoof tempFpr = FindLowestRoof(fprs, planarFace);
             // isback is true when the roof, not the floor, is chosen as the structure above the
             // wall.
-            bool isback = IsSlabMaxWithoutRoof(tempFloor, tempFpr, planarFace);
+            bool isback = IsRoofUnderSlab(tempFloor, tempFpr, planarFace);
             if (m_chkAlignsFloor && !m_chkAlignsBeam)
             {
                 if (!isback)
