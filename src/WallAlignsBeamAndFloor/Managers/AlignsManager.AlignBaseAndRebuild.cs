@@ -285,10 +285,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// current one. When it changes, the associated offset is reset to 0 so the wall does not
         /// keep an offset measured from the old level.
         /// </summary>
-        private void MKWallProperties(Wall onWall, XYZ pt)
+        private void SetLevelNearestPoint(Wall onWall, XYZ pt)
         {
             Parameter parameter = ((Element)onWall).LookupParameter(HiddenStrings.GetString(8674));
-            Level level = GetLevelClosedToTopOfValue(pt.Z);
+            Level level = GetLevelNearest(pt.Z);
             if (!(parameter.AsElementId() == ((Element)level).Id))
             {
                 ((Element)onWall).LookupParameter(HiddenStrings.GetString(8662)).Set(((Element)level).Id);
@@ -340,7 +340,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 // Hosted elements must be re-created before the original is deleted, because they
                 // are found through their Host link to the old wall, and deleting it would remove
                 // them.
-                CreatOpeningInMidWall(wall, val);
+                CopyHostedElements(wall, val);
                 var elementInstanceProperties = GetElementInstanceProperties(wall);
                 AddPropertyToElement(val, elementInstanceProperties);
                 document.Regenerate();
@@ -369,7 +369,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// Copies every opening and family instance hosted by the old wall onto the new wall,
         /// together with its instance properties.
         /// </summary>
-        private void CreatOpeningInMidWall(Wall wall, Wall newWall)
+        private void CopyHostedElements(Wall wall, Wall newWall)
         {
             // The list is materialised up front because new openings and instances are added to
             // the document inside the loop. Every call scans all non-type elements in the model.
@@ -431,7 +431,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// Returns the Ids of every opening and family instance whose host is this wall. The list
         /// is empty when nothing is hosted.
         /// </summary>
-        private List<ElementId> WhichElementHostWall(Wall wall)
+        private List<ElementId> GetHostedElementIds(Wall wall)
         {
             List<ElementId> list = new List<ElementId>();
             foreach (Element item in Enumerable.ToList((IEnumerable<Element>)new FilteredElementCollector(document).WhereElementIsNotElementType().ToElements()))
@@ -517,7 +517,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         private PlanarFace GetNormalPlanarFace(Wall wall, Solid geomSolid, int cID)
         {
-            PlanarFace planarFace = BuildFaceFromPlanarFaceSet(geomSolid);
+            PlanarFace planarFace = GetLargestPlanarFace(geomSolid);
             List<XYZ> list = new List<XYZ>();
             if (planarFace != null)
             {
@@ -608,7 +608,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// Returns the planar face with the largest area. On equal areas the first one found is
         /// kept, and null is returned when the solid has no planar faces.
         /// </summary>
-        private PlanarFace BuildFaceFromPlanarFaceSet(Solid geomSolid)
+        private PlanarFace GetLargestPlanarFace(Solid geomSolid)
         {
             PlanarFace result = null;
             foreach (object face in geomSolid.Faces)

@@ -120,24 +120,24 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         List<Curve> GetBoundaryFaceCurves(Wall wall)//以边界面贴靠
         {
-            // The joins are deleted inside a sub-transaction so the wall's solid is read unjoined.
+            // The hosted elements are deleted inside a sub-transaction so the wall's solid is read without them.
             // The sub-transaction is rolled back once the edges are collected (or when a failure
             // leaves the method), so the deletion never reaches the document.
             using var sub = new SubTransaction(document);
             sub.Start();
-            var joins = WhichElementHostWall(wall);
-            document.Delete(joins);
+            var hostedIds = GetHostedElementIds(wall);
+            document.Delete(hostedIds);
             try
             {
                 // Regeneration failures are ignored here, so the geometry read next may not
-                // reflect the deleted joins. The draw-line variant does not catch them.
+                // reflect the deleted hosted elements. The draw-line variant does not catch them.
                 document.Regenerate();
             }
             catch (Exception)
             {
             }
             var solid = GetWallMaxSolid(wall);
-            var face = BuildFaceFromPlanarFaceSet(solid);
+            var face = GetLargestPlanarFace(solid);
             var normal = face.FaceNormal.Normalize();
             List<Curve> curves = new List<Curve>();
             Line maxYLine = null;
@@ -165,7 +165,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     }
                 }
             }
-            // Rolling back restores the joins. Only the curves already copied out of the face are
+            // Rolling back restores the hosted elements. Only the curves already copied out of the face are
             // used after this point.
             sub.RollBack();
             var newcurves = new List<Curve>();
@@ -213,11 +213,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         {
             using var sub = new SubTransaction(document);
             sub.Start();
-            var joins = WhichElementHostWall(wall);
-            document.Delete(joins);
+            var hostedIds = GetHostedElementIds(wall);
+            document.Delete(hostedIds);
             document.Regenerate();
             var solid = GetWallMaxSolid(wall);
-            var face = BuildFaceFromPlanarFaceSet(solid);
+            var face = GetLargestPlanarFace(solid);
             var normal = face.FaceNormal.Normalize();
             List<Curve> curves = new List<Curve>();
             Line maxYLine = null;

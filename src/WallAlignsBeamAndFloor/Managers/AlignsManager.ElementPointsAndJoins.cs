@@ -26,7 +26,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="element">楼板</param>
         /// <returns>楼板轮廓线</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Curve GetFloorDinCurve(Element element)
+        private Curve GetLongestEdge(Element element)
         {
             Curve floorCurve = null;
             if (element is Floor)
@@ -142,7 +142,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="type">类型，为0时，求得的是线集中Z最小的顶点，为1时返回的是Z最大的点</param>
         /// <returns>顶点</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private XYZ GetDinPoint(List<Curve> ales, int type)
+        private XYZ GetLowestOrHighestPoint(List<Curve> ales, int type)
         {
             // Any type other than 0 or 1, or no curve at all (the element does not meet the wall
             // face), gives the origin point, not null, as FindTopAndBottomPointofElement gives for
@@ -230,7 +230,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     Floor floor = element as Floor;
 
-                    Curve floorCurve = GetFloorDinCurve(floor);
+                    Curve floorCurve = GetLongestEdge(floor);
 
                     Solid solid = null;
                     Solid solid1 = null;
@@ -282,8 +282,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             findCurves.Add(curve);
                         }
                     }
-                    fromXYZ = GetDinPoint(findCurves, 1);
-                    endXYZ = GetDinPoint(findCurves, 0);
+                    fromXYZ = GetLowestOrHighestPoint(findCurves, 1);
+                    endXYZ = GetLowestOrHighestPoint(findCurves, 0);
                     // The middle point takes X and Y from the top point and only Z from halfway
                     // between the two, e.g. top Z 10 and bottom Z 4 give middle Z 7 under the top
                     // point.
@@ -293,7 +293,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 else if (element is FamilyInstance)
                 {
                     FamilyInstance fi = element as FamilyInstance;
-                    Curve floorCurve = GetFloorDinCurve(fi);
+                    Curve floorCurve = GetLongestEdge(fi);
 
                     Solid solid = null;
                     Solid solid1 = null;
@@ -316,8 +316,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             findCurves.Add(curve);
                         }
                     }
-                    fromXYZ = GetDinPoint(findCurves, 1);
-                    endXYZ = GetDinPoint(findCurves, 0);
+                    fromXYZ = GetLowestOrHighestPoint(findCurves, 1);
+                    endXYZ = GetLowestOrHighestPoint(findCurves, 0);
                     midXYZ = new XYZ(fromXYZ.X, fromXYZ.Y, (fromXYZ.Z - endXYZ.Z) / 2 + endXYZ.Z);
 
                 }
@@ -327,7 +327,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                     var fr = element as FootPrintRoof;
 
-                    Curve floorCurve = GetFloorDinCurve(fr);
+                    Curve floorCurve = GetLongestEdge(fr);
 
                     Solid solid = null;
                     Solid solid1 = null;
@@ -354,8 +354,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     // For roofs, the intersection curves are adjusted against the longest roof
                     // edge before the points are read, because a roof bottom is not a single face.
                     TrimIntersectLines(ref findCurves, floorCurve, element, pointStart, pointEnd);
-                    fromXYZ = GetDinPoint(findCurves, 1);
-                    endXYZ = GetDinPoint(findCurves, 0);
+                    fromXYZ = GetLowestOrHighestPoint(findCurves, 1);
+                    endXYZ = GetLowestOrHighestPoint(findCurves, 0);
                     midXYZ = new XYZ(fromXYZ.X, fromXYZ.Y, (fromXYZ.Z - endXYZ.Z) / 2 + endXYZ.Z);
 
 
@@ -376,7 +376,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="wall">墙</param>
         /// <returns>0左-1右-2全</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private int GetWallIfJoin(Wall wall)
+        private int DisallowWallJoins(Wall wall)
         {
             int wallType = -1;
             if (WallUtils.IsWallJoinAllowedAtEnd(wall, 0) && !WallUtils.IsWallJoinAllowedAtEnd(wall, 1))
@@ -409,7 +409,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="wall">墙</param>
         /// <param name="joinType">值（0左-1右-2全）</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SetWallIfJoin(Wall wall, int joinType)
+        private void AllowWallJoins(Wall wall, int joinType)
         {
             if (joinType == 0)
             {
@@ -433,7 +433,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="wall">墙</param>
         /// <returns>墙所连接图元</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private List<ElementId> GetWallConnetionElement(Wall wall)
+        private List<ElementId> UnjoinWallGeometry(Wall wall)
         {
             List<ElementId> al = new List<ElementId>();
             //通过Revit的API提供拿到墙的连接信息存到al
@@ -462,7 +462,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="wall">墙</param>
         /// <param name="al">图元</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SetWallConnetionElement(Wall wall, List<ElementId> al)
+        private void JoinWallGeometry(Wall wall, List<ElementId> al)
         {
             foreach (ElementId item in al)
             {
@@ -749,7 +749,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="crossFace">planarFace</param>
         /// <param name="findCurves">findCurves</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void JustifyPlane(List<Curve> findCurves, PlanarFace crossFace)
+        private void DrawCurvesOnPlane(List<Curve> findCurves, PlanarFace crossFace)
         {
             foreach (var item in findCurves)
             {
@@ -770,7 +770,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="solid">体</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void JustifyFace(Solid solid)
+        private void DrawSolidShape(Solid solid)
         {
             // The checking solid is added as a DirectShape in the Generic Models category.
             // DirectShape creation also needs an open transaction.

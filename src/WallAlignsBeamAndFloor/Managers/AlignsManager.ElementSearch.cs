@@ -16,7 +16,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         #region
         //墙顶板齐
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Level GetLevelClosedToTopOfValue(double val)
+        private Level GetLevelNearest(double val)
         {
             Level lv = null;
             // Only level instances are collected, not level types.

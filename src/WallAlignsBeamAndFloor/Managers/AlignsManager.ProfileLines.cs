@@ -37,7 +37,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 XYZ wall_Direction = wall_Line.Direction;
                 XYZ wall_StartPoint = wall_Line.GetEndPoint(0);
                 XYZ wall_EndPoint = wall_Line.GetEndPoint(1);
-                Curve wall_Level_Curve = GetFloorDinCurve(element);
+                Curve wall_Level_Curve = GetLongestEdge(element);
                 List<Curve> walls_BaseSets = new List<Curve>();
                 List<Face> element_Bottom_SideFaces = new List<Face>();
                 // A wall_Flip of 1 works upward against the element's lower faces; 0 works
@@ -186,7 +186,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             // branch leaves distance at 0.0. It uses the Z of a point taken from
                             // the first connected line minus the level elevation, e.g. 3.5 - 3.0
                             // gives 0.5 feet.
-                            nullXYZ = GetDinPoint(walls_BaseSets, 0);
+                            nullXYZ = GetLowestOrHighestPoint(walls_BaseSets, 0);
                             // relatedLevel is taken by id without a null check; this line throws
                             // if no level is found.
                             distance = nullXYZ.Z - relatedLevel.Elevation;

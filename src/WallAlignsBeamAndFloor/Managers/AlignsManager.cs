@@ -126,8 +126,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     GetWallInvolvedInformation(wall);
                     // disallowedJoinEnds is overwritten for every wall before it is read, so the -8 set in
                     // the constructor is never used.
-                    disallowedJoinEnds = GetWallIfJoin(wall);
-                    joinedElemIds = GetWallConnetionElement(wall);
+                    disallowedJoinEnds = DisallowWallJoins(wall);
+                    joinedElemIds = UnjoinWallGeometry(wall);
                     // Regenerate runs before geometry is read, so the solids reflect any model
                     // changes made earlier in this transaction.
                     document.Regenerate();
@@ -178,18 +178,18 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     // re-creation apply to that wall instead of the selected one.
                     if (curTargetWall != null)
                     {
-                        SetWallIfJoin(curTargetWall, disallowedJoinEnds);
+                        AllowWallJoins(curTargetWall, disallowedJoinEnds);
                         if (joinedElemIds.Count != 0)
                         {
-                            SetWallConnetionElement(curTargetWall, joinedElemIds);
+                            JoinWallGeometry(curTargetWall, joinedElemIds);
                         }
                     }
                     else
                     {
-                        SetWallIfJoin(wall, disallowedJoinEnds);
+                        AllowWallJoins(wall, disallowedJoinEnds);
                         if (joinedElemIds.Count != 0)
                         {
-                            SetWallConnetionElement(wall, joinedElemIds);
+                            JoinWallGeometry(wall, joinedElemIds);
                         }
                     }
                     transaction.Commit();
@@ -223,8 +223,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             width = wall.Width;
             // The list holds [lowest, highest] points. It is empty for a stacked wall or missing
             // geometry, and indexing it then throws.
-            wallTopPoint = GetWallFaceThatNotAligns(wall)[1];
-            wallBottomPoint = GetWallFaceThatNotAligns(wall)[0];
+            wallTopPoint = GetWallLowestAndHighestPoints(wall)[1];
+            wallBottomPoint = GetWallLowestAndHighestPoints(wall)[0];
             // wallSolid is the volume that GetElementsInSolid searches for floors,
             // beams and roofs.
             wallSolid = GetWallMaxSolid(wall);
@@ -276,7 +276,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="wall"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private List<XYZ> GetWallFaceThatNotAligns(Wall wall)
+        private List<XYZ> GetWallLowestAndHighestPoints(Wall wall)
         {
             List<XYZ> zList = new List<XYZ>();
             List<Solid> solids = new List<Solid>();
