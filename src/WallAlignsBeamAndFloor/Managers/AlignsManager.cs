@@ -136,34 +136,34 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         wall);
 
                     List<Floor> floors = new List<Floor>();
-                    List<FamilyInstance> fis = new List<FamilyInstance>();
-                    List<FootPrintRoof> fprs = new List<FootPrintRoof>();
+                    List<FamilyInstance> beams = new List<FamilyInstance>();
+                    List<FootPrintRoof> roofs = new List<FootPrintRoof>();
 
                     GetElementsInSolid(
-                        wallSolid, out floors, out fis, out fprs);
+                        wallSolid, out floors, out beams, out roofs);
                     // Nothing was found inside the wall solid, so alignment falls back to the
                     // floor and roof sketch outlines.
-                    if (floors.Count == 0 && fis.Count == 0 && fprs.Count == 0)
+                    if (floors.Count == 0 && beams.Count == 0 && roofs.Count == 0)
                     {
                         AlignToNearestAboveAndBelow(wall, solids);
                     }
-                    else if ((floors.Count == 1 && fis.Count == 0 && fprs.Count == 0)
-                        || (floors.Count == 0 && fis.Count == 1 && fprs.Count == 0)
-                        || (floors.Count == 0 && fis.Count == 0 && fprs.Count == 1))
+                    else if ((floors.Count == 1 && beams.Count == 0 && roofs.Count == 0)
+                        || (floors.Count == 0 && beams.Count == 1 && roofs.Count == 0)
+                        || (floors.Count == 0 && beams.Count == 0 && roofs.Count == 1))
                     {
                         if (floors.Count == 1)
                         {
                             AlignToElement(wall, floors[0], solids,
                                 m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
                         }
-                        else if (fprs.Count == 1)
+                        else if (roofs.Count == 1)
                         {
-                            AlignToElement(wall, fprs[0], solids,
+                            AlignToElement(wall, roofs[0], solids,
                                 m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
                         }
                         else
                         {
-                            AlignToElement(wall, fis[0], solids,
+                            AlignToElement(wall, beams[0], solids,
                                 m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
                         }
                     }
@@ -171,7 +171,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     {
                         // Two or more candidates in total, of any mix of kinds, go to the
                         // multi-target method.
-                        AlignElements(wall, floors, fprs, fis, solids,
+                        AlignElements(wall, floors, roofs, beams, solids,
                             m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
                     }
                     // If an alignment step replaced or produced curTargetWall, the cleanup and
@@ -248,18 +248,18 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             // returns an empty list.
             if (wall.IsStackedWall)
             {
-                ICollection<ElementId> wallzkIds = wall.GetStackedWallMemberIds();
-                FilteredElementCollector Fil = new FilteredElementCollector(document);
+                ICollection<ElementId> memberIds = wall.GetStackedWallMemberIds();
+                FilteredElementCollector collector = new FilteredElementCollector(document);
             }
             else
             {
-                GeometryElement wallZk = wall.get_Geometry(op);
-                if (wallZk == null)
+                GeometryElement wallGeometry = wall.get_Geometry(op);
+                if (wallGeometry == null)
                 {
                     // No geometry means an empty list, not null.
                     return solidList;
                 }
-                foreach (GeometryObject item in wallZk)
+                foreach (GeometryObject item in wallGeometry)
                 {
                     if (item is Solid solid)
                     {
@@ -278,7 +278,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         [MethodImpl(MethodImplOptions.NoInlining)]
         private List<XYZ> GetWallLowestAndHighestPoints(Wall wall)
         {
-            List<XYZ> zList = new List<XYZ>();
+            List<XYZ> points = new List<XYZ>();
             List<Solid> solids = new List<Solid>();
             Options op = new Options
             {
@@ -289,16 +289,16 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             // a stacked wall.
             if (wall.IsStackedWall)
             {
-                ICollection<ElementId> wallzkIds = wall.GetStackedWallMemberIds();
-                FilteredElementCollector Fil = new FilteredElementCollector(document);
+                ICollection<ElementId> memberIds = wall.GetStackedWallMemberIds();
+                FilteredElementCollector collector = new FilteredElementCollector(document);
                 return new List<XYZ>();
             }
-            GeometryElement wallZk = wall.get_Geometry(op);
-            if (wallZk == null)
+            GeometryElement wallGeometry = wall.get_Geometry(op);
+            if (wallGeometry == null)
             {
                 return new List<XYZ>();
             }
-            foreach (GeometryObject item in wallZk)
+            foreach (GeometryObject item in wallGeometry)
             {
                 if (item is Solid solid)
                 {
@@ -313,29 +313,29 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             XYZ tempZMax = null;
             XYZ tempZMin = null;
-            List<XYZ> xyzList = new List<XYZ>();
+            List<XYZ> edgePoints = new List<XYZ>();
             foreach (Solid solid in solids)
             {
                 // Only planar faces contribute points. Vertices that lie only on curved faces are
                 // ignored.
-                foreach (object obj in solid.Faces)
+                foreach (object face in solid.Faces)
                 {
-                    if (obj is PlanarFace planarFace)
+                    if (face is PlanarFace planarFace)
                     {
-                        foreach (object obj2 in (obj as PlanarFace).EdgeLoops)
+                        foreach (object edgeLoop in planarFace.EdgeLoops)
                         {
-                            foreach (Edge edge in obj2 as EdgeArray)
+                            foreach (Edge edge in edgeLoop as EdgeArray)
                             {
                                 // Each edge adds both end points, so shared vertices appear more
                                 // than once. That does not affect the min and max.
-                                xyzList.Add(edge.AsCurve().GetEndPoint(0));
-                                xyzList.Add(edge.AsCurve().GetEndPoint(1));
+                                edgePoints.Add(edge.AsCurve().GetEndPoint(0));
+                                edgePoints.Add(edge.AsCurve().GetEndPoint(1));
                             }
                         }
                     }
                 }
             }
-            foreach (XYZ item in xyzList)
+            foreach (XYZ item in edgePoints)
             {
                 // On equal Z the first point found is kept, for both the maximum and the minimum.
                 if (tempZMax == null)
@@ -348,7 +348,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     tempZMax = item;
                 }
             }
-            foreach (XYZ item in xyzList)
+            foreach (XYZ item in edgePoints)
             {
                 if (tempZMin == null)
                 {
@@ -362,9 +362,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             // The order matters: index 0 is the minimum Z and index 1 is the maximum Z.
             // GetWallInvolvedInformation relies on this.
-            zList.Add(tempZMin);
-            zList.Add(tempZMax);
-            return zList;
+            points.Add(tempZMin);
+            points.Add(tempZMax);
+            return points;
         }
 
         /// <summary>
@@ -422,63 +422,63 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             Solid solid = GeometryCreationUtilities.CreateExtrusionGeometry(
                 upwardProbeLoops, new XYZ(0, 0, 1), 3e5);
             List<Floor> floors = new List<Floor>();
-            List<FamilyInstance> fis = new List<FamilyInstance>();
-            List<FootPrintRoof> fprs = new List<FootPrintRoof>();
+            List<FamilyInstance> beams = new List<FamilyInstance>();
+            List<FootPrintRoof> roofs = new List<FootPrintRoof>();
             GetElementsInSolid(
-                solid, out floors, out fis, out fprs);
+                solid, out floors, out beams, out roofs);
             // planarFace is the face of the probe solid facing the wall. Every floor, beam and
             // roof choice below is measured against it.
             // Of the elements above the wall top, the lowest (the nearest) is taken.
             PlanarFace planarFace = GetNormalPlanarFace(tar_wall, solid, 1);
-            Floor tempFloor = FindLowestFloor(floors, planarFace);
-            FamilyInstance tempFI = FindLowestBeam(fis, planarFace);
-            FootPrintRoof tempFpr = FindLowestRoof(fprs, planarFace);
-            // isback is true when the roof, not the floor, is chosen as the structure above the
+            Floor floorAbove = FindLowestFloor(floors, planarFace);
+            FamilyInstance beamAbove = FindLowestBeam(beams, planarFace);
+            FootPrintRoof roofAbove = FindLowestRoof(roofs, planarFace);
+            // isRoofTaken is true when the roof, not the floor, is chosen as the structure above the
             // wall.
-            bool isback = IsRoofUnderSlab(tempFloor, tempFpr, planarFace);
+            bool isRoofTaken = IsRoofUnderSlab(floorAbove, roofAbove, planarFace);
             if (m_chkAlignsFloor && !m_chkAlignsBeam)
             {
-                if (!isback)
+                if (!isRoofTaken)
                 {
-                    if (tempFloor == null)
+                    if (floorAbove == null)
                     {
                         return;
                     }
                     // The top offset is written when it is editable. While the top is unconnected it
                     // is read-only, and the material version adjusts the unconnected height instead.
-                    Parameter sizeForType = tar_wall.LookupParameter("顶部偏移");
-                    if (!sizeForType.IsReadOnly)
+                    Parameter topOffset = tar_wall.LookupParameter("顶部偏移");
+                    if (!topOffset.IsReadOnly)
                     {
                         // A floor with no shape editing has a flat top, so the parameter is raised
                         // by the gap. For example, a top at 12.0 with wallTopPoint.Z at 10.5 adds 1.5. A
                         // shape-edited floor is cut against its face instead.
-                        if (tempFloor.SlabShapeEditor != null && !tempFloor.SlabShapeEditor.IsEnabled)
+                        if (floorAbove.SlabShapeEditor != null && !floorAbove.SlabShapeEditor.IsEnabled)
                         {
-                            double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                            double bottom_Z = wallTopPoint.Z;
+                            double undersideZ = GetFloorExtremePoint(floorAbove, 0).Z;
+                            double wallTopZ = wallTopPoint.Z;
                             // This adds the gap between the floor underside and wallTopPoint.Z. It assumes
                             // wallTopPoint is the wall top; it is the maximum Z point.
-                            sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                            topOffset.Set(topOffset.AsDouble() + (undersideZ - wallTopZ));
                         }
                         else
                         {
                             tempWall = CreateNewWall(
-                                tar_wall, tempFloor, planarFace, 1, false);
+                                tar_wall, floorAbove, planarFace, 1, false);
                         }
                     }
                     else //材质版本
                     {
-                        if (tempFloor.SlabShapeEditor != null && !tempFloor.SlabShapeEditor.IsEnabled)
+                        if (floorAbove.SlabShapeEditor != null && !floorAbove.SlabShapeEditor.IsEnabled)
                         {
-                            Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                            double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                            double bottom_Z = wallTopPoint.Z;
-                            sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                            Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
+                            double undersideZ = GetFloorExtremePoint(floorAbove, 0).Z;
+                            double wallTopZ = wallTopPoint.Z;
+                            unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                         }
                         else
                         {
                             tempWall = CreateNewWall(
-                                tar_wall, tempFloor, planarFace, 1, true);
+                                tar_wall, floorAbove, planarFace, 1, true);
                         }
                     }
                 }
@@ -487,175 +487,175 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     // When the roof wins, it is always cut with the material flag true, whichever
                     // parameter is writable.
                     tempWall = CreateNewWall(
-                        tar_wall, tempFpr, planarFace, 1, true);
+                        tar_wall, roofAbove, planarFace, 1, true);
                 }
             }
             else if (!m_chkAlignsFloor && m_chkAlignsBeam)
             {
-                if (tempFI == null)
+                if (beamAbove == null)
                 {
                     return;
                 }
-                Parameter sizeSFT = tar_wall.LookupParameter("顶部偏移");
+                Parameter topOffset = tar_wall.LookupParameter("顶部偏移");
                 // "起点标高偏移" and "终点标高偏移" are the beam's start and end offsets. If they are equal
                 // the beam is level and the height can simply be raised. If they differ the beam
                 // is sloped and the wall is cut along it.
-                Parameter z_Param = tempFI.LookupParameter("起点标高偏移");
-                Parameter z_Param2 = tempFI.LookupParameter("终点标高偏移");
+                Parameter startOffset = beamAbove.LookupParameter("起点标高偏移");
+                Parameter endOffset = beamAbove.LookupParameter("终点标高偏移");
                 // This lookup assumes the beam has both parameters. A missing one gives null, and
                 // the throw fails the wall in the caller's catch.
-                if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                 {
-                    if (!sizeSFT.IsReadOnly)
+                    if (!topOffset.IsReadOnly)
                     {
-                        double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                        double bottom_Z = wallTopPoint.Z;
-                        sizeSFT.Set(sizeSFT.AsDouble() + (topLoc_z - bottom_Z));
+                        double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                        double wallTopZ = wallTopPoint.Z;
+                        topOffset.Set(topOffset.AsDouble() + (undersideZ - wallTopZ));
                     }
                     else
                     {
-                        Parameter sizeMAT = tar_wall.LookupParameter("无连接高度");
-                        double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                        double bottom_Z = wallTopPoint.Z;
-                        sizeMAT.Set(sizeMAT.AsDouble() + (topLoc_z - bottom_Z));
+                        Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
+                        double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                        double wallTopZ = wallTopPoint.Z;
+                        unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                     }
                 }
                 else
                 {
-                    if (!sizeSFT.IsReadOnly)
+                    if (!topOffset.IsReadOnly)
                     {
                         tempWall = CreateNewWall(
-                            tar_wall, tempFI, planarFace, 1, false);
+                            tar_wall, beamAbove, planarFace, 1, false);
                     }
                     else //材质版本
                     {
                         tempWall = CreateNewWall(
-                            tar_wall, tempFI, planarFace, 1, true);
+                            tar_wall, beamAbove, planarFace, 1, true);
                     }
                 }
             }
             else if (m_chkAlignsFloor && m_chkAlignsBeam)
             {
-                Parameter z_Param = null;
-                Parameter z_Param2 = null;
-                if (tempFI != null)
+                Parameter startOffset = null;
+                Parameter endOffset = null;
+                if (beamAbove != null)
                 {
-                    z_Param = tempFI.LookupParameter("起点标高偏移");
-                    z_Param2 = tempFI.LookupParameter("终点标高偏移");
+                    startOffset = beamAbove.LookupParameter("起点标高偏移");
+                    endOffset = beamAbove.LookupParameter("终点标高偏移");
                 }
                 // With both floor and beam options on, the roof branch is compared with beams, and
                 // otherwise the floor is compared with beams.
-                if (isback)
+                if (isRoofTaken)
                 {
-                    Parameter sizeForType = tar_wall.LookupParameter("顶部偏移");
-                    if (!sizeForType.IsReadOnly)
+                    Parameter topOffset = tar_wall.LookupParameter("顶部偏移");
+                    if (!topOffset.IsReadOnly)
                     {
-                        if (tempFI == null && tempFpr == null)
+                        if (beamAbove == null && roofAbove == null)
                         {
                             return;
                         }
-                        if (tempFI != null && tempFpr == null)
+                        if (beamAbove != null && roofAbove == null)
                         {
-                            // z_Param is only assigned when tempFI is set, and this branch
+                            // startOffset is only assigned when beamAbove is set, and this branch
                             // guarantees that it is.
-                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                             {
-                                double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = wallTopPoint.Z;
-                                sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                                double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                topOffset.Set(topOffset.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
                                 tempWall = CreateNewWall(
-                                    tar_wall, tempFI, planarFace, 1, false);
+                                    tar_wall, beamAbove, planarFace, 1, false);
                             }
                         }
-                        else if (tempFI == null && tempFpr != null)
+                        else if (beamAbove == null && roofAbove != null)
                         {
                             tempWall = CreateNewWall(
-                                    tar_wall, tempFpr, planarFace, 1, false);
+                                    tar_wall, roofAbove, planarFace, 1, false);
                         }
                         else
                         {
                             // Both a beam and a roof are present. The helper keeps whichever top
                             // is lower above the wall base.
                             tempWall = AlignTopToLowerElement(
-                                tar_wall, wallTopPoint, planarFace, tempFI, tempFpr,
-                            z_Param, z_Param2, sizeForType, false);
+                                tar_wall, wallTopPoint, planarFace, beamAbove, roofAbove,
+                            startOffset, endOffset, topOffset, false);
                         }
                     }
                     else //材质版本
                     {
-                        if (tempFI == null && tempFpr == null)
+                        if (beamAbove == null && roofAbove == null)
                         {
                             return;
                         }
-                        if (tempFI != null && tempFpr == null)
+                        if (beamAbove != null && roofAbove == null)
                         {
-                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                             {
-                                Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                                double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = wallTopPoint.Z;
-                                sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                                Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
+                                double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
                                 tempWall = CreateNewWall(
-                                    tar_wall, tempFI, planarFace, 1, true);
+                                    tar_wall, beamAbove, planarFace, 1, true);
                             }
                         }
-                        else if (tempFI == null && tempFpr != null)
+                        else if (beamAbove == null && roofAbove != null)
                         {
                             tempWall = CreateNewWall(
-                                    tar_wall, tempFpr, planarFace, 1, true);
+                                    tar_wall, roofAbove, planarFace, 1, true);
                         }
                         else
                         {
-                            Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
+                            Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
                             tempWall = AlignTopToLowerElement(
                                 tar_wall, wallTopPoint,
-                                planarFace, tempFI, tempFpr,
-                                z_Param, z_Param2, sizeForMaterial, true);
+                                planarFace, beamAbove, roofAbove,
+                                startOffset, endOffset, unconnectedHeight, true);
                         }
                     }
                 }
                 else
                 {
-                    Parameter sizeForType = tar_wall.LookupParameter("顶部偏移");
-                    if (!sizeForType.IsReadOnly)
+                    Parameter topOffset = tar_wall.LookupParameter("顶部偏移");
+                    if (!topOffset.IsReadOnly)
                     {
-                        if (tempFI == null && tempFloor == null)
+                        if (beamAbove == null && floorAbove == null)
                         {
                             return;
                         }
-                        if (tempFI != null && tempFloor == null)
+                        if (beamAbove != null && floorAbove == null)
                         {
-                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                             {
-                                double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = wallTopPoint.Z;
-                                sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                                double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                topOffset.Set(topOffset.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
                                 tempWall = CreateNewWall(
-                                    tar_wall, tempFI, planarFace, 1, false);
+                                    tar_wall, beamAbove, planarFace, 1, false);
                             }
                         }
-                        else if (tempFI == null && tempFloor != null)
+                        else if (beamAbove == null && floorAbove != null)
                         {
-                            if (tempFloor.SlabShapeEditor != null
-                                && !tempFloor.SlabShapeEditor.IsEnabled)
+                            if (floorAbove.SlabShapeEditor != null
+                                && !floorAbove.SlabShapeEditor.IsEnabled)
                             {
-                                double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                                double bottom_Z = wallTopPoint.Z;
-                                sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                                double undersideZ = GetFloorExtremePoint(floorAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                topOffset.Set(topOffset.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
                                 tempWall = CreateNewWall(
-                                tar_wall, tempFloor, planarFace, 1, false);
+                                tar_wall, floorAbove, planarFace, 1, false);
                             }
                         }
                         else
@@ -664,53 +664,53 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             // beam second. This picks the overload that takes a Floor.
                             tempWall = AlignTopToLowerElement(
                                 tar_wall, wallTopPoint,
-                                planarFace, tempFloor, tempFI,
-                                z_Param, z_Param2, sizeForType, false);
+                                planarFace, floorAbove, beamAbove,
+                                startOffset, endOffset, topOffset, false);
                         }
                     }
                     else //材质版本
                     {
-                        if (tempFI == null && tempFloor == null)
+                        if (beamAbove == null && floorAbove == null)
                         {
                             return;
                         }
-                        if (tempFI != null && tempFloor == null)
+                        if (beamAbove != null && floorAbove == null)
                         {
-                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                             {
-                                Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                                double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = wallTopPoint.Z;
-                                sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                                Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
+                                double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
                                 tempWall = CreateNewWall(
-                                    tar_wall, tempFI, planarFace, 1, true);
+                                    tar_wall, beamAbove, planarFace, 1, true);
                             }
                         }
-                        else if (tempFI == null && tempFloor != null)
+                        else if (beamAbove == null && floorAbove != null)
                         {
-                            if (tempFloor.SlabShapeEditor != null
-                                && !tempFloor.SlabShapeEditor.IsEnabled)
+                            if (floorAbove.SlabShapeEditor != null
+                                && !floorAbove.SlabShapeEditor.IsEnabled)
                             {
-                                double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                                double bottom_Z = wallTopPoint.Z;
-                                Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                                sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                                double undersideZ = GetFloorExtremePoint(floorAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
+                                unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
                                 tempWall = CreateNewWall(
-                                tar_wall, tempFloor, planarFace, 1, true);
+                                tar_wall, floorAbove, planarFace, 1, true);
                             }
                         }
                         else
                         {
-                            Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
+                            Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
                             tempWall = AlignTopToLowerElement
-                                (tar_wall, wallTopPoint, planarFace, tempFloor, tempFI,
-                            z_Param, z_Param2, sizeForMaterial, true);
+                                (tar_wall, wallTopPoint, planarFace, floorAbove, beamAbove,
+                            startOffset, endOffset, unconnectedHeight, true);
                         }
                     }
                 }
@@ -724,57 +724,57 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         }
 
         /// <summary>
-        /// This chooses between a beam and a roof by their top heights above the wall base. The
+        /// This chooses between a beam and a roof by their undersides' heights above the wall top. The
         /// nearer one wins.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Wall AlignTopToLowerElement(Wall tar_wall, XYZ targetWallBottomPoint,
-            PlanarFace tarConcret, FamilyInstance fi, FootPrintRoof fpr,
-            Parameter z_Param, Parameter z_Param2, Parameter sizeForMaterial, bool isSelectedHoleForWall
+        private Wall AlignTopToLowerElement(Wall tar_wall, XYZ wallTop,
+            PlanarFace wallFace, FamilyInstance beam, FootPrintRoof roof,
+            Parameter startOffset, Parameter endOffset, Parameter heightParameter, bool isTopChanged
             )
         {
             Wall tempWall = null;
-            XYZ centPointBeam = new XYZ();
-            XYZ centPointBeamTop = new XYZ();
-            XYZ centPointBeamBottom = new XYZ();
+            XYZ beamTop = new XYZ();
+            XYZ beamUnderside = new XYZ();
+            XYZ beamMiddle = new XYZ();
 
-            XYZ centPointRoof = new XYZ();
-            XYZ centPointRoofTop = new XYZ();
-            XYZ centPointRoofBottom = new XYZ();
+            XYZ roofTop = new XYZ();
+            XYZ roofUnderside = new XYZ();
+            XYZ roofMiddle = new XYZ();
 
-            FindTopAndBottomPointofElement(fpr, tarConcret,
-                    out centPointRoof, out centPointRoofTop, out centPointRoofBottom);
-            FindTopAndBottomPointofElement(fi, tarConcret,
-                out centPointBeam, out centPointBeamTop, out centPointBeamBottom);
-            double beamH_cent = centPointBeamTop.Z;
+            FindTopAndBottomPointofElement(roof, wallFace,
+                    out roofTop, out roofUnderside, out roofMiddle);
+            FindTopAndBottomPointofElement(beam, wallFace,
+                out beamTop, out beamUnderside, out beamMiddle);
+            double beamUndersideZ = beamUnderside.Z;
 
-            double roofH_cent = centPointRoofTop.Z;
-            double wallH_bottom = targetWallBottomPoint.Z;
+            double roofUndersideZ = roofUnderside.Z;
+            double wallTopZ = wallTop.Z;
 
-            double roofH_wall_offset = roofH_cent - wallH_bottom;
-            double beamH_wall_offset = beamH_cent - wallH_bottom;
+            double roofGap = roofUndersideZ - wallTopZ;
+            double beamGap = beamUndersideZ - wallTopZ;
 
             // If the roof is higher, the beam is the lower limit. A level beam raises the
             // parameter by the beam gap, and a sloped beam cuts the wall. On a tie, the roof is
             // cut.
-            if (roofH_wall_offset > beamH_wall_offset)
+            if (roofGap > beamGap)
             {
-                if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                 {
-                    // For example, with the beam top at 11.0 and the wall base at 9.0, 2.0 is
+                    // For example, with the beam underside at 11.0 and the wall top at 9.0, 2.0 is
                     // added.
-                    sizeForMaterial.Set(sizeForMaterial.AsDouble() + beamH_wall_offset);
+                    heightParameter.Set(heightParameter.AsDouble() + beamGap);
                 }
                 else
                 {
                     tempWall = CreateNewWall(
-                    tar_wall, fi, tarConcret, 1, isSelectedHoleForWall);
+                    tar_wall, beam, wallFace, 1, isTopChanged);
                 }
             }
             else
             {
                 tempWall = CreateNewWall(
-                    tar_wall, fpr, tarConcret, 1, isSelectedHoleForWall);
+                    tar_wall, roof, wallFace, 1, isTopChanged);
             }
             return tempWall;
         }
@@ -785,57 +785,57 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private Wall AlignTopToLowerElement(
-            Wall tar_wall, XYZ targetWallBottomPoint, PlanarFace tarConcret,
-            Floor tarFloor, FamilyInstance fi, Parameter z_Param, Parameter z_Param2,
-            Parameter sizeForMaterial, bool isSelectedHoleForWall
+            Wall tar_wall, XYZ wallTop, PlanarFace wallFace,
+            Floor floor, FamilyInstance beam, Parameter startOffset, Parameter endOffset,
+            Parameter heightParameter, bool isTopChanged
             )
         {
             Wall tempWall = null;
-            XYZ centPointBeam = new XYZ();
-            XYZ centPointBeamTop = new XYZ();
-            XYZ centPointBeamBottom = new XYZ();
+            XYZ beamTop = new XYZ();
+            XYZ beamUnderside = new XYZ();
+            XYZ beamMiddle = new XYZ();
 
-            XYZ centPointRoof = new XYZ();
-            XYZ centPointRoofTop = new XYZ();
-            XYZ centPointRoofBottom = new XYZ();
+            XYZ floorTop = new XYZ();
+            XYZ floorUnderside = new XYZ();
+            XYZ floorMiddle = new XYZ();
 
-            FindTopAndBottomPointofElement(tarFloor, tarConcret,
-                out centPointRoof, out centPointRoofTop, out centPointRoofBottom);
-            FindTopAndBottomPointofElement(fi, tarConcret,
-                out centPointBeam, out centPointBeamTop, out centPointBeamBottom);
+            FindTopAndBottomPointofElement(floor, wallFace,
+                out floorTop, out floorUnderside, out floorMiddle);
+            FindTopAndBottomPointofElement(beam, wallFace,
+                out beamTop, out beamUnderside, out beamMiddle);
 
-            double beamH_cent = centPointBeamTop.Z;
+            double beamUndersideZ = beamUnderside.Z;
 
-            double roofH_cent = centPointRoofTop.Z;
-            double wallH_bottom = targetWallBottomPoint.Z;
+            double floorUndersideZ = floorUnderside.Z;
+            double wallTopZ = wallTop.Z;
 
-            double roofH_wall_offset = roofH_cent - wallH_bottom;
-            double beamH_wall_offset = beamH_cent - wallH_bottom;
+            double floorGap = floorUndersideZ - wallTopZ;
+            double beamGap = beamUndersideZ - wallTopZ;
 
             // Floor is at or below the beam. A flat floor raises the parameter by the floor gap,
             // and a shape-edited floor is cut against the face.
-            if (roofH_wall_offset <= beamH_wall_offset)
+            if (floorGap <= beamGap)
             {
-                if (tarFloor.SlabShapeEditor != null && !tarFloor.SlabShapeEditor.IsEnabled)
+                if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
                 {
-                    sizeForMaterial.Set(sizeForMaterial.AsDouble() + roofH_wall_offset);
+                    heightParameter.Set(heightParameter.AsDouble() + floorGap);
                 }
                 else
                 {
                     tempWall = CreateNewWall(
-                        tar_wall, tarFloor, tarConcret, 1, isSelectedHoleForWall);
+                        tar_wall, floor, wallFace, 1, isTopChanged);
                 }
             }
             else
             {
-                if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                 {
-                    sizeForMaterial.Set(sizeForMaterial.AsDouble() + beamH_wall_offset);
+                    heightParameter.Set(heightParameter.AsDouble() + beamGap);
                 }
                 else
                 {
                     tempWall = CreateNewWall(
-                    tar_wall, fi, tarConcret, 1, isSelectedHoleForWall);
+                    tar_wall, beam, wallFace, 1, isTopChanged);
                 }
             }
             return tempWall;
