@@ -9,203 +9,203 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 {
     public partial class AlignsManager
     {
-        private void AlignBaseToNearestBelow(Wall w, Wall o)
+        private void AlignBaseToNearestBelow(Wall wall, Wall newWall)
         {
             // The search solid is pushed 300000 internal units straight down, so every floor, beam
             // or footprint roof anywhere below the outline is collected, not just the nearest one.
             Solid solid = GeometryCreationUtilities.CreateExtrusionGeometry(downwardProbeLoops, new XYZ(0.0, 0.0, -1.0), 300000.0);
-            List<Floor> floorList = new List<Floor>();
-            List<FamilyInstance> familyInstanceList = new List<FamilyInstance>();
-            List<FootPrintRoof> footPrintRoofList = new List<FootPrintRoof>();
-            GetElementsInSolid(solid, out floorList, out familyInstanceList, out footPrintRoofList);
-            PlanarFace planarFace2 = null;
-            if (o == null)
+            List<Floor> floors = new List<Floor>();
+            List<FamilyInstance> beams = new List<FamilyInstance>();
+            List<FootPrintRoof> roofs = new List<FootPrintRoof>();
+            GetElementsInSolid(solid, out floors, out beams, out roofs);
+            PlanarFace wallFace = null;
+            if (newWall == null)
             {
-                planarFace2 = GetNormalPlanarFace(w, solid, 0);
+                wallFace = GetNormalPlanarFace(wall, solid, 0);
             }
             else
             {
-                planarFace2 = GetNormalPlanarFace(o, solid, 0);
-                // When a second wall is given, its face is used and it takes the place of w for
-                // the rest of the method, so every offset change or rebuild below acts on o and
+                wallFace = GetNormalPlanarFace(newWall, solid, 0);
+                // When a second wall is given, its face is used and it takes the place of wall for
+                // the rest of the method, so every offset change or rebuild below acts on newWall and
                 // the first wall is left untouched.
-                w = o;
+                wall = newWall;
             }
             // Of the elements below the wall base, the highest (the nearest) is taken.
-            Floor floor2 = FindHighestFloor(floorList, planarFace2);
-            FamilyInstance famliyinstance = FindHighestBeam(familyInstanceList, planarFace2);
-            FootPrintRoof footPrintRoof2 = FindHighestRoof(footPrintRoofList, planarFace2);
+            Floor floorBelow = FindHighestFloor(floors, wallFace);
+            FamilyInstance beamBelow = FindHighestBeam(beams, wallFace);
+            FootPrintRoof roofBelow = FindHighestRoof(roofs, wallFace);
             // When this is true, the footprint roof is taken as the element to align to, and the
             // floor found above is ignored in both floor branches.
-            bool flag = IsRoofOverSlab(floor2, footPrintRoof2, planarFace2);
+            bool isRoofTaken = IsRoofOverSlab(floorBelow, roofBelow, wallFace);
             if (m_chkAlignsFloor && !m_chkAlignsBeam)
             {
-                Parameter parameter = ((Element)w).LookupParameter(HiddenStrings.GetString(8566));
-                Parameter parameter1 = ((Element)w).LookupParameter(HiddenStrings.GetString(8650));
-                if (!flag)
+                Parameter unconnectedHeight = wall.LookupParameter(HiddenStrings.GetString(8566));
+                Parameter baseOffset = wall.LookupParameter(HiddenStrings.GetString(8650));
+                if (!isRoofTaken)
                 {
-                    if (floor2 == null)
+                    if (floorBelow == null)
                     {
                         return;
                     }
                     // A read-only first parameter means only the second parameter can absorb the
                     // height change. Otherwise both are shifted by the same amount in opposite
                     // directions.
-                    if (((APIObject)parameter).IsReadOnly)
+                    if (unconnectedHeight.IsReadOnly)
                     {
                         // A slab whose shape editor is not enabled is treated as flat, so shifting
                         // the offsets is enough. A shape-edited slab needs a wall rebuilt with a
                         // fitted profile.
-                        if (floor2.SlabShapeEditor != null && !floor2.SlabShapeEditor.IsEnabled)
+                        if (floorBelow.SlabShapeEditor != null && !floorBelow.SlabShapeEditor.IsEnabled)
                         {
-                            double num9 = GetFloorExtremePoint(floor2, 1).Z;
-                            double z9 = wallBottomPoint.Z;
+                            double floorTopZ = GetFloorExtremePoint(floorBelow, 1).Z;
+                            double wallBottomZ = wallBottomPoint.Z;
                             // The gap is the reference Z minus the slab height. For example, a
                             // reference Z of 10.0 and a slab at 9.0 give 1.0, and the second
                             // parameter is lowered by 1.0.
-                            double num10 = z9 - num9;
-                            parameter1.Set(parameter1.AsDouble() - num10);
+                            double gap = wallBottomZ - floorTopZ;
+                            baseOffset.Set(baseOffset.AsDouble() - gap);
                         }
                         else
                         {
-                            CreateNewWall(w, floor2, planarFace2, 0, true);
+                            CreateNewWall(wall, floorBelow, wallFace, 0, true);
                         }
                     }
-                    else if (floor2.SlabShapeEditor != null && !floor2.SlabShapeEditor.IsEnabled)
+                    else if (floorBelow.SlabShapeEditor != null && !floorBelow.SlabShapeEditor.IsEnabled)
                     {
-                        double num11 = GetFloorExtremePoint(floor2, 1).Z;
-                        double z10 = wallBottomPoint.Z;
-                        double num12 = z10 - num11;
-                        parameter1.Set(parameter1.AsDouble() - num12);
+                        double floorTopZ = GetFloorExtremePoint(floorBelow, 1).Z;
+                        double wallBottomZ = wallBottomPoint.Z;
+                        double gap = wallBottomZ - floorTopZ;
+                        baseOffset.Set(baseOffset.AsDouble() - gap);
                         // The first parameter rises by the same amount the second falls. With a
                         // gap of 1.0, an offset pair of 0.0 and 3.0 becomes 1.0 and 2.0.
-                        parameter.Set(parameter.AsDouble() + num12);
+                        unconnectedHeight.Set(unconnectedHeight.AsDouble() + gap);
                     }
                     else
                     {
-                        CreateNewWall(w, floor2, planarFace2, 0, false);
+                        CreateNewWall(wall, floorBelow, wallFace, 0, false);
                     }
                 }
-                else if (((APIObject)parameter).IsReadOnly)
+                else if (unconnectedHeight.IsReadOnly)
                 {
-                    CreateNewWall(w, footPrintRoof2, planarFace2, 0, true);
+                    CreateNewWall(wall, roofBelow, wallFace, 0, true);
                 }
                 else
                 {
-                    CreateNewWall(w, footPrintRoof2, planarFace2, 0, false);
+                    CreateNewWall(wall, roofBelow, wallFace, 0, false);
                 }
             }
             else if (!m_chkAlignsFloor && m_chkAlignsBeam)
             {
-                Parameter parameter = ((Element)w).LookupParameter(HiddenStrings.GetString(8566));
+                Parameter unconnectedHeight = wall.LookupParameter(HiddenStrings.GetString(8566));
                 // Beam-only mode does nothing when no family instance lies under the face.
-                if (famliyinstance == null)
+                if (beamBelow == null)
                 {
                     return;
                 }
-                if (((APIObject)parameter).IsReadOnly)
+                if (unconnectedHeight.IsReadOnly)
                 {
-                    CreateNewWall(w, famliyinstance, planarFace2, 0, true);
+                    CreateNewWall(wall, beamBelow, wallFace, 0, true);
                 }
                 else
                 {
-                    CreateNewWall(w, famliyinstance, planarFace2, 0, false);
+                    CreateNewWall(wall, beamBelow, wallFace, 0, false);
                 }
             }
             else if (m_chkAlignsFloor && m_chkAlignsBeam)
             {
-                Parameter parameter2 = ((Element)w).LookupParameter(HiddenStrings.GetString(8566));
-                Parameter parameter3 = ((Element)w).LookupParameter(HiddenStrings.GetString(8650));
-                if (!flag)
+                Parameter unconnectedHeight = wall.LookupParameter(HiddenStrings.GetString(8566));
+                Parameter baseOffset = wall.LookupParameter(HiddenStrings.GetString(8650));
+                if (!isRoofTaken)
                 {
-                    if (famliyinstance == null && floor2 == null)
+                    if (beamBelow == null && floorBelow == null)
                     {
                         return;
                     }
-                    if (famliyinstance == null && floor2 != null)
+                    if (beamBelow == null && floorBelow != null)
                     {
-                        if (((APIObject)parameter2).IsReadOnly)
+                        if (unconnectedHeight.IsReadOnly)
                         {
-                            if (floor2.SlabShapeEditor != null && !floor2.SlabShapeEditor.IsEnabled)
+                            if (floorBelow.SlabShapeEditor != null && !floorBelow.SlabShapeEditor.IsEnabled)
                             {
-                                double num = GetFloorExtremePoint(floor2, 1).Z;
-                                double z = wallBottomPoint.Z;
-                                double num2 = z - num;
-                                parameter3.Set(parameter3.AsDouble() - num2);
+                                double floorTopZ = GetFloorExtremePoint(floorBelow, 1).Z;
+                                double wallBottomZ = wallBottomPoint.Z;
+                                double gap = wallBottomZ - floorTopZ;
+                                baseOffset.Set(baseOffset.AsDouble() - gap);
                             }
                             else
                             {
-                                CreateNewWall(w, floor2, planarFace2, 0, true);
+                                CreateNewWall(wall, floorBelow, wallFace, 0, true);
                             }
                         }
-                        else if (floor2.SlabShapeEditor != null && !floor2.SlabShapeEditor.IsEnabled)
+                        else if (floorBelow.SlabShapeEditor != null && !floorBelow.SlabShapeEditor.IsEnabled)
                         {
-                            double num3 = GetFloorExtremePoint(floor2, 1).Z;
-                            double z2 = wallBottomPoint.Z;
-                            double num4 = z2 - num3;
-                            parameter3.Set(parameter3.AsDouble() - num4);
-                            parameter2.Set(parameter2.AsDouble() + num4);
+                            double floorTopZ = GetFloorExtremePoint(floorBelow, 1).Z;
+                            double wallBottomZ = wallBottomPoint.Z;
+                            double gap = wallBottomZ - floorTopZ;
+                            baseOffset.Set(baseOffset.AsDouble() - gap);
+                            unconnectedHeight.Set(unconnectedHeight.AsDouble() + gap);
                         }
                         else
                         {
-                            CreateNewWall(w, floor2, planarFace2, 0, false);
+                            CreateNewWall(wall, floorBelow, wallFace, 0, false);
                         }
                     }
-                    else if (famliyinstance != null && floor2 == null)
+                    else if (beamBelow != null && floorBelow == null)
                     {
-                        if (((APIObject)parameter2).IsReadOnly)
+                        if (unconnectedHeight.IsReadOnly)
                         {
-                            CreateNewWall(w, famliyinstance, planarFace2, 0, true);
+                            CreateNewWall(wall, beamBelow, wallFace, 0, true);
                         }
                         else
                         {
-                            CreateNewWall(w, famliyinstance, planarFace2, 0, false);
+                            CreateNewWall(wall, beamBelow, wallFace, 0, false);
                         }
                     }
                     else
                     {
-                        // Only the lowest points found inside the face are compared. The highest
+                        // Only the top points found inside the face are compared. The other
                         // points are discarded.
-                        FindTopAndBottomPointofElement(floor2, planarFace2, out var lowestPoint, out var _, out var _);
-                        FindTopAndBottomPointofElement(famliyinstance, planarFace2, out var lowestPoint2, out var _, out var _);
-                        double z3 = lowestPoint.Z;
-                        double z4 = lowestPoint2.Z;
-                        double z5 = wallBottomPoint.Z;
-                        double num5 = z5 - z3;
-                        double num6 = z5 - z4;
-                        if (((APIObject)parameter2).IsReadOnly)
+                        FindTopAndBottomPointofElement(floorBelow, wallFace, out var floorTop, out var _, out var _);
+                        FindTopAndBottomPointofElement(beamBelow, wallFace, out var beamTop, out var _, out var _);
+                        double floorTopZ = floorTop.Z;
+                        double beamTopZ = beamTop.Z;
+                        double wallBottomZ = wallBottomPoint.Z;
+                        double floorGap = wallBottomZ - floorTopZ;
+                        double beamGap = wallBottomZ - beamTopZ;
+                        if (unconnectedHeight.IsReadOnly)
                         {
                             // A larger gap means that element sits lower, so the element whose
-                            // lowest point is higher wins. With a reference Z of 10, a floor low
-                            // point of 8 and a beam low point of 9, the gaps are 2 and 1, so the
+                            // top point is higher wins. With a reference Z of 10, a floor top
+                            // point of 8 and a beam top point of 9, the gaps are 2 and 1, so the
                             // beam is used. On a tie the floor is used.
-                            if (num5 > num6)
+                            if (floorGap > beamGap)
                             {
-                                CreateNewWall(w, famliyinstance, planarFace2, 0, true);
+                                CreateNewWall(wall, beamBelow, wallFace, 0, true);
                             }
-                            else if (floor2.SlabShapeEditor != null && !floor2.SlabShapeEditor.IsEnabled)
+                            else if (floorBelow.SlabShapeEditor != null && !floorBelow.SlabShapeEditor.IsEnabled)
                             {
                                 // Only the gap to the floor is applied here, because this branch
                                 // runs only when the floor won the comparison.
-                                parameter3.Set(parameter3.AsDouble() - num5);
+                                baseOffset.Set(baseOffset.AsDouble() - floorGap);
                             }
                             else
                             {
-                                CreateNewWall(w, floor2, planarFace2, 0, true);
+                                CreateNewWall(wall, floorBelow, wallFace, 0, true);
                             }
                         }
-                        else if (num5 > num6)
+                        else if (floorGap > beamGap)
                         {
-                            CreateNewWall(w, famliyinstance, planarFace2, 0, false);
+                            CreateNewWall(wall, beamBelow, wallFace, 0, false);
                         }
-                        else if (floor2.SlabShapeEditor != null && !floor2.SlabShapeEditor.IsEnabled)
+                        else if (floorBelow.SlabShapeEditor != null && !floorBelow.SlabShapeEditor.IsEnabled)
                         {
-                            parameter3.Set(parameter3.AsDouble() - num5);
-                            parameter2.Set(parameter2.AsDouble() + num5);
+                            baseOffset.Set(baseOffset.AsDouble() - floorGap);
+                            unconnectedHeight.Set(unconnectedHeight.AsDouble() + floorGap);
                         }
                         else
                         {
-                            CreateNewWall(w, floor2, planarFace2, 0, false);
+                            CreateNewWall(wall, floorBelow, wallFace, 0, false);
                         }
                     }
                 }
@@ -213,61 +213,61 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     // The roof branch mirrors the floor branch without the flat-slab shortcut: a
                     // roof is always handled by rebuilding the wall.
-                    if (famliyinstance == null && footPrintRoof2 == null)
+                    if (beamBelow == null && roofBelow == null)
                     {
                         return;
                     }
-                    if (famliyinstance == null && footPrintRoof2 != null)
+                    if (beamBelow == null && roofBelow != null)
                     {
-                        if (((APIObject)parameter2).IsReadOnly)
+                        if (unconnectedHeight.IsReadOnly)
                         {
-                            CreateNewWall(w, footPrintRoof2, planarFace2, 0, true);
+                            CreateNewWall(wall, roofBelow, wallFace, 0, true);
                         }
                         else
                         {
-                            CreateNewWall(w, footPrintRoof2, planarFace2, 0, false);
+                            CreateNewWall(wall, roofBelow, wallFace, 0, false);
                         }
                     }
-                    else if (famliyinstance != null && footPrintRoof2 == null)
+                    else if (beamBelow != null && roofBelow == null)
                     {
-                        if (((APIObject)parameter2).IsReadOnly)
+                        if (unconnectedHeight.IsReadOnly)
                         {
-                            CreateNewWall(w, famliyinstance, planarFace2, 0, true);
+                            CreateNewWall(wall, beamBelow, wallFace, 0, true);
                         }
                         else
                         {
-                            CreateNewWall(w, famliyinstance, planarFace2, 0, false);
+                            CreateNewWall(wall, beamBelow, wallFace, 0, false);
                         }
                     }
                     else
                     {
-                        FindTopAndBottomPointofElement(footPrintRoof2, planarFace2, out var lowestPoint3, out var _, out var _);
-                        FindTopAndBottomPointofElement(famliyinstance, planarFace2, out var lowestPoint4, out var _, out var _);
-                        double z6 = lowestPoint3.Z;
-                        double z7 = lowestPoint4.Z;
-                        double z8 = wallBottomPoint.Z;
-                        double num7 = z8 - z6;
-                        double num8 = z8 - z7;
-                        if (((APIObject)parameter2).IsReadOnly)
+                        FindTopAndBottomPointofElement(roofBelow, wallFace, out var roofTop, out var _, out var _);
+                        FindTopAndBottomPointofElement(beamBelow, wallFace, out var beamTop, out var _, out var _);
+                        double roofTopZ = roofTop.Z;
+                        double beamTopZ = beamTop.Z;
+                        double wallBottomZ = wallBottomPoint.Z;
+                        double roofGap = wallBottomZ - roofTopZ;
+                        double beamGap = wallBottomZ - beamTopZ;
+                        if (unconnectedHeight.IsReadOnly)
                         {
                             // The comparison works as in the floor case. The higher element wins,
                             // and on a tie the roof is used.
-                            if (num7 > num8)
+                            if (roofGap > beamGap)
                             {
-                                CreateNewWall(w, famliyinstance, planarFace2, 0, true);
+                                CreateNewWall(wall, beamBelow, wallFace, 0, true);
                             }
                             else
                             {
-                                CreateNewWall(w, footPrintRoof2, planarFace2, 0, true);
+                                CreateNewWall(wall, roofBelow, wallFace, 0, true);
                             }
                         }
-                        else if (num7 > num8)
+                        else if (roofGap > beamGap)
                         {
-                            CreateNewWall(w, famliyinstance, planarFace2, 0, false);
+                            CreateNewWall(wall, beamBelow, wallFace, 0, false);
                         }
                         else
                         {
-                            CreateNewWall(w, footPrintRoof2, planarFace2, 0, false);
+                            CreateNewWall(wall, roofBelow, wallFace, 0, false);
                         }
                     }
                 }
@@ -287,23 +287,23 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         private void SetLevelNearestPoint(Wall onWall, XYZ pt)
         {
-            Parameter parameter = ((Element)onWall).LookupParameter(HiddenStrings.GetString(8674));
+            Parameter parameter = onWall.LookupParameter(HiddenStrings.GetString(8674));
             Level level = GetLevelNearest(pt.Z);
-            if (!(parameter.AsElementId() == ((Element)level).Id))
+            if (!(parameter.AsElementId() == level.Id))
             {
-                ((Element)onWall).LookupParameter(HiddenStrings.GetString(8662)).Set(((Element)level).Id);
-                ((Element)onWall).LookupParameter(HiddenStrings.GetString(8580)).Set(0);
+                onWall.LookupParameter(HiddenStrings.GetString(8662)).Set(level.Id);
+                onWall.LookupParameter(HiddenStrings.GetString(8580)).Set(0);
             }
         }
 
         /// <summary>
-        /// Rebuilds the wall from a profile fitted to the slab's edge, copying its type, level,
-        /// orientation, instance properties and hosted elements, then deletes the original. cID 0
-        /// adds the extension measured by the profile builder, and cID 1 keeps the original value
+        /// Rebuilds the wall from a profile fitted to the element's edge, copying its type, level,
+        /// orientation, instance properties and hosted elements, then deletes the original. topOrBase 0
+        /// adds the extension measured by the profile builder, and topOrBase 1 keeps the original value
         /// of the same parameter. Returns the new wall; on failure its changes are rolled back and
         /// the error goes on to the caller.
         /// </summary>
-        private Wall CreateNewWall(Wall wall, Element slab, PlanarFace topFace, int cID, bool isTopChanged)
+        private Wall CreateNewWall(Wall wall, Element element, PlanarFace wallFace, int topOrBase, bool isTopChanged)
         {
             SubTransaction subTransaction = new SubTransaction(document);
             subTransaction.Start();
@@ -313,50 +313,50 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 // InvalidElementId before its data is read for the new wall.
                 if (isTopChanged)
                 {
-                    ((Element)wall).LookupParameter(HiddenStrings.GetString(8662)).Set(ElementId.InvalidElementId);
+                    wall.LookupParameter(HiddenStrings.GetString(8662)).Set(ElementId.InvalidElementId);
                 }
-                ElementId typeId = ((Element)wall.WallType).Id;
-                ElementId levelId = ((Element)wall).LevelId;
+                ElementId typeId = wall.WallType.Id;
+                ElementId levelId = wall.LevelId;
                 XYZ orientation = wall.Orientation;
                 double extendValue = 0.0;
-                List<Curve> curvelist = GetWallAlignsLines(slab, topFace, wall, cID, levelId, out extendValue);
-                Wall val = Wall.Create(document, curvelist, typeId, levelId, false, orientation);
+                List<Curve> profile = GetWallAlignsLines(element, wallFace, wall, topOrBase, levelId, out extendValue);
+                Wall newWall = Wall.Create(document, profile, typeId, levelId, false, orientation);
                 // Regeneration is required before the new wall's parameters are read and adjusted.
                 document.Regenerate();
-                if (cID == 0)
+                if (topOrBase == 0)
                 {
-                    Parameter parameter = ((Element)val).LookupParameter(HiddenStrings.GetString(8650));
-                    parameter.Set(parameter.AsDouble() + extendValue);
+                    Parameter baseOffset = newWall.LookupParameter(HiddenStrings.GetString(8650));
+                    baseOffset.Set(baseOffset.AsDouble() + extendValue);
                 }
-                if (cID == 1)
+                if (topOrBase == 1)
                 {
-                    Parameter val2 = ((Element)val).LookupParameter(HiddenStrings.GetString(8650));
-                    Parameter val3 = ((Element)wall).LookupParameter(HiddenStrings.GetString(8650));
-                    if (val3.AsDouble() != val2.AsDouble())
+                    Parameter newBaseOffset = newWall.LookupParameter(HiddenStrings.GetString(8650));
+                    Parameter oldBaseOffset = wall.LookupParameter(HiddenStrings.GetString(8650));
+                    if (oldBaseOffset.AsDouble() != newBaseOffset.AsDouble())
                     {
-                        val2.Set(val3.AsDouble());
+                        newBaseOffset.Set(oldBaseOffset.AsDouble());
                     }
                 }
                 // Hosted elements must be re-created before the original is deleted, because they
                 // are found through their Host link to the old wall, and deleting it would remove
                 // them.
-                CopyHostedElements(wall, val);
+                CopyHostedElements(wall, newWall);
                 var elementInstanceProperties = GetElementInstanceProperties(wall);
-                AddPropertyToElement(val, elementInstanceProperties);
+                AddPropertyToElement(newWall, elementInstanceProperties);
                 document.Regenerate();
                 // The original is deleted only after the new wall carries all copied data. Every
                 // later reference to the old wall's Id becomes invalid.
-                document.Delete(((Element)wall).Id);
-                curTargetWall = val;
+                document.Delete(wall.Id);
+                curTargetWall = newWall;
                 subTransaction.Commit();
-                return val;
+                return newWall;
             }
             catch (Exception)
             {
                 // On any exception the wall is recorded in the failure list. The sub-transaction
                 // is rolled back, so no change made before the failure stays in the model, and the
                 // error goes on so that the wall's own transaction is rolled back too.
-                wallsToRetry.Add((Element)wall);
+                wallsToRetry.Add(wall);
                 if (subTransaction.HasStarted())
                 {
                     subTransaction.RollBack();
@@ -373,25 +373,25 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         {
             // The list is materialised up front because new openings and instances are added to
             // the document inside the loop. Every call scans all non-type elements in the model.
-            foreach (Element item in Enumerable.ToList((IEnumerable<Element>)new FilteredElementCollector(document).WhereElementIsNotElementType().ToElements()))
+            foreach (Element item in Enumerable.ToList(new FilteredElementCollector(document).WhereElementIsNotElementType().ToElements()))
             {
                 if (item is Opening)
                 {
-                    Opening val2 = item as Opening;
-                    var elementInstanceProperties = GetElementInstanceProperties(val2);
+                    Opening opening = item as Opening;
+                    var openingProperties = GetElementInstanceProperties(opening);
                     // Hosts are compared by integer Id, and unhosted openings are skipped.
-                    if ((object)val2.Host == null || val2.Host.Id.IntegerValue != ((Element)wall).Id.IntegerValue)
+                    if (opening.Host == null || opening.Host.Id.IntegerValue != wall.Id.IntegerValue)
                     {
                         continue;
                     }
-                    using SubTransaction val3 = new SubTransaction(document);
-                    val3.Start();
+                    using SubTransaction subTransaction = new SubTransaction(document);
+                    subTransaction.Start();
                     // The opening is re-created from the two corners of the original boundary
                     // rectangle, so it keeps the same position and size on the new wall. If that
                     // fails, leaving the block disposes the sub-transaction, which rolls it back.
-                    Opening val4 = document.Create.NewOpening(newWall, val2.BoundaryRect[0], val2.BoundaryRect[1]);
-                    val3.Commit();
-                    AddPropertyToElement(val4, elementInstanceProperties);
+                    Opening newOpening = document.Create.NewOpening(newWall, opening.BoundaryRect[0], opening.BoundaryRect[1]);
+                    subTransaction.Commit();
+                    AddPropertyToElement(newOpening, openingProperties);
                 }
                 else
                 {
@@ -399,29 +399,29 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     {
                         continue;
                     }
-                    FamilyInstance val5 = item as FamilyInstance;
-                    var elementInstanceProperties2 = GetElementInstanceProperties(val5);
-                    if (val5.Host != null && val5.Host.Id.IntegerValue == ((Element)wall).Id.IntegerValue)
+                    FamilyInstance instance = item as FamilyInstance;
+                    var instanceProperties = GetElementInstanceProperties(instance);
+                    if (instance.Host != null && instance.Host.Id.IntegerValue == wall.Id.IntegerValue)
                     {
-                        XYZ handOrientation = val5.HandOrientation;
-                        XYZ facingOrientation = val5.FacingOrientation;
-                        using SubTransaction val6 = new SubTransaction(document);
-                        val6.Start();
-                        XYZ point = (((Element)val5).Location as LocationPoint).Point;
+                        XYZ handOrientation = instance.HandOrientation;
+                        XYZ facingOrientation = instance.FacingOrientation;
+                        using SubTransaction subTransaction = new SubTransaction(document);
+                        subTransaction.Start();
+                        XYZ point = (instance.Location as LocationPoint).Point;
                         // A newly placed instance can come out facing either way, so its hand and
                         // facing directions are compared with the original's within 1e-6 and
                         // flipped to match.
-                        FamilyInstance val7 = document.Create.NewFamilyInstance(point, val5.Symbol, (Element)newWall, StructuralType.NonStructural);
-                        if (!val7.HandOrientation.IsAlmostEqualTo(handOrientation, 1E-06))
+                        FamilyInstance newInstance = document.Create.NewFamilyInstance(point, instance.Symbol, newWall, StructuralType.NonStructural);
+                        if (!newInstance.HandOrientation.IsAlmostEqualTo(handOrientation, 1E-06))
                         {
-                            val7.flipHand();
+                            newInstance.flipHand();
                         }
-                        if (!val7.FacingOrientation.IsAlmostEqualTo(facingOrientation, 1E-06))
+                        if (!newInstance.FacingOrientation.IsAlmostEqualTo(facingOrientation, 1E-06))
                         {
-                            val7.flipFacing();
+                            newInstance.flipFacing();
                         }
-                        AddPropertyToElement(val7, elementInstanceProperties2);
-                        val6.Commit();
+                        AddPropertyToElement(newInstance, instanceProperties);
+                        subTransaction.Commit();
                     }
                 }
             }
@@ -433,27 +433,27 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         private List<ElementId> GetHostedElementIds(Wall wall)
         {
-            List<ElementId> list = new List<ElementId>();
-            foreach (Element item in Enumerable.ToList((IEnumerable<Element>)new FilteredElementCollector(document).WhereElementIsNotElementType().ToElements()))
+            List<ElementId> ids = new List<ElementId>();
+            foreach (Element item in Enumerable.ToList(new FilteredElementCollector(document).WhereElementIsNotElementType().ToElements()))
             {
                 if (item is Opening)
                 {
-                    Opening val2 = item as Opening;
-                    if ((object)val2.Host != null && val2.Host.Id.IntegerValue == ((Element)wall).Id.IntegerValue)
+                    Opening opening = item as Opening;
+                    if (opening.Host != null && opening.Host.Id.IntegerValue == wall.Id.IntegerValue)
                     {
-                        list.Add(((Element)val2).Id);
+                        ids.Add(opening.Id);
                     }
                 }
                 else if (item is FamilyInstance)
                 {
-                    FamilyInstance val3 = item as FamilyInstance;
-                    if ((object)val3.Host != null && val3.Host.Id.IntegerValue == ((Element)wall).Id.IntegerValue)
+                    FamilyInstance instance = item as FamilyInstance;
+                    if (instance.Host != null && instance.Host.Id.IntegerValue == wall.Id.IntegerValue)
                     {
-                        list.Add(((Element)val3).Id);
+                        ids.Add(instance.Id);
                     }
                 }
             }
-            return list;
+            return ids;
         }
 
         /// <summary>
@@ -463,49 +463,49 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// Each output loop is replaced only when its option is set and is otherwise left as passed
         /// in.
         /// </summary>
-        private void GetWallProfileCurveLoops(ref IList<CurveLoop> loops0, ref IList<CurveLoop> loops2)
+        private void GetWallProfileCurveLoops(ref IList<CurveLoop> topLoops, ref IList<CurveLoop> baseLoops)
         {
-            XYZ val = wallDirection.CrossProduct(XYZ.BasisZ);
-            double z = pointStart.Z;
-            XYZ val2 = pointStart + val * (width / 2.0);
-            XYZ val3 = pointStart - val * (width / 2.0);
-            XYZ val4 = pointEnd + val * (width / 2.0);
-            XYZ val5 = pointEnd - val * (width / 2.0);
-            Line val6 = Line.CreateBound(val2, val4);
-            Line val7 = Line.CreateBound(val4, val5);
-            Line val8 = Line.CreateBound(val5, val3);
-            Line val9 = Line.CreateBound(val3, val2);
+            XYZ offset = wallDirection.CrossProduct(XYZ.BasisZ);
+            double startZ = pointStart.Z;
+            XYZ startCorner1 = pointStart + offset * (width / 2.0);
+            XYZ startCorner2 = pointStart - offset * (width / 2.0);
+            XYZ endCorner1 = pointEnd + offset * (width / 2.0);
+            XYZ endCorner2 = pointEnd - offset * (width / 2.0);
+            Line side1 = Line.CreateBound(startCorner1, endCorner1);
+            Line endSide = Line.CreateBound(endCorner1, endCorner2);
+            Line side2 = Line.CreateBound(endCorner2, startCorner2);
+            Line startSide = Line.CreateBound(startCorner2, startCorner1);
             if (m_chkAlignsUp)
             {
                 // The vertical move is the target Z minus the start point's Z. For example, a
                 // start at 3.0 and a target of 10.0 lift the rectangle by 7.0.
-                Line val10 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val6, wallTopPoint.Z - z, false) as Line;
-                Line val11 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val7, wallTopPoint.Z - z, false) as Line;
-                Line val12 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val8, wallTopPoint.Z - z, false) as Line;
-                Line val13 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val9, wallTopPoint.Z - z, false) as Line;
-                List<CurveLoop> list = new List<CurveLoop>();
-                CurveLoop val14 = new CurveLoop();
-                val14.Append(val10);
-                val14.Append(val11);
-                val14.Append(val12);
-                val14.Append(val13);
-                list.Add(val14);
-                loops0 = list;
+                Line topSide1 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(side1, wallTopPoint.Z - startZ, false) as Line;
+                Line topEndSide = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(endSide, wallTopPoint.Z - startZ, false) as Line;
+                Line topSide2 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(side2, wallTopPoint.Z - startZ, false) as Line;
+                Line topStartSide = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(startSide, wallTopPoint.Z - startZ, false) as Line;
+                List<CurveLoop> topLoopList = new List<CurveLoop>();
+                CurveLoop topLoop = new CurveLoop();
+                topLoop.Append(topSide1);
+                topLoop.Append(topEndSide);
+                topLoop.Append(topSide2);
+                topLoop.Append(topStartSide);
+                topLoopList.Add(topLoop);
+                topLoops = topLoopList;
             }
             if (m_chkAlignsDown)
             {
-                Line val15 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val6, wallBottomPoint.Z - z, false) as Line;
-                Line val16 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val7, wallBottomPoint.Z - z, false) as Line;
-                Line val17 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val8, wallBottomPoint.Z - z, false) as Line;
-                Line val18 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(val9, wallBottomPoint.Z - z, false) as Line;
-                List<CurveLoop> list2 = new List<CurveLoop>();
-                CurveLoop val19 = new CurveLoop();
-                val19.Append(val15);
-                val19.Append(val16);
-                val19.Append(val17);
-                val19.Append(val18);
-                list2.Add(val19);
-                loops2 = list2;
+                Line baseSide1 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(side1, wallBottomPoint.Z - startZ, false) as Line;
+                Line baseEndSide = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(endSide, wallBottomPoint.Z - startZ, false) as Line;
+                Line baseSide2 = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(side2, wallBottomPoint.Z - startZ, false) as Line;
+                Line baseStartSide = HYRGeometry.CurveUtility.CurveUtility.TransformCurveAtZAixs(startSide, wallBottomPoint.Z - startZ, false) as Line;
+                List<CurveLoop> baseLoopList = new List<CurveLoop>();
+                CurveLoop baseLoop = new CurveLoop();
+                baseLoop.Append(baseSide1);
+                baseLoop.Append(baseEndSide);
+                baseLoop.Append(baseSide2);
+                baseLoop.Append(baseStartSide);
+                baseLoopList.Add(baseLoop);
+                baseLoops = baseLoopList;
             }
         }
 
@@ -513,86 +513,86 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// Takes the largest planar face of the solid and lowers both stored endpoints to the
         /// face's lowest vertex when that vertex lies below both of them. It then builds a slab one
         /// wall-width deep behind the endpoints and returns that slab's face whose normal matches
-        /// the original face. Any cID other than 0 or 1 returns null.
+        /// the original face. Any topOrBase other than 0 or 1 returns null.
         /// </summary>
-        private PlanarFace GetNormalPlanarFace(Wall wall, Solid geomSolid, int cID)
+        private PlanarFace GetNormalPlanarFace(Wall wall, Solid geomSolid, int topOrBase)
         {
             PlanarFace planarFace = GetLargestPlanarFace(geomSolid);
-            List<XYZ> list = new List<XYZ>();
+            List<XYZ> facePoints = new List<XYZ>();
             if (planarFace != null)
             {
                 foreach (object edgeLoop in planarFace.EdgeLoops)
                 {
                     foreach (Edge item in (EdgeArray)edgeLoop)
                     {
-                        list.Add(item.AsCurve().GetEndPoint(0));
-                        list.Add(item.AsCurve().GetEndPoint(1));
+                        facePoints.Add(item.AsCurve().GetEndPoint(0));
+                        facePoints.Add(item.AsCurve().GetEndPoint(1));
                     }
                 }
             }
-            XYZ xYZ = null;
-            foreach (XYZ item2 in list)
+            XYZ lowestPoint = null;
+            foreach (XYZ point in facePoints)
             {
                 // The first candidate vertex must lie below both endpoints. After that, any
                 // strictly lower vertex replaces it, so the result is the lowest vertex found.
-                if (xYZ == null && HYRGeometry.Geometry.LessThan(item2.Z, pointStart.Z) && HYRGeometry.Geometry.LessThan(item2.Z, pointEnd.Z))
+                if (lowestPoint == null && HYRGeometry.Geometry.LessThan(point.Z, pointStart.Z) && HYRGeometry.Geometry.LessThan(point.Z, pointEnd.Z))
                 {
-                    xYZ = item2;
+                    lowestPoint = point;
                 }
-                else if (xYZ != null && HYRGeometry.Geometry.LessThan(item2.Z, xYZ.Z))
+                else if (lowestPoint != null && HYRGeometry.Geometry.LessThan(point.Z, lowestPoint.Z))
                 {
-                    xYZ = item2;
+                    lowestPoint = point;
                 }
             }
-            if (xYZ != null)
+            if (lowestPoint != null)
             {
-                pointStart -= XYZ.BasisZ * (pointStart.Z - xYZ.Z);
-                pointEnd -= XYZ.BasisZ * (pointEnd.Z - xYZ.Z);
+                pointStart -= XYZ.BasisZ * (pointStart.Z - lowestPoint.Z);
+                pointEnd -= XYZ.BasisZ * (pointEnd.Z - lowestPoint.Z);
             }
             // The second edge of the rectangle is offset half the wall width against the face
             // normal.
-            XYZ xYZ2 = pointStart - planarFace.FaceNormal * wall.Width / 2.0;
-            XYZ val = pointEnd - planarFace.FaceNormal * wall.Width / 2.0;
-            if (cID == 1)
+            XYZ startBack = pointStart - planarFace.FaceNormal * wall.Width / 2.0;
+            XYZ endBack = pointEnd - planarFace.FaceNormal * wall.Width / 2.0;
+            if (topOrBase == 1)
             {
-                List<CurveLoop> list2 = new List<CurveLoop>();
-                CurveLoop val2 = new CurveLoop();
-                val2.Append(Line.CreateBound(pointStart, pointEnd));
-                val2.Append(Line.CreateBound(pointEnd, val));
-                val2.Append(Line.CreateBound(val, xYZ2));
-                val2.Append(Line.CreateBound(xYZ2, pointStart));
-                list2.Add(val2);
-                // For cID 1 the rectangle is extruded upward 30000 from the endpoints' height.
-                Solid val3 = GeometryCreationUtilities.CreateExtrusionGeometry(list2, new XYZ(0.0, 0.0, 1.0), 30000.0);
-                foreach (object face in val3.Faces)
+                List<CurveLoop> loops = new List<CurveLoop>();
+                CurveLoop loop = new CurveLoop();
+                loop.Append(Line.CreateBound(pointStart, pointEnd));
+                loop.Append(Line.CreateBound(pointEnd, endBack));
+                loop.Append(Line.CreateBound(endBack, startBack));
+                loop.Append(Line.CreateBound(startBack, pointStart));
+                loops.Add(loop);
+                // For topOrBase 1 the rectangle is extruded upward 30000 from the endpoints' height.
+                Solid prism = GeometryCreationUtilities.CreateExtrusionGeometry(loops, new XYZ(0.0, 0.0, 1.0), 30000.0);
+                foreach (object face in prism.Faces)
                 {
-                    PlanarFace val4 = face as PlanarFace;
+                    PlanarFace prismFace = face as PlanarFace;
                     // The first face whose normal matches within 1e-6 is taken.
-                    if (val4.FaceNormal.IsAlmostEqualTo(planarFace.FaceNormal, 1E-06))
+                    if (prismFace.FaceNormal.IsAlmostEqualTo(planarFace.FaceNormal, 1E-06))
                     {
-                        planarFace = val4;
+                        planarFace = prismFace;
                         break;
                     }
                 }
             }
-            else if (cID == 0)
+            else if (topOrBase == 0)
             {
-                List<CurveLoop> list3 = new List<CurveLoop>();
-                CurveLoop val5 = new CurveLoop();
-                // For cID 0 the rectangle starts 30000 above the endpoints and is extruded down
+                List<CurveLoop> loops = new List<CurveLoop>();
+                CurveLoop loop = new CurveLoop();
+                // For topOrBase 0 the rectangle starts 30000 above the endpoints and is extruded down
                 // 60000, so it spans 30000 above and 30000 below them.
-                val5.Append(Line.CreateBound(new XYZ(pointStart.X, pointStart.Y, pointStart.Z + 30000.0), new XYZ(pointEnd.X, pointEnd.Y, pointEnd.Z + 30000.0)));
-                val5.Append(Line.CreateBound(new XYZ(pointEnd.X, pointEnd.Y, pointEnd.Z + 30000.0), new XYZ(val.X, val.Y, val.Z + 30000.0)));
-                val5.Append(Line.CreateBound(new XYZ(val.X, val.Y, val.Z + 30000.0), new XYZ(xYZ2.X, xYZ2.Y, xYZ2.Z + 30000.0)));
-                val5.Append(Line.CreateBound(new XYZ(xYZ2.X, xYZ2.Y, xYZ2.Z + 30000.0), new XYZ(pointStart.X, pointStart.Y, pointStart.Z + 30000.0)));
-                list3.Add(val5);
-                Solid val6 = GeometryCreationUtilities.CreateExtrusionGeometry(list3, new XYZ(0.0, 0.0, -1.0), 60000.0);
-                foreach (object face2 in val6.Faces)
+                loop.Append(Line.CreateBound(new XYZ(pointStart.X, pointStart.Y, pointStart.Z + 30000.0), new XYZ(pointEnd.X, pointEnd.Y, pointEnd.Z + 30000.0)));
+                loop.Append(Line.CreateBound(new XYZ(pointEnd.X, pointEnd.Y, pointEnd.Z + 30000.0), new XYZ(endBack.X, endBack.Y, endBack.Z + 30000.0)));
+                loop.Append(Line.CreateBound(new XYZ(endBack.X, endBack.Y, endBack.Z + 30000.0), new XYZ(startBack.X, startBack.Y, startBack.Z + 30000.0)));
+                loop.Append(Line.CreateBound(new XYZ(startBack.X, startBack.Y, startBack.Z + 30000.0), new XYZ(pointStart.X, pointStart.Y, pointStart.Z + 30000.0)));
+                loops.Add(loop);
+                Solid prism = GeometryCreationUtilities.CreateExtrusionGeometry(loops, new XYZ(0.0, 0.0, -1.0), 60000.0);
+                foreach (object face in prism.Faces)
                 {
-                    PlanarFace val7 = face2 as PlanarFace;
-                    if (val7.FaceNormal.IsAlmostEqualTo(planarFace.FaceNormal, 1E-06))
+                    PlanarFace prismFace = face as PlanarFace;
+                    if (prismFace.FaceNormal.IsAlmostEqualTo(planarFace.FaceNormal, 1E-06))
                     {
-                        planarFace = val7;
+                        planarFace = prismFace;
                         break;
                     }
                 }
@@ -615,14 +615,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             {
                 if (face is PlanarFace)
                 {
-                    PlanarFace val = face as PlanarFace;
-                    if ((object)result == null)
+                    PlanarFace planarFace = face as PlanarFace;
+                    if (result == null)
                     {
-                        result = val;
+                        result = planarFace;
                     }
-                    else if (HYRGeometry.Geometry.GreaterThan(((Face)val).Area, ((Face)result).Area))
+                    else if (HYRGeometry.Geometry.GreaterThan(planarFace.Area, result.Area))
                     {
-                        result = val;
+                        result = planarFace;
                     }
                 }
             }
