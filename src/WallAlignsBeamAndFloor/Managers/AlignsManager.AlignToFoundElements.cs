@@ -11,7 +11,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 向下对齐
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AlignToElement(Wall wall, Element element, List<Solid> solids, bool isRec, bool isCover, bool isFloorChange, bool isBeamChange)
+        private void AlignToElement(Wall wall, Element element, List<Solid> solids, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
         {
             // Both profile lists are filled together; each null list skips its side of the
             // alignment below.
@@ -53,11 +53,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                 if (wallClTopMoved != null)
                 {
-                    AlignTopToElement(floor, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignTopToElement(floor, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
                 if (wallClBottomMoved != null)
                 {
-                    AlignBaseToElement(floor, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignBaseToElement(floor, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
             }
             else if (element is FootPrintRoof)
@@ -72,11 +72,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                 if (wallClTopMoved != null)
                 {
-                    AlignTopToElement(footPrintRoof, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignTopToElement(footPrintRoof, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
                 if (wallClBottomMoved != null)
                 {
-                    AlignBaseToElement(footPrintRoof, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignBaseToElement(footPrintRoof, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
             }
             else//如果是梁
@@ -91,11 +91,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                 if (wallClTopMoved != null)
                 {
-                    AlignTopToElement(beam, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignTopToElement(beam, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
                 if (wallClBottomMoved != null)
                 {
-                    AlignBaseToElement(beam, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isRec, isCover, isFloorChange, isBeamChange);
+                    AlignBaseToElement(beam, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
             }
 
@@ -105,7 +105,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 对齐（向楼板对齐）
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AlignTopToElement(Element ele, Wall wall, out Wall wallRec, XYZ topPoint, XYZ bottomPoint, double eleoffset, XYZ wallElevationOriginMid, PlanarFace face, IList<CurveLoop> curveLoops, bool isRec, bool isCover, bool isFloorChange, bool isBeamChange)
+        private void AlignTopToElement(Element ele, Wall wall, out Wall wallRec, XYZ topPoint, XYZ bottomPoint, double eleoffset, XYZ wallElevationOriginMid, PlanarFace face, IList<CurveLoop> curveLoops, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
         {
             // Stays null unless a new wall is built or a cut returns one;
             // AlignBaseToElement reads it to decide which wall to edit.
@@ -114,9 +114,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             if (ele is Floor)//构件是楼板
             {
                 Floor floor = ele as Floor;
-                // Both conditions require isFloorChange to be true; isBeamChange does not affect
+                // Both conditions require isAlignsFloor to be true; isAlignsBeam does not affect
                 // this branch.
-                if (isBeamChange == false && isFloorChange == true || isBeamChange == true && isFloorChange == true)
+                if (isAlignsBeam == false && isAlignsFloor == true || isAlignsBeam == true && isAlignsFloor == true)
                 {
                     Parameter offsetAtEnd = wall.LookupParameter("顶部偏移");
                     if (!offsetAtEnd.IsReadOnly)//顶部偏移非只读，可以直接修改
@@ -178,7 +178,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                     }
                 }
-                else if (isBeamChange == true && isFloorChange == false)
+                else if (isAlignsBeam == true && isAlignsFloor == false)
                 {
                     // The wall is rebuilt when only beams may change, because the floor here must
                     // stay as it is.
@@ -197,7 +197,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             if (ele is FootPrintRoof)
             {
                 FootPrintRoof roof = ele as FootPrintRoof;
-                if (isBeamChange == false && isFloorChange == true || isFloorChange == true && isBeamChange == true)
+                if (isAlignsBeam == false && isAlignsFloor == true || isAlignsFloor == true && isAlignsBeam == true)
                 {
                     if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) < 0.000001)
                     {
@@ -221,7 +221,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         return;
                     }
                 }
-                else if (isBeamChange == true && isFloorChange == false)
+                else if (isAlignsBeam == true && isAlignsFloor == false)
                 {
                     SearchUpAndAlignTop(wall, out wallRec);
                 }
@@ -243,7 +243,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                 // For a beam the roles switch: the wall is edited only when beams may change, and
                 // a new wall is built when only floors may change.
-                if (isBeamChange == true && isFloorChange == false || isBeamChange == true && isFloorChange == true)
+                if (isAlignsBeam == true && isAlignsFloor == false || isAlignsBeam == true && isAlignsFloor == true)
                 {
                     Parameter offsetAtEnd = wall.LookupParameter("顶部偏移");
 
@@ -295,7 +295,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                     }
                 }
-                else if (isFloorChange == true && isBeamChange == false)
+                else if (isAlignsFloor == true && isAlignsBeam == false)
                 {
                     SearchUpAndAlignTop(wall, out wallRec);
                 }
@@ -310,7 +310,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 向楼板对齐
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AlignBaseToElement(Element m, Wall wallMoved, Wall wallRec, XYZ topPoint, XYZ bottomPoint, double eleOffset, XYZ centerPoint, PlanarFace beamBottomFace, IList<CurveLoop> curveLoops, bool isRec, bool isCover, bool isFloorChange, bool isBeamChange)
+        private void AlignBaseToElement(Element m, Wall wallMoved, Wall wallRec, XYZ topPoint, XYZ bottomPoint, double eleOffset, XYZ centerPoint, PlanarFace beamBottomFace, IList<CurveLoop> curveLoops, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
         {
             if (m is Floor)//构件是楼板
             {
@@ -322,7 +322,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     wallMoved = wallRec;
                 }
-                if (isBeamChange == false && isFloorChange == true || isBeamChange == true && isFloorChange == true)
+                if (isAlignsBeam == false && isAlignsFloor == true || isAlignsBeam == true && isAlignsFloor == true)
                 {
                     Parameter wallAtEnd = wallMoved.LookupParameter("无连接高度");
                     Parameter wallAtStart = wallMoved.LookupParameter("底部偏移");
@@ -390,7 +390,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                     }
                 }
-                else if (isBeamChange == true && isFloorChange == false)
+                else if (isAlignsBeam == true && isAlignsFloor == false)
                 {
                     SearchDownAndAlignBase(wallMoved, wallRec);
                 }
@@ -409,7 +409,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     wallMoved = wallRec;
                 }
-                if (isBeamChange == false && isFloorChange == true || isBeamChange == true && isFloorChange == true)
+                if (isAlignsBeam == false && isAlignsFloor == true || isAlignsBeam == true && isAlignsFloor == true)
                 {
                     if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) < 0.000001)
                     {
@@ -433,7 +433,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         return;
                     }
                 }
-                else if (isBeamChange == true && isFloorChange == false)
+                else if (isAlignsBeam == true && isAlignsFloor == false)
                 {
                     SearchDownAndAlignBase(wallMoved, wallRec);
                 }
@@ -454,7 +454,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     wallMoved = wallRec;
                 }
-                if (isBeamChange == true && isFloorChange == false || isBeamChange == true && isFloorChange == true)
+                if (isAlignsBeam == true && isAlignsFloor == false || isAlignsBeam == true && isAlignsFloor == true)
                 {
                     Parameter wallAtEnd = wallMoved.LookupParameter("顶部偏移");
                     // The beam branch is skipped without a message when either offset parameter is
@@ -496,7 +496,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                     }
                 }
-                else if (isBeamChange == false && isFloorChange == true)
+                else if (isAlignsBeam == false && isAlignsFloor == true)
                 {
                     SearchDownAndAlignBase(wallMoved, wallRec);
                 }
@@ -512,7 +512,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 按上下构件对齐
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AlignElements(Wall wall, List<Floor> floors, List<FootPrintRoof> roofs, List<FamilyInstance> beams, List<Solid> solids, bool isRec, bool isCover, bool isFloorChange, bool isBeamChange)
+        private void AlignElements(Wall wall, List<Floor> floors, List<FootPrintRoof> roofs, List<FamilyInstance> beams, List<Solid> solids, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
         {
             IList<CurveLoop> wallClTopMoved = null, wallClBottomMoved = null;
             Wall wallCreated = null;
@@ -629,11 +629,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             {
                 // The top is aligned first because its out parameter, wallCreated, is passed to
                 // the bottom alignment so that a wall built there is the one adjusted next.
-                AlignTopToElements(wall, hasTopElement, topFloor, wallClTopMoved, bottomBeam, face, topPoint, out wallCreated, topBeam, topRoof, topFloorOffset, beamOffsetZ, isRec, isCover, isFloorChange, isBeamChange);
+                AlignTopToElements(wall, hasTopElement, topFloor, wallClTopMoved, bottomBeam, face, topPoint, out wallCreated, topBeam, topRoof, topFloorOffset, beamOffsetZ, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
             }
             if (wallClBottomMoved != null)
             {
-                AlignBaseToElements(wall, hasBottomElement, bottomFloor, wallClBottomMoved, bottomBeam, face, bottomPoint, wallCreated, topBeam, bottomRoof, bottomFloorOffset, beamOffsetZ, beamCenterZ, isRec, isCover, isFloorChange, isBeamChange);
+                AlignBaseToElements(wall, hasBottomElement, bottomFloor, wallClBottomMoved, bottomBeam, face, bottomPoint, wallCreated, topBeam, bottomRoof, bottomFloorOffset, beamOffsetZ, beamCenterZ, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
             }
         }
     }

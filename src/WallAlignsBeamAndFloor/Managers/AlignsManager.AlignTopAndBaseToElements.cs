@@ -15,7 +15,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 		/// an offset parameter. Any other target reshapes the wall through CreateNewWall, whose result
 		/// goes to newWall. newWall stays null whenever an offset was changed instead.
 		/// </summary>
-		private void AlignTopToElements(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance referenceBeam, PlanarFace face, XYZ point, out Wall newWall, FamilyInstance beam, FootPrintRoof roof, double floorElevation, double beamElevation, bool optionA, bool optionB, bool hasFloor, bool hasBeam)
+		private void AlignTopToElements(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance referenceBeam, PlanarFace face, XYZ point, out Wall newWall, FamilyInstance beam, FootPrintRoof roof, double floorElevation, double beamElevation, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
 		{
 			newWall = null;
 			double num = 0.0;
@@ -32,7 +32,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			{
 				num = 0.0;
 			}
-			if (hasFloor && !hasBeam)
+			if (isAlignsFloor && !isAlignsBeam)
 			{
 				// The top offset parameter is looked up by its localized Chinese name, so the
 				// lookup depends on the Revit language. It is read-only while the top is
@@ -88,7 +88,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				return;
 			}
 			// Uses the non-short-circuit &. With two bools this gives the same result as &&.
-			if (!hasFloor & hasBeam)
+			if (!isAlignsFloor & isAlignsBeam)
 			{
 				Parameter parameter3 = wall.LookupParameter("顶部偏移");
 				if (!parameter3.IsReadOnly)
@@ -131,7 +131,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				}
 				return;
 			}
-			if (hasFloor & hasBeam)
+			if (isAlignsFloor & isAlignsBeam)
 			{
 				if (!isRoof)
 				{
@@ -366,7 +366,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			}
 			else
 			{
-				// Reached only when neither hasFloor nor hasBeam is set. The message asks the user
+				// Reached only when neither isAlignsFloor nor isAlignsBeam is set. The message asks the user
 				// to pick the level and the top.
 				HYMessageBox.Show("请选择标高以及顶部");
 			}
@@ -377,7 +377,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 		/// instead of 1 to CreateNewWall. When newWall came from the top step, that wall is edited
 		/// instead of the original.
 		/// </summary>
-		private void AlignBaseToElements(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance beam, PlanarFace face, XYZ point, Wall newWall, FamilyInstance otherBeam, FootPrintRoof roof, double floorElevation, double beamElevation, double extraElevation, bool optionA, bool optionB, bool hasFloor, bool hasBeam)
+		private void AlignBaseToElements(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance beam, PlanarFace face, XYZ point, Wall newWall, FamilyInstance otherBeam, FootPrintRoof roof, double floorElevation, double beamElevation, double extraElevation, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
 		{
 			double num = 0.0;
 			if (beam != null)
@@ -401,7 +401,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				// passed on to SearchDownAndAlignBase.
 				wall = newWall;
 			}
-			if (hasFloor && !hasBeam)
+			if (isAlignsFloor && !isAlignsBeam)
 			{
 				Parameter parameter = wall.LookupParameter("无连接高度");
 				Parameter parameter2 = wall.LookupParameter("底部偏移");
@@ -451,7 +451,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				}
 				return;
 			}
-			if (!hasFloor & hasBeam)
+			if (!isAlignsFloor & isAlignsBeam)
 			{
 				Parameter parameter3 = wall.LookupParameter("无连接高度");
 				Parameter parameter4 = wall.LookupParameter("底部偏移");
@@ -475,7 +475,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			}
 			else
 			{
-				if (hasFloor & hasBeam)
+				if (isAlignsFloor & isAlignsBeam)
 				{
 					if (!isRoof)
 					{
