@@ -15,27 +15,27 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         {
             // Both profile lists are filled together; each null list skips its side of the
             // alignment below.
-            IList<CurveLoop> wallClTopMoved = null, wallClBottomMoved = null;
+            IList<CurveLoop> topLoops = null, baseLoops = null;
             var topPoint = GetSolidsExtremePoint(solids, 1);
             var bottomPoint = GetSolidsExtremePoint(solids, 0);
-            GetWallProfileCurveLoops(ref wallClTopMoved, ref wallClBottomMoved);
+            GetWallProfileCurveLoops(ref topLoops, ref baseLoops);
 
-            if (wallClTopMoved != null)
+            if (topLoops != null)
             {
                 // The top profile is moved to the bottom point, and the bottom profile to the top
                 // point; the results are kept in fields for later steps.
-                upwardProbeLoops = MoveCurveLoopsToPoint(wallClTopMoved, bottomPoint);
+                upwardProbeLoops = MoveCurveLoopsToPoint(topLoops, bottomPoint);
             }
-            if (wallClBottomMoved != null)
+            if (baseLoops != null)
             {
-                downwardProbeLoops = MoveCurveLoopsToPoint(wallClBottomMoved, topPoint);
+                downwardProbeLoops = MoveCurveLoopsToPoint(baseLoops, topPoint);
             }
 
-            XYZ centerLocationPoint = new XYZ();
-            XYZ wallElevationOriginMid = new XYZ();
-            XYZ locationPointBottomMoved = new XYZ();
+            XYZ elementTop = new XYZ();
+            XYZ elementMiddle = new XYZ();
+            XYZ elementUnderside = new XYZ();
 
-            Solid ele = GetWallMaxSolid(wall);
+            Solid wallMaxSolid = GetWallMaxSolid(wall);
             Wall wallCreated = null;
 
             // Each member type runs the same steps in the same order: the top side first, and then
@@ -45,57 +45,57 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                 Floor floor = element as Floor;
 
-                PlanarFace face = GetNormalPlanarFace(wall, ele, 1);
+                PlanarFace face = GetNormalPlanarFace(wall, wallMaxSolid, 1);
 
-                FindTopAndBottomPointofElement(floor, face, out centerLocationPoint, out locationPointBottomMoved, out wallElevationOriginMid);
+                FindTopAndBottomPointofElement(floor, face, out elementTop, out elementUnderside, out elementMiddle);
 
-                double eleOffset = wallElevationOriginMid.Z;
+                double elementMiddleZ = elementMiddle.Z;
 
-                if (wallClTopMoved != null)
+                if (topLoops != null)
                 {
-                    AlignTopToElement(floor, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
+                    AlignTopToElement(floor, wall, out wallCreated, topPoint, bottomPoint, elementMiddleZ, elementUnderside, face, topLoops, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
-                if (wallClBottomMoved != null)
+                if (baseLoops != null)
                 {
-                    AlignBaseToElement(floor, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
+                    AlignBaseToElement(floor, wall, wallCreated, topPoint, bottomPoint, elementMiddleZ, elementTop, face, baseLoops, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
             }
             else if (element is FootPrintRoof)
             {
                 FootPrintRoof footPrintRoof = element as FootPrintRoof;
 
-                PlanarFace face = GetNormalPlanarFace(wall, ele, 1);
+                PlanarFace face = GetNormalPlanarFace(wall, wallMaxSolid, 1);
 
-                FindTopAndBottomPointofElement(footPrintRoof, face, out centerLocationPoint, out locationPointBottomMoved, out wallElevationOriginMid);
+                FindTopAndBottomPointofElement(footPrintRoof, face, out elementTop, out elementUnderside, out elementMiddle);
 
-                double eleOffset = wallElevationOriginMid.Z;
+                double elementMiddleZ = elementMiddle.Z;
 
-                if (wallClTopMoved != null)
+                if (topLoops != null)
                 {
-                    AlignTopToElement(footPrintRoof, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
+                    AlignTopToElement(footPrintRoof, wall, out wallCreated, topPoint, bottomPoint, elementMiddleZ, elementUnderside, face, topLoops, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
-                if (wallClBottomMoved != null)
+                if (baseLoops != null)
                 {
-                    AlignBaseToElement(footPrintRoof, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
+                    AlignBaseToElement(footPrintRoof, wall, wallCreated, topPoint, bottomPoint, elementMiddleZ, elementTop, face, baseLoops, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
             }
             else//如果是梁
             {
                 FamilyInstance beam = element as FamilyInstance;
 
-                PlanarFace face = GetNormalPlanarFace(wall, ele, 1);
+                PlanarFace face = GetNormalPlanarFace(wall, wallMaxSolid, 1);
 
-                FindTopAndBottomPointofElement(beam, face, out centerLocationPoint, out locationPointBottomMoved, out wallElevationOriginMid);
+                FindTopAndBottomPointofElement(beam, face, out elementTop, out elementUnderside, out elementMiddle);
 
-                double eleOffset = wallElevationOriginMid.Z;
+                double elementMiddleZ = elementMiddle.Z;
 
-                if (wallClTopMoved != null)
+                if (topLoops != null)
                 {
-                    AlignTopToElement(beam, wall, out wallCreated, topPoint, bottomPoint, eleOffset, locationPointBottomMoved, face, wallClTopMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
+                    AlignTopToElement(beam, wall, out wallCreated, topPoint, bottomPoint, elementMiddleZ, elementUnderside, face, topLoops, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
-                if (wallClBottomMoved != null)
+                if (baseLoops != null)
                 {
-                    AlignBaseToElement(beam, wall, wallCreated, topPoint, bottomPoint, eleOffset, centerLocationPoint, face, wallClBottomMoved, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
+                    AlignBaseToElement(beam, wall, wallCreated, topPoint, bottomPoint, elementMiddleZ, elementTop, face, baseLoops, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
                 }
             }
 
@@ -105,26 +105,26 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 对齐（向楼板对齐）
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AlignTopToElement(Element ele, Wall wall, out Wall wallRec, XYZ topPoint, XYZ bottomPoint, double eleoffset, XYZ wallElevationOriginMid, PlanarFace face, IList<CurveLoop> curveLoops, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
+        private void AlignTopToElement(Element element, Wall wall, out Wall newWall, XYZ topPoint, XYZ bottomPoint, double elementMiddleZ, XYZ elementUnderside, PlanarFace face, IList<CurveLoop> curveLoops, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
         {
             // Stays null unless a new wall is built or a cut returns one;
             // AlignBaseToElement reads it to decide which wall to edit.
-            wallRec = null;
+            newWall = null;
 
-            if (ele is Floor)//构件是楼板
+            if (element is Floor)//构件是楼板
             {
-                Floor floor = ele as Floor;
+                Floor floor = element as Floor;
                 // Both conditions require isAlignsFloor to be true; isAlignsBeam does not affect
                 // this branch.
                 if (isAlignsBeam == false && isAlignsFloor == true || isAlignsBeam == true && isAlignsFloor == true)
                 {
-                    Parameter offsetAtEnd = wall.LookupParameter("顶部偏移");
-                    if (!offsetAtEnd.IsReadOnly)//顶部偏移非只读，可以直接修改
+                    Parameter topOffset = wall.LookupParameter("顶部偏移");
+                    if (!topOffset.IsReadOnly)//顶部偏移非只读，可以直接修改
                     {
-                        // The test compares the wall's height above eleoffset with its depth below
+                        // The test compares the wall's height above elementMiddleZ with its depth below
                         // it; a difference under 1e-6 means the part above is no larger, so the
                         // wall top can be pulled down instead of building a new wall.
-                        if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) < 0.000001)
+                        if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) < 0.000001)
                         {
                             // An active slab shape editor means the floor surface may not be flat,
                             // so a plain offset change cannot follow it and the wall is cut
@@ -132,18 +132,18 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             if (floor.SlabShapeEditor != null && floor.SlabShapeEditor.IsEnabled == false)//楼板非草图模式
                             {
                                 // Lowers the top offset by the distance from the wall's top point
-                                // down to the floor's moved location point, so the wall top lands
+                                // down to the floor's underside point, so the wall top lands
                                 // on that point's elevation.
-                                offsetAtEnd.Set(offsetAtEnd.AsDouble() - (topPoint.Z - wallElevationOriginMid.Z));
+                                topOffset.Set(topOffset.AsDouble() - (topPoint.Z - elementUnderside.Z));
                             }
                             else//草图模式
                             {
-                                wallRec = CreateNewWall(wall, floor, face, 1, false);
+                                newWall = CreateNewWall(wall, floor, face, 1, false);
                             }
                         }
-                        else if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) > 0.000001)
+                        else if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) > 0.000001)
                         {
-                            SearchUpAndAlignTop(wall, out wallRec);
+                            SearchUpAndAlignTop(wall, out newWall);
                         }
                         else
                         {
@@ -156,21 +156,21 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     {
                         // With the top offset read-only the wall has no top constraint to edit, so
                         // the unconnected height is reduced by the same amount instead.
-                        if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) < 0.000001)
+                        if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) < 0.000001)
                         {
                             if (floor.SlabShapeEditor != null && floor.SlabShapeEditor.IsEnabled == false)//楼板非草图模式
                             {
-                                Parameter floorHeight = wall.LookupParameter("无连接高度");
-                                floorHeight.Set(floorHeight.AsDouble() - (topPoint.Z - wallElevationOriginMid.Z));
+                                Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                                unconnectedHeight.Set(unconnectedHeight.AsDouble() - (topPoint.Z - elementUnderside.Z));
                             }
                             else//草图模式
                             {
-                                wallRec = CreateNewWall(wall, floor, face, 1, true);
+                                newWall = CreateNewWall(wall, floor, face, 1, true);
                             }
                         }
-                        else if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) > 1E-06)
+                        else if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) > 1E-06)
                         {
-                            SearchUpAndAlignTop(wall, out wallRec);
+                            SearchUpAndAlignTop(wall, out newWall);
                         }
                         else
                         {
@@ -182,7 +182,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     // The wall is rebuilt when only beams may change, because the floor here must
                     // stay as it is.
-                    SearchUpAndAlignTop(wall, out wallRec);
+                    SearchUpAndAlignTop(wall, out newWall);
                 }
                 else
                 {
@@ -194,27 +194,27 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
             // Separate if statements rather than else-if; an element matches only one of Floor,
             // FootPrintRoof and FamilyInstance, so at most one block runs.
-            if (ele is FootPrintRoof)
+            if (element is FootPrintRoof)
             {
-                FootPrintRoof roof = ele as FootPrintRoof;
+                FootPrintRoof roof = element as FootPrintRoof;
                 if (isAlignsBeam == false && isAlignsFloor == true || isAlignsFloor == true && isAlignsBeam == true)
                 {
-                    if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) < 0.000001)
+                    if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) < 0.000001)
                     {
                         // A roof is always cut against and never handled by an offset change; only
                         // the last argument differs with whether the top offset is editable.
                         if (wall.LookupParameter("顶部偏移").IsReadOnly == false)
                         {
-                            wallRec = CreateNewWall(wall, roof, face, 1, false);
+                            newWall = CreateNewWall(wall, roof, face, 1, false);
                         }
                         else
                         {
-                            wallRec = CreateNewWall(wall, roof, face, 1, true);
+                            newWall = CreateNewWall(wall, roof, face, 1, true);
                         }
                     }
-                    else if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) > 0.000001)
+                    else if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) > 0.000001)
                     {
-                        SearchUpAndAlignTop(wall, out wallRec);
+                        SearchUpAndAlignTop(wall, out newWall);
                     }
                     else
                     {
@@ -223,7 +223,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else if (isAlignsBeam == true && isAlignsFloor == false)
                 {
-                    SearchUpAndAlignTop(wall, out wallRec);
+                    SearchUpAndAlignTop(wall, out newWall);
                 }
                 else
                 {
@@ -232,10 +232,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
             }
             //返回梁
-            if (ele is FamilyInstance)
+            if (element is FamilyInstance)
             {
 
-                FamilyInstance beam = ele as FamilyInstance;
+                FamilyInstance beam = element as FamilyInstance;
 
                 //梁的间距参数
                 Parameter c = beam.LookupParameter("c");
@@ -245,26 +245,26 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 // a new wall is built when only floors may change.
                 if (isAlignsBeam == true && isAlignsFloor == false || isAlignsBeam == true && isAlignsFloor == true)
                 {
-                    Parameter offsetAtEnd = wall.LookupParameter("顶部偏移");
+                    Parameter topOffset = wall.LookupParameter("顶部偏移");
 
-                    if (!offsetAtEnd.IsReadOnly)
+                    if (!topOffset.IsReadOnly)
                     {
-                        if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) < 0.000001)
+                        if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) < 0.000001)
                         {
                             // When the beam parameters c and c2 are equal the offset change is
                             // used; otherwise the wall is cut against the beam.
                             if (HYRGeometry.Geometry.IsEqual(c.AsDouble(), c2.AsDouble()))
                             {
-                                offsetAtEnd.Set(offsetAtEnd.AsDouble() - (topPoint.Z - wallElevationOriginMid.Z));
+                                topOffset.Set(topOffset.AsDouble() - (topPoint.Z - elementUnderside.Z));
                             }
                             else
                             {
-                                wallRec = CreateNewWall(wall, beam, face, 1, false);
+                                newWall = CreateNewWall(wall, beam, face, 1, false);
                             }
                         }
-                        else if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) > 0.000001)
+                        else if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) > 0.000001)
                         {
-                            SearchUpAndAlignTop(wall, out wallRec);
+                            SearchUpAndAlignTop(wall, out newWall);
                         }
                         else
                         {
@@ -273,21 +273,21 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     }
                     else
                     {
-                        if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) < 0.000001)
+                        if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) < 0.000001)
                         {
                             if (HYRGeometry.Geometry.IsEqual(c.AsDouble(), c2.AsDouble()))
                             {
-                                Parameter relativeToLevel = wall.LookupParameter("无连接高度");
-                                relativeToLevel.Set(relativeToLevel.AsDouble() - (topPoint.Z - wallElevationOriginMid.Z));
+                                Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                                unconnectedHeight.Set(unconnectedHeight.AsDouble() - (topPoint.Z - elementUnderside.Z));
                             }
                             else
                             {
-                                wallRec = CreateNewWall(wall, beam, face, 1, true);
+                                newWall = CreateNewWall(wall, beam, face, 1, true);
                             }
                         }
-                        else if ((topPoint.Z - eleoffset) - (eleoffset - bottomPoint.Z) > 0.000001)
+                        else if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) > 0.000001)
                         {
-                            SearchUpAndAlignTop(wall, out wallRec);
+                            SearchUpAndAlignTop(wall, out newWall);
                         }
                         else
                         {
@@ -297,7 +297,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else if (isAlignsFloor == true && isAlignsBeam == false)
                 {
-                    SearchUpAndAlignTop(wall, out wallRec);
+                    SearchUpAndAlignTop(wall, out newWall);
                 }
                 else
                 {
@@ -310,48 +310,48 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 向楼板对齐
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AlignBaseToElement(Element m, Wall wallMoved, Wall wallRec, XYZ topPoint, XYZ bottomPoint, double eleOffset, XYZ centerPoint, PlanarFace beamBottomFace, IList<CurveLoop> curveLoops, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
+        private void AlignBaseToElement(Element element, Wall wall, Wall newWall, XYZ topPoint, XYZ bottomPoint, double elementMiddleZ, XYZ elementTop, PlanarFace wallFace, IList<CurveLoop> curveLoops, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
         {
-            if (m is Floor)//构件是楼板
+            if (element is Floor)//构件是楼板
             {
-                Floor floor = m as Floor;
+                Floor floor = element as Floor;
 
                 // If AlignTopToElement produced a new wall, the bottom side is applied to that wall
                 // rather than to the original.
-                if (wallRec != null)
+                if (newWall != null)
                 {
-                    wallMoved = wallRec;
+                    wall = newWall;
                 }
                 if (isAlignsBeam == false && isAlignsFloor == true || isAlignsBeam == true && isAlignsFloor == true)
                 {
-                    Parameter wallAtEnd = wallMoved.LookupParameter("无连接高度");
-                    Parameter wallAtStart = wallMoved.LookupParameter("底部偏移");
+                    Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                    Parameter baseOffset = wall.LookupParameter("底部偏移");
 
-                    if (wallAtEnd.IsReadOnly)
+                    if (unconnectedHeight.IsReadOnly)
                     {
-                        if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) < 0.000001)
+                        if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) < 0.000001)
                         {
-                            SearchDownAndAlignBase(wallMoved, wallRec);
+                            SearchDownAndAlignBase(wall, newWall);
                         }
-                        else if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) > 0.000001)
+                        else if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) > 0.000001)
                         {
                             if (floor.SlabShapeEditor != null && floor.SlabShapeEditor.IsEnabled == false)
                             {
-                                // Raises the base offset by the gap between the floor's center
-                                // location point and the wall's bottom point, so the wall base
+                                // Raises the base offset by the gap between the floor's top
+                                // point and the wall's bottom point, so the wall base
                                 // meets the floor.
-                                wallAtStart.Set(wallAtStart.AsDouble() + (centerPoint.Z - bottomPoint.Z));
+                                baseOffset.Set(baseOffset.AsDouble() + (elementTop.Z - bottomPoint.Z));
                             }
-                            else if (wallRec == null)
+                            else if (newWall == null)
                             {
-                                // wallRec is null on this branch, so wallMoved is still the
+                                // newWall is null on this branch, so wall is still the
                                 // original wall; both branches cut the same wall the earlier
                                 // assignment chose. Its top is on a level, so it is kept there.
-                                CreateNewWall(wallMoved, floor, beamBottomFace, 0, false);
+                                CreateNewWall(wall, floor, wallFace, 0, false);
                             }
                             else
                             {
-                                CreateNewWall(wallRec, floor, beamBottomFace, 0, false);
+                                CreateNewWall(newWall, floor, wallFace, 0, false);
                             }
                         }
                         else
@@ -361,27 +361,27 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     }
                     else
                     {
-                        if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) < 0.000001)
+                        if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) < 0.000001)
                         {
-                            SearchDownAndAlignBase(wallMoved, wallRec);
+                            SearchDownAndAlignBase(wall, newWall);
                         }
-                        else if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) > 0.000001)
+                        else if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) > 0.000001)
                         {
                             if (floor.SlabShapeEditor != null && floor.SlabShapeEditor.IsEnabled == false)
                             {
-                                wallAtStart.Set(wallAtStart.AsDouble() + (centerPoint.Z - bottomPoint.Z));
+                                baseOffset.Set(baseOffset.AsDouble() + (elementTop.Z - bottomPoint.Z));
                                 // With an unconnected top, the height shrinks by the same
                                 // amount so the top elevation is kept (a top on a level stays
                                 // there by itself).
-                                wallAtEnd.Set(wallAtEnd.AsDouble() - (centerPoint.Z - bottomPoint.Z));
+                                unconnectedHeight.Set(unconnectedHeight.AsDouble() - (elementTop.Z - bottomPoint.Z));
                             }
-                            else if (wallRec == null)
+                            else if (newWall == null)
                             {
-                                CreateNewWall(wallMoved, floor, beamBottomFace, 0, true);
+                                CreateNewWall(wall, floor, wallFace, 0, true);
                             }
                             else
                             {
-                                CreateNewWall(wallRec, floor, beamBottomFace, 0, true);
+                                CreateNewWall(newWall, floor, wallFace, 0, true);
                             }
                         }
                         else
@@ -392,7 +392,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else if (isAlignsBeam == true && isAlignsFloor == false)
                 {
-                    SearchDownAndAlignBase(wallMoved, wallRec);
+                    SearchDownAndAlignBase(wall, newWall);
                 }
                 else
                 {
@@ -402,30 +402,30 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
 
             //处理屋顶修改偏移量的情况
-            if (m is FootPrintRoof)
+            if (element is FootPrintRoof)
             {
-                FootPrintRoof roof = m as FootPrintRoof;
-                if (wallRec != null)
+                FootPrintRoof roof = element as FootPrintRoof;
+                if (newWall != null)
                 {
-                    wallMoved = wallRec;
+                    wall = newWall;
                 }
                 if (isAlignsBeam == false && isAlignsFloor == true || isAlignsBeam == true && isAlignsFloor == true)
                 {
-                    if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) < 0.000001)
+                    if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) < 0.000001)
                     {
-                        SearchDownAndAlignBase(wallMoved, wallRec);
+                        SearchDownAndAlignBase(wall, newWall);
                     }
-                    else if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) > 1E-06)
+                    else if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) > 1E-06)
                     {
                         // For a roof the bottom is always cut against; the read-only state of the
                         // top offset only sets the last argument.
-                        if (wallMoved.LookupParameter("顶部偏移").IsReadOnly == false)
+                        if (wall.LookupParameter("顶部偏移").IsReadOnly == false)
                         {
-                            wallRec = CreateNewWall(wallMoved, roof, beamBottomFace, 0, false);
+                            newWall = CreateNewWall(wall, roof, wallFace, 0, false);
                         }
                         else
                         {
-                            wallRec = CreateNewWall(wallMoved, roof, beamBottomFace, 0, true);
+                            newWall = CreateNewWall(wall, roof, wallFace, 0, true);
                         }
                     }
                     else
@@ -435,7 +435,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else if (isAlignsBeam == true && isAlignsFloor == false)
                 {
-                    SearchDownAndAlignBase(wallMoved, wallRec);
+                    SearchDownAndAlignBase(wall, newWall);
                 }
                 else
                 {
@@ -446,32 +446,32 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
 
             //返回梁
-            if (m is FamilyInstance)
+            if (element is FamilyInstance)
             {
-                FamilyInstance beam = m as FamilyInstance;
+                FamilyInstance beam = element as FamilyInstance;
 
-                if (wallRec != null)
+                if (newWall != null)
                 {
-                    wallMoved = wallRec;
+                    wall = newWall;
                 }
                 if (isAlignsBeam == true && isAlignsFloor == false || isAlignsBeam == true && isAlignsFloor == true)
                 {
-                    Parameter wallAtEnd = wallMoved.LookupParameter("顶部偏移");
+                    Parameter topOffset = wall.LookupParameter("顶部偏移");
                     // The beam branch is skipped without a message when either offset parameter is
                     // missing on the wall.
-                    if (wallMoved.LookupParameter("底部偏移") != null && wallAtEnd != null)
+                    if (wall.LookupParameter("底部偏移") != null && topOffset != null)
                     {
-                        if (wallAtEnd.IsReadOnly)
+                        if (topOffset.IsReadOnly)
                         {
-                            if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) < 0.000001)
+                            if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) < 0.000001)
                             {
-                                SearchDownAndAlignBase(wallMoved, wallRec);
+                                SearchDownAndAlignBase(wall, newWall);
                             }
-                            else if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) > 0.000001)
+                            else if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) > 0.000001)
                             {
-                                // Assigning wallRec here changes only the local copy; the caller
+                                // Assigning newWall here changes only the local copy; the caller
                                 // does not see the new wall.
-                                wallRec = CreateNewWall(wallMoved, beam, beamBottomFace, 0, true);
+                                newWall = CreateNewWall(wall, beam, wallFace, 0, true);
                             }
                             else
                             {
@@ -480,13 +480,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                         else
                         {
-                            if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) < 0.000001)
+                            if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) < 0.000001)
                             {
-                                SearchDownAndAlignBase(wallMoved, wallRec);
+                                SearchDownAndAlignBase(wall, newWall);
                             }
-                            else if ((topPoint.Z - eleOffset) - (eleOffset - bottomPoint.Z) > 1E-06)
+                            else if ((topPoint.Z - elementMiddleZ) - (elementMiddleZ - bottomPoint.Z) > 1E-06)
                             {
-                                wallRec = CreateNewWall(wallMoved, beam, beamBottomFace, 0, false);
+                                newWall = CreateNewWall(wall, beam, wallFace, 0, false);
                             }
                             else
                             {
@@ -498,7 +498,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else if (isAlignsBeam == false && isAlignsFloor == true)
                 {
-                    SearchDownAndAlignBase(wallMoved, wallRec);
+                    SearchDownAndAlignBase(wall, newWall);
                 }
                 else
                 {
@@ -514,22 +514,22 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AlignElements(Wall wall, List<Floor> floors, List<FootPrintRoof> roofs, List<FamilyInstance> beams, List<Solid> solids, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
         {
-            IList<CurveLoop> wallClTopMoved = null, wallClBottomMoved = null;
+            IList<CurveLoop> topLoops = null, baseLoops = null;
             Wall wallCreated = null;
             var topPoint = GetSolidsExtremePoint(solids, 1);
             var bottomPoint = GetSolidsExtremePoint(solids, 0);
             // midPoint sits halfway between the bottom and top points, e.g. bottom Z 0 and top Z
             // 10 give Z 5; it decides whether a beam belongs above or below the wall.
             XYZ midPoint = new XYZ(topPoint.X, topPoint.Y, (topPoint.Z - bottomPoint.Z) / 2 + bottomPoint.Z);
-            GetWallProfileCurveLoops(ref wallClTopMoved, ref wallClBottomMoved);
+            GetWallProfileCurveLoops(ref topLoops, ref baseLoops);
 
-            if (wallClTopMoved != null)
+            if (topLoops != null)
             {
-                upwardProbeLoops = MoveCurveLoopsToPoint(wallClTopMoved, bottomPoint);
+                upwardProbeLoops = MoveCurveLoopsToPoint(topLoops, bottomPoint);
             }
-            if (wallClBottomMoved != null)
+            if (baseLoops != null)
             {
-                downwardProbeLoops = MoveCurveLoopsToPoint(wallClBottomMoved, topPoint);
+                downwardProbeLoops = MoveCurveLoopsToPoint(baseLoops, topPoint);
             }
 
             Solid wallSolid = null;
@@ -560,26 +560,26 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             FootPrintRoof topRoof = FindHighestRoof(roofs, face);
             FootPrintRoof bottomRoof = FindLowestRoof(roofs, face);
 
-            double topFloorOffset = 0;
+            double topFloorUndersideZ = 0;
             if (topFloor != null)
             {
-                XYZ centerLocationPoint = new XYZ();
-                XYZ locationPointMoved = new XYZ();
-                XYZ wallElevationOriginMid = new XYZ();
-                FindTopAndBottomPointofElement(topFloor, face, out centerLocationPoint, out locationPointMoved, out wallElevationOriginMid);
-                // The top uses the moved location point's Z, while the bottom floor below uses the
-                // center point's Z.
-                topFloorOffset = locationPointMoved.Z;
+                XYZ elementTop = new XYZ();
+                XYZ elementUnderside = new XYZ();
+                XYZ elementMiddle = new XYZ();
+                FindTopAndBottomPointofElement(topFloor, face, out elementTop, out elementUnderside, out elementMiddle);
+                // The top uses the underside point's Z, while the bottom floor below uses the
+                // top point's Z.
+                topFloorUndersideZ = elementUnderside.Z;
             }
 
-            double bottomFloorOffset = 0;
+            double bottomFloorTopZ = 0;
             if (bottomFloor != null)
             {
-                XYZ centerLocationPoint = new XYZ();
-                XYZ locationPointMoved = new XYZ();
-                XYZ wallElevationOriginMid = new XYZ();
-                FindTopAndBottomPointofElement(bottomFloor, face, out centerLocationPoint, out locationPointMoved, out wallElevationOriginMid);
-                bottomFloorOffset = centerLocationPoint.Z;
+                XYZ elementTop = new XYZ();
+                XYZ elementUnderside = new XYZ();
+                XYZ elementMiddle = new XYZ();
+                FindTopAndBottomPointofElement(bottomFloor, face, out elementTop, out elementUnderside, out elementMiddle);
+                bottomFloorTopZ = elementTop.Z;
             }
 
             FamilyInstance topBeam = FindHighestBeam(beams, face);
@@ -609,31 +609,31 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
             }
 
-            bool hasTopElement = IsRoofUnderSlab(topFloor, topRoof, face);
-            bool hasBottomElement = IsRoofOverSlab(bottomFloor, bottomRoof, face);
+            bool isTopRoofTaken = IsRoofUnderSlab(topFloor, topRoof, face);
+            bool isBottomRoofTaken = IsRoofOverSlab(bottomFloor, bottomRoof, face);
 
             // Both values stay 0 when there is no top beam.
-            double beamCenterZ = 0;
-            double beamOffsetZ = 0;
+            double topBeamTopZ = 0;
+            double topBeamUndersideZ = 0;
             if (topBeam != null)
             {
-                XYZ centerLocationPoint = new XYZ();
-                XYZ locationPointMoved = new XYZ();
-                XYZ wallElevationOriginMid = new XYZ();
-                FindTopAndBottomPointofElement(topBeam, face, out centerLocationPoint, out locationPointMoved, out wallElevationOriginMid);
-                beamCenterZ = centerLocationPoint.Z;
-                beamOffsetZ = locationPointMoved.Z;
+                XYZ elementTop = new XYZ();
+                XYZ elementUnderside = new XYZ();
+                XYZ elementMiddle = new XYZ();
+                FindTopAndBottomPointofElement(topBeam, face, out elementTop, out elementUnderside, out elementMiddle);
+                topBeamTopZ = elementTop.Z;
+                topBeamUndersideZ = elementUnderside.Z;
             }
 
-            if (wallClTopMoved != null)
+            if (topLoops != null)
             {
                 // The top is aligned first because its out parameter, wallCreated, is passed to
                 // the bottom alignment so that a wall built there is the one adjusted next.
-                AlignTopToElements(wall, hasTopElement, topFloor, wallClTopMoved, bottomBeam, face, topPoint, out wallCreated, topBeam, topRoof, topFloorOffset, beamOffsetZ, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
+                AlignTopToElements(wall, isTopRoofTaken, topFloor, topLoops, bottomBeam, face, topPoint, out wallCreated, topBeam, topRoof, topFloorUndersideZ, topBeamUndersideZ, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
             }
-            if (wallClBottomMoved != null)
+            if (baseLoops != null)
             {
-                AlignBaseToElements(wall, hasBottomElement, bottomFloor, wallClBottomMoved, bottomBeam, face, bottomPoint, wallCreated, topBeam, bottomRoof, bottomFloorOffset, beamOffsetZ, beamCenterZ, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
+                AlignBaseToElements(wall, isBottomRoofTaken, bottomFloor, baseLoops, bottomBeam, face, bottomPoint, wallCreated, topBeam, bottomRoof, bottomFloorTopZ, topBeamUndersideZ, topBeamTopZ, isAlignsUp, isAlignsDown, isAlignsFloor, isAlignsBeam);
             }
         }
     }
