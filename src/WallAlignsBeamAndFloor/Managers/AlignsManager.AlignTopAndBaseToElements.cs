@@ -18,29 +18,27 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 		private void AlignTopToElements(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance referenceBeam, PlanarFace face, XYZ point, out Wall newWall, FamilyInstance beam, FootPrintRoof roof, double floorElevation, double beamElevation, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
 		{
 			newWall = null;
-			double num = 0.0;
+			double referenceBeamTopZ = 0.0;
 			if (referenceBeam != null)
 			{
-				FindTopAndBottomPointofElement(referenceBeam, face, out var ptRef, out var ptRef2, out var ptRef3);
-				num = ptRef.Z;
-				_ = ptRef2.Z;
-				_ = ptRef3.Z;
+				FindTopAndBottomPointofElement(referenceBeam, face, out var referenceBeamTop, out var _, out var _);
+				referenceBeamTopZ = referenceBeamTop.Z;
 			}
-			// A beam point lying above beamElevation by at least 1E-06 zeroes num. num is not read
-			// again after this, so the test changes nothing below.
-			if (num - beamElevation >= 1E-06)
+			// A beam point lying above beamElevation by at least 1E-06 zeroes referenceBeamTopZ.
+			// referenceBeamTopZ is not read again after this, so the test changes nothing below.
+			if (referenceBeamTopZ - beamElevation >= 1E-06)
 			{
-				num = 0.0;
+				referenceBeamTopZ = 0.0;
 			}
 			if (isAlignsFloor && !isAlignsBeam)
 			{
 				// The top offset parameter is looked up by its localized Chinese name, so the
 				// lookup depends on the Revit language. It is read-only while the top is
 				// unconnected; the unconnected height is changed then.
-				Parameter parameter = wall.LookupParameter("顶部偏移");
+				Parameter topOffset = wall.LookupParameter("顶部偏移");
 				if (!isRoof)
 				{
-					if (!parameter.IsReadOnly)
+					if (!topOffset.IsReadOnly)
 					{
 						if (floor == null)
 						{
@@ -51,7 +49,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 							// Lowers the top offset by the gap between the wall's top point and the
 							// floor level. Example: point.Z = 10.5 and floorElevation = 10.0
 							// subtract 0.5 from the offset.
-							parameter.Set(parameter.AsDouble() - (point.Z - floorElevation));
+							topOffset.Set(topOffset.AsDouble() - (point.Z - floorElevation));
 						}
 						else
 						{
@@ -69,15 +67,15 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					{
 						// With the top offset locked (an unconnected top), the same difference is
 						// taken off the unconnected height instead.
-						Parameter parameter2 = wall.LookupParameter("无连接高度");
-						parameter2.Set(parameter2.AsDouble() - (point.Z - floorElevation));
+						Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+						unconnectedHeight.Set(unconnectedHeight.AsDouble() - (point.Z - floorElevation));
 					}
 					else
 					{
 						newWall = CreateNewWall(wall, floor, face, 1, true);
 					}
 				}
-				else if (!parameter.IsReadOnly)
+				else if (!topOffset.IsReadOnly)
 				{
 					newWall = CreateNewWall(wall, roof, face, 1, false);
 				}
@@ -90,21 +88,21 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			// Uses the non-short-circuit &. With two bools this gives the same result as &&.
 			if (!isAlignsFloor & isAlignsBeam)
 			{
-				Parameter parameter3 = wall.LookupParameter("顶部偏移");
-				if (!parameter3.IsReadOnly)
+				Parameter topOffset = wall.LookupParameter("顶部偏移");
+				if (!topOffset.IsReadOnly)
 				{
 					if (beam == null)
 					{
 						SearchUpAndAlignTop(wall, out newWall);
 						return;
 					}
-					Parameter parameter4 = beam.LookupParameter("全局 Z");
-					Parameter parameter5 = beam.LookupParameter("全局 Z2");
+					Parameter beamZ = beam.LookupParameter("全局 Z");
+					Parameter beamZ2 = beam.LookupParameter("全局 Z2");
 					// Equal global Z and Z2 values are taken to mean a level beam, which an offset
 					// shift alone can meet. A sloped beam needs the wall reshaped.
-					if (Geometry.IsEqual(parameter4.AsDouble(), parameter5.AsDouble()))
+					if (Geometry.IsEqual(beamZ.AsDouble(), beamZ2.AsDouble()))
 					{
-						parameter3.Set(parameter3.AsDouble() - (point.Z - beamElevation));
+						topOffset.Set(topOffset.AsDouble() - (point.Z - beamElevation));
 					}
 					else
 					{
@@ -117,12 +115,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				}
 				else
 				{
-					Parameter parameter6 = wall.LookupParameter("无连接高度");
-					Parameter parameter7 = beam.LookupParameter("全局 Z");
-					Parameter parameter8 = beam.LookupParameter("全局 Z2");
-					if (Geometry.IsEqual(parameter7.AsDouble(), parameter8.AsDouble()))
+					Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+					Parameter beamZ = beam.LookupParameter("全局 Z");
+					Parameter beamZ2 = beam.LookupParameter("全局 Z2");
+					if (Geometry.IsEqual(beamZ.AsDouble(), beamZ2.AsDouble()))
 					{
-						parameter6.Set(parameter6.AsDouble() - (point.Z - beamElevation));
+						unconnectedHeight.Set(unconnectedHeight.AsDouble() - (point.Z - beamElevation));
 					}
 					else
 					{
@@ -135,8 +133,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			{
 				if (!isRoof)
 				{
-					Parameter parameter10 = wall.LookupParameter("顶部偏移");
-					if (!parameter10.IsReadOnly)
+					Parameter topOffset = wall.LookupParameter("顶部偏移");
+					if (!topOffset.IsReadOnly)
 					{
 						if (floor == null && beam == null)
 						{
@@ -145,11 +143,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						}
 						if (beam != null && floor == null)
 						{
-							Parameter parameter11 = beam.LookupParameter("全局 Z");
-							Parameter parameter12 = beam.LookupParameter("全局 Z2");
-							if (Geometry.IsEqual(parameter11.AsDouble(), parameter12.AsDouble()))
+							Parameter beamZ = beam.LookupParameter("全局 Z");
+							Parameter beamZ2 = beam.LookupParameter("全局 Z2");
+							if (Geometry.IsEqual(beamZ.AsDouble(), beamZ2.AsDouble()))
 							{
-								parameter10.Set(parameter10.AsDouble() - (point.Z - beamElevation));
+								topOffset.Set(topOffset.AsDouble() - (point.Z - beamElevation));
 							}
 							else
 							{
@@ -161,7 +159,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						{
 							if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 							{
-								parameter10.Set(parameter10.AsDouble() - (point.Z - floorElevation));
+								topOffset.Set(topOffset.AsDouble() - (point.Z - floorElevation));
 							}
 							else
 							{
@@ -175,19 +173,19 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						// point.Z minus the beam Z marks the lower surface, so the other one is
 						// used. Example: point.Z = 12, floor at 10 and beam at 11 give differences
 						// of 2 and 1, so the beam wins and the offset drops by 1.
-						Parameter parameter13 = beam.LookupParameter("全局 Z");
-						Parameter parameter14 = beam.LookupParameter("全局 Z2");
-						FindTopAndBottomPointofElement(floor, face, out var floorPt, out var floorPt2, out var floorPt3);
-						FindTopAndBottomPointofElement(beam, face, out var beamPt, out var beamPt2, out var beamPt3);
-						double num2 = floorPt2.Z;
-						double num3 = beamPt2.Z;
-						double num4 = point.Z - num2;
-						double num5 = point.Z - num3;
-						if (num4 > num5)
+						Parameter globalZ = beam.LookupParameter("全局 Z");
+						Parameter globalZ2 = beam.LookupParameter("全局 Z2");
+						FindTopAndBottomPointofElement(floor, face, out var _, out var floorUnderside, out var _);
+						FindTopAndBottomPointofElement(beam, face, out var _, out var beamUnderside, out var _);
+						double floorUndersideZ = floorUnderside.Z;
+						double beamUndersideZ = beamUnderside.Z;
+						double floorGap = point.Z - floorUndersideZ;
+						double beamGap = point.Z - beamUndersideZ;
+						if (floorGap > beamGap)
 						{
-							if (Geometry.IsEqual(parameter13.AsDouble(), parameter14.AsDouble()))
+							if (Geometry.IsEqual(globalZ.AsDouble(), globalZ2.AsDouble()))
 							{
-								parameter10.Set(parameter10.AsDouble() - num5);
+								topOffset.Set(topOffset.AsDouble() - beamGap);
 							}
 							else
 							{
@@ -196,7 +194,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						}
 						else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 						{
-							parameter10.Set(parameter10.AsDouble() - num4);
+							topOffset.Set(topOffset.AsDouble() - floorGap);
 						}
 						else
 						{
@@ -213,12 +211,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					}
 					if (beam != null && floor == null)
 					{
-						Parameter parameter15 = beam.LookupParameter("全局 Z");
-						Parameter parameter16 = beam.LookupParameter("全局 Z2");
-						if (Geometry.IsEqual(parameter15.AsDouble(), parameter16.AsDouble()))
+						Parameter beamZ = beam.LookupParameter("全局 Z");
+						Parameter beamZ2 = beam.LookupParameter("全局 Z2");
+						if (Geometry.IsEqual(beamZ.AsDouble(), beamZ2.AsDouble()))
 						{
-							Parameter parameter17 = wall.LookupParameter("无连接高度");
-							parameter17.Set(parameter17.AsDouble() - (point.Z - beamElevation));
+							Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+							unconnectedHeight.Set(unconnectedHeight.AsDouble() - (point.Z - beamElevation));
 						}
 						else
 						{
@@ -230,8 +228,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					{
 						if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 						{
-							Parameter parameter18 = wall.LookupParameter("无连接高度");
-							parameter18.Set(parameter18.AsDouble() - (point.Z - floorElevation));
+							Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+							unconnectedHeight.Set(unconnectedHeight.AsDouble() - (point.Z - floorElevation));
 						}
 						else
 						{
@@ -239,20 +237,20 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						}
 						return;
 					}
-					Parameter parameter19 = wall.LookupParameter("无连接高度");
-					Parameter parameter20 = beam.LookupParameter("全局 Z");
-					Parameter parameter21 = beam.LookupParameter("全局 Z2");
-					FindTopAndBottomPointofElement(floor, face, out var floorPt4, out var floorPt5, out var floorPt6);
-					FindTopAndBottomPointofElement(beam, face, out var beamPt4, out var beamPt5, out var beamPt6);
-					double num6 = floorPt5.Z;
-					double num7 = beamPt5.Z;
-					double num8 = point.Z - num6;
-					double num9 = point.Z - num7;
-					if (num8 > num9)
+					Parameter wallUnconnectedHeight = wall.LookupParameter("无连接高度");
+					Parameter beamGlobalZ = beam.LookupParameter("全局 Z");
+					Parameter beamGlobalZ2 = beam.LookupParameter("全局 Z2");
+					FindTopAndBottomPointofElement(floor, face, out var _, out var floorBottom, out var _);
+					FindTopAndBottomPointofElement(beam, face, out var _, out var beamBottom, out var _);
+					double floorBottomZ = floorBottom.Z;
+					double beamBottomZ = beamBottom.Z;
+					double floorDrop = point.Z - floorBottomZ;
+					double beamDrop = point.Z - beamBottomZ;
+					if (floorDrop > beamDrop)
 					{
-						if (Geometry.IsEqual(parameter20.AsDouble(), parameter21.AsDouble()))
+						if (Geometry.IsEqual(beamGlobalZ.AsDouble(), beamGlobalZ2.AsDouble()))
 						{
-							parameter19.Set(parameter19.AsDouble() - num9);
+							wallUnconnectedHeight.Set(wallUnconnectedHeight.AsDouble() - beamDrop);
 						}
 						else
 						{
@@ -261,7 +259,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					}
 					else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 					{
-						parameter19.Set(parameter19.AsDouble() - num8);
+						wallUnconnectedHeight.Set(wallUnconnectedHeight.AsDouble() - floorDrop);
 					}
 					else
 					{
@@ -272,8 +270,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				// Roof branch: a roof is never moved by an offset, only by CreateNewWall. When both a
 				// roof and a beam exist, IsRoofUnderBeam decides which one is used. A false result
 				// chooses the beam.
-				Parameter parameter9 = wall.LookupParameter("顶部偏移");
-				if (!parameter9.IsReadOnly)
+				Parameter wallTopOffset = wall.LookupParameter("顶部偏移");
+				if (!wallTopOffset.IsReadOnly)
 				{
 					if (roof == null && beam == null)
 					{
@@ -282,11 +280,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					}
 					if (beam != null && roof == null)
 					{
-						Parameter parameter22 = beam.LookupParameter("全局 Z");
-						Parameter parameter23 = beam.LookupParameter("全局 Z2");
-						if (Geometry.IsEqual(parameter22.AsDouble(), parameter23.AsDouble()))
+						Parameter beamZ = beam.LookupParameter("全局 Z");
+						Parameter beamZ2 = beam.LookupParameter("全局 Z2");
+						if (Geometry.IsEqual(beamZ.AsDouble(), beamZ2.AsDouble()))
 						{
-							parameter9.Set(parameter9.AsDouble() - (point.Z - beamElevation));
+							wallTopOffset.Set(wallTopOffset.AsDouble() - (point.Z - beamElevation));
 						}
 						else
 						{
@@ -301,12 +299,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					}
 					if (!IsRoofUnderBeam(beam, roof, face))
 					{
-						Parameter parameter24 = beam.LookupParameter("全局 Z");
-						Parameter parameter25 = beam.LookupParameter("全局 Z2");
-						if (Geometry.IsEqual(parameter24.AsDouble(), parameter25.AsDouble()))
+						Parameter beamZ = beam.LookupParameter("全局 Z");
+						Parameter beamZ2 = beam.LookupParameter("全局 Z2");
+						if (Geometry.IsEqual(beamZ.AsDouble(), beamZ2.AsDouble()))
 						{
-							double num10 = point.Z - beamElevation;
-							parameter9.Set(parameter9.AsDouble() - num10);
+							double gap = point.Z - beamElevation;
+							wallTopOffset.Set(wallTopOffset.AsDouble() - gap);
 						}
 						else
 						{
@@ -326,12 +324,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				}
 				if (beam != null && roof == null)
 				{
-					Parameter parameter26 = beam.LookupParameter("全局 Z");
-					Parameter parameter27 = beam.LookupParameter("全局 Z2");
-					if (Geometry.IsEqual(parameter26.AsDouble(), parameter27.AsDouble()))
+					Parameter beamZ = beam.LookupParameter("全局 Z");
+					Parameter beamZ2 = beam.LookupParameter("全局 Z2");
+					if (Geometry.IsEqual(beamZ.AsDouble(), beamZ2.AsDouble()))
 					{
-						Parameter parameter28 = wall.LookupParameter("无连接高度");
-						parameter28.Set(parameter28.AsDouble() - (point.Z - beamElevation));
+						Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+						unconnectedHeight.Set(unconnectedHeight.AsDouble() - (point.Z - beamElevation));
 					}
 					else
 					{
@@ -346,13 +344,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				}
 				if (!IsRoofUnderBeam(beam, roof, face))
 				{
-					Parameter parameter29 = beam.LookupParameter("全局 Z");
-					Parameter parameter30 = beam.LookupParameter("全局 Z2");
-					if (Geometry.IsEqual(parameter29.AsDouble(), parameter30.AsDouble()))
+					Parameter beamZ = beam.LookupParameter("全局 Z");
+					Parameter beamZ2 = beam.LookupParameter("全局 Z2");
+					if (Geometry.IsEqual(beamZ.AsDouble(), beamZ2.AsDouble()))
 					{
-						Parameter parameter31 = wall.LookupParameter("无连接高度");
-						double num11 = point.Z - beamElevation;
-						parameter31.Set(parameter31.AsDouble() - num11);
+						Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+						double gap = point.Z - beamElevation;
+						unconnectedHeight.Set(unconnectedHeight.AsDouble() - gap);
 					}
 					else
 					{
@@ -379,18 +377,16 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 		/// </summary>
 		private void AlignBaseToElements(Wall wall, bool isRoof, Floor floor, IList<CurveLoop> curveLoops, FamilyInstance beam, PlanarFace face, XYZ point, Wall newWall, FamilyInstance otherBeam, FootPrintRoof roof, double floorElevation, double beamElevation, double extraElevation, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
 		{
-			double num = 0.0;
+			double beamTopZ = 0.0;
 			if (beam != null)
 			{
-				FindTopAndBottomPointofElement(beam, face, out var ptRef, out var ptRef2, out var ptRef3);
-				num = ptRef.Z;
-				_ = ptRef2.Z;
-				_ = ptRef3.Z;
+				FindTopAndBottomPointofElement(beam, face, out var beamTop, out var _, out var _);
+				beamTopZ = beamTop.Z;
 			}
 			// When the beam point is not above beamElevation (it falls within 1E-06 or below),
 			// both beamElevation and extraElevation are zeroed. This always happens when beam is
-			// null, because num then stays 0.
-			if (num - beamElevation <= 1E-06)
+			// null, because beamTopZ then stays 0.
+			if (beamTopZ - beamElevation <= 1E-06)
 			{
 				extraElevation = 0.0;
 				beamElevation = 0.0;
@@ -403,22 +399,22 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			}
 			if (isAlignsFloor && !isAlignsBeam)
 			{
-				Parameter parameter = wall.LookupParameter("无连接高度");
-				Parameter parameter2 = wall.LookupParameter("底部偏移");
+				Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+				Parameter baseOffset = wall.LookupParameter("底部偏移");
 				if (!isRoof)
 				{
 					if (floor == null)
 					{
 						SearchDownAndAlignBase(wall, newWall);
 					}
-					else if (parameter.IsReadOnly)
+					else if (unconnectedHeight.IsReadOnly)
 					{
 						if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 						{
 							// Raises the base offset by the distance from the point up to the floor
 							// level. Example: floorElevation = 13 and point.Z = 12 add 1. The top
 							// stays on its level.
-							parameter2.Set(parameter2.AsDouble() + (floorElevation - point.Z));
+							baseOffset.Set(baseOffset.AsDouble() + (floorElevation - point.Z));
 						}
 						else
 						{
@@ -427,10 +423,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					}
 					else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 					{
-						parameter2.Set(parameter2.AsDouble() + (floorElevation - point.Z));
+						baseOffset.Set(baseOffset.AsDouble() + (floorElevation - point.Z));
 						// With an unconnected top, the height shrinks by the amount the base is
 						// raised, so the top stays where it was.
-						parameter.Set(parameter.AsDouble() - (floorElevation - point.Z));
+						unconnectedHeight.Set(unconnectedHeight.AsDouble() - (floorElevation - point.Z));
 					}
 					else
 					{
@@ -441,7 +437,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				{
 					SearchDownAndAlignBase(wall, newWall);
 				}
-				else if (parameter.IsReadOnly)
+				else if (unconnectedHeight.IsReadOnly)
 				{
 					CreateNewWall(wall, roof, face, 0, true);
 				}
@@ -453,17 +449,17 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 			}
 			if (!isAlignsFloor & isAlignsBeam)
 			{
-				Parameter parameter3 = wall.LookupParameter("无连接高度");
-				Parameter parameter4 = wall.LookupParameter("底部偏移");
+				Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+				Parameter baseOffset = wall.LookupParameter("底部偏移");
 				if (beam == null)
 				{
 					SearchDownAndAlignBase(wall, newWall);
 				}
-				else if (parameter4 != null)
+				else if (baseOffset != null)
 				{
 					beam.LookupParameter("全局 Z");
 					beam.LookupParameter("全局 Z2");
-					if (parameter3.IsReadOnly)
+					if (unconnectedHeight.IsReadOnly)
 					{
 						newWall = CreateNewWall(wall, beam, face, 0, true);
 					}
@@ -479,9 +475,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 				{
 					if (!isRoof)
 					{
-						Parameter parameter5 = wall.LookupParameter("无连接高度");
-						Parameter parameter6 = wall.LookupParameter("底部偏移");
-						if (parameter5.IsReadOnly)
+						Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+						Parameter baseOffset = wall.LookupParameter("底部偏移");
+						if (unconnectedHeight.IsReadOnly)
 						{
 							if (floor == null && beam == null)
 							{
@@ -495,7 +491,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 							{
 								if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 								{
-									parameter6.Set(parameter6.AsDouble() + (floorElevation - point.Z));
+									baseOffset.Set(baseOffset.AsDouble() + (floorElevation - point.Z));
 								}
 								else
 								{
@@ -504,21 +500,21 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 							}
 							else
 							{
-								FindTopAndBottomPointofElement(floor, face, out var ptRef, out var ptRef2, out var ptRef3);
-								FindTopAndBottomPointofElement(beam, face, out var ptRef4, out var ptRef5, out var _);
+								FindTopAndBottomPointofElement(floor, face, out var floorTop, out var _, out var _);
+								FindTopAndBottomPointofElement(beam, face, out var beamTop, out var _, out var _);
 								// Here the first point returned by FindTopAndBottomPointofElement is compared, not the
 								// middle one the top step uses. The smaller gap above the point
 								// wins, so the lower surface is chosen: a larger floor gap picks
 								// the beam.
-								double num2 = ptRef.Z - point.Z;
-								double num3 = ptRef4.Z - point.Z;
-								if (num2 > num3)
+								double floorGap = floorTop.Z - point.Z;
+								double beamGap = beamTop.Z - point.Z;
+								if (floorGap > beamGap)
 								{
 									newWall = CreateNewWall(wall, beam, face, 0, true);
 								}
 								else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 								{
-									parameter6.Set(parameter6.AsDouble() + num2);
+									baseOffset.Set(baseOffset.AsDouble() + floorGap);
 								}
 								else
 								{
@@ -538,8 +534,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						{
 							if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 							{
-								parameter6.Set(parameter6.AsDouble() + (floorElevation - point.Z));
-								parameter5.Set(parameter5.AsDouble() - (floorElevation - point.Z));
+								baseOffset.Set(baseOffset.AsDouble() + (floorElevation - point.Z));
+								unconnectedHeight.Set(unconnectedHeight.AsDouble() - (floorElevation - point.Z));
 							}
 							else
 							{
@@ -548,18 +544,18 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 						}
 						else
 						{
-							FindTopAndBottomPointofElement(floor, face, out var ptRef6, out var ptRef7, out var ptRef8);
-							FindTopAndBottomPointofElement(beam, face, out var ptRef9, out var ptRef10, out var _);
-							double num4 = ptRef6.Z - point.Z;
-							double num5 = ptRef9.Z - point.Z;
-							if (num4 > num5)
+							FindTopAndBottomPointofElement(floor, face, out var floorTop, out var _, out var _);
+							FindTopAndBottomPointofElement(beam, face, out var beamTop, out var _, out var _);
+							double floorGap = floorTop.Z - point.Z;
+							double beamGap = beamTop.Z - point.Z;
+							if (floorGap > beamGap)
 							{
 								newWall = CreateNewWall(wall, beam, face, 0, false);
 							}
 							else if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
 							{
-								parameter6.Set(parameter6.AsDouble() + num4);
-								parameter5.Set(parameter5.AsDouble() - num4);
+								baseOffset.Set(baseOffset.AsDouble() + floorGap);
+								unconnectedHeight.Set(unconnectedHeight.AsDouble() - floorGap);
 							}
 							else
 							{
@@ -569,9 +565,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 					}
 					else
 					{
-						Parameter parameter7 = wall.LookupParameter("无连接高度");
+						Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
 						wall.LookupParameter("底部偏移");
-						if (parameter7.IsReadOnly)
+						if (unconnectedHeight.IsReadOnly)
 						{
 							if (roof == null && beam == null)
 							{
