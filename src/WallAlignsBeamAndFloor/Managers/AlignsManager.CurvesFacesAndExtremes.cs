@@ -68,10 +68,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         // unchanged.
                         curve0 = Line.CreateBound(start0, end0 + direction0 * 5000);
                         curve1 = Line.CreateBound(start1 - direction1 * 5000, end1);
-                        IntersectionResultArray ra = null;
-                        if (curve0.Intersect(curve1, out ra) != SetComparisonResult.Disjoint && (ra != null))
+                        IntersectionResultArray retryResults = null;
+                        if (curve0.Intersect(curve1, out retryResults) != SetComparisonResult.Disjoint && (retryResults != null))
                         {
-                            var point = ra[0].XYZPoint;
+                            var point = retryResults[0].XYZPoint;
                             var curve0n = Line.CreateBound(start0, point);
                             var curve1n = Line.CreateBound(point, end1);
                             curves.RemoveAt(i);
@@ -140,7 +140,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             var face = GetLargestPlanarFace(solid);
             var normal = face.FaceNormal.Normalize();
             List<Curve> curves = new List<Curve>();
-            Line maxYLine = null;
+            Line anchorEdge = null;
             foreach (EdgeArray array in face.EdgeLoops)
             {
                 foreach (Edge edge in array)
@@ -153,10 +153,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         // dropped, so the chain holds only sloped or horizontal lines.
                         if (line.Direction.IsAlmostEqualTo(XYZ.BasisZ, 1e-6))
                         {
-                            if (maxYLine == null)
-                                maxYLine = line;
-                            if (line.Length > maxYLine.Length)
-                                maxYLine = line;
+                            if (anchorEdge == null)
+                                anchorEdge = line;
+                            if (line.Length > anchorEdge.Length)
+                                anchorEdge = line;
                         }
                         else if (!line.Direction.IsAlmostEqualTo(-XYZ.BasisZ, 1e-6))
                         {
@@ -168,40 +168,40 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             // Rolling back restores the hosted elements. Only the curves already copied out of the face are
             // used after this point.
             sub.RollBack();
-            var newcurves = new List<Curve>();
+            var chain = new List<Curve>();
             for (var i = 0; i < curves.Count; i++)
             {
-                // The face needs at least one upward vertical line edge, since maxYLine is
+                // The face needs at least one upward vertical line edge, since anchorEdge is
                 // dereferenced here. The chain starts at the curve touching the top end of that
                 // edge. It is reversed when needed so the chain runs away from that point.
-                if (curves[i].GetEndPoint(0).IsAlmostEqualTo(maxYLine.GetEndPoint(1)))
+                if (curves[i].GetEndPoint(0).IsAlmostEqualTo(anchorEdge.GetEndPoint(1)))
                 {
-                    newcurves.Add(curves[i]);
+                    chain.Add(curves[i]);
                     curves.Remove(curves[i]);
                     break;
                 }
-                if (curves[i].GetEndPoint(1).IsAlmostEqualTo(maxYLine.GetEndPoint(1)))
+                if (curves[i].GetEndPoint(1).IsAlmostEqualTo(anchorEdge.GetEndPoint(1)))
                 {
-                    newcurves.Add(curves[i].CreateReversed());
+                    chain.Add(curves[i].CreateReversed());
                     curves.Remove(curves[i]);
                     break;
                 }
             }
             // Only the first curve was moved into newcurves. ConnectCurves grows the chain from it
             // using the curves left over.
-            newcurves = ConnectCurves(newcurves, curves);
-            var cs = new List<Curve>();
-            for (var i = 0; i < newcurves.Count; i++)
+            chain = ConnectCurves(chain, curves);
+            var centredCurves = new List<Curve>();
+            for (var i = 0; i < chain.Count; i++)
             {
                 // Each point is moved half the wall width against the face normal, taking the face
                 // outline onto the wall's centre plane. For example, with Width 0.6 and normal
                 // (1,0,0), a point at x=2.0 moves to x=1.7.
-                var p1 = newcurves[i].GetEndPoint(0) - normal * wall.Width / 2;
-                var p2 = newcurves[i].GetEndPoint(1) - normal * wall.Width / 2;
+                var p1 = chain[i].GetEndPoint(0) - normal * wall.Width / 2;
+                var p2 = chain[i].GetEndPoint(1) - normal * wall.Width / 2;
                 var curve = Line.CreateBound(p1, p2);
-                cs.Add(curve);
+                centredCurves.Add(curve);
             }
-            return cs;
+            return centredCurves;
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             var face = GetLargestPlanarFace(solid);
             var normal = face.FaceNormal.Normalize();
             List<Curve> curves = new List<Curve>();
-            Line maxYLine = null;
+            Line anchorEdge = null;
             foreach (EdgeArray array in face.EdgeLoops)
             {
                 foreach (Edge edge in array)
@@ -230,13 +230,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         var line = edge.AsCurve() as Line;
                         if (line.Direction.IsAlmostEqualTo(XYZ.BasisZ, 1e-6))
                         {
-                            if (maxYLine == null)
-                                maxYLine = line;
+                            if (anchorEdge == null)
+                                anchorEdge = line;
                             // Unlike the boundary-face variant, this keeps the upward vertical
                             // edge with the lowest start Z. Ties go to the later edge, and the
                             // chain is then anchored at that edge's start point.
-                            if (line.GetEndPoint(0).Z - maxYLine.GetEndPoint(0).Z < 1e-6)
-                                maxYLine = line;
+                            if (line.GetEndPoint(0).Z - anchorEdge.GetEndPoint(0).Z < 1e-6)
+                                anchorEdge = line;
                         }
                         else if (!line.Direction.IsAlmostEqualTo(-XYZ.BasisZ, 1e-6))
                         {
@@ -246,34 +246,34 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
             }
             sub.RollBack();
-            var newcurves = new List<Curve>();
+            var chain = new List<Curve>();
             for (var i = 0; i < curves.Count; i++)
             {
                 // The chain is anchored at end 0 of the chosen edge, where the boundary-face
                 // variant uses end 1.
-                if (curves[i].GetEndPoint(0).IsAlmostEqualTo(maxYLine.GetEndPoint(0)))
+                if (curves[i].GetEndPoint(0).IsAlmostEqualTo(anchorEdge.GetEndPoint(0)))
                 {
-                    newcurves.Add(curves[i]);
+                    chain.Add(curves[i]);
                     curves.Remove(curves[i]);
                     break;
                 }
-                if (curves[i].GetEndPoint(1).IsAlmostEqualTo(maxYLine.GetEndPoint(0)))
+                if (curves[i].GetEndPoint(1).IsAlmostEqualTo(anchorEdge.GetEndPoint(0)))
                 {
-                    newcurves.Add(curves[i].CreateReversed());
+                    chain.Add(curves[i].CreateReversed());
                     curves.Remove(curves[i]);
                     break;
                 }
             }
-            newcurves = ConnectCurves(newcurves, curves);
-            var cs = new List<Curve>();
-            for (var i = 0; i < newcurves.Count; i++)
+            chain = ConnectCurves(chain, curves);
+            var centredCurves = new List<Curve>();
+            for (var i = 0; i < chain.Count; i++)
             {
-                var p1 = newcurves[i].GetEndPoint(0) - normal * wall.Width / 2;
-                var p2 = newcurves[i].GetEndPoint(1) - normal * wall.Width / 2;
+                var p1 = chain[i].GetEndPoint(0) - normal * wall.Width / 2;
+                var p2 = chain[i].GetEndPoint(1) - normal * wall.Width / 2;
                 var curve = Line.CreateBound(p1, p2);
-                cs.Add(curve);
+                centredCurves.Add(curve);
             }
-            return cs;
+            return centredCurves;
         }
 
         /// <summary>
@@ -342,14 +342,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 //此方法嵌套循环算法会消耗性能
                 for (var j = 0; j < butCurves.Count; j++)
                 {
-                    var arraycurves = butCurves[j];
+                    var candidate = butCurves[j];
                     // A leftover curve with the same endpoints as the current chain curve, in
                     // either order, is a duplicate edge. It is discarded, and j is stepped back so
                     // the shifted next item is not skipped.
-                    if (arraycurves.GetEndPoint(0).IsAlmostEqualTo(boundary[i].GetEndPoint(0), 0.000001) &&
-                        arraycurves.GetEndPoint(1).IsAlmostEqualTo(boundary[i].GetEndPoint(1), 0.000001) ||
-                        arraycurves.GetEndPoint(0).IsAlmostEqualTo(boundary[i].GetEndPoint(1), 0.000001) &&
-                        arraycurves.GetEndPoint(1).IsAlmostEqualTo(boundary[i].GetEndPoint(0), 0.000001)
+                    if (candidate.GetEndPoint(0).IsAlmostEqualTo(boundary[i].GetEndPoint(0), 0.000001) &&
+                        candidate.GetEndPoint(1).IsAlmostEqualTo(boundary[i].GetEndPoint(1), 0.000001) ||
+                        candidate.GetEndPoint(0).IsAlmostEqualTo(boundary[i].GetEndPoint(1), 0.000001) &&
+                        candidate.GetEndPoint(1).IsAlmostEqualTo(boundary[i].GetEndPoint(0), 0.000001)
                        )
                     {
                         butCurves.RemoveAt(j);
@@ -358,15 +358,15 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     }
                     // The match is end-to-start. A curve that only meets the chain end at its own
                     // end is reversed so the chain direction stays consistent.
-                    if (endPoint.IsAlmostEqualTo(arraycurves.GetEndPoint(0), 0.000001))
+                    if (endPoint.IsAlmostEqualTo(candidate.GetEndPoint(0), 0.000001))
                     {
-                        boundary.Add(arraycurves);
+                        boundary.Add(candidate);
                         butCurves.RemoveAt(j);
                         break;
                     }
-                    if (endPoint.IsAlmostEqualTo(arraycurves.GetEndPoint(1), 0.000001))
+                    if (endPoint.IsAlmostEqualTo(candidate.GetEndPoint(1), 0.000001))
                     {
-                        boundary.Add(arraycurves.CreateReversed());
+                        boundary.Add(candidate.CreateReversed());
                         butCurves.RemoveAt(j);
                         break;
                     }
@@ -447,11 +447,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 获取族构建最上/最下面的面域
         /// </summary>
-        /// <param name="floor"></param>
+        /// <param name="instance"></param>
         /// <param name="direction">方向 0顶面，1底面</param>
         /// <returns></returns>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        List<Face> GetFamilyInstanceFaces(FamilyInstance floor, int direction, out Solid solid)
+        List<Face> GetFamilyInstanceFaces(FamilyInstance instance, int direction, out Solid solid)
         {
             solid = null;
             var faces = new List<Face>();
@@ -462,16 +462,16 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             var solids = new List<Solid>();
             // Fine detail and computed references are requested. A null geometry gives an empty
             // face list.
-            var element = floor.get_Geometry(options);
-            if (null == element) { return new List<Face>(); }
+            var geometry = instance.get_Geometry(options);
+            if (null == geometry) { return new List<Face>(); }
 
-            foreach (var objecta in RevitVersionFuncs.GetGeometryObjectArray(element))
+            foreach (var geometryObject in RevitVersionFuncs.GetGeometryObjectArray(geometry))
             {
                 // Solids lying directly in the element are taken as they are. Nested instances are
                 // unpacked one level through their instance geometry.
-                if (objecta.GetType() == typeof(Solid))
+                if (geometryObject.GetType() == typeof(Solid))
                 {
-                    var solidShape = objecta as Solid;
+                    var solidShape = geometryObject as Solid;
                     if (null != solidShape && HYArchMethodLibrary.Utils.Geometry.GreaterThan(solidShape.Volume, 0))
                     {
                         solids.Add(solidShape);
@@ -479,12 +479,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     }
                 }
 
-                var instanceShape = objecta as GeometryInstance;
+                var instanceShape = geometryObject as GeometryInstance;
                 if (null == instanceShape)
                     continue;
-                foreach (var objectb in RevitVersionFuncs.GetGeometryObjectArray(instanceShape.GetInstanceGeometry()))
+                foreach (var instanceObject in RevitVersionFuncs.GetGeometryObjectArray(instanceShape.GetInstanceGeometry()))
                 {
-                    var instanceSolid = objectb as Solid;
+                    var instanceSolid = instanceObject as Solid;
                     if (instanceSolid != null && HYArchMethodLibrary.Utils.Geometry.GreaterThan(instanceSolid.Volume, 0))
                     {
                         solids.Add(instanceSolid);
@@ -584,14 +584,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 获取面域最上/最下点
         /// </summary>
-        /// <param name="solid"></param>
+        /// <param name="solids"></param>
         /// <param name="direction">方向 0顶面，1底面</param>
         /// <returns></returns>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        XYZ GetSolidsExtremePoint(List<Solid> solid, int direction)
+        XYZ GetSolidsExtremePoint(List<Solid> solids, int direction)
         {
             // A null list or an unknown direction gives the origin, not null.
-            if (solid == null)
+            if (solids == null)
             {
                 return new XYZ();
             }
@@ -602,17 +602,17 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             {
                 return new XYZ(); //方向
             }
-            foreach (var tempSolid in solid)
+            foreach (var tempSolid in solids)
             {
                 foreach (Face fac in tempSolid.Faces)
                 {
                     // The edges of every face, planar or curved, are read.
-                    foreach (EdgeArray newLoop in fac.EdgeLoops)
+                    foreach (EdgeArray edgeLoop in fac.EdgeLoops)
                     {
-                        foreach (Edge edgeTmp in newLoop)
+                        foreach (Edge edge in edgeLoop)
                         {
-                            listPoint.Add(edgeTmp.AsCurve().GetEndPoint(0));
-                            listPoint.Add(edgeTmp.AsCurve().GetEndPoint(1));
+                            listPoint.Add(edge.AsCurve().GetEndPoint(0));
+                            listPoint.Add(edge.AsCurve().GetEndPoint(1));
                         }
                     }
                 }
@@ -661,13 +661,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 获取族面域最上/最下点
         /// </summary>
-        /// <param name="solid"></param>
+        /// <param name="instance"></param>
         /// <param name="direction">方向 0顶面，1底面</param>
         /// <returns></returns>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        XYZ GetFamilyInstanceExtremePoint(FamilyInstance solid, int direction)
+        XYZ GetFamilyInstanceExtremePoint(FamilyInstance instance, int direction)
         {
-            if (solid == null)
+            if (instance == null)
             {
                 return new XYZ();
             }
@@ -682,14 +682,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 options.DetailLevel = ViewDetailLevel.Fine;
                 options.ComputeReferences = true;
                 var solids = new List<Solid>();
-                var element = solid.get_Geometry(options);
-                if (null == element) { return new XYZ(); }
+                var geometry = instance.get_Geometry(options);
+                if (null == geometry) { return new XYZ(); }
 
-                foreach (var objecta in RevitVersionFuncs.GetGeometryObjectArray(element))
+                foreach (var geometryObject in RevitVersionFuncs.GetGeometryObjectArray(geometry))
                 {
-                    if (objecta.GetType() == typeof(Solid))
+                    if (geometryObject.GetType() == typeof(Solid))
                     {
-                        var solidShape = objecta as Solid;
+                        var solidShape = geometryObject as Solid;
                         if (null != solidShape && HYArchMethodLibrary.Utils.Geometry.GreaterThan(solidShape.Volume, 0))
                         {
                             solids.Add(solidShape);
@@ -697,12 +697,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                     }
 
-                    var instanceShape = objecta as GeometryInstance;
+                    var instanceShape = geometryObject as GeometryInstance;
                     if (null == instanceShape)
                         continue;
-                    foreach (var objectb in RevitVersionFuncs.GetGeometryObjectArray(instanceShape.GetInstanceGeometry()))
+                    foreach (var instanceObject in RevitVersionFuncs.GetGeometryObjectArray(instanceShape.GetInstanceGeometry()))
                     {
-                        var instanceSolid = objectb as Solid;
+                        var instanceSolid = instanceObject as Solid;
                         if (instanceSolid != null && HYArchMethodLibrary.Utils.Geometry.GreaterThan(instanceSolid.Volume, 0))
                         {
                             solids.Add(instanceSolid);
@@ -786,12 +786,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             try
                             {
-                                foreach (EdgeArray newLoop in face.EdgeLoops)
+                                foreach (EdgeArray edgeLoop in face.EdgeLoops)
                                 {
-                                    foreach (Edge edgeTmp in newLoop)
+                                    foreach (Edge edge in edgeLoop)
                                     {
-                                        listPoint.Add(edgeTmp.AsCurve().GetEndPoint(0));
-                                        listPoint.Add(edgeTmp.AsCurve().GetEndPoint(1));
+                                        listPoint.Add(edge.AsCurve().GetEndPoint(0));
+                                        listPoint.Add(edge.AsCurve().GetEndPoint(1));
                                     }
                                 }
                             }
@@ -808,12 +808,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             try
                             {
-                                foreach (EdgeArray newLoop in face.EdgeLoops)
+                                foreach (EdgeArray edgeLoop in face.EdgeLoops)
                                 {
-                                    foreach (Edge edgeTmp in newLoop)
+                                    foreach (Edge edge in edgeLoop)
                                     {
-                                        listPoint.Add(edgeTmp.AsCurve().GetEndPoint(0));
-                                        listPoint.Add(edgeTmp.AsCurve().GetEndPoint(1));
+                                        listPoint.Add(edge.AsCurve().GetEndPoint(0));
+                                        listPoint.Add(edge.AsCurve().GetEndPoint(1));
                                     }
                                 }
                             }
