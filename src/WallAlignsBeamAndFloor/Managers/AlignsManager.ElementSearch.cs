@@ -16,38 +16,37 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         #region
         //墙顶板齐
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Level GetLevelNearest(double val)
+        private Level GetLevelNearest(double elevation)
         {
-            Level lv = null;
+            Level nearest = null;
             // Only level instances are collected, not level types.
-            FilteredElementCollector col = new FilteredElementCollector(document);
-            col.OfClass(typeof(Level)).OfCategory(BuiltInCategory.OST_Levels).WhereElementIsNotElementType();
+            FilteredElementCollector collector = new FilteredElementCollector(document);
+            collector.OfClass(typeof(Level)).OfCategory(BuiltInCategory.OST_Levels).WhereElementIsNotElementType();
             // With no levels in the file the user is told and null is returned, so callers must
             // handle a null level.
-            if (col == null || col.GetElementCount() == 0)
+            if (collector == null || collector.GetElementCount() == 0)
             {
                 TaskDialog.Show("提示", "当前文件无任何标高，不能进行齐板操作！\r\n\r\n请先放置标高后再试");
                 return null;
             }
-            foreach (Level item in col)
+            foreach (Level level in collector)
             {
-                Level temp = item as Level;
-                if (lv == null)
+                if (nearest == null)
                 {
-                    lv = temp;
+                    nearest = level;
                 }
                 // The 1e-6 tolerance lets a level at the same distance as the current pick replace
                 // it, so among equally close levels a later one in collector order can win.
-                if (Math.Abs(temp.Elevation - val) - Math.Abs(lv.Elevation - val) < 1e-6)
+                if (Math.Abs(level.Elevation - elevation) - Math.Abs(nearest.Elevation - elevation) < 1e-6)
                 {
-                    lv = temp;
+                    nearest = level;
                 }
-                if (Math.Abs(temp.Elevation - val) - Math.Abs(lv.Elevation - val) == 1e-6 && temp.Elevation - lv.Elevation > 1e-6)
+                if (Math.Abs(level.Elevation - elevation) - Math.Abs(nearest.Elevation - elevation) == 1e-6 && level.Elevation - nearest.Elevation > 1e-6)
                 {
-                    lv = temp;
+                    nearest = level;
                 }
             }
-            return lv;
+            return nearest;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private Options GetOptions()
@@ -63,18 +62,18 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 查找与给定实体相交的楼板、梁和屋面
         /// </summary>
-        /// <param name="curWallBoundSolid"></param>
-        /// <param name="tempFloors"></param>
-        /// <param name="tempBeams"></param>
-        /// <param name="tempRoofs"></param>
+        /// <param name="searchSolid"></param>
+        /// <param name="floors"></param>
+        /// <param name="beams"></param>
+        /// <param name="roofs"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GetElementsInSolid(Solid curWallBoundSolid, out List<Floor> tempFloors, out List<FamilyInstance> tempBeams, out List<FootPrintRoof> tempRoofs)
+        private void GetElementsInSolid(Solid searchSolid, out List<Floor> floors, out List<FamilyInstance> beams, out List<FootPrintRoof> roofs)
         {
             // The three lists are always created, so callers get empty lists rather than null when
             // nothing intersects.
-            tempFloors = new List<Floor>();
-            tempBeams = new List<FamilyInstance>();
-            tempRoofs = new List<FootPrintRoof>();
+            floors = new List<Floor>();
+            beams = new List<FamilyInstance>();
+            roofs = new List<FootPrintRoof>();
             // When the link option is off only the host document is searched; otherwise the
             // link-aware collector is used and each hit is unwrapped through UseElement.
             if (m_chkLinkDoc == false)
@@ -82,14 +81,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 FilteredElementCollector collector = new FilteredElementCollector(document);
                 // The wall's bound solid is the only spatial filter, so anything that touches it
                 // is a candidate, whatever its level.
-                ElementIntersectsSolidFilter filter = new ElementIntersectsSolidFilter(curWallBoundSolid);
+                ElementIntersectsSolidFilter filter = new ElementIntersectsSolidFilter(searchSolid);
                 collector.WherePasses(filter);
                 foreach (Element item in collector)
                 {
                     if (item is Floor)
                     {
-                        Floor fl = item as Floor;
-                        tempFloors.Add(fl);
+                        Floor floor = item as Floor;
+                        floors.Add(floor);
                     }
                     if (item is FamilyInstance) //梁族实例
                     {
@@ -98,38 +97,38 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         // they appear in the model.
                         if (item.Category.Name == "结构框架" && (item as FamilyInstance).LookupParameter("梁系统").AsDouble() == 0) //结构框架且不是梁系统
                         {
-                            tempBeams.Add(item as FamilyInstance);
+                            beams.Add(item as FamilyInstance);
                         }
                     }
                     if (item is FootPrintRoof)
                     {
-                        tempRoofs.Add(item as FootPrintRoof);
+                        roofs.Add(item as FootPrintRoof);
                     }
                 }
             }
             else
             {
-                LinkDocumentSuite.FilteredElementCollectorLinkDocument filterLinkDoc = new LinkDocumentSuite.FilteredElementCollectorLinkDocument(document);
-                ElementIntersectsSolidFilter filter = new ElementIntersectsSolidFilter(curWallBoundSolid);
-                filterLinkDoc.WherePass(filter);
-                foreach (BaseLinkDocumentResultBean item in filterLinkDoc)
+                LinkDocumentSuite.FilteredElementCollectorLinkDocument linkCollector = new LinkDocumentSuite.FilteredElementCollectorLinkDocument(document);
+                ElementIntersectsSolidFilter filter = new ElementIntersectsSolidFilter(searchSolid);
+                linkCollector.WherePass(filter);
+                foreach (BaseLinkDocumentResultBean item in linkCollector)
                 {
                     Element elem = item.UseElement;
                     if (elem is Floor)
                     {
-                        Floor fl = elem as Floor;
-                        tempFloors.Add(fl);
+                        Floor floor = elem as Floor;
+                        floors.Add(floor);
                     }
                     if (elem is FamilyInstance) //梁族实例
                     {
                         if (elem.Category.Name == "结构框架" && (elem as FamilyInstance).LookupParameter("梁系统").AsDouble() == 0) //结构框架且不是梁系统
                         {
-                            tempBeams.Add(elem as FamilyInstance);
+                            beams.Add(elem as FamilyInstance);
                         }
                     }
                     if (elem is FootPrintRoof)
                     {
-                        tempRoofs.Add(elem as FootPrintRoof);
+                        roofs.Add(elem as FootPrintRoof);
                     }
                 }
             }
@@ -138,288 +137,288 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 获取相交构件数组里的实体
         /// </summary>
-        /// <param name="slist">符合条件的相交构件集合</param>
-        /// <param name="forFace">墙面</param>
+        /// <param name="elements">符合条件的相交构件集合</param>
+        /// <param name="wallFace">墙面</param>
         /// <returns>相交构件</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Floor FindHighestFloor(List<Floor> slist, PlanarFace forFace)
+        private Floor FindHighestFloor(List<Floor> elements, PlanarFace wallFace)
         {
             // Null input returns null; an empty list also returns null because the loop never
             // runs.
-            Floor fhigh = null;
-            if (slist == null)
+            Floor highest = null;
+            if (elements == null)
             {
-                return fhigh;
+                return highest;
             }
-            XYZ top0 = new XYZ();
-            XYZ top1 = new XYZ();
-            XYZ bot = new XYZ();
-            foreach (Floor ele in slist)
+            XYZ top = new XYZ();
+            XYZ underside = new XYZ();
+            XYZ middle = new XYZ();
+            foreach (Floor element in elements)
             {
-                if (fhigh == null)
+                if (highest == null)
                 {
-                    fhigh = ele;
+                    highest = element;
                     // The first element seeds the comparison points; the other out values are not
                     // used here.
-                    FindTopAndBottomPointofElement(ele, forFace, out top0, out top1, out bot);
+                    FindTopAndBottomPointofElement(element, wallFace, out top, out underside, out middle);
                 }
                 else
                 {
-                    XYZ ttop0 = new XYZ();
-                    XYZ ttop1 = new XYZ();
-                    XYZ tbot = new XYZ();
-                    FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop1.Z - top1.Z > 1e-6)//高于最高点，规定极小数为精度
+                    XYZ candidateTop = new XYZ();
+                    XYZ candidateUnderside = new XYZ();
+                    XYZ candidateMiddle = new XYZ();
+                    FindTopAndBottomPointofElement(element, wallFace, out candidateTop, out candidateUnderside, out candidateMiddle);
+                    if (candidateUnderside.Z - underside.Z > 1e-6)//高于最高点，规定极小数为精度
                     {
 
-                        fhigh = ele;
-                        top1 = ttop1;
+                        highest = element;
+                        underside = candidateUnderside;
                     }
 
                 }
             }
-            return fhigh;
+            return highest;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Floor FindLowestFloor(List<Floor> slist, PlanarFace forFace)
+        private Floor FindLowestFloor(List<Floor> elements, PlanarFace wallFace)
         {
-            Floor flow = null;
-            if (slist == null)
+            Floor lowest = null;
+            if (elements == null)
             {
-                return flow;
+                return lowest;
             }
-            XYZ top0 = new XYZ();
-            XYZ top1 = new XYZ();
-            XYZ bot = new XYZ();
-            foreach (Floor ele in slist)
+            XYZ top = new XYZ();
+            XYZ underside = new XYZ();
+            XYZ middle = new XYZ();
+            foreach (Floor element in elements)
             {
-                if (flow == null)
+                if (lowest == null)
                 {
-                    flow = ele;
-                    FindTopAndBottomPointofElement(ele, forFace, out top0, out top1, out bot);
+                    lowest = element;
+                    FindTopAndBottomPointofElement(element, wallFace, out top, out underside, out middle);
                 }
                 else
                 {
-                    XYZ ttop0 = new XYZ();
-                    XYZ ttop1 = new XYZ();
-                    XYZ tbot = new XYZ();
-                    FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop0.Z - top0.Z < -1e-6)//低于最低点，规定极小数为精度
+                    XYZ candidateTop = new XYZ();
+                    XYZ candidateUnderside = new XYZ();
+                    XYZ candidateMiddle = new XYZ();
+                    FindTopAndBottomPointofElement(element, wallFace, out candidateTop, out candidateUnderside, out candidateMiddle);
+                    if (candidateTop.Z - top.Z < -1e-6)//低于最低点，规定极小数为精度
                     {
 
-                        flow = ele;
-                        top0 = ttop0;
+                        lowest = element;
+                        top = candidateTop;
                     }
 
                 }
             }
-            return flow;
+            return lowest;
         }
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private FamilyInstance FindHighestBeam(List<FamilyInstance> slist, PlanarFace forFace)
+        private FamilyInstance FindHighestBeam(List<FamilyInstance> elements, PlanarFace wallFace)
         {
-            FamilyInstance fhigh = null;
-            if (slist == null)
+            FamilyInstance highest = null;
+            if (elements == null)
             {
-                return fhigh;
+                return highest;
             }
-            XYZ top0 = new XYZ();
-            XYZ top1 = new XYZ();
-            XYZ bot = new XYZ();
-            foreach (FamilyInstance ele in slist)
+            XYZ top = new XYZ();
+            XYZ underside = new XYZ();
+            XYZ middle = new XYZ();
+            foreach (FamilyInstance element in elements)
             {
-                if (fhigh == null)
+                if (highest == null)
                 {
-                    fhigh = ele;
-                    FindTopAndBottomPointofElement(ele, forFace, out top0, out top1, out bot);
+                    highest = element;
+                    FindTopAndBottomPointofElement(element, wallFace, out top, out underside, out middle);
                 }
                 else
                 {
-                    XYZ ttop0 = new XYZ();
-                    XYZ ttop1 = new XYZ();
-                    XYZ tbot = new XYZ();
-                    FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop1.Z - top1.Z > 1e-6)//高于最高点，规定极小数为精度
+                    XYZ candidateTop = new XYZ();
+                    XYZ candidateUnderside = new XYZ();
+                    XYZ candidateMiddle = new XYZ();
+                    FindTopAndBottomPointofElement(element, wallFace, out candidateTop, out candidateUnderside, out candidateMiddle);
+                    if (candidateUnderside.Z - underside.Z > 1e-6)//高于最高点，规定极小数为精度
                     {
 
-                        fhigh = ele;
-                        top1 = ttop1;
+                        highest = element;
+                        underside = candidateUnderside;
                     }
 
                 }
             }
-            return fhigh;
+            return highest;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private FamilyInstance FindLowestBeam(List<FamilyInstance> slist, PlanarFace forFace)
+        private FamilyInstance FindLowestBeam(List<FamilyInstance> elements, PlanarFace wallFace)
         {
-            FamilyInstance flow = null;
-            if (slist == null)
+            FamilyInstance lowest = null;
+            if (elements == null)
             {
-                return flow;
+                return lowest;
             }
-            XYZ top0 = new XYZ();
-            XYZ top1 = new XYZ();
-            XYZ bot = new XYZ();
-            foreach (FamilyInstance ele in slist)
+            XYZ top = new XYZ();
+            XYZ underside = new XYZ();
+            XYZ middle = new XYZ();
+            foreach (FamilyInstance element in elements)
             {
-                if (flow == null)
+                if (lowest == null)
                 {
-                    flow = ele;
-                    FindTopAndBottomPointofElement(ele, forFace, out top0, out top1, out bot);
+                    lowest = element;
+                    FindTopAndBottomPointofElement(element, wallFace, out top, out underside, out middle);
                 }
                 else
                 {
-                    XYZ ttop0 = new XYZ();
-                    XYZ ttop1 = new XYZ();
-                    XYZ tbot = new XYZ();
-                    FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop0.Z - top0.Z < -1e-6)//低于最低点，规定极小数为精度
+                    XYZ candidateTop = new XYZ();
+                    XYZ candidateUnderside = new XYZ();
+                    XYZ candidateMiddle = new XYZ();
+                    FindTopAndBottomPointofElement(element, wallFace, out candidateTop, out candidateUnderside, out candidateMiddle);
+                    if (candidateTop.Z - top.Z < -1e-6)//低于最低点，规定极小数为精度
                     {
 
-                        flow = ele;
-                        top0 = ttop0;
+                        lowest = element;
+                        top = candidateTop;
                     }
 
                 }
             }
-            return flow;
+            return lowest;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private FootPrintRoof FindHighestRoof(List<FootPrintRoof> slist, PlanarFace forFace)
+        private FootPrintRoof FindHighestRoof(List<FootPrintRoof> elements, PlanarFace wallFace)
         {
-            FootPrintRoof fhigh = null;
-            if (slist == null)
+            FootPrintRoof highest = null;
+            if (elements == null)
             {
-                return fhigh;
+                return highest;
             }
-            XYZ top0 = new XYZ();
-            XYZ top1 = new XYZ();
-            XYZ bot = new XYZ();
-            foreach (FootPrintRoof ele in slist)
+            XYZ top = new XYZ();
+            XYZ underside = new XYZ();
+            XYZ middle = new XYZ();
+            foreach (FootPrintRoof element in elements)
             {
-                if (fhigh == null)
+                if (highest == null)
                 {
-                    fhigh = ele;
-                    FindTopAndBottomPointofElement(ele, forFace, out top0, out top1, out bot);
+                    highest = element;
+                    FindTopAndBottomPointofElement(element, wallFace, out top, out underside, out middle);
                 }
                 else
                 {
-                    XYZ ttop0 = new XYZ();
-                    XYZ ttop1 = new XYZ();
-                    XYZ tbot = new XYZ();
-                    FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop1.Z - top1.Z > 1e-6)//高于最高点，规定极小数为精度
+                    XYZ candidateTop = new XYZ();
+                    XYZ candidateUnderside = new XYZ();
+                    XYZ candidateMiddle = new XYZ();
+                    FindTopAndBottomPointofElement(element, wallFace, out candidateTop, out candidateUnderside, out candidateMiddle);
+                    if (candidateUnderside.Z - underside.Z > 1e-6)//高于最高点，规定极小数为精度
                     {
 
-                        fhigh = ele;
-                        top1 = ttop1;
+                        highest = element;
+                        underside = candidateUnderside;
                     }
 
                 }
             }
-            return fhigh;
+            return highest;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private FootPrintRoof FindLowestRoof(List<FootPrintRoof> slist, PlanarFace forFace)
+        private FootPrintRoof FindLowestRoof(List<FootPrintRoof> elements, PlanarFace wallFace)
         {
-            FootPrintRoof flow = null;
-            if (slist == null)
+            FootPrintRoof lowest = null;
+            if (elements == null)
             {
-                return flow;
+                return lowest;
             }
-            XYZ top0 = new XYZ();
-            XYZ top1 = new XYZ();
-            XYZ bot = new XYZ();
-            foreach (FootPrintRoof ele in slist)
+            XYZ top = new XYZ();
+            XYZ underside = new XYZ();
+            XYZ middle = new XYZ();
+            foreach (FootPrintRoof element in elements)
             {
-                if (flow == null)
+                if (lowest == null)
                 {
-                    flow = ele;
-                    FindTopAndBottomPointofElement(ele, forFace, out top0, out top1, out bot);
+                    lowest = element;
+                    FindTopAndBottomPointofElement(element, wallFace, out top, out underside, out middle);
                 }
                 else
                 {
-                    XYZ ttop0 = new XYZ();
-                    XYZ ttop1 = new XYZ();
-                    XYZ tbot = new XYZ();
-                    FindTopAndBottomPointofElement(ele, forFace, out ttop0, out ttop1, out tbot);
-                    if (ttop0.Z - top0.Z < -1e-6)//低于最低点，规定极小数为精度
+                    XYZ candidateTop = new XYZ();
+                    XYZ candidateUnderside = new XYZ();
+                    XYZ candidateMiddle = new XYZ();
+                    FindTopAndBottomPointofElement(element, wallFace, out candidateTop, out candidateUnderside, out candidateMiddle);
+                    if (candidateTop.Z - top.Z < -1e-6)//低于最低点，规定极小数为精度
                     {
 
-                        flow = ele;
-                        top0 = ttop0;
+                        lowest = element;
+                        top = candidateTop;
                     }
 
                 }
             }
-            return flow;
+            return lowest;
         }
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool IsRoofUnderSlab(Floor _fhigh, FootPrintRoof _rhigh, PlanarFace curFace)
+        private bool IsRoofUnderSlab(Floor floor, FootPrintRoof roof, PlanarFace wallFace)
         {
             // Rules: no slab and no roof gives false, only a roof gives true, only a slab gives
             // false; only when both exist are their heights on the wall face compared.
-            if (_fhigh == null && _rhigh == null)
+            if (floor == null && roof == null)
             {
                 return false;
             }
-            else if (_fhigh == null && _rhigh != null)
+            else if (floor == null && roof != null)
             {
                 return true;
             }
-            else if (_fhigh != null && _rhigh == null)
+            else if (floor != null && roof == null)
             {
                 return false;
             }
             else
             {
                 //判断板是否为高板
-                List<Autodesk.Revit.DB.Face> fs = new List<Autodesk.Revit.DB.Face>();
-                Solid testsolid = null;
+                List<Autodesk.Revit.DB.Face> roofFaces = new List<Autodesk.Revit.DB.Face>();
+                Solid roofSolid = null;
                 // Switch 0 asks for the roof's downward-facing faces, so the points collected
                 // below lie on the roof's underside where it crosses the wall face.
-                fs = GetGeometryFacesWithZDirection(_rhigh, 0, out testsolid);
-                List<XYZ> List_wPoint = new List<XYZ>();
-                foreach (Autodesk.Revit.DB.Face item in fs)
+                roofFaces = GetGeometryFacesWithZDirection(roof, 0, out roofSolid);
+                List<XYZ> roofPoints = new List<XYZ>();
+                foreach (Autodesk.Revit.DB.Face item in roofFaces)
                 {
-                    Autodesk.Revit.DB.Curve outcurve = null;
+                    Autodesk.Revit.DB.Curve curve = null;
                     // Each roof face is intersected with the wall face; only a real intersection
                     // curve adds its two endpoints.
-                    FaceIntersectionFaceResult result12 = curFace.Intersect(item, out outcurve);
-                    if (result12 == FaceIntersectionFaceResult.Intersecting) //有交结果
+                    FaceIntersectionFaceResult result = wallFace.Intersect(item, out curve);
+                    if (result == FaceIntersectionFaceResult.Intersecting) //有交结果
                     {
-                        List_wPoint.Add(outcurve.GetEndPoint(0));
-                        List_wPoint.Add(outcurve.GetEndPoint(1));
+                        roofPoints.Add(curve.GetEndPoint(0));
+                        roofPoints.Add(curve.GetEndPoint(1));
                     }
                 }
-                XYZ wTop = null;
-                foreach (XYZ wP in List_wPoint)
+                XYZ roofLowest = null;
+                foreach (XYZ point in roofPoints)
                 {
-                    if (wTop == null)
+                    if (roofLowest == null)
                     {
-                        wTop = wP;
+                        roofLowest = point;
                     }
                     else
                     {
-                        if (wP.Z - wTop.Z < 1e-6)
+                        if (point.Z - roofLowest.Z < 1e-6)
                         {
-                            wTop = wP;
+                            roofLowest = point;
                         }
                     }
                 }
-                XYZ pTop = new XYZ();
-                XYZ pTop1 = new XYZ();
-                XYZ pBot = new XYZ();
-                FindTopAndBottomPointofElement(_fhigh, curFace, out pTop, out pTop1, out pBot);
+                XYZ floorTop = new XYZ();
+                XYZ floorUnderside = new XYZ();
+                XYZ floorMiddle = new XYZ();
+                FindTopAndBottomPointofElement(floor, wallFace, out floorTop, out floorUnderside, out floorMiddle);
                 // The roof point is compared with the slab's second top point from
                 // FindTopAndBottomPointofElement, within a 1e-6 tolerance; a roof that does not
                 // meet the wall face is not taken.
-                if (wTop != null && wTop.Z - pTop1.Z < 1e-6)
+                if (roofLowest != null && roofLowest.Z - floorUnderside.Z < 1e-6)
                 {
                     return true;
                 }
@@ -427,64 +426,64 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool IsRoofOverSlab(Floor _flow, FootPrintRoof _rlow, PlanarFace curFace)
+        private bool IsRoofOverSlab(Floor floor, FootPrintRoof roof, PlanarFace wallFace)
         {
             // Same null rules as the maximum check: only a roof gives true, only a slab or neither
             // gives false.
-            if (_flow == null && _rlow == null)
+            if (floor == null && roof == null)
             {
                 return false;
             }
-            else if (_flow == null && _rlow != null)
+            else if (floor == null && roof != null)
             {
                 return true;
             }
-            else if (_flow != null && _rlow == null)
+            else if (floor != null && roof == null)
             {
                 return false;
             }
             else
             {
                 //判断板是否为低板
-                List<Autodesk.Revit.DB.Face> fs = new List<Autodesk.Revit.DB.Face>();
-                Solid testsolid = null;
+                List<Autodesk.Revit.DB.Face> roofFaces = new List<Autodesk.Revit.DB.Face>();
+                Solid roofSolid = null;
                 // Switch 1 asks for the roof's upward-facing faces, so the points lie on the
                 // roof's upper side along the wall face.
-                fs = GetGeometryFacesWithZDirection(_rlow, 1, out testsolid);
-                List<XYZ> List_wPoint = new List<XYZ>();
-                foreach (Autodesk.Revit.DB.Face item in fs)
+                roofFaces = GetGeometryFacesWithZDirection(roof, 1, out roofSolid);
+                List<XYZ> roofPoints = new List<XYZ>();
+                foreach (Autodesk.Revit.DB.Face item in roofFaces)
                 {
-                    Autodesk.Revit.DB.Curve outcurve = null;
-                    FaceIntersectionFaceResult result12 = curFace.Intersect(item, out outcurve);
-                    if (result12 == FaceIntersectionFaceResult.Intersecting) //有交结果
+                    Autodesk.Revit.DB.Curve curve = null;
+                    FaceIntersectionFaceResult result = wallFace.Intersect(item, out curve);
+                    if (result == FaceIntersectionFaceResult.Intersecting) //有交结果
                     {
-                        List_wPoint.Add(outcurve.GetEndPoint(0));
-                        List_wPoint.Add(outcurve.GetEndPoint(1));
+                        roofPoints.Add(curve.GetEndPoint(0));
+                        roofPoints.Add(curve.GetEndPoint(1));
                     }
                 }
-                XYZ wTop = null;
-                foreach (XYZ wP in List_wPoint)
+                XYZ roofHighest = null;
+                foreach (XYZ point in roofPoints)
                 {
-                    if (wTop == null)
+                    if (roofHighest == null)
                     {
-                        wTop = wP;
+                        roofHighest = point;
                     }
                     else
                     {
-                        if (wP.Z - wTop.Z > 1e-6)
+                        if (point.Z - roofHighest.Z > 1e-6)
                         {
-                            wTop = wP;
+                            roofHighest = point;
                         }
                     }
                 }
-                XYZ pTop = new XYZ();
-                XYZ pTop1 = new XYZ();
-                XYZ pBot = new XYZ();
-                FindTopAndBottomPointofElement(_flow, curFace, out pTop, out pTop1, out pBot);
+                XYZ floorTop = new XYZ();
+                XYZ floorUnderside = new XYZ();
+                XYZ floorMiddle = new XYZ();
+                FindTopAndBottomPointofElement(floor, wallFace, out floorTop, out floorUnderside, out floorMiddle);
                 // Here the roof point is compared with the slab's first top point, the one the
                 // lowest-element search also uses; a roof that does not meet the wall face is not
                 // taken.
-                if (wTop != null && wTop.Z - pTop.Z > 1e-6)
+                if (roofHighest != null && roofHighest.Z - floorTop.Z > 1e-6)
                 {
                     return true;
                 }
@@ -493,59 +492,59 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool IsRoofUnderBeam(FamilyInstance _fhigh, FootPrintRoof _rhigh, PlanarFace curFace)
+        private bool IsRoofUnderBeam(FamilyInstance beam, FootPrintRoof roof, PlanarFace wallFace)
         {
             // Same null rules as the slab check, applied to a beam and a roof.
-            if (_fhigh == null && _rhigh == null)
+            if (beam == null && roof == null)
             {
                 return false;
             }
-            else if (_fhigh == null && _rhigh != null)
+            else if (beam == null && roof != null)
             {
                 return true;
             }
-            else if (_fhigh != null && _rhigh == null)
+            else if (beam != null && roof == null)
             {
                 return false;
             }
             else
             {
                 //判断梁是否为高梁
-                List<Autodesk.Revit.DB.Face> fs = new List<Autodesk.Revit.DB.Face>();
-                Solid testsolid = null;
+                List<Autodesk.Revit.DB.Face> roofFaces = new List<Autodesk.Revit.DB.Face>();
+                Solid roofSolid = null;
                 // Downward roof faces, as in the slab maximum check.
-                fs = GetGeometryFacesWithZDirection(_rhigh, 0, out testsolid);
-                List<XYZ> List_wPoint = new List<XYZ>();
-                foreach (Autodesk.Revit.DB.Face item in fs)
+                roofFaces = GetGeometryFacesWithZDirection(roof, 0, out roofSolid);
+                List<XYZ> roofPoints = new List<XYZ>();
+                foreach (Autodesk.Revit.DB.Face item in roofFaces)
                 {
-                    Autodesk.Revit.DB.Curve outcurve = null;
-                    FaceIntersectionFaceResult result12 = curFace.Intersect(item, out outcurve);
-                    if (result12 == FaceIntersectionFaceResult.Intersecting) //有交结果
+                    Autodesk.Revit.DB.Curve curve = null;
+                    FaceIntersectionFaceResult result = wallFace.Intersect(item, out curve);
+                    if (result == FaceIntersectionFaceResult.Intersecting) //有交结果
                     {
-                        List_wPoint.Add(outcurve.GetEndPoint(0));
-                        List_wPoint.Add(outcurve.GetEndPoint(1));
+                        roofPoints.Add(curve.GetEndPoint(0));
+                        roofPoints.Add(curve.GetEndPoint(1));
                     }
                 }
-                XYZ wTop = null;
-                foreach (XYZ wP in List_wPoint)
+                XYZ roofLowest = null;
+                foreach (XYZ point in roofPoints)
                 {
-                    if (wTop == null)
+                    if (roofLowest == null)
                     {
-                        wTop = wP;
+                        roofLowest = point;
                     }
                     else
                     {
-                        if (wP.Z - wTop.Z < 1e-6)
+                        if (point.Z - roofLowest.Z < 1e-6)
                         {
-                            wTop = wP;
+                            roofLowest = point;
                         }
                     }
                 }
-                XYZ pTop = new XYZ();
-                XYZ pTop1 = new XYZ();
-                XYZ pBot = new XYZ();
-                FindTopAndBottomPointofElement(_fhigh, curFace, out pTop, out pTop1, out pBot);
-                if (wTop != null && wTop.Z - pTop1.Z < 1e-6)
+                XYZ beamTop = new XYZ();
+                XYZ beamUnderside = new XYZ();
+                XYZ beamMiddle = new XYZ();
+                FindTopAndBottomPointofElement(beam, wallFace, out beamTop, out beamUnderside, out beamMiddle);
+                if (roofLowest != null && roofLowest.Z - beamUnderside.Z < 1e-6)
                 {
                     return true;
                 }
@@ -553,59 +552,59 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool IsRoofOverBeam(FamilyInstance _flow, FootPrintRoof _rlow, PlanarFace curFace)
+        private bool IsRoofOverBeam(FamilyInstance beam, FootPrintRoof roof, PlanarFace wallFace)
         {
             // Same null rules as the other checks, applied to a beam and a roof.
-            if (_flow == null && _rlow == null)
+            if (beam == null && roof == null)
             {
                 return false;
             }
-            else if (_flow == null && _rlow != null)
+            else if (beam == null && roof != null)
             {
                 return true;
             }
-            else if (_flow != null && _rlow == null)
+            else if (beam != null && roof == null)
             {
                 return false;
             }
             else
             {
                 //判断梁是否为低梁
-                List<Autodesk.Revit.DB.Face> fs = new List<Autodesk.Revit.DB.Face>();
-                Solid testsolid = null;
+                List<Autodesk.Revit.DB.Face> roofFaces = new List<Autodesk.Revit.DB.Face>();
+                Solid roofSolid = null;
                 // Upward roof faces, as in the slab minimum check.
-                fs = GetGeometryFacesWithZDirection(_rlow, 1, out testsolid);
-                List<XYZ> List_wPoint = new List<XYZ>();
-                foreach (Autodesk.Revit.DB.Face item in fs)
+                roofFaces = GetGeometryFacesWithZDirection(roof, 1, out roofSolid);
+                List<XYZ> roofPoints = new List<XYZ>();
+                foreach (Autodesk.Revit.DB.Face item in roofFaces)
                 {
-                    Autodesk.Revit.DB.Curve outcurve = null;
-                    FaceIntersectionFaceResult result12 = curFace.Intersect(item, out outcurve);
-                    if (result12 == FaceIntersectionFaceResult.Intersecting) //有交结果
+                    Autodesk.Revit.DB.Curve curve = null;
+                    FaceIntersectionFaceResult result = wallFace.Intersect(item, out curve);
+                    if (result == FaceIntersectionFaceResult.Intersecting) //有交结果
                     {
-                        List_wPoint.Add(outcurve.GetEndPoint(0));
-                        List_wPoint.Add(outcurve.GetEndPoint(1));
+                        roofPoints.Add(curve.GetEndPoint(0));
+                        roofPoints.Add(curve.GetEndPoint(1));
                     }
                 }
-                XYZ wTop = null;
-                foreach (XYZ wP in List_wPoint)
+                XYZ roofHighest = null;
+                foreach (XYZ point in roofPoints)
                 {
-                    if (wTop == null)
+                    if (roofHighest == null)
                     {
-                        wTop = wP;
+                        roofHighest = point;
                     }
                     else
                     {
-                        if (wP.Z - wTop.Z > 1e-6)
+                        if (point.Z - roofHighest.Z > 1e-6)
                         {
-                            wTop = wP;
+                            roofHighest = point;
                         }
                     }
                 }
-                XYZ pTop = new XYZ();
-                XYZ pTop1 = new XYZ();
-                XYZ pBot = new XYZ();
-                FindTopAndBottomPointofElement(_flow, curFace, out pTop, out pTop1, out pBot);
-                if (wTop != null && wTop.Z - pTop.Z > 1e-6)
+                XYZ beamTop = new XYZ();
+                XYZ beamUnderside = new XYZ();
+                XYZ beamMiddle = new XYZ();
+                FindTopAndBottomPointofElement(beam, wallFace, out beamTop, out beamUnderside, out beamMiddle);
+                if (roofHighest != null && roofHighest.Z - beamTop.Z > 1e-6)
                 {
                     return true;
                 }
@@ -614,136 +613,136 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         }
 
         /// <summary>
-        /// Returns the planar and ruled faces of the roof that point down when fsideswitch is 0 or
-        /// up when it is 1; any other value returns an empty list. maxvSolid reports the
+        /// Returns the planar and ruled faces of the roof that point down when direction is 0 or
+        /// up when it is 1; any other value returns an empty list. largestSolid reports the
         /// largest-volume solid seen.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private List<Autodesk.Revit.DB.Face> GetGeometryFacesWithZDirection(FootPrintRoof e, int fsideswitch, out Solid maxvSolid)
+        private List<Autodesk.Revit.DB.Face> GetGeometryFacesWithZDirection(FootPrintRoof roof, int direction, out Solid largestSolid)
         {
-            maxvSolid = null;
+            largestSolid = null;
             // A null roof returns an empty list and a null solid.
-            if (e == null)
+            if (roof == null)
             {
                 return new List<Autodesk.Revit.DB.Face>();
             }
-            List<Autodesk.Revit.DB.Face> fs = new List<Autodesk.Revit.DB.Face>();
-            foreach (var geo in e.get_Geometry(GetOptions()))
+            List<Autodesk.Revit.DB.Face> faces = new List<Autodesk.Revit.DB.Face>();
+            foreach (var geometryObject in roof.get_Geometry(GetOptions()))
             {
-                Solid fgeoS = geo as Solid;
-                if (maxvSolid == null)
+                Solid solid = geometryObject as Solid;
+                if (largestSolid == null)
                 {
-                    maxvSolid = fgeoS;
+                    largestSolid = solid;
                 }
                 else
                 {
                     // A solid only replaces the current largest when it is bigger by more than
                     // 1e-6, so on equal volume the first one seen is kept.
-                    if (fgeoS.Volume - maxvSolid.Volume > 1e-6)
+                    if (solid.Volume - largestSolid.Volume > 1e-6)
                     {
-                        maxvSolid = fgeoS;
+                        largestSolid = solid;
                     }
                 }
 
-                foreach (object fobject in fgeoS.Faces)
+                foreach (object face in solid.Faces)
                 {
-                    if (fobject is PlanarFace)
+                    if (face is PlanarFace)
                     {
-                        PlanarFace pface = fobject as PlanarFace;
-                        if (pface != null)
+                        PlanarFace planarFace = face as PlanarFace;
+                        if (planarFace != null)
                         {
                             // Faces with a normal Z of exactly zero, such as vertical sides, fall
                             // into neither group.
-                            if (pface.FaceNormal.Z.LessThan(0) && fsideswitch == 0)
+                            if (planarFace.FaceNormal.Z.LessThan(0) && direction == 0)
                             {
-                                fs.Add(pface);
+                                faces.Add(planarFace);
                             }
-                            if (pface.FaceNormal.Z.GreaterThan(0) && fsideswitch == 1)
+                            if (planarFace.FaceNormal.Z.GreaterThan(0) && direction == 1)
                             {
-                                fs.Add(pface);
+                                faces.Add(planarFace);
                             }
                         }
                     }
-                    if (fobject is RuledFace)
+                    if (face is RuledFace)
                     {
-                        RuledFace pface = fobject as RuledFace;
-                        if (pface != null)
+                        RuledFace ruledFace = face as RuledFace;
+                        if (ruledFace != null)
                         {
                             // Ruled faces have no single normal, so their up or down side comes
                             // from the version helper instead of FaceNormal.
-                            bool isUp = RevitVersionFuncs.GetRuledFaceOrientation(pface);
-                            if (!isUp && fsideswitch == 0)
+                            bool isUp = RevitVersionFuncs.GetRuledFaceOrientation(ruledFace);
+                            if (!isUp && direction == 0)
                             {
-                                fs.Add(pface);
+                                faces.Add(ruledFace);
                             }
-                            if (isUp && fsideswitch == 1)
+                            if (isUp && direction == 1)
                             {
-                                fs.Add(pface);
+                                faces.Add(ruledFace);
                             }
                         }
                     }
                 }
             }
-            return fs;
+            return faces;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void TrimIntersectLines(ref List<Curve> _lcurve, Curve wcurve, Element element, XYZ lstartpoint, XYZ lendpoint)
+        private void TrimIntersectLines(ref List<Curve> curves, Curve longestEdge, Element element, XYZ wallStart, XYZ wallEnd)
         {
             // A single curve is left as it is; there is nothing to choose between.
-            if (_lcurve.Count == 1)
+            if (curves.Count == 1)
             {
                 return;
             }
             //循环移除不满条件的曲线
-            for (int i = 0; i < _lcurve.Count; i++)
+            for (int i = 0; i < curves.Count; i++)
             {
-                // Curves longer than the wall curve by more than 1e-6 are dropped; i is stepped
+                // Curves longer than the element's longest edge by more than 1e-6 are dropped; i is stepped
                 // back so the element moved into slot i is still checked.
-                if (_lcurve[i].Length - wcurve.Length > 1e-6)
+                if (curves[i].Length - longestEdge.Length > 1e-6)
                 {
-                    _lcurve.RemoveAt(i);
+                    curves.RemoveAt(i);
                     i--;
                     continue;
                 }
                 // A curve is dropped only when both of its ends are above the top of the element's
                 // bounding box in the active view; a curve with one end at or below that top is
                 // kept.
-                if (_lcurve[i].GetEndPoint(0).Z - element.get_BoundingBox(document.ActiveView).Max.Z > 1e-6 &&
-                    _lcurve[i].GetEndPoint(1).Z - element.get_BoundingBox(document.ActiveView).Max.Z > 1e-6)
+                if (curves[i].GetEndPoint(0).Z - element.get_BoundingBox(document.ActiveView).Max.Z > 1e-6 &&
+                    curves[i].GetEndPoint(1).Z - element.get_BoundingBox(document.ActiveView).Max.Z > 1e-6)
                 {
-                    _lcurve.RemoveAt(i);
+                    curves.RemoveAt(i);
                     i--;
                 }
             }
-            if (_lcurve.Count == 3 || _lcurve.Count == 2)
+            if (curves.Count == 3 || curves.Count == 2)
             {
-                List<Curve> vlist = new List<Curve>(); //重叠墙
-                List<Curve> klist = new List<Curve>(); //非重叠
-                foreach (Curve ccurve in _lcurve)
+                List<Curve> levelCurves = new List<Curve>(); //重叠墙
+                List<Curve> slopedCurves = new List<Curve>(); //非重叠
+                foreach (Curve curve in curves)
                 {
-                    XYZ a = ccurve.GetEndPoint(0);
-                    XYZ b = ccurve.GetEndPoint(1);
-                    XYZ at = new XYZ(a.X, a.Y, lstartpoint.Z);
-                    XYZ bt = new XYZ(b.X, b.Y, lendpoint.Z);
-                    if ((at.IsEqual(lstartpoint) && bt.IsEqual(lendpoint)) || (at.IsEqual(lendpoint) && bt.IsEqual(lstartpoint)))
+                    XYZ start = curve.GetEndPoint(0);
+                    XYZ end = curve.GetEndPoint(1);
+                    XYZ startAtWallZ = new XYZ(start.X, start.Y, wallStart.Z);
+                    XYZ endAtWallZ = new XYZ(end.X, end.Y, wallEnd.Z);
+                    if ((startAtWallZ.IsEqual(wallStart) && endAtWallZ.IsEqual(wallEnd)) || (startAtWallZ.IsEqual(wallEnd) && endAtWallZ.IsEqual(wallStart)))
                     {
-                        if (a.Z.IsEqual(b.Z))
+                        if (start.Z.IsEqual(end.Z))
                         {
-                            vlist.Add(ccurve);
+                            levelCurves.Add(curve);
                         }
                         else
                         {
-                            klist.Add(ccurve);
+                            slopedCurves.Add(curve);
                         }
                     }
                 }
-                if (vlist.Count == 1 && klist.Count != 0)
+                if (levelCurves.Count == 1 && slopedCurves.Count != 0)
                 {
-                    for (int i = 0; i < _lcurve.Count; i++)
+                    for (int i = 0; i < curves.Count; i++)
                     {
-                        if (klist.Contains(_lcurve[i]))
+                        if (slopedCurves.Contains(curves[i]))
                         {
-                            _lcurve.RemoveAt(i);
+                            curves.RemoveAt(i);
                             i--;
                         }
                     }
