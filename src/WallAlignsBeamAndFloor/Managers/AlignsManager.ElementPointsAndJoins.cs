@@ -28,58 +28,58 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         [MethodImpl(MethodImplOptions.NoInlining)]
         private Curve GetLongestEdge(Element element)
         {
-            Curve floorCurve = null;
+            Curve longestEdge = null;
             if (element is Floor)
             {
                 foreach (var item in ((element as Floor).get_Geometry(GetOptions())))
                 {
-                    foreach (Edge item1 in (item as Solid).Edges)
+                    foreach (Edge edge in (item as Solid).Edges)
                     {
-                        Curve curve = item1.AsCurve();
-                        if (floorCurve == null)
+                        Curve curve = edge.AsCurve();
+                        if (longestEdge == null)
                         {
-                            floorCurve = curve;
+                            longestEdge = curve;
                         }
-                        else if (curve.Length - floorCurve.Length > 1e-06)
+                        else if (curve.Length - longestEdge.Length > 1e-06)
                         {
-                            floorCurve = curve;
+                            longestEdge = curve;
                         }
                     }
                 }
-                return floorCurve;
+                return longestEdge;
 
             }
             else if (element is FootPrintRoof)//FootPrintRoof是屋顶，里头有屋顶类型FootPrint和形状图元ModelHardScape，屋顶的底不是一个面。，需特殊处理
             {
-                var wj = element as FootPrintRoof;
-                if (wj == null)
+                var roof = element as FootPrintRoof;
+                if (roof == null)
                 {
                     return null;
                 }
 
-                foreach (var item in wj.get_Geometry(GetOptions()))
+                foreach (var item in roof.get_Geometry(GetOptions()))
                 {
-                    foreach (Edge item1 in (item as Solid).Edges)
+                    foreach (Edge edge in (item as Solid).Edges)
                     {
-                        Curve curve = item1.AsCurve();
-                        if (floorCurve == null)
+                        Curve curve = edge.AsCurve();
+                        if (longestEdge == null)
                         {
-                            floorCurve = curve;
+                            longestEdge = curve;
                         }
-                        else if (curve.Length - floorCurve.Length > 1e-06)
+                        else if (curve.Length - longestEdge.Length > 1e-06)
                         {
-                            floorCurve = curve;
+                            longestEdge = curve;
                         }
                     }
                 }
-                return floorCurve;
+                return longestEdge;
 
 
             }
             else if (element is FamilyInstance)
             {
-                var fi = element as FamilyInstance;
-                if (fi == null)
+                var instance = element as FamilyInstance;
+                if (instance == null)
                 {
                     return null;
                 }
@@ -89,9 +89,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 options.DetailLevel = ViewDetailLevel.Fine;
                 options.ComputeReferences = true;
                 List<Solid> solids = new List<Solid>();
-                GeometryElement ele = fi.get_Geometry(options);
-                if (null == ele) return null;
-                foreach (var item in RevitVersionFuncs.GetGeometryObjectArray(ele))
+                GeometryElement geometry = instance.get_Geometry(options);
+                if (null == geometry) return null;
+                foreach (var item in RevitVersionFuncs.GetGeometryObjectArray(geometry))
                 {
                     // Only solids with positive volume count, because zero-volume solids carry
                     // stray edges that would distort the longest-edge search.
@@ -106,30 +106,30 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     }
                     // Family geometry is usually nested in an instance, so one level of instance
                     // geometry is opened in world coordinates.
-                    var gi = item as GeometryInstance;
-                    if (null == gi) continue;
-                    foreach (var item1 in RevitVersionFuncs.GetGeometryObjectArray(gi.GetInstanceGeometry()))
+                    var geometryInstance = item as GeometryInstance;
+                    if (null == geometryInstance) continue;
+                    foreach (var instanceObject in RevitVersionFuncs.GetGeometryObjectArray(geometryInstance.GetInstanceGeometry()))
                     {
-                        var sodid = item1 as Solid;
-                        if (sodid != null && HYArchMethodLibrary.Utils.Geometry.GreaterThan(sodid.Volume, 0)) solids.Add(sodid);
+                        var instanceSolid = instanceObject as Solid;
+                        if (instanceSolid != null && HYArchMethodLibrary.Utils.Geometry.GreaterThan(instanceSolid.Volume, 0)) solids.Add(instanceSolid);
                     }
                 }
                 foreach (var item in solids)
                 {
-                    foreach (Edge item1 in item.Edges)
+                    foreach (Edge edge in item.Edges)
                     {
-                        Curve curve = item1.AsCurve();
-                        if (floorCurve == null)
+                        Curve curve = edge.AsCurve();
+                        if (longestEdge == null)
                         {
-                            floorCurve = curve;
+                            longestEdge = curve;
                         }
-                        else if (curve.Length - floorCurve.Length > 1e-06)
+                        else if (curve.Length - longestEdge.Length > 1e-06)
                         {
-                            floorCurve = curve;
+                            longestEdge = curve;
                         }
                     }
                 }
-                return floorCurve;
+                return longestEdge;
             }
 
             return null;
@@ -138,64 +138,64 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 求落在底部的线集的顶部/底部顶点
         /// </summary>
-        /// <param name="ales">线集</param>
+        /// <param name="curves">线集</param>
         /// <param name="type">类型，为0时，求得的是线集中Z最小的顶点，为1时返回的是Z最大的点</param>
         /// <returns>顶点</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private XYZ GetLowestOrHighestPoint(List<Curve> ales, int type)
+        private XYZ GetLowestOrHighestPoint(List<Curve> curves, int type)
         {
             // Any type other than 0 or 1, or no curve at all (the element does not meet the wall
             // face), gives the origin point, not null, as FindTopAndBottomPointofElement gives for
             // other elements; callers cannot tell it apart from a real point at the origin.
-            if ((type != 0 && type != 1) || ales.Count == 0)
+            if ((type != 0 && type != 1) || curves.Count == 0)
             {
                 return new XYZ();
             }
-            XYZ dtop = null;
-            XYZ dlow = null;
+            XYZ highest = null;
+            XYZ lowest = null;
 
             // Curves are tessellated so that the highest or lowest point can lie inside a curved
             // intersection, not only at its ends.
-            List<XYZ> LXYZ = new List<XYZ>();
+            List<XYZ> points = new List<XYZ>();
 
-            foreach (Curve item in ales)
+            foreach (Curve item in curves)
             {
-                foreach (var item1 in item.Tessellate())
+                foreach (var point in item.Tessellate())
                 {
-                    LXYZ.Add(item1);
+                    points.Add(point);
                 }
             }
-            foreach (var item in LXYZ)
+            foreach (var item in points)
             {
-                if (dlow == null)
+                if (lowest == null)
                 {
-                    dlow = item;
+                    lowest = item;
                 }
-                else if (item.Z - dlow.Z < 1e-06)
+                else if (item.Z - lowest.Z < 1e-06)
                 {
-                    dlow = item;
+                    lowest = item;
                 }
             }
 
-            foreach (var item in LXYZ)
+            foreach (var item in points)
             {
-                if (dtop == null)
+                if (highest == null)
                 {
-                    dtop = item;
+                    highest = item;
                 }
-                else if (item.Z - dtop.Z > 1e-06)
+                else if (item.Z - highest.Z > 1e-06)
                 {
-                    dtop = item;
+                    highest = item;
                 }
             }
 
             if (type == 0)
             {
-                return dlow;
+                return lowest;
             }
             else
             {
-                return dtop;
+                return highest;
             }
         }
 
@@ -204,25 +204,25 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="element">楼板</param>
         /// <param name="planarFace">跟它求交的面</param>
-        /// <param name="fromXYZ">顶点</param>
-        /// <param name="endXYZ">底点</param>
-        /// <param name="midXYZ">中间点</param>
+        /// <param name="topPoint">顶点</param>
+        /// <param name="bottomPoint">底点</param>
+        /// <param name="middlePoint">中间点</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void FindTopAndBottomPointofElement(Element element, PlanarFace planarFace, out XYZ fromXYZ, out XYZ endXYZ, out XYZ midXYZ)
+        private void FindTopAndBottomPointofElement(Element element, PlanarFace planarFace, out XYZ topPoint, out XYZ bottomPoint, out XYZ middlePoint)
         {
             try
             {
-                fromXYZ = new XYZ();
-                endXYZ = new XYZ();
-                midXYZ = new XYZ();
+                topPoint = new XYZ();
+                bottomPoint = new XYZ();
+                middlePoint = new XYZ();
                 // For any other element type all three points stay at the origin.
                 if (!(element is Floor) && !(element is FamilyInstance) && (!(element is FootPrintRoof)))
                 {
                     return;
                 }
 
-                List<Face> topface = new List<Face>();
-                List<Face> botface = new List<Face>();
+                List<Face> downFaces = new List<Face>();
+                List<Face> upFaces = new List<Face>();
                 List<Curve> findCurves = new List<Curve>();
 
 
@@ -230,41 +230,41 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     Floor floor = element as Floor;
 
-                    Curve floorCurve = GetLongestEdge(floor);
+                    Curve longestEdge = GetLongestEdge(floor);
 
-                    Solid solid = null;
-                    Solid solid1 = null;
-                    topface = GetFloorFaces(floor, 0, out solid);
-                    botface = GetFloorFaces(floor, 1, out solid1);
+                    Solid elementSolid = null;
+                    Solid ignoredSolid = null;
+                    downFaces = GetFloorFaces(floor, 0, out elementSolid);
+                    upFaces = GetFloorFaces(floor, 1, out ignoredSolid);
 
-                    double height = 300000;
+                    double probeHeight = 300000;
                     // When an upper profile is set, the floor solid is cut by a prism 300000 feet
-                    // high that is extruded upward from it. Its faces then replace the plain top
+                    // high that is extruded upward from it. Its faces then replace the plain downward
                     // faces, but only when the cut finds some.
                     if (upwardProbeLoops != null)
                     {
-                        Solid solid2 = GeometryCreationUtilities.CreateExtrusionGeometry(upwardProbeLoops, new XYZ(0, 0, 1), height);
-                        var tp = GetIntersectSideFaces(solid, solid2, 1);
-                        if (tp.Count != 0)
+                        Solid upwardProbe = GeometryCreationUtilities.CreateExtrusionGeometry(upwardProbeLoops, new XYZ(0, 0, 1), probeHeight);
+                        var cutFaces = GetIntersectSideFaces(elementSolid, upwardProbe, 1);
+                        if (cutFaces.Count != 0)
                         {
-                            topface = GetIntersectSideFaces(solid, solid2, 1);
+                            downFaces = GetIntersectSideFaces(elementSolid, upwardProbe, 1);
                         }
                     }
-                    // When a lower profile is set, the same cut is made downward, and the bottom
+                    // When a lower profile is set, the same cut is made downward, and the upward
                     // faces are replaced in the same way.
                     if (downwardProbeLoops != null)
                     {
-                        Solid solid3 = GeometryCreationUtilities.CreateExtrusionGeometry(downwardProbeLoops, new XYZ(0, 0, -1), height);
-                        var tp = GetIntersectSideFaces(solid, solid3, 0);
-                        if (tp.Count != 0)
+                        Solid downwardProbe = GeometryCreationUtilities.CreateExtrusionGeometry(downwardProbeLoops, new XYZ(0, 0, -1), probeHeight);
+                        var cutFaces = GetIntersectSideFaces(elementSolid, downwardProbe, 0);
+                        if (cutFaces.Count != 0)
                         {
-                            botface = GetIntersectSideFaces(solid, solid3, 0);
+                            upFaces = GetIntersectSideFaces(elementSolid, downwardProbe, 0);
                         }
                     }
 
 
 
-                    foreach (Face item in botface)
+                    foreach (Face item in upFaces)
                     {
                         Curve curve = null;
                         // Only true intersections are kept; faces parallel to or apart from the
@@ -274,7 +274,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             findCurves.Add(curve);
                         }
                     }
-                    foreach (Face item in topface)
+                    foreach (Face item in downFaces)
                     {
                         Curve curve = null;
                         if (planarFace.Intersect(item, out curve) == FaceIntersectionFaceResult.Intersecting)
@@ -282,25 +282,25 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             findCurves.Add(curve);
                         }
                     }
-                    fromXYZ = GetLowestOrHighestPoint(findCurves, 1);
-                    endXYZ = GetLowestOrHighestPoint(findCurves, 0);
+                    topPoint = GetLowestOrHighestPoint(findCurves, 1);
+                    bottomPoint = GetLowestOrHighestPoint(findCurves, 0);
                     // The middle point takes X and Y from the top point and only Z from halfway
                     // between the two, e.g. top Z 10 and bottom Z 4 give middle Z 7 under the top
                     // point.
-                    midXYZ = new XYZ(fromXYZ.X, fromXYZ.Y, (fromXYZ.Z - endXYZ.Z) / 2 + endXYZ.Z);
+                    middlePoint = new XYZ(topPoint.X, topPoint.Y, (topPoint.Z - bottomPoint.Z) / 2 + bottomPoint.Z);
 
                 }
                 else if (element is FamilyInstance)
                 {
-                    FamilyInstance fi = element as FamilyInstance;
-                    Curve floorCurve = GetLongestEdge(fi);
+                    FamilyInstance instance = element as FamilyInstance;
+                    Curve longestEdge = GetLongestEdge(instance);
 
-                    Solid solid = null;
-                    Solid solid1 = null;
-                    topface = GetFamilyInstanceFaces(fi, 0, out solid);
-                    botface = GetFamilyInstanceFaces(fi, 1, out solid1);
+                    Solid elementSolid = null;
+                    Solid ignoredSolid = null;
+                    downFaces = GetFamilyInstanceFaces(instance, 0, out elementSolid);
+                    upFaces = GetFamilyInstanceFaces(instance, 1, out ignoredSolid);
 
-                    foreach (Face item in botface)
+                    foreach (Face item in upFaces)
                     {
                         Curve curve = null;
                         if (planarFace.Intersect(item, out curve) == FaceIntersectionFaceResult.Intersecting)
@@ -308,7 +308,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             findCurves.Add(curve);
                         }
                     }
-                    foreach (Face item in topface)
+                    foreach (Face item in downFaces)
                     {
                         Curve curve = null;
                         if (planarFace.Intersect(item, out curve) == FaceIntersectionFaceResult.Intersecting)
@@ -316,25 +316,25 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             findCurves.Add(curve);
                         }
                     }
-                    fromXYZ = GetLowestOrHighestPoint(findCurves, 1);
-                    endXYZ = GetLowestOrHighestPoint(findCurves, 0);
-                    midXYZ = new XYZ(fromXYZ.X, fromXYZ.Y, (fromXYZ.Z - endXYZ.Z) / 2 + endXYZ.Z);
+                    topPoint = GetLowestOrHighestPoint(findCurves, 1);
+                    bottomPoint = GetLowestOrHighestPoint(findCurves, 0);
+                    middlePoint = new XYZ(topPoint.X, topPoint.Y, (topPoint.Z - bottomPoint.Z) / 2 + bottomPoint.Z);
 
                 }
                 else if (element is FootPrintRoof)
                 {
                     //屋顶
 
-                    var fr = element as FootPrintRoof;
+                    var roof = element as FootPrintRoof;
 
-                    Curve floorCurve = GetLongestEdge(fr);
+                    Curve longestEdge = GetLongestEdge(roof);
 
-                    Solid solid = null;
-                    Solid solid1 = null;
-                    topface = GetGeometryFacesWithZDirection(fr, 0, out solid);
-                    botface = GetGeometryFacesWithZDirection(fr, 1, out solid1);
+                    Solid elementSolid = null;
+                    Solid ignoredSolid = null;
+                    downFaces = GetGeometryFacesWithZDirection(roof, 0, out elementSolid);
+                    upFaces = GetGeometryFacesWithZDirection(roof, 1, out ignoredSolid);
 
-                    foreach (Face item in botface)
+                    foreach (Face item in upFaces)
                     {
                         Curve curve = null;
                         if (planarFace.Intersect(item, out curve) == FaceIntersectionFaceResult.Intersecting)
@@ -342,7 +342,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             findCurves.Add(curve);
                         }
                     }
-                    foreach (Face item in topface)
+                    foreach (Face item in downFaces)
                     {
                         Curve curve = null;
                         if (planarFace.Intersect(item, out curve) == FaceIntersectionFaceResult.Intersecting)
@@ -353,10 +353,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                     // For roofs, the intersection curves are adjusted against the longest roof
                     // edge before the points are read, because a roof bottom is not a single face.
-                    TrimIntersectLines(ref findCurves, floorCurve, element, pointStart, pointEnd);
-                    fromXYZ = GetLowestOrHighestPoint(findCurves, 1);
-                    endXYZ = GetLowestOrHighestPoint(findCurves, 0);
-                    midXYZ = new XYZ(fromXYZ.X, fromXYZ.Y, (fromXYZ.Z - endXYZ.Z) / 2 + endXYZ.Z);
+                    TrimIntersectLines(ref findCurves, longestEdge, element, pointStart, pointEnd);
+                    topPoint = GetLowestOrHighestPoint(findCurves, 1);
+                    bottomPoint = GetLowestOrHighestPoint(findCurves, 0);
+                    middlePoint = new XYZ(topPoint.X, topPoint.Y, (topPoint.Z - bottomPoint.Z) / 2 + bottomPoint.Z);
 
 
 
@@ -378,29 +378,29 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int DisallowWallJoins(Wall wall)
         {
-            int wallType = -1;
+            int disallowedEnds = -1;
             if (WallUtils.IsWallJoinAllowedAtEnd(wall, 0) && !WallUtils.IsWallJoinAllowedAtEnd(wall, 1))
             {
                 // Disallowing joins at an end removes its drag control and frees the wall from its
                 // neighbour while it is moved.
                 WallUtils.DisallowWallJoinAtEnd(wall, 0);
-                wallType = 0;
-                return wallType;
+                disallowedEnds = 0;
+                return disallowedEnds;
             }
             else if (WallUtils.IsWallJoinAllowedAtEnd(wall, 1) && !WallUtils.IsWallJoinAllowedAtEnd(wall, 0))
             {
                 WallUtils.DisallowWallJoinAtEnd(wall, 1);
-                wallType = 1;
-                return wallType;
+                disallowedEnds = 1;
+                return disallowedEnds;
             }
             else if (WallUtils.IsWallJoinAllowedAtEnd(wall, 1) && WallUtils.IsWallJoinAllowedAtEnd(wall, 0))
             {
                 WallUtils.DisallowWallJoinAtEnd(wall, 0);
                 WallUtils.DisallowWallJoinAtEnd(wall, 1);
-                wallType = 2;
-                return wallType;
+                disallowedEnds = 2;
+                return disallowedEnds;
             }
-            return wallType;
+            return disallowedEnds;
         }
 
         /// <summary>
@@ -435,24 +435,24 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         [MethodImpl(MethodImplOptions.NoInlining)]
         private List<ElementId> UnjoinWallGeometry(Wall wall)
         {
-            List<ElementId> al = new List<ElementId>();
+            List<ElementId> joinedIds = new List<ElementId>();
             //通过Revit的API提供拿到墙的连接信息存到al
 
-            al = JoinGeometryUtils.GetJoinedElements(document, wall).ToList();
-            if (al.Count != 0)
+            joinedIds = JoinGeometryUtils.GetJoinedElements(document, wall).ToList();
+            if (joinedIds.Count != 0)
             {
-                foreach (ElementId item in al)
+                foreach (ElementId item in joinedIds)
                 {
-                    Element element = document.GetElement((ElementId)item);
+                    Element element = document.GetElement(item);
                     // The join is checked first, because unjoining a pair that is not joined
                     // raises an error in the Revit API.
-                    if (JoinGeometryUtils.AreElementsJoined(document, (Element)wall, element))
+                    if (JoinGeometryUtils.AreElementsJoined(document, wall, element))
                     {
-                        JoinGeometryUtils.UnjoinGeometry(document, (Element)wall, element);
+                        JoinGeometryUtils.UnjoinGeometry(document, wall, element);
                     }
                 }
             }
-            return al;
+            return joinedIds;
 
         }
 
@@ -460,19 +460,19 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 让墙连接图元
         /// </summary>
         /// <param name="wall">墙</param>
-        /// <param name="al">图元</param>
+        /// <param name="joinedIds">图元</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void JoinWallGeometry(Wall wall, List<ElementId> al)
+        private void JoinWallGeometry(Wall wall, List<ElementId> joinedIds)
         {
-            foreach (ElementId item in al)
+            foreach (ElementId item in joinedIds)
             {
-                Element element = document.GetElement((ElementId)item);
+                Element element = document.GetElement(item);
 
                 // Elements that are already joined are skipped, because JoinGeometry raises an
                 // error on a pair that is already joined.
-                if (!JoinGeometryUtils.AreElementsJoined(document, (Element)wall, element))
+                if (!JoinGeometryUtils.AreElementsJoined(document, wall, element))
                 {
-                    JoinGeometryUtils.JoinGeometry(document, (Element)wall, element);
+                    JoinGeometryUtils.JoinGeometry(document, wall, element);
                 }
             }
         }
@@ -483,39 +483,39 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 底部顶点与楼板轮廓做对比测试报错，一个点不在线上，就把它精准调到线上。
         /// </summary>
         /// <param name="wallCenterPoint">墙控制线顶点</param>
-        /// <param name="ali">跟楼板相交的线集</param>
-        /// <param name="fromXYZ">顶点</param>
-        /// <param name="endXYZ">底点</param>
-        /// <param name="zf">顶点</param>
+        /// <param name="curves">跟楼板相交的线集</param>
+        /// <param name="sideStart">顶点</param>
+        /// <param name="sideEnd">底点</param>
+        /// <param name="heightPoint">顶点</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GetItemHeightPoint(XYZ wallCenterPoint, List<Curve> ali, XYZ fromXYZ, XYZ endXYZ, out XYZ zf)
+        private void GetItemHeightPoint(XYZ wallCenterPoint, List<Curve> curves, XYZ sideStart, XYZ sideEnd, out XYZ heightPoint)
         {
-            Curve del = null;
-            zf = null;
-            XYZ f2 = new XYZ(fromXYZ.X, fromXYZ.Y, 0);
-            XYZ e2 = new XYZ(endXYZ.X, endXYZ.Y, 0);
-            var line2 = Line.CreateBound(f2, e2);
-            // A non-vertical line is dropped when its plan projection and the segment from fromXYZ
-            // to endXYZ share no endpoint-on-curve contact. Vertical lines are always kept.
-            for (int i = 0; i < ali.Count; i++)
+            Curve removedCurve = null;
+            heightPoint = null;
+            XYZ flatSideStart = new XYZ(sideStart.X, sideStart.Y, 0);
+            XYZ flatSideEnd = new XYZ(sideEnd.X, sideEnd.Y, 0);
+            var flatSide = Line.CreateBound(flatSideStart, flatSideEnd);
+            // A non-vertical line is dropped when its plan projection and the segment from sideStart
+            // to sideEnd share no endpoint-on-curve contact. Vertical lines are always kept.
+            for (int i = 0; i < curves.Count; i++)
             {
-                var ht = ali[i] as Line;
-                if (!ht.Direction.IsAlmostEqualTo(XYZ.BasisZ, 0.000001) && !ht.Direction.IsAlmostEqualTo(-XYZ.BasisZ, 0.000001))
+                var line = curves[i] as Line;
+                if (!line.Direction.IsAlmostEqualTo(XYZ.BasisZ, 0.000001) && !line.Direction.IsAlmostEqualTo(-XYZ.BasisZ, 0.000001))
                 {
-                    XYZ startPoint = ali[i].GetEndPoint(0);
-                    XYZ endPoint = ali[i].GetEndPoint(1);
+                    XYZ startPoint = curves[i].GetEndPoint(0);
+                    XYZ endPoint = curves[i].GetEndPoint(1);
 
                     XYZ flatStart = new XYZ(startPoint.X, startPoint.Y, 0);
                     XYZ flatEnd = new XYZ(endPoint.X, endPoint.Y, 0);
 
-                    Line al = Line.CreateBound(flatStart, flatEnd);
+                    Line flatLine = Line.CreateBound(flatStart, flatEnd);
 
-                    if (CurveUtilityMethod.IfPointOnCurve(line2, flatStart, true) == false
-                            && CurveUtilityMethod.IfPointOnCurve(line2, flatEnd, true) == false
-                            && CurveUtilityMethod.IfPointOnCurve(al, f2, true) == false
-                            && CurveUtilityMethod.IfPointOnCurve(al, e2, true) == false)
+                    if (CurveUtilityMethod.IfPointOnCurve(flatSide, flatStart, true) == false
+                            && CurveUtilityMethod.IfPointOnCurve(flatSide, flatEnd, true) == false
+                            && CurveUtilityMethod.IfPointOnCurve(flatLine, flatSideStart, true) == false
+                            && CurveUtilityMethod.IfPointOnCurve(flatLine, flatSideEnd, true) == false)
                     {
-                        ali.RemoveAt(i);
+                        curves.RemoveAt(i);
                         // The index steps back after a removal so that the element shifted into
                         // this slot is not skipped.
                         i--;
@@ -525,79 +525,79 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
             }
 
-            for (int i = 0; i < ali.Count; i++)
+            for (int i = 0; i < curves.Count; i++)
             {
                 // Every curve that passes through the wall centre point is removed, and the last
-                // one found is kept in del.
-                if (CurveUtilityMethod.IfPointOnCurve(ali[i], wallCenterPoint, true) == true)
+                // one found is kept in removedCurve.
+                if (CurveUtilityMethod.IfPointOnCurve(curves[i], wallCenterPoint, true) == true)
                 {
-                    del = ali[i];
-                    ali.RemoveAt(i);
+                    removedCurve = curves[i];
+                    curves.RemoveAt(i);
                     i--;
                 }
 
             }
 
-            // When no curve touches the centre point, zf is the origin and ali keeps only the
+            // When no curve touches the centre point, heightPoint is the origin and curves keeps only the
             // filtered curves.
-            if (del == null)
+            if (removedCurve == null)
             {
-                zf = new XYZ();
+                heightPoint = new XYZ();
                 return;
             }
 
-            if (del != null && ali.Count == 0)
+            if (removedCurve != null && curves.Count == 0)
             {
-                var pf = del.GetEndPoint(0);
-                var ef = del.GetEndPoint(1);
+                var removedStart = removedCurve.GetEndPoint(0);
+                var removedEnd = removedCurve.GetEndPoint(1);
 
-                // When the centre point is an end of del, del is put back unchanged at the front
+                // When the centre point is an end of removedCurve, removedCurve is put back unchanged at the front
                 // of the list.
-                if (wallCenterPoint.IsAlmostEqualTo(pf, 0.000001) || wallCenterPoint.IsAlmostEqualTo(ef, 0.000001))
+                if (wallCenterPoint.IsAlmostEqualTo(removedStart, 0.000001) || wallCenterPoint.IsAlmostEqualTo(removedEnd, 0.000001))
                 {
-                    ali.Insert(0, del);
+                    curves.Insert(0, removedCurve);
                     return;
                 }
                 else
                 {
-                    XYZ p2 = new XYZ(pf.X, pf.Y, 0);
-                    XYZ e3 = new XYZ(ef.X, ef.Y, 0);
-                    var li = Line.CreateBound(p2, e3);
+                    XYZ flatRemovedStart = new XYZ(removedStart.X, removedStart.Y, 0);
+                    XYZ flatRemovedEnd = new XYZ(removedEnd.X, removedEnd.Y, 0);
+                    var flatRemoved = Line.CreateBound(flatRemovedStart, flatRemovedEnd);
 
-                    if (CurveUtilityMethod.IfPointOnCurve(line2, p2, true) == false && CurveUtilityMethod.IfPointOnCurve(line2, e3, true) == false)
+                    if (CurveUtilityMethod.IfPointOnCurve(flatSide, flatRemovedStart, true) == false && CurveUtilityMethod.IfPointOnCurve(flatSide, flatRemovedEnd, true) == false)
                     {
-                        // del is replaced by a line from the centre point to the end whose plan
+                        // removedCurve is replaced by a line from the centre point to the end whose plan
                         // point lies farther from the centre. When both distances are equal, the
                         // line goes to the second end.
-                        if ((p2.DistanceTo(wallCenterPoint) - e3.DistanceTo(wallCenterPoint)) < 0.000001)
+                        if ((flatRemovedStart.DistanceTo(wallCenterPoint) - flatRemovedEnd.DistanceTo(wallCenterPoint)) < 0.000001)
                         {
-                            var add = Line.CreateBound(wallCenterPoint, ef);
-                            ali.Insert(0, add);
+                            var newLine = Line.CreateBound(wallCenterPoint, removedEnd);
+                            curves.Insert(0, newLine);
                             return;
                         }
                         else
                         {
-                            var add = Line.CreateBound(wallCenterPoint, pf);
-                            ali.Insert(0, add);
+                            var newLine = Line.CreateBound(wallCenterPoint, removedStart);
+                            curves.Insert(0, newLine);
                             return;
                         }
 
                     }
-                    else if (CurveUtilityMethod.IfPointOnCurve(line2, p2, true) == true && CurveUtilityMethod.IfPointOnCurve(line2, e3, true) == false)
+                    else if (CurveUtilityMethod.IfPointOnCurve(flatSide, flatRemovedStart, true) == true && CurveUtilityMethod.IfPointOnCurve(flatSide, flatRemovedEnd, true) == false)
                     {
-                        var add = Line.CreateBound(wallCenterPoint, pf);
-                        ali.Insert(0, add);
+                        var newLine = Line.CreateBound(wallCenterPoint, removedStart);
+                        curves.Insert(0, newLine);
                         return;
                     }
-                    else if (CurveUtilityMethod.IfPointOnCurve(line2, p2, true) == false && CurveUtilityMethod.IfPointOnCurve(line2, e3, true) == true)
+                    else if (CurveUtilityMethod.IfPointOnCurve(flatSide, flatRemovedStart, true) == false && CurveUtilityMethod.IfPointOnCurve(flatSide, flatRemovedEnd, true) == true)
                     {
-                        var add = Line.CreateBound(wallCenterPoint, ef);
-                        ali.Insert(0, add);
+                        var newLine = Line.CreateBound(wallCenterPoint, removedEnd);
+                        curves.Insert(0, newLine);
                         return;
                     }
-                    else if (CurveUtilityMethod.IfPointOnCurve(line2, p2, true) == true && CurveUtilityMethod.IfPointOnCurve(line2, e3, true) == true)
+                    else if (CurveUtilityMethod.IfPointOnCurve(flatSide, flatRemovedStart, true) == true && CurveUtilityMethod.IfPointOnCurve(flatSide, flatRemovedEnd, true) == true)
                     {
-                        ali.Insert(0, del);
+                        curves.Insert(0, removedCurve);
                         return;
                     }
 
@@ -606,39 +606,39 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
 
 
-            // Endpoints of the remaining curves are gathered to find whether del shares an end
-            // with them; if so, del becomes the line from that end to the centre point. It goes
+            // Endpoints of the remaining curves are gathered to find whether removedCurve shares an end
+            // with them; if so, removedCurve becomes the line from that end to the centre point. It goes
             // back to index 0 in every case.
-            List<XYZ> l1 = new List<XYZ>();
-            for (int i = 0; i < ali.Count; i++)
+            List<XYZ> endPoints = new List<XYZ>();
+            for (int i = 0; i < curves.Count; i++)
             {
-                l1.Add(ali[i].GetEndPoint(0));
-                l1.Add(ali[i].GetEndPoint(1));
+                endPoints.Add(curves[i].GetEndPoint(0));
+                endPoints.Add(curves[i].GetEndPoint(1));
 
             }
 
             bool needInsert = true;
-            foreach (var item in l1)
+            foreach (var item in endPoints)
             {
-                if (del.GetEndPoint(0).IsAlmostEqualTo(item, 0.000001))
+                if (removedCurve.GetEndPoint(0).IsAlmostEqualTo(item, 0.000001))
                 {
-                    del = Line.CreateBound(item, wallCenterPoint);
-                    ali.Insert(0, del);
+                    removedCurve = Line.CreateBound(item, wallCenterPoint);
+                    curves.Insert(0, removedCurve);
                     needInsert = false;
                     break;
 
                 }
-                else if (del.GetEndPoint(1).IsAlmostEqualTo(item, 0.000001))
+                else if (removedCurve.GetEndPoint(1).IsAlmostEqualTo(item, 0.000001))
                 {
-                    del = Line.CreateBound(item, wallCenterPoint);
-                    ali.Insert(0, del);
+                    removedCurve = Line.CreateBound(item, wallCenterPoint);
+                    curves.Insert(0, removedCurve);
                     needInsert = false;
                     break;
                 }
             }
             if (needInsert == true)
             {
-                ali.Insert(0, del);
+                curves.Insert(0, removedCurve);
 
             }
 
@@ -647,38 +647,38 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 截取落在楼板轮廓上的线
         /// </summary>
-        /// <param name="dingPoint">楼板顶部的点</param>
-        /// <param name="dinPoint">楼板底部的点</param>
-        /// <param name="dinPointx">第一个参考点</param>
-        /// <param name="dingPointx">第二个参考点</param>
-        /// <param name="findCurves">跟楼板相交的线集</param>
+        /// <param name="sideStart">楼板顶部的点</param>
+        /// <param name="sideEnd">楼板底部的点</param>
+        /// <param name="wallStart">第一个参考点</param>
+        /// <param name="wallEnd">第二个参考点</param>
+        /// <param name="sideCurves">跟楼板相交的线集</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AdjustWallSideEndPoints(ref XYZ dingPoint, ref XYZ dinPoint, XYZ dinPointx, XYZ dingPointx, ref List<Curve> findCurves)
+        private void AdjustWallSideEndPoints(ref XYZ sideStart, ref XYZ sideEnd, XYZ wallStart, XYZ wallEnd, ref List<Curve> sideCurves)
         {
-            XYZ f2 = new XYZ(dinPointx.X, dinPointx.Y, 0);
-            XYZ e2 = new XYZ(dingPointx.X, dingPointx.Y, 0);
+            XYZ flatWallStart = new XYZ(wallStart.X, wallStart.Y, 0);
+            XYZ flatWallEnd = new XYZ(wallEnd.X, wallEnd.Y, 0);
 
-            var line2 = Line.CreateBound(f2, e2);
+            var flatWall = Line.CreateBound(flatWallStart, flatWallEnd);
 
-            for (int i = 0; i < findCurves.Count; i++)
+            for (int i = 0; i < sideCurves.Count; i++)
             {
-                var ht = findCurves[i] as Line;
-                if (!ht.Direction.IsAlmostEqualTo(XYZ.BasisZ, 0.000001) && !ht.Direction.IsAlmostEqualTo(-XYZ.BasisZ, 0.000001))
+                var line = sideCurves[i] as Line;
+                if (!line.Direction.IsAlmostEqualTo(XYZ.BasisZ, 0.000001) && !line.Direction.IsAlmostEqualTo(-XYZ.BasisZ, 0.000001))
                 {
-                    XYZ startPoint = findCurves[i].GetEndPoint(0);
-                    XYZ endPoint = findCurves[i].GetEndPoint(1);
+                    XYZ startPoint = sideCurves[i].GetEndPoint(0);
+                    XYZ endPoint = sideCurves[i].GetEndPoint(1);
 
                     XYZ flatStart = new XYZ(startPoint.X, startPoint.Y, 0);
                     XYZ flatEnd = new XYZ(endPoint.X, endPoint.Y, 0);
 
-                    Line al = Line.CreateBound(flatStart, flatEnd);
+                    Line flatLine = Line.CreateBound(flatStart, flatEnd);
 
-                    if (CurveUtilityMethod.IfPointOnCurve(line2, flatStart, true) == false
-                            && CurveUtilityMethod.IfPointOnCurve(line2, flatEnd, true) == false
-                            && CurveUtilityMethod.IfPointOnCurve(al, f2, true) == false
-                            && CurveUtilityMethod.IfPointOnCurve(al, e2, true) == false)
+                    if (CurveUtilityMethod.IfPointOnCurve(flatWall, flatStart, true) == false
+                            && CurveUtilityMethod.IfPointOnCurve(flatWall, flatEnd, true) == false
+                            && CurveUtilityMethod.IfPointOnCurve(flatLine, flatWallStart, true) == false
+                            && CurveUtilityMethod.IfPointOnCurve(flatLine, flatWallEnd, true) == false)
                     {
-                        findCurves.RemoveAt(i);
+                        sideCurves.RemoveAt(i);
                         i--;
                     }
 
@@ -688,56 +688,56 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
             // The top and bottom heights are captured before any curve is replaced, so each
             // rebuilt line keeps the original Z values.
-            double zDingBest = dingPoint.Z;
-            double zDinBest = dinPoint.Z;
+            double startZ = sideStart.Z;
+            double endZ = sideEnd.Z;
 
             // These are reference comparisons of XYZ instances, not coordinate checks, so an equal
             // point held in another object still counts as different.
-            if ((object)dingPoint != dinPointx && (object)dingPoint != dingPointx)
+            if (sideStart != wallStart && sideStart != wallEnd)
             {
-                if ((dingPoint.DistanceTo(dinPointx) - dinPoint.DistanceTo(dinPointx)) < 0.000001)
+                if ((sideStart.DistanceTo(wallStart) - sideEnd.DistanceTo(wallStart)) < 0.000001)
                 {
                     // The first curve is rebuilt to start at the first reference point in plan at
-                    // the top height, and dingPoint moves to that new start.
-                    var add = Line.CreateBound(new XYZ(dinPointx.X, dinPointx.Y, zDingBest), findCurves[0].GetEndPoint(1));
-                    findCurves.RemoveAt(0);
-                    findCurves.Insert(0, add);
+                    // the top height, and sideStart moves to that new start.
+                    var newFirst = Line.CreateBound(new XYZ(wallStart.X, wallStart.Y, startZ), sideCurves[0].GetEndPoint(1));
+                    sideCurves.RemoveAt(0);
+                    sideCurves.Insert(0, newFirst);
 
-                    dingPoint = findCurves[0].GetEndPoint(0);
+                    sideStart = sideCurves[0].GetEndPoint(0);
                 }
                 else
                 {
                     // Otherwise the last curve is rebuilt to end at the first reference point at
-                    // the bottom height, and dinPoint moves to that new end.
-                    var minAdd = Line.CreateBound(findCurves[findCurves.Count - 1].GetEndPoint(0), new XYZ(dinPointx.X, dinPointx.Y, zDinBest));
-                    findCurves.RemoveAt(findCurves.Count - 1);
-                    findCurves.Add(minAdd);
+                    // the bottom height, and sideEnd moves to that new end.
+                    var newLast = Line.CreateBound(sideCurves[sideCurves.Count - 1].GetEndPoint(0), new XYZ(wallStart.X, wallStart.Y, endZ));
+                    sideCurves.RemoveAt(sideCurves.Count - 1);
+                    sideCurves.Add(newLast);
 
-                    dinPoint = findCurves[findCurves.Count - 1].GetEndPoint(1);
+                    sideEnd = sideCurves[sideCurves.Count - 1].GetEndPoint(1);
 
                 }
 
             }
-            if ((object)dinPoint != dinPointx && (object)dinPoint != dingPointx)
+            if (sideEnd != wallStart && sideEnd != wallEnd)
             {
                 // The bottom end is then matched against the second reference point in the same
                 // way; when the last curve is rebuilt, the method returns without changing the
                 // first.
-                if ((dinPoint.DistanceTo(dingPointx) - dingPoint.DistanceTo(dingPointx)) < 0.000001)
+                if ((sideEnd.DistanceTo(wallEnd) - sideStart.DistanceTo(wallEnd)) < 0.000001)
                 {
-                    var minAdd = Line.CreateBound(findCurves[findCurves.Count - 1].GetEndPoint(0), new XYZ(dingPointx.X, dingPointx.Y, zDinBest));
-                    findCurves.RemoveAt(findCurves.Count - 1);
-                    findCurves.Add(minAdd);
-                    dinPoint = findCurves[findCurves.Count - 1].GetEndPoint(1);
+                    var newLast = Line.CreateBound(sideCurves[sideCurves.Count - 1].GetEndPoint(0), new XYZ(wallEnd.X, wallEnd.Y, endZ));
+                    sideCurves.RemoveAt(sideCurves.Count - 1);
+                    sideCurves.Add(newLast);
+                    sideEnd = sideCurves[sideCurves.Count - 1].GetEndPoint(1);
                     return;
                 }
 
                 else
                 {
-                    var add = Line.CreateBound(new XYZ(dingPointx.X, dingPointx.Y, zDingBest), findCurves[0].GetEndPoint(1));
-                    findCurves.RemoveAt(0);
-                    findCurves.Insert(0, add);
-                    dingPoint = findCurves[0].GetEndPoint(0);
+                    var newFirst = Line.CreateBound(new XYZ(wallEnd.X, wallEnd.Y, startZ), sideCurves[0].GetEndPoint(1));
+                    sideCurves.RemoveAt(0);
+                    sideCurves.Insert(0, newFirst);
+                    sideStart = sideCurves[0].GetEndPoint(0);
                 }
 
             }
@@ -747,11 +747,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 绘制面
         /// </summary>
         /// <param name="crossFace">planarFace</param>
-        /// <param name="findCurves">findCurves</param>
+        /// <param name="curves">curves</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void DrawCurvesOnPlane(List<Curve> findCurves, PlanarFace crossFace)
+        private void DrawCurvesOnPlane(List<Curve> curves, PlanarFace crossFace)
         {
-            foreach (var item in findCurves)
+            foreach (var item in curves)
             {
                 // The sketch plane keeps the face normal but moves its origin to Z 0 in plan. A
                 // new sketch plane is created for every curve.
@@ -774,10 +774,10 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         {
             // The checking solid is added as a DirectShape in the Generic Models category.
             // DirectShape creation also needs an open transaction.
-            DirectShape dsc = DirectShape.CreateElement(document, new ElementId(BuiltInCategory.OST_GenericModel));
-            if (dsc != null)
+            DirectShape shape = DirectShape.CreateElement(document, new ElementId(BuiltInCategory.OST_GenericModel));
+            if (shape != null)
             {
-                dsc.AppendShape(new List<GeometryObject>() { solid });
+                shape.AppendShape(new List<GeometryObject>() { solid });
 
             }
 
