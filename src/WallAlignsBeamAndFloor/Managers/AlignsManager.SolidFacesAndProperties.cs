@@ -13,58 +13,58 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
     public partial class AlignsManager
     {
         /// <summary>
-        /// Returns faces of the part of m1 inside m2; inOrOut 1 keeps faces
+        /// Returns faces of the part of elementSolid inside probe; direction 1 keeps faces
         /// pointing down or sideways, 0 keeps faces pointing up; any other value yields an empty
         /// list.
         /// </summary>
-        private List<Face> GetIntersectSideFaces(Solid m1, Solid m2, int inOrOut)
+        private List<Face> GetIntersectSideFaces(Solid elementSolid, Solid probe, int direction)
         {
-            List<Face> vailidFaces = new List<Face>();
+            List<Face> validFaces = new List<Face>();
             // The intersection can come back null, in which case the list stays empty.
-            Solid resultSolid = BooleanOperationsUtils.ExecuteBooleanOperation(m1, m2, BooleanOperationsType.Intersect);
+            Solid resultSolid = BooleanOperationsUtils.ExecuteBooleanOperation(elementSolid, probe, BooleanOperationsType.Intersect);
             if (resultSolid != null)
             {
-                foreach (Face f in resultSolid.Faces)
+                foreach (Face face in resultSolid.Faces)
                 {
                     // Slivers under 0.1 square feet are dropped so tiny leftover faces from the
                     // cut are not treated as alignment faces.
-                    if (f.Area < 0.1) continue;
-                    if (f is PlanarFace)
+                    if (face.Area < 0.1) continue;
+                    if (face is PlanarFace)
                     {
-                        var pf = f as PlanarFace;
+                        var pf = face as PlanarFace;
                         // A vertical face has normal Z of zero, so it passes this test and lands
-                        // in the inOrOut 1 set, never the 0 set.
-                        if (pf.FaceNormal.Z < 0.000001 && inOrOut == 1)
+                        // in the direction 1 set, never the 0 set.
+                        if (pf.FaceNormal.Z < 0.000001 && direction == 1)
                         {
-                            vailidFaces.Add(pf);
+                            validFaces.Add(pf);
                         }
 
-                        if (pf.FaceNormal.Z > 0.000001 && inOrOut == 0)
+                        if (pf.FaceNormal.Z > 0.000001 && direction == 0)
                         {
-                            vailidFaces.Add(pf);
+                            validFaces.Add(pf);
                         }
                     }
 
-                    if (f is RuledFace)
+                    if (face is RuledFace)
                     {
-                        var rf = f as RuledFace;
+                        var rf = face as RuledFace;
                         // Ruled faces carry no single normal, so their orientation flag decides
                         // which set they belong to.
                         bool orient = RevitVersionFuncs.GetRuledFaceOrientation(rf);
-                        if (orient == false && inOrOut == 1)
+                        if (orient == false && direction == 1)
                         {
-                            vailidFaces.Add(rf);
+                            validFaces.Add(rf);
                         }
 
-                        if (orient == true && inOrOut == 0)
+                        if (orient == true && direction == 0)
                         {
-                            vailidFaces.Add(rf);
+                            validFaces.Add(rf);
                         }
                     }
                 }
             }
 
-            return vailidFaces;
+            return validFaces;
         }
 
         /// <summary>
@@ -75,40 +75,40 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <returns></returns>
         private IList<CurveLoop> MoveCurveLoopsToPoint(IList<CurveLoop> curveLoops, XYZ transferPoint)
         {
-            IList<CurveLoop> curveLoopsresult = new List<CurveLoop>();
-            foreach (var curveLoopsItem in curveLoops)
+            IList<CurveLoop> movedLoops = new List<CurveLoop>();
+            foreach (var loop in curveLoops)
             {
-                List<Curve> curvelist = new List<Curve>();
-                foreach (var curveLoopsItemitem in curveLoopsItem)
+                List<Curve> movedCurves = new List<Curve>();
+                foreach (var curve in loop)
                 {
                     // Each curve is shifted by the gap between its own start point and the target
                     // height, so every curve ends up starting at transferPoint.Z; a loop whose
                     // curves start at different heights is flattened rather than moved rigidly.
-                    var point = curveLoopsItemitem.GetEndPoint(0).Z;
-                    double z = 0;
+                    var startZ = curve.GetEndPoint(0).Z;
+                    double shift = 0;
                     // Example: target 10, start 4 gives a shift of +6; target 4, start 10 gives
                     // -6. Differences within 0.000001 take the else branch and shift by that tiny
                     // amount downward.
-                    if (transferPoint.Z - point > 0.000001)
+                    if (transferPoint.Z - startZ > 0.000001)
                     {
-                        z = transferPoint.Z - point;
-                        var newTransferCurve = CurveUtility.TransformCurveAtZAixs(curveLoopsItemitem, z, false);
-                        curvelist.Add(newTransferCurve);
+                        shift = transferPoint.Z - startZ;
+                        var movedCurve = CurveUtility.TransformCurveAtZAixs(curve, shift, false);
+                        movedCurves.Add(movedCurve);
                     }
                     else
                     {
-                        z = point - transferPoint.Z;
-                        var newTransferCurve = CurveUtility.TransformCurveAtZAixs(curveLoopsItemitem, -z, false);
-                        curvelist.Add(newTransferCurve);
+                        shift = startZ - transferPoint.Z;
+                        var movedCurve = CurveUtility.TransformCurveAtZAixs(curve, -shift, false);
+                        movedCurves.Add(movedCurve);
                     }
                 }
 
                 // CurveLoop.Create throws if the shifted curves no longer join end to end.
-                var newCurveLoop = CurveLoop.Create(curvelist);
-                curveLoopsresult.Add(newCurveLoop);
+                var newCurveLoop = CurveLoop.Create(movedCurves);
+                movedLoops.Add(newCurveLoop);
             }
 
-            return curveLoopsresult;
+            return movedLoops;
         }
 
 
@@ -117,13 +117,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 获取图元参数
         /// </summary>
-        /// <param name="e"></param>
+        /// <param name="element"></param>
         /// <returns></returns>
-        private List<ParameterInfo> GetElementInstanceProperties(Element e)
+        private List<ParameterInfo> GetElementInstanceProperties(Element element)
         {
             // Section shape and element symbol are removed before copying, so the new beam keeps
             // its own values for these.
-            List<Parameter> parameters = e.GetOrderedParameters().ToList();
+            List<Parameter> parameters = element.GetOrderedParameters().ToList();
             for (int i = 0; i < parameters.Count; i++)
             {
                 if (parameters[i].Id.IntegerValue == (int) BuiltInParameter.STRUCTURAL_SECTION_SHAPE)
@@ -172,18 +172,18 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
             // The start elevation parameter is added even after the writable pass, when the element
             // has it (walls, openings, doors and windows, which are copied here, do not).
-            var para = e.GetParameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION);
-            if (para != null)
-                infos.Add(new ParameterInfo(para.Definition, para.StorageType, para.AsDouble()));
+            var startElevation = element.GetParameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION);
+            if (startElevation != null)
+                infos.Add(new ParameterInfo(startElevation.Definition, startElevation.StorageType, startElevation.AsDouble()));
             return infos;
         }
 
         /// <summary>
         /// 赋值图元参数
         /// </summary>
-        /// <param name="e"></param>
+        /// <param name="element"></param>
         /// <param name="infos"></param>
-        private void AddPropertyToElement(Element e, List<ParameterInfo> infos)
+        private void AddPropertyToElement(Element element, List<ParameterInfo> infos)
         {
             foreach (var info in infos)
             {
@@ -193,13 +193,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     case StorageType.None: break;
                     case StorageType.Integer:
-                        e.GetParameter(info.GetDefinition()).Set((int) info.GetValue());
+                        element.GetParameter(info.GetDefinition()).Set((int) info.GetValue());
                         break;
                     case StorageType.Double:
-                        e.GetParameter(info.GetDefinition()).Set((double) info.GetValue());
+                        element.GetParameter(info.GetDefinition()).Set((double) info.GetValue());
                         break;
                     case StorageType.String:
-                        e.GetParameter(info.GetDefinition()).Set((string) info.GetValue());
+                        element.GetParameter(info.GetDefinition()).Set((string) info.GetValue());
                         break;
                     case StorageType.ElementId:
                         try
@@ -210,7 +210,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             {
                                 // Setting an id the target parameter rejects throws; the catch
                                 // lets the remaining parameters still be copied.
-                                e.GetParameter(info.GetDefinition()).Set((ElementId) info.GetValue());
+                                element.GetParameter(info.GetDefinition()).Set((ElementId) info.GetValue());
                             }
                         }
                         catch (Exception)
