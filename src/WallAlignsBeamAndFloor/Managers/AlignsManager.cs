@@ -141,8 +141,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
                     GetElementsInSolid(
                         wallSolid, out floors, out beams, out roofs);
-                    // Nothing was found inside the wall solid, so alignment falls back to the
-                    // floor and roof sketch outlines.
+                    // Nothing was found inside the wall solid, so alignment falls back to probing
+                    // above and below the wall's outlines.
                     if (floors.Count == 0 && beams.Count == 0 && roofs.Count == 0)
                     {
                         AlignToNearestAboveAndBelow(wall, solids);
@@ -311,8 +311,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             {
                 return new List<XYZ>();
             }
-            XYZ tempZMax = null;
-            XYZ tempZMin = null;
+            XYZ highest = null;
+            XYZ lowest = null;
             List<XYZ> edgePoints = new List<XYZ>();
             foreach (Solid solid in solids)
             {
@@ -338,32 +338,32 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             foreach (XYZ item in edgePoints)
             {
                 // On equal Z the first point found is kept, for both the maximum and the minimum.
-                if (tempZMax == null)
+                if (highest == null)
                 {
-                    tempZMax = item;
+                    highest = item;
                     continue;
                 }
-                if (item.Z > tempZMax.Z)
+                if (item.Z > highest.Z)
                 {
-                    tempZMax = item;
+                    highest = item;
                 }
             }
             foreach (XYZ item in edgePoints)
             {
-                if (tempZMin == null)
+                if (lowest == null)
                 {
-                    tempZMin = item;
+                    lowest = item;
                     continue;
                 }
-                if (item.Z < tempZMin.Z)
+                if (item.Z < lowest.Z)
                 {
-                    tempZMin = item;
+                    lowest = item;
                 }
             }
             // The order matters: index 0 is the minimum Z and index 1 is the maximum Z.
             // GetWallInvolvedInformation relies on this.
-            points.Add(tempZMin);
-            points.Add(tempZMax);
+            points.Add(lowest);
+            points.Add(highest);
             return points;
         }
 
@@ -373,21 +373,21 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="tar_wall"></param>
         /// <param name="solids"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AlignToNearestAboveAndBelow(Wall tar_wall, List<Solid> solids)
+        private void AlignToNearestAboveAndBelow(Wall wall, List<Solid> solids)
         {
             // Both outline lists are refreshed through ref before the null checks below. A null
             // list means that kind of outline is skipped.
             GetWallProfileCurveLoops(ref upwardProbeLoops, ref downwardProbeLoops);
-            Wall tempWall = null;
+            Wall newWall = null;
             if (upwardProbeLoops != null)
             {
-                AlignTopToNearestAbove(tar_wall, out tempWall);
+                AlignTopToNearestAbove(wall, out newWall);
             }
             if (downwardProbeLoops != null)
             {
                 // The roof pass receives the wall produced by the floor pass, or null if the floor
                 // pass did not cut the wall.
-                AlignBaseToNearestBelow(tar_wall, tempWall);
+                AlignBaseToNearestBelow(wall, newWall);
             }
         }
 
@@ -395,28 +395,28 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 上方无对齐构件时，以墙顶轮廓向上查找最近的构件对齐
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SearchUpAndAlignTop(Wall tar_wall, out Wall tempWall)
+        private void SearchUpAndAlignTop(Wall wall, out Wall newWall)
         {
             IList<CurveLoop> bottomLoops = null;
             GetWallProfileCurveLoops(ref upwardProbeLoops, ref bottomLoops);
-            AlignTopToNearestAbove(tar_wall, out tempWall);
+            AlignTopToNearestAbove(wall, out newWall);
         }
 
         /// <summary>
-        /// 下方无对齐构件时，以墙底轮廓向下查找最近的构件对齐；tempWall 为顶部对齐生成的墙
+        /// 下方无对齐构件时，以墙底轮廓向下查找最近的构件对齐；newWall 为顶部对齐生成的墙
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SearchDownAndAlignBase(Wall tar_wall, Wall tempWall)
+        private void SearchDownAndAlignBase(Wall wall, Wall newWall)
         {
             IList<CurveLoop> topLoops = null;
             GetWallProfileCurveLoops(ref topLoops, ref downwardProbeLoops);
-            AlignBaseToNearestBelow(tar_wall, tempWall);
+            AlignBaseToNearestBelow(wall, newWall);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AlignTopToNearestAbove(Wall tar_wall, out Wall tempWall)
+        private void AlignTopToNearestAbove(Wall wall, out Wall newWall)
         {
-            tempWall = null;
+            newWall = null;
             // The floor outlines are extruded 3e5 internal units, in feet, straight up. This makes
             // a tall probe solid that catches any structure above the outline.
             Solid solid = GeometryCreationUtilities.CreateExtrusionGeometry(
@@ -429,7 +429,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             // planarFace is the face of the probe solid facing the wall. Every floor, beam and
             // roof choice below is measured against it.
             // Of the elements above the wall top, the lowest (the nearest) is taken.
-            PlanarFace planarFace = GetNormalPlanarFace(tar_wall, solid, 1);
+            PlanarFace planarFace = GetNormalPlanarFace(wall, solid, 1);
             Floor floorAbove = FindLowestFloor(floors, planarFace);
             FamilyInstance beamAbove = FindLowestBeam(beams, planarFace);
             FootPrintRoof roofAbove = FindLowestRoof(roofs, planarFace);
@@ -446,7 +446,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     }
                     // The top offset is written when it is editable. While the top is unconnected it
                     // is read-only, and the material version adjusts the unconnected height instead.
-                    Parameter topOffset = tar_wall.LookupParameter("顶部偏移");
+                    Parameter topOffset = wall.LookupParameter("顶部偏移");
                     if (!topOffset.IsReadOnly)
                     {
                         // A floor with no shape editing has a flat top, so the parameter is raised
@@ -462,23 +462,23 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         }
                         else
                         {
-                            tempWall = CreateNewWall(
-                                tar_wall, floorAbove, planarFace, 1, false);
+                            newWall = CreateNewWall(
+                                wall, floorAbove, planarFace, 1, false);
                         }
                     }
                     else //材质版本
                     {
                         if (floorAbove.SlabShapeEditor != null && !floorAbove.SlabShapeEditor.IsEnabled)
                         {
-                            Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
+                            Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
                             double undersideZ = GetFloorExtremePoint(floorAbove, 0).Z;
                             double wallTopZ = wallTopPoint.Z;
                             unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                         }
                         else
                         {
-                            tempWall = CreateNewWall(
-                                tar_wall, floorAbove, planarFace, 1, true);
+                            newWall = CreateNewWall(
+                                wall, floorAbove, planarFace, 1, true);
                         }
                     }
                 }
@@ -486,8 +486,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     // When the roof wins, it is always cut with the material flag true, whichever
                     // parameter is writable.
-                    tempWall = CreateNewWall(
-                        tar_wall, roofAbove, planarFace, 1, true);
+                    newWall = CreateNewWall(
+                        wall, roofAbove, planarFace, 1, true);
                 }
             }
             else if (!m_chkAlignsFloor && m_chkAlignsBeam)
@@ -496,7 +496,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     return;
                 }
-                Parameter topOffset = tar_wall.LookupParameter("顶部偏移");
+                Parameter topOffset = wall.LookupParameter("顶部偏移");
                 // "起点标高偏移" and "终点标高偏移" are the beam's start and end offsets. If they are equal
                 // the beam is level and the height can simply be raised. If they differ the beam
                 // is sloped and the wall is cut along it.
@@ -514,7 +514,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     }
                     else
                     {
-                        Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
+                        Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
                         double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
                         double wallTopZ = wallTopPoint.Z;
                         unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
@@ -524,13 +524,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     if (!topOffset.IsReadOnly)
                     {
-                        tempWall = CreateNewWall(
-                            tar_wall, beamAbove, planarFace, 1, false);
+                        newWall = CreateNewWall(
+                            wall, beamAbove, planarFace, 1, false);
                     }
                     else //材质版本
                     {
-                        tempWall = CreateNewWall(
-                            tar_wall, beamAbove, planarFace, 1, true);
+                        newWall = CreateNewWall(
+                            wall, beamAbove, planarFace, 1, true);
                     }
                 }
             }
@@ -547,7 +547,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 // otherwise the floor is compared with beams.
                 if (isRoofTaken)
                 {
-                    Parameter topOffset = tar_wall.LookupParameter("顶部偏移");
+                    Parameter topOffset = wall.LookupParameter("顶部偏移");
                     if (!topOffset.IsReadOnly)
                     {
                         if (beamAbove == null && roofAbove == null)
@@ -566,21 +566,21 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                    tar_wall, beamAbove, planarFace, 1, false);
+                                newWall = CreateNewWall(
+                                    wall, beamAbove, planarFace, 1, false);
                             }
                         }
                         else if (beamAbove == null && roofAbove != null)
                         {
-                            tempWall = CreateNewWall(
-                                    tar_wall, roofAbove, planarFace, 1, false);
+                            newWall = CreateNewWall(
+                                    wall, roofAbove, planarFace, 1, false);
                         }
                         else
                         {
                             // Both a beam and a roof are present. The helper keeps whichever top
                             // is lower above the wall base.
-                            tempWall = AlignTopToLowerElement(
-                                tar_wall, wallTopPoint, planarFace, beamAbove, roofAbove,
+                            newWall = AlignTopToLowerElement(
+                                wall, wallTopPoint, planarFace, beamAbove, roofAbove,
                             startOffset, endOffset, topOffset, false);
                         }
                     }
@@ -594,27 +594,27 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                             {
-                                Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
+                                Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
                                 double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
                                 double wallTopZ = wallTopPoint.Z;
                                 unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                    tar_wall, beamAbove, planarFace, 1, true);
+                                newWall = CreateNewWall(
+                                    wall, beamAbove, planarFace, 1, true);
                             }
                         }
                         else if (beamAbove == null && roofAbove != null)
                         {
-                            tempWall = CreateNewWall(
-                                    tar_wall, roofAbove, planarFace, 1, true);
+                            newWall = CreateNewWall(
+                                    wall, roofAbove, planarFace, 1, true);
                         }
                         else
                         {
-                            Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
-                            tempWall = AlignTopToLowerElement(
-                                tar_wall, wallTopPoint,
+                            Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                            newWall = AlignTopToLowerElement(
+                                wall, wallTopPoint,
                                 planarFace, beamAbove, roofAbove,
                                 startOffset, endOffset, unconnectedHeight, true);
                         }
@@ -622,7 +622,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else
                 {
-                    Parameter topOffset = tar_wall.LookupParameter("顶部偏移");
+                    Parameter topOffset = wall.LookupParameter("顶部偏移");
                     if (!topOffset.IsReadOnly)
                     {
                         if (beamAbove == null && floorAbove == null)
@@ -639,8 +639,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                    tar_wall, beamAbove, planarFace, 1, false);
+                                newWall = CreateNewWall(
+                                    wall, beamAbove, planarFace, 1, false);
                             }
                         }
                         else if (beamAbove == null && floorAbove != null)
@@ -654,16 +654,16 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                tar_wall, floorAbove, planarFace, 1, false);
+                                newWall = CreateNewWall(
+                                wall, floorAbove, planarFace, 1, false);
                             }
                         }
                         else
                         {
                             // The argument order differs from the roof call above, floor first and
                             // beam second. This picks the overload that takes a Floor.
-                            tempWall = AlignTopToLowerElement(
-                                tar_wall, wallTopPoint,
+                            newWall = AlignTopToLowerElement(
+                                wall, wallTopPoint,
                                 planarFace, floorAbove, beamAbove,
                                 startOffset, endOffset, topOffset, false);
                         }
@@ -678,15 +678,15 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         {
                             if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                             {
-                                Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
+                                Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
                                 double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
                                 double wallTopZ = wallTopPoint.Z;
                                 unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                    tar_wall, beamAbove, planarFace, 1, true);
+                                newWall = CreateNewWall(
+                                    wall, beamAbove, planarFace, 1, true);
                             }
                         }
                         else if (beamAbove == null && floorAbove != null)
@@ -696,20 +696,20 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                             {
                                 double undersideZ = GetFloorExtremePoint(floorAbove, 0).Z;
                                 double wallTopZ = wallTopPoint.Z;
-                                Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
+                                Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
                                 unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                tar_wall, floorAbove, planarFace, 1, true);
+                                newWall = CreateNewWall(
+                                wall, floorAbove, planarFace, 1, true);
                             }
                         }
                         else
                         {
-                            Parameter unconnectedHeight = tar_wall.LookupParameter("无连接高度");
-                            tempWall = AlignTopToLowerElement
-                                (tar_wall, wallTopPoint, planarFace, floorAbove, beamAbove,
+                            Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                            newWall = AlignTopToLowerElement
+                                (wall, wallTopPoint, planarFace, floorAbove, beamAbove,
                             startOffset, endOffset, unconnectedHeight, true);
                         }
                     }
@@ -728,12 +728,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// nearer one wins.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Wall AlignTopToLowerElement(Wall tar_wall, XYZ wallTop,
+        private Wall AlignTopToLowerElement(Wall wall, XYZ wallTop,
             PlanarFace wallFace, FamilyInstance beam, FootPrintRoof roof,
             Parameter startOffset, Parameter endOffset, Parameter heightParameter, bool isTopChanged
             )
         {
-            Wall tempWall = null;
+            Wall newWall = null;
             XYZ beamTop = new XYZ();
             XYZ beamUnderside = new XYZ();
             XYZ beamMiddle = new XYZ();
@@ -767,16 +767,16 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else
                 {
-                    tempWall = CreateNewWall(
-                    tar_wall, beam, wallFace, 1, isTopChanged);
+                    newWall = CreateNewWall(
+                    wall, beam, wallFace, 1, isTopChanged);
                 }
             }
             else
             {
-                tempWall = CreateNewWall(
-                    tar_wall, roof, wallFace, 1, isTopChanged);
+                newWall = CreateNewWall(
+                    wall, roof, wallFace, 1, isTopChanged);
             }
-            return tempWall;
+            return newWall;
         }
 
         /// <summary>
@@ -785,12 +785,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private Wall AlignTopToLowerElement(
-            Wall tar_wall, XYZ wallTop, PlanarFace wallFace,
+            Wall wall, XYZ wallTop, PlanarFace wallFace,
             Floor floor, FamilyInstance beam, Parameter startOffset, Parameter endOffset,
             Parameter heightParameter, bool isTopChanged
             )
         {
-            Wall tempWall = null;
+            Wall newWall = null;
             XYZ beamTop = new XYZ();
             XYZ beamUnderside = new XYZ();
             XYZ beamMiddle = new XYZ();
@@ -822,8 +822,8 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else
                 {
-                    tempWall = CreateNewWall(
-                        tar_wall, floor, wallFace, 1, isTopChanged);
+                    newWall = CreateNewWall(
+                        wall, floor, wallFace, 1, isTopChanged);
                 }
             }
             else
@@ -834,11 +834,11 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 }
                 else
                 {
-                    tempWall = CreateNewWall(
-                    tar_wall, beam, wallFace, 1, isTopChanged);
+                    newWall = CreateNewWall(
+                    wall, beam, wallFace, 1, isTopChanged);
                 }
             }
-            return tempWall;
+            return newWall;
         }
     }
 }
