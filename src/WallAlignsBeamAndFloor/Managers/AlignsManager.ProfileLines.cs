@@ -202,7 +202,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
     
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private List<Curve> AddBottomSideLines(XYZ wallDirecton, XYZ wall_StartXYZ , XYZ wall_EndXYZ, List<Face> elementFaces, List<Curve> intersectLines, XYZ middleLineStartPoint, XYZ middleLineEndPoint)
+        private List<Curve> AddBottomSideLines(XYZ wallDirection, XYZ wall_StartXYZ , XYZ wall_EndXYZ, List<Face> elementFaces, List<Curve> intersectLines, XYZ middleLineStartPoint, XYZ middleLineEndPoint)
         {
             // A downward ray from the start of the wall side; where it meets an element face, a
             // vertical line from the wall side to that face closes the outline at that end.
@@ -311,12 +311,12 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             // Ends that hit no face still get vertical closing lines from the extreme contact
             // points.
-            AddEndVerticalLines(wallDirecton, ref intersectLines, middleLineStartPoint, middleLineEndPoint, isIntersectStart, isIntersectEnd);
+            AddEndVerticalLines(wallDirection, ref intersectLines, middleLineStartPoint, middleLineEndPoint, isIntersectStart, isIntersectEnd);
             return intersectLines;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private List<Curve> AddTopSideLines(XYZ wallDirecton, List<Face> elementFaces, List<Curve> intersectLines, XYZ middleLineStartPoint, XYZ middleLineEndPoint)
+        private List<Curve> AddTopSideLines(XYZ wallDirection, List<Face> elementFaces, List<Curve> intersectLines, XYZ middleLineStartPoint, XYZ middleLineEndPoint)
         {
             // Upward rays from the wall side ends; same scheme as the bottom case, but with no
             // height lift on the reference line.
@@ -411,18 +411,18 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     intersectLines.RemoveAt(0);
                 }
             }
-            AddEndVerticalLines(wallDirecton, ref intersectLines, middleLineStartPoint, middleLineEndPoint, isIntersectStart, isIntersectEnd);
+            AddEndVerticalLines(wallDirection, ref intersectLines, middleLineStartPoint, middleLineEndPoint, isIntersectStart, isIntersectEnd);
             return intersectLines;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddEndVerticalLines(XYZ wallDirecton, ref List<Curve> lines, XYZ wall_StartXYZ, XYZ wall_EndXYZ, bool isIntersectStart, bool isIntersectEnd)
+        private void AddEndVerticalLines(XYZ wallDirection, ref List<Curve> lines, XYZ wall_StartXYZ, XYZ wall_EndXYZ, bool isIntersectStart, bool isIntersectEnd)
         {
             if (!isIntersectStart)
             {
                 XYZ firstPoint;
                 XYZ lastPoint;
-                this.GetEndPointsOnDirection(wallDirecton, lines, out firstPoint, out lastPoint, wall_StartXYZ);
+                this.GetEndPointsOnDirection(wallDirection, lines, out firstPoint, out lastPoint, wall_StartXYZ);
                 // The subtraction is below 1E-06 whenever the smaller-end point is not farther
                 // from the wall point than the bigger-end point, so ties also pick firstPoint.
                 if (wall_StartXYZ.DistanceTo(firstPoint) - wall_StartXYZ.DistanceTo(lastPoint) < 1E-06)
@@ -454,7 +454,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             {
                 XYZ firstPoint;
                 XYZ lastPoint;
-                this.GetEndPointsOnDirection(wallDirecton, lines, out firstPoint, out lastPoint, wall_EndXYZ);
+                this.GetEndPointsOnDirection(wallDirection, lines, out firstPoint, out lastPoint, wall_EndXYZ);
                 if (wall_EndXYZ.DistanceTo(firstPoint) - wall_EndXYZ.DistanceTo(lastPoint) < 1E-06)
                 {
                     Line verticalLine = Line.CreateBound(wall_EndXYZ, new XYZ(wall_EndXYZ.X, wall_EndXYZ.Y, firstPoint.Z));
@@ -483,7 +483,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GetEndPointsOnDirection(XYZ wallDirecton, List<Curve> lines, out XYZ firstPoint, out XYZ lastPoint, XYZ wall_startXYZ)
+        private void GetEndPointsOnDirection(XYZ wallDirection, List<Curve> lines, out XYZ firstPoint, out XYZ lastPoint, XYZ wall_startXYZ)
         {
             XYZ flatWallStart = new XYZ(wall_startXYZ.X, wall_startXYZ.Y, 0.0);
             for (int i = 0; i < lines.Count; i++)
@@ -527,14 +527,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             // After sorting along the wall direction, the first point is the extreme at the wall
             // start side and the last is the extreme at the far side.
-            points.Sort(new PointOnDirectionComparer(wallDirecton));
+            points.Sort(new PointOnDirectionComparer(wallDirection));
             firstPoint = points[0];
             lastPoint = points[points.Count - 1];
         }
 
     
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private List<Curve> SortLinesOnDirection(XYZ wallDirecton, List<Curve> intersectLines)
+        private List<Curve> SortLinesOnDirection(XYZ wallDirection, List<Curve> intersectLines)
         {
             // Each line is rebuilt so its start is the point lying first along the wall direction;
             // a zero-length line would make CreateBound throw.
@@ -543,7 +543,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 List<XYZ> endPoints = new List<XYZ>();
                 endPoints.Add(intersectLines[j].GetEndPoint(0));
                 endPoints.Add(intersectLines[j].GetEndPoint(1));
-                endPoints.Sort(new PointOnDirectionComparer(wallDirecton));
+                endPoints.Sort(new PointOnDirectionComparer(wallDirection));
                 Line newLine = Line.CreateBound(endPoints[0], endPoints[1]);
                 intersectLines.RemoveAt(j);
                 intersectLines.Insert(j, newLine);
@@ -563,7 +563,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             // Sorting by start point orders the lines along the wall, which the connecting and
             // trimming steps that follow depend on.
-            startPoints.Sort(new PointOnDirectionComparer(wallDirecton));
+            startPoints.Sort(new PointOnDirectionComparer(wallDirection));
             List<Curve> newLines = new List<Curve>();
             for (int i = 0; i < startPoints.Count; i++)
             {
