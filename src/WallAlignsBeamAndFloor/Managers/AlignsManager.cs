@@ -14,9 +14,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
     {
         private ExternalCommandData commandData;
         private static Document document;
-        private List<Element> concrtElems;
-        private List<ElementId> alignsElemIds;
-        private int elevOffset;
+        private List<Element> wallsToRetry;
+        private List<ElementId> joinedElemIds;
+        private int disallowedJoinEnds;
         private bool isWallFailed;
         public bool m_chkAlignsBeam;
         public bool m_chkAlignsDown;
@@ -26,13 +26,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         private XYZ pointStart;
         private XYZ pointEnd;
         private Wall curTargetWall;
-        private XYZ XYZDirection;
+        private XYZ wallDirection;
         private double width;
-        private XYZ XYZUp;
-        private XYZ XYZDown;
+        private XYZ wallTopPoint;
+        private XYZ wallBottomPoint;
         private Solid wallSolid;
-        private IList<CurveLoop> FloorSketchCurveLoops;
-        private IList<CurveLoop> RoofSketchCurveLoops;
+        private IList<CurveLoop> upwardProbeLoops;
+        private IList<CurveLoop> downwardProbeLoops;
 
         /// <summary>
         /// commandData 传入ExternalCommand Execute方法中的commandData，
@@ -43,9 +43,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         [MethodImpl(MethodImplOptions.NoInlining)]
         public AlignsManager(ExternalCommandData commandData, AlignsSetForm form)
         {
-            concrtElems = new List<Element>();
-            alignsElemIds = new List<ElementId>();
-            elevOffset = -8;
+            wallsToRetry = new List<Element>();
+            joinedElemIds = new List<ElementId>();
+            disallowedJoinEnds = -8;
             document = commandData.Application.ActiveUIDocument.Document;
             this.commandData = commandData;
             m_chkAlignsBeam = form.m_chkAlignsBeam;
@@ -63,7 +63,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         public bool AlignsBeamsAndFloor()
         {
             // times starts at zero and is never reset here, so the second pass below can run at
-            // most once per call even if it adds more entries to concrtElems.
+            // most once per call even if it adds more entries to wallsToRetry.
             int times = 0;
             TransactionGroup transG = new TransactionGroup(document, "墙与楼面梁对齐");
             transG.Start();
@@ -77,13 +77,13 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     Element itemElem = document.GetElement(objref);
                     wallElems.Add(itemElem);
                 }
-                GetWallSetBeamsAlign(wallElems);
-                // Walls collected into concrtElems during the first pass get one more alignment
+                AlignWalls(wallElems);
+                // Walls collected into wallsToRetry during the first pass get one more alignment
                 // pass. This is the only place that list is consumed.
-                if (concrtElems.Count != 0 && times == 0)
+                if (wallsToRetry.Count != 0 && times == 0)
                 {
                     times++;
-                    GetWallSetBeamsAlign(new List<Element>(concrtElems));
+                    AlignWalls(new List<Element>(wallsToRetry));
                 }
                 // All per-wall transactions are merged into one undo step. Assimilate also runs on
                 // failure, so walls already committed are kept instead of rolled back. A wall that
@@ -108,7 +108,7 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="wallElems"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GetWallSetBeamsAlign(List<Element> wallElems)
+        private void AlignWalls(List<Element> wallElems)
         {
             // Each wall gets its own transaction, so a failure on one wall does not undo earlier
             // walls. The catch rolls back whatever part of the current wall was changed.
@@ -120,14 +120,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 transaction.Start();
                 try
                 {
-                    // This fills the shared fields (direction, end points, width, XYZUp, XYZDown,
+                    // This fills the shared fields (direction, end points, width, wallTopPoint, wallBottomPoint,
                     // wallSolid) that the rest of the loop reads. It must run before anything below
                     // that uses them.
                     GetWallInvolvedInformation(wall);
-                    // elevOffset is overwritten for every wall before it is read, so the -8 set in
+                    // disallowedJoinEnds is overwritten for every wall before it is read, so the -8 set in
                     // the constructor is never used.
-                    elevOffset = GetWallIfJoin(wall);
-                    alignsElemIds = GetWallConnetionElement(wall);
+                    disallowedJoinEnds = DisallowWallJoins(wall);
+                    joinedElemIds = UnjoinWallGeometry(wall);
                     // Regenerate runs before geometry is read, so the solids reflect any model
                     // changes made earlier in this transaction.
                     document.Regenerate();
@@ -136,34 +136,34 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                         wall);
 
                     List<Floor> floors = new List<Floor>();
-                    List<FamilyInstance> fis = new List<FamilyInstance>();
-                    List<FootPrintRoof> fprs = new List<FootPrintRoof>();
+                    List<FamilyInstance> beams = new List<FamilyInstance>();
+                    List<FootPrintRoof> roofs = new List<FootPrintRoof>();
 
                     GetElementsInSolid(
-                        wallSolid, out floors, out fis, out fprs);
-                    // Nothing was found inside the wall solid, so alignment falls back to the
-                    // floor and roof sketch outlines.
-                    if (floors.Count == 0 && fis.Count == 0 && fprs.Count == 0)
+                        wallSolid, out floors, out beams, out roofs);
+                    // Nothing was found inside the wall solid, so alignment falls back to probing
+                    // above and below the wall's outlines.
+                    if (floors.Count == 0 && beams.Count == 0 && roofs.Count == 0)
                     {
-                        GetAlignUpAndDownForConcrt(wall, solids);
+                        AlignToNearestAboveAndBelow(wall, solids);
                     }
-                    else if ((floors.Count == 1 && fis.Count == 0 && fprs.Count == 0)
-                        || (floors.Count == 0 && fis.Count == 1 && fprs.Count == 0)
-                        || (floors.Count == 0 && fis.Count == 0 && fprs.Count == 1))
+                    else if ((floors.Count == 1 && beams.Count == 0 && roofs.Count == 0)
+                        || (floors.Count == 0 && beams.Count == 1 && roofs.Count == 0)
+                        || (floors.Count == 0 && beams.Count == 0 && roofs.Count == 1))
                     {
                         if (floors.Count == 1)
                         {
-                            AlignBottom(wall, floors[0], solids,
+                            AlignToElement(wall, floors[0], solids,
                                 m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
                         }
-                        else if (fprs.Count == 1)
+                        else if (roofs.Count == 1)
                         {
-                            AlignBottom(wall, fprs[0], solids,
+                            AlignToElement(wall, roofs[0], solids,
                                 m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
                         }
                         else
                         {
-                            AlignBottom(wall, fis[0], solids,
+                            AlignToElement(wall, beams[0], solids,
                                 m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
                         }
                     }
@@ -171,25 +171,25 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                     {
                         // Two or more candidates in total, of any mix of kinds, go to the
                         // multi-target method.
-                        AlignElements(wall, floors, fprs, fis, solids,
+                        AlignElements(wall, floors, roofs, beams, solids,
                             m_chkAlignsUp, m_chkAlignsDown, m_chkAlignsFloor, m_chkAlignsBeam);
                     }
                     // If an alignment step replaced or produced curTargetWall, the cleanup and
                     // re-creation apply to that wall instead of the selected one.
                     if (curTargetWall != null)
                     {
-                        SetWallIfJoin(curTargetWall, elevOffset);
-                        if (alignsElemIds.Count != 0)
+                        AllowWallJoins(curTargetWall, disallowedJoinEnds);
+                        if (joinedElemIds.Count != 0)
                         {
-                            SetWallConnetionElement(curTargetWall, alignsElemIds);
+                            JoinWallGeometry(curTargetWall, joinedElemIds);
                         }
                     }
                     else
                     {
-                        SetWallIfJoin(wall, elevOffset);
-                        if (alignsElemIds.Count != 0)
+                        AllowWallJoins(wall, disallowedJoinEnds);
+                        if (joinedElemIds.Count != 0)
                         {
-                            SetWallConnetionElement(wall, alignsElemIds);
+                            JoinWallGeometry(wall, joinedElemIds);
                         }
                     }
                     transaction.Commit();
@@ -217,14 +217,14 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             Curve curve = (wall.Location as LocationCurve).Curve;
             // This cast assumes a straight wall. On a curved wall Direction is read through null
             // and throws, and the caller's catch fails that wall.
-            XYZDirection = (curve as Line).Direction;
+            wallDirection = (curve as Line).Direction;
             pointStart = curve.GetEndPoint(0);
             pointEnd = curve.GetEndPoint(1);
             width = wall.Width;
             // The list holds [lowest, highest] points. It is empty for a stacked wall or missing
             // geometry, and indexing it then throws.
-            XYZUp = GetWallFaceThatNotAligns(wall)[1];
-            XYZDown = GetWallFaceThatNotAligns(wall)[0];
+            wallTopPoint = GetWallLowestAndHighestPoints(wall)[1];
+            wallBottomPoint = GetWallLowestAndHighestPoints(wall)[0];
             // wallSolid is the volume that GetElementsInSolid searches for floors,
             // beams and roofs.
             wallSolid = GetWallMaxSolid(wall);
@@ -248,18 +248,18 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             // returns an empty list.
             if (wall.IsStackedWall)
             {
-                ICollection<ElementId> wallzkIds = wall.GetStackedWallMemberIds();
-                FilteredElementCollector Fil = new FilteredElementCollector(document);
+                ICollection<ElementId> memberIds = wall.GetStackedWallMemberIds();
+                FilteredElementCollector collector = new FilteredElementCollector(document);
             }
             else
             {
-                GeometryElement wallZk = wall.get_Geometry(op);
-                if (wallZk == null)
+                GeometryElement wallGeometry = wall.get_Geometry(op);
+                if (wallGeometry == null)
                 {
                     // No geometry means an empty list, not null.
                     return solidList;
                 }
-                foreach (GeometryObject item in wallZk)
+                foreach (GeometryObject item in wallGeometry)
                 {
                     if (item is Solid solid)
                     {
@@ -276,9 +276,9 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="wall"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private List<XYZ> GetWallFaceThatNotAligns(Wall wall)
+        private List<XYZ> GetWallLowestAndHighestPoints(Wall wall)
         {
-            List<XYZ> zList = new List<XYZ>();
+            List<XYZ> points = new List<XYZ>();
             List<Solid> solids = new List<Solid>();
             Options op = new Options
             {
@@ -289,16 +289,16 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             // a stacked wall.
             if (wall.IsStackedWall)
             {
-                ICollection<ElementId> wallzkIds = wall.GetStackedWallMemberIds();
-                FilteredElementCollector Fil = new FilteredElementCollector(document);
+                ICollection<ElementId> memberIds = wall.GetStackedWallMemberIds();
+                FilteredElementCollector collector = new FilteredElementCollector(document);
                 return new List<XYZ>();
             }
-            GeometryElement wallZk = wall.get_Geometry(op);
-            if (wallZk == null)
+            GeometryElement wallGeometry = wall.get_Geometry(op);
+            if (wallGeometry == null)
             {
                 return new List<XYZ>();
             }
-            foreach (GeometryObject item in wallZk)
+            foreach (GeometryObject item in wallGeometry)
             {
                 if (item is Solid solid)
                 {
@@ -311,60 +311,60 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             {
                 return new List<XYZ>();
             }
-            XYZ tempZMax = null;
-            XYZ tempZMin = null;
-            List<XYZ> xyzList = new List<XYZ>();
+            XYZ highest = null;
+            XYZ lowest = null;
+            List<XYZ> edgePoints = new List<XYZ>();
             foreach (Solid solid in solids)
             {
                 // Only planar faces contribute points. Vertices that lie only on curved faces are
                 // ignored.
-                foreach (object obj in solid.Faces)
+                foreach (object face in solid.Faces)
                 {
-                    if (obj is PlanarFace planarFace)
+                    if (face is PlanarFace planarFace)
                     {
-                        foreach (object obj2 in (obj as PlanarFace).EdgeLoops)
+                        foreach (object edgeLoop in planarFace.EdgeLoops)
                         {
-                            foreach (Edge edge in obj2 as EdgeArray)
+                            foreach (Edge edge in edgeLoop as EdgeArray)
                             {
                                 // Each edge adds both end points, so shared vertices appear more
                                 // than once. That does not affect the min and max.
-                                xyzList.Add(edge.AsCurve().GetEndPoint(0));
-                                xyzList.Add(edge.AsCurve().GetEndPoint(1));
+                                edgePoints.Add(edge.AsCurve().GetEndPoint(0));
+                                edgePoints.Add(edge.AsCurve().GetEndPoint(1));
                             }
                         }
                     }
                 }
             }
-            foreach (XYZ item in xyzList)
+            foreach (XYZ item in edgePoints)
             {
                 // On equal Z the first point found is kept, for both the maximum and the minimum.
-                if (tempZMax == null)
+                if (highest == null)
                 {
-                    tempZMax = item;
+                    highest = item;
                     continue;
                 }
-                if (item.Z > tempZMax.Z)
+                if (item.Z > highest.Z)
                 {
-                    tempZMax = item;
+                    highest = item;
                 }
             }
-            foreach (XYZ item in xyzList)
+            foreach (XYZ item in edgePoints)
             {
-                if (tempZMin == null)
+                if (lowest == null)
                 {
-                    tempZMin = item;
+                    lowest = item;
                     continue;
                 }
-                if (item.Z < tempZMin.Z)
+                if (item.Z < lowest.Z)
                 {
-                    tempZMin = item;
+                    lowest = item;
                 }
             }
             // The order matters: index 0 is the minimum Z and index 1 is the maximum Z.
             // GetWallInvolvedInformation relies on this.
-            zList.Add(tempZMin);
-            zList.Add(tempZMax);
-            return zList;
+            points.Add(lowest);
+            points.Add(highest);
+            return points;
         }
 
         /// <summary>
@@ -373,21 +373,21 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="tar_wall"></param>
         /// <param name="solids"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GetAlignUpAndDownForConcrt(Wall tar_wall, List<Solid> solids)
+        private void AlignToNearestAboveAndBelow(Wall wall, List<Solid> solids)
         {
             // Both outline lists are refreshed through ref before the null checks below. A null
             // list means that kind of outline is skipped.
-            GetWallProfileCurveLoops(ref FloorSketchCurveLoops, ref RoofSketchCurveLoops);
-            Wall tempWall = null;
-            if (FloorSketchCurveLoops != null)
+            GetWallProfileCurveLoops(ref upwardProbeLoops, ref downwardProbeLoops);
+            Wall newWall = null;
+            if (upwardProbeLoops != null)
             {
-                GetRoomCurveLoopsAndAssignment(tar_wall, out tempWall);
+                AlignTopToNearestAbove(wall, out newWall);
             }
-            if (RoofSketchCurveLoops != null)
+            if (downwardProbeLoops != null)
             {
                 // The roof pass receives the wall produced by the floor pass, or null if the floor
                 // pass did not cut the wall.
-                GetRoomCurveLoopsAndAssignment(tar_wall, tempWall);
+                AlignBaseToNearestBelow(wall, newWall);
             }
         }
 
@@ -395,90 +395,90 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 上方无对齐构件时，以墙顶轮廓向上查找最近的构件对齐
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void CreateWallByElement(Wall tar_wall, out Wall tempWall)
+        private void SearchUpAndAlignTop(Wall wall, out Wall newWall)
         {
             IList<CurveLoop> bottomLoops = null;
-            GetWallProfileCurveLoops(ref FloorSketchCurveLoops, ref bottomLoops);
-            GetRoomCurveLoopsAndAssignment(tar_wall, out tempWall);
+            GetWallProfileCurveLoops(ref upwardProbeLoops, ref bottomLoops);
+            AlignTopToNearestAbove(wall, out newWall);
         }
 
         /// <summary>
-        /// 下方无对齐构件时，以墙底轮廓向下查找最近的构件对齐；tempWall 为顶部对齐生成的墙
+        /// 下方无对齐构件时，以墙底轮廓向下查找最近的构件对齐；newWall 为顶部对齐生成的墙
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateWallOffset(Wall tar_wall, Wall tempWall)
+        private void SearchDownAndAlignBase(Wall wall, Wall newWall)
         {
             IList<CurveLoop> topLoops = null;
-            GetWallProfileCurveLoops(ref topLoops, ref RoofSketchCurveLoops);
-            GetRoomCurveLoopsAndAssignment(tar_wall, tempWall);
+            GetWallProfileCurveLoops(ref topLoops, ref downwardProbeLoops);
+            AlignBaseToNearestBelow(wall, newWall);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GetRoomCurveLoopsAndAssignment(Wall tar_wall, out Wall tempWall)
+        private void AlignTopToNearestAbove(Wall wall, out Wall newWall)
         {
-            tempWall = null;
+            newWall = null;
             // The floor outlines are extruded 3e5 internal units, in feet, straight up. This makes
             // a tall probe solid that catches any structure above the outline.
             Solid solid = GeometryCreationUtilities.CreateExtrusionGeometry(
-                FloorSketchCurveLoops, new XYZ(0, 0, 1), 3e5);
+                upwardProbeLoops, new XYZ(0, 0, 1), 3e5);
             List<Floor> floors = new List<Floor>();
-            List<FamilyInstance> fis = new List<FamilyInstance>();
-            List<FootPrintRoof> fprs = new List<FootPrintRoof>();
+            List<FamilyInstance> beams = new List<FamilyInstance>();
+            List<FootPrintRoof> roofs = new List<FootPrintRoof>();
             GetElementsInSolid(
-                solid, out floors, out fis, out fprs);
+                solid, out floors, out beams, out roofs);
             // planarFace is the face of the probe solid facing the wall. Every floor, beam and
             // roof choice below is measured against it.
             // Of the elements above the wall top, the lowest (the nearest) is taken.
-            PlanarFace planarFace = GetNormalPlanarFace(tar_wall, solid, 1);
-            Floor tempFloor = FindLowestFloorSolid(floors, planarFace);
-            FamilyInstance tempFI = FindLowestBeamSolid(fis, planarFace);
-            FootPrintRoof tempFpr = FindLowestRoofSolid(fprs, planarFace);
-            // isback is true when the roof, not the floor, is chosen as the structure above the
+            PlanarFace planarFace = GetNormalPlanarFace(wall, solid, 1);
+            Floor floorAbove = FindLowestFloor(floors, planarFace);
+            FamilyInstance beamAbove = FindLowestBeam(beams, planarFace);
+            FootPrintRoof roofAbove = FindLowestRoof(roofs, planarFace);
+            // isRoofTaken is true when the roof, not the floor, is chosen as the structure above the
             // wall.
-            bool isback = IsSlabMaxWithoutRoof(tempFloor, tempFpr, planarFace);
+            bool isRoofTaken = IsRoofUnderSlab(floorAbove, roofAbove, planarFace);
             if (m_chkAlignsFloor && !m_chkAlignsBeam)
             {
-                if (!isback)
+                if (!isRoofTaken)
                 {
-                    if (tempFloor == null)
+                    if (floorAbove == null)
                     {
                         return;
                     }
                     // The top offset is written when it is editable. While the top is unconnected it
                     // is read-only, and the material version adjusts the unconnected height instead.
-                    Parameter sizeForType = tar_wall.LookupParameter("顶部偏移");
-                    if (!sizeForType.IsReadOnly)
+                    Parameter topOffset = wall.LookupParameter("顶部偏移");
+                    if (!topOffset.IsReadOnly)
                     {
                         // A floor with no shape editing has a flat top, so the parameter is raised
-                        // by the gap. For example, a top at 12.0 with XYZUp.Z at 10.5 adds 1.5. A
+                        // by the gap. For example, a top at 12.0 with wallTopPoint.Z at 10.5 adds 1.5. A
                         // shape-edited floor is cut against its face instead.
-                        if (tempFloor.SlabShapeEditor != null && !tempFloor.SlabShapeEditor.IsEnabled)
+                        if (floorAbove.SlabShapeEditor != null && !floorAbove.SlabShapeEditor.IsEnabled)
                         {
-                            double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                            double bottom_Z = XYZUp.Z;
-                            // This adds the gap between the floor underside and XYZUp.Z. It assumes
-                            // XYZUp is the wall top; it is the maximum Z point.
-                            sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                            double undersideZ = GetFloorExtremePoint(floorAbove, 0).Z;
+                            double wallTopZ = wallTopPoint.Z;
+                            // This adds the gap between the floor underside and wallTopPoint.Z. It assumes
+                            // wallTopPoint is the wall top; it is the maximum Z point.
+                            topOffset.Set(topOffset.AsDouble() + (undersideZ - wallTopZ));
                         }
                         else
                         {
-                            tempWall = CreateNewWall(
-                                tar_wall, tempFloor, planarFace, 1, false);
+                            newWall = CreateNewWall(
+                                wall, floorAbove, planarFace, 1, false);
                         }
                     }
                     else //材质版本
                     {
-                        if (tempFloor.SlabShapeEditor != null && !tempFloor.SlabShapeEditor.IsEnabled)
+                        if (floorAbove.SlabShapeEditor != null && !floorAbove.SlabShapeEditor.IsEnabled)
                         {
-                            Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                            double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                            double bottom_Z = XYZUp.Z;
-                            sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                            Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                            double undersideZ = GetFloorExtremePoint(floorAbove, 0).Z;
+                            double wallTopZ = wallTopPoint.Z;
+                            unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                         }
                         else
                         {
-                            tempWall = CreateNewWall(
-                                tar_wall, tempFloor, planarFace, 1, true);
+                            newWall = CreateNewWall(
+                                wall, floorAbove, planarFace, 1, true);
                         }
                     }
                 }
@@ -486,231 +486,231 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 {
                     // When the roof wins, it is always cut with the material flag true, whichever
                     // parameter is writable.
-                    tempWall = CreateNewWall(
-                        tar_wall, tempFpr, planarFace, 1, true);
+                    newWall = CreateNewWall(
+                        wall, roofAbove, planarFace, 1, true);
                 }
             }
             else if (!m_chkAlignsFloor && m_chkAlignsBeam)
             {
-                if (tempFI == null)
+                if (beamAbove == null)
                 {
                     return;
                 }
-                Parameter sizeSFT = tar_wall.LookupParameter("顶部偏移");
+                Parameter topOffset = wall.LookupParameter("顶部偏移");
                 // "起点标高偏移" and "终点标高偏移" are the beam's start and end offsets. If they are equal
                 // the beam is level and the height can simply be raised. If they differ the beam
                 // is sloped and the wall is cut along it.
-                Parameter z_Param = tempFI.LookupParameter("起点标高偏移");
-                Parameter z_Param2 = tempFI.LookupParameter("终点标高偏移");
+                Parameter startOffset = beamAbove.LookupParameter("起点标高偏移");
+                Parameter endOffset = beamAbove.LookupParameter("终点标高偏移");
                 // This lookup assumes the beam has both parameters. A missing one gives null, and
                 // the throw fails the wall in the caller's catch.
-                if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                 {
-                    if (!sizeSFT.IsReadOnly)
+                    if (!topOffset.IsReadOnly)
                     {
-                        double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                        double bottom_Z = XYZUp.Z;
-                        sizeSFT.Set(sizeSFT.AsDouble() + (topLoc_z - bottom_Z));
+                        double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                        double wallTopZ = wallTopPoint.Z;
+                        topOffset.Set(topOffset.AsDouble() + (undersideZ - wallTopZ));
                     }
                     else
                     {
-                        Parameter sizeMAT = tar_wall.LookupParameter("无连接高度");
-                        double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                        double bottom_Z = XYZUp.Z;
-                        sizeMAT.Set(sizeMAT.AsDouble() + (topLoc_z - bottom_Z));
+                        Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                        double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                        double wallTopZ = wallTopPoint.Z;
+                        unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                     }
                 }
                 else
                 {
-                    if (!sizeSFT.IsReadOnly)
+                    if (!topOffset.IsReadOnly)
                     {
-                        tempWall = CreateNewWall(
-                            tar_wall, tempFI, planarFace, 1, false);
+                        newWall = CreateNewWall(
+                            wall, beamAbove, planarFace, 1, false);
                     }
                     else //材质版本
                     {
-                        tempWall = CreateNewWall(
-                            tar_wall, tempFI, planarFace, 1, true);
+                        newWall = CreateNewWall(
+                            wall, beamAbove, planarFace, 1, true);
                     }
                 }
             }
             else if (m_chkAlignsFloor && m_chkAlignsBeam)
             {
-                Parameter z_Param = null;
-                Parameter z_Param2 = null;
-                if (tempFI != null)
+                Parameter startOffset = null;
+                Parameter endOffset = null;
+                if (beamAbove != null)
                 {
-                    z_Param = tempFI.LookupParameter("起点标高偏移");
-                    z_Param2 = tempFI.LookupParameter("终点标高偏移");
+                    startOffset = beamAbove.LookupParameter("起点标高偏移");
+                    endOffset = beamAbove.LookupParameter("终点标高偏移");
                 }
                 // With both floor and beam options on, the roof branch is compared with beams, and
                 // otherwise the floor is compared with beams.
-                if (isback)
+                if (isRoofTaken)
                 {
-                    Parameter sizeForType = tar_wall.LookupParameter("顶部偏移");
-                    if (!sizeForType.IsReadOnly)
+                    Parameter topOffset = wall.LookupParameter("顶部偏移");
+                    if (!topOffset.IsReadOnly)
                     {
-                        if (tempFI == null && tempFpr == null)
+                        if (beamAbove == null && roofAbove == null)
                         {
                             return;
                         }
-                        if (tempFI != null && tempFpr == null)
+                        if (beamAbove != null && roofAbove == null)
                         {
-                            // z_Param is only assigned when tempFI is set, and this branch
+                            // startOffset is only assigned when beamAbove is set, and this branch
                             // guarantees that it is.
-                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                             {
-                                double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = XYZUp.Z;
-                                sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                                double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                topOffset.Set(topOffset.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                    tar_wall, tempFI, planarFace, 1, false);
+                                newWall = CreateNewWall(
+                                    wall, beamAbove, planarFace, 1, false);
                             }
                         }
-                        else if (tempFI == null && tempFpr != null)
+                        else if (beamAbove == null && roofAbove != null)
                         {
-                            tempWall = CreateNewWall(
-                                    tar_wall, tempFpr, planarFace, 1, false);
+                            newWall = CreateNewWall(
+                                    wall, roofAbove, planarFace, 1, false);
                         }
                         else
                         {
                             // Both a beam and a roof are present. The helper keeps whichever top
                             // is lower above the wall base.
-                            tempWall = CutWallByIfIsCertainHeight(
-                                tar_wall, XYZUp, planarFace, tempFI, tempFpr,
-                            z_Param, z_Param2, sizeForType, false);
+                            newWall = AlignTopToLowerElement(
+                                wall, wallTopPoint, planarFace, beamAbove, roofAbove,
+                            startOffset, endOffset, topOffset, false);
                         }
                     }
                     else //材质版本
                     {
-                        if (tempFI == null && tempFpr == null)
+                        if (beamAbove == null && roofAbove == null)
                         {
                             return;
                         }
-                        if (tempFI != null && tempFpr == null)
+                        if (beamAbove != null && roofAbove == null)
                         {
-                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                             {
-                                Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                                double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = XYZUp.Z;
-                                sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                                Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                                double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                    tar_wall, tempFI, planarFace, 1, true);
+                                newWall = CreateNewWall(
+                                    wall, beamAbove, planarFace, 1, true);
                             }
                         }
-                        else if (tempFI == null && tempFpr != null)
+                        else if (beamAbove == null && roofAbove != null)
                         {
-                            tempWall = CreateNewWall(
-                                    tar_wall, tempFpr, planarFace, 1, true);
+                            newWall = CreateNewWall(
+                                    wall, roofAbove, planarFace, 1, true);
                         }
                         else
                         {
-                            Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                            tempWall = CutWallByIfIsCertainHeight(
-                                tar_wall, XYZUp,
-                                planarFace, tempFI, tempFpr,
-                                z_Param, z_Param2, sizeForMaterial, true);
+                            Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                            newWall = AlignTopToLowerElement(
+                                wall, wallTopPoint,
+                                planarFace, beamAbove, roofAbove,
+                                startOffset, endOffset, unconnectedHeight, true);
                         }
                     }
                 }
                 else
                 {
-                    Parameter sizeForType = tar_wall.LookupParameter("顶部偏移");
-                    if (!sizeForType.IsReadOnly)
+                    Parameter topOffset = wall.LookupParameter("顶部偏移");
+                    if (!topOffset.IsReadOnly)
                     {
-                        if (tempFI == null && tempFloor == null)
+                        if (beamAbove == null && floorAbove == null)
                         {
                             return;
                         }
-                        if (tempFI != null && tempFloor == null)
+                        if (beamAbove != null && floorAbove == null)
                         {
-                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                             {
-                                double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = XYZUp.Z;
-                                sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                                double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                topOffset.Set(topOffset.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                    tar_wall, tempFI, planarFace, 1, false);
+                                newWall = CreateNewWall(
+                                    wall, beamAbove, planarFace, 1, false);
                             }
                         }
-                        else if (tempFI == null && tempFloor != null)
+                        else if (beamAbove == null && floorAbove != null)
                         {
-                            if (tempFloor.SlabShapeEditor != null
-                                && !tempFloor.SlabShapeEditor.IsEnabled)
+                            if (floorAbove.SlabShapeEditor != null
+                                && !floorAbove.SlabShapeEditor.IsEnabled)
                             {
-                                double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                                double bottom_Z = XYZUp.Z;
-                                sizeForType.Set(sizeForType.AsDouble() + (topLoc_z - bottom_Z));
+                                double undersideZ = GetFloorExtremePoint(floorAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                topOffset.Set(topOffset.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                tar_wall, tempFloor, planarFace, 1, false);
+                                newWall = CreateNewWall(
+                                wall, floorAbove, planarFace, 1, false);
                             }
                         }
                         else
                         {
                             // The argument order differs from the roof call above, floor first and
                             // beam second. This picks the overload that takes a Floor.
-                            tempWall = CutWallByIfIsCertainHeight(
-                                tar_wall, XYZUp,
-                                planarFace, tempFloor, tempFI,
-                                z_Param, z_Param2, sizeForType, false);
+                            newWall = AlignTopToLowerElement(
+                                wall, wallTopPoint,
+                                planarFace, floorAbove, beamAbove,
+                                startOffset, endOffset, topOffset, false);
                         }
                     }
                     else //材质版本
                     {
-                        if (tempFI == null && tempFloor == null)
+                        if (beamAbove == null && floorAbove == null)
                         {
                             return;
                         }
-                        if (tempFI != null && tempFloor == null)
+                        if (beamAbove != null && floorAbove == null)
                         {
-                            if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                            if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                             {
-                                Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                                double topLoc_z = GetFamilyInstanceExtremePoint(tempFI, 0).Z;
-                                double bottom_Z = XYZUp.Z;
-                                sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                                Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                                double undersideZ = GetFamilyInstanceExtremePoint(beamAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                    tar_wall, tempFI, planarFace, 1, true);
+                                newWall = CreateNewWall(
+                                    wall, beamAbove, planarFace, 1, true);
                             }
                         }
-                        else if (tempFI == null && tempFloor != null)
+                        else if (beamAbove == null && floorAbove != null)
                         {
-                            if (tempFloor.SlabShapeEditor != null
-                                && !tempFloor.SlabShapeEditor.IsEnabled)
+                            if (floorAbove.SlabShapeEditor != null
+                                && !floorAbove.SlabShapeEditor.IsEnabled)
                             {
-                                double topLoc_z = GetFloorExtremePoint(tempFloor, 0).Z;
-                                double bottom_Z = XYZUp.Z;
-                                Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                                sizeForMaterial.Set(sizeForMaterial.AsDouble() + (topLoc_z - bottom_Z));
+                                double undersideZ = GetFloorExtremePoint(floorAbove, 0).Z;
+                                double wallTopZ = wallTopPoint.Z;
+                                Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                                unconnectedHeight.Set(unconnectedHeight.AsDouble() + (undersideZ - wallTopZ));
                             }
                             else
                             {
-                                tempWall = CreateNewWall(
-                                tar_wall, tempFloor, planarFace, 1, true);
+                                newWall = CreateNewWall(
+                                wall, floorAbove, planarFace, 1, true);
                             }
                         }
                         else
                         {
-                            Parameter sizeForMaterial = tar_wall.LookupParameter("无连接高度");
-                            tempWall = CutWallByIfIsCertainHeight
-                                (tar_wall, XYZUp, planarFace, tempFloor, tempFI,
-                            z_Param, z_Param2, sizeForMaterial, true);
+                            Parameter unconnectedHeight = wall.LookupParameter("无连接高度");
+                            newWall = AlignTopToLowerElement
+                                (wall, wallTopPoint, planarFace, floorAbove, beamAbove,
+                            startOffset, endOffset, unconnectedHeight, true);
                         }
                     }
                 }
@@ -724,59 +724,59 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         }
 
         /// <summary>
-        /// This chooses between a beam and a roof by their top heights above the wall base. The
+        /// This chooses between a beam and a roof by their undersides' heights above the wall top. The
         /// nearer one wins.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Wall CutWallByIfIsCertainHeight(Wall tar_wall, XYZ targetWallBottomPoint,
-            PlanarFace tarConcret, FamilyInstance fi, FootPrintRoof fpr,
-            Parameter z_Param, Parameter z_Param2, Parameter sizeForMaterial, bool isSelectedHoleForWall
+        private Wall AlignTopToLowerElement(Wall wall, XYZ wallTop,
+            PlanarFace wallFace, FamilyInstance beam, FootPrintRoof roof,
+            Parameter startOffset, Parameter endOffset, Parameter heightParameter, bool isTopChanged
             )
         {
-            Wall tempWall = null;
-            XYZ centPointBeam = new XYZ();
-            XYZ centPointBeamTop = new XYZ();
-            XYZ centPointBeamBottom = new XYZ();
+            Wall newWall = null;
+            XYZ beamTop = new XYZ();
+            XYZ beamUnderside = new XYZ();
+            XYZ beamMiddle = new XYZ();
 
-            XYZ centPointRoof = new XYZ();
-            XYZ centPointRoofTop = new XYZ();
-            XYZ centPointRoofBottom = new XYZ();
+            XYZ roofTop = new XYZ();
+            XYZ roofUnderside = new XYZ();
+            XYZ roofMiddle = new XYZ();
 
-            FindTopAndBottomPointofElement(fpr, tarConcret,
-                    out centPointRoof, out centPointRoofTop, out centPointRoofBottom);
-            FindTopAndBottomPointofElement(fi, tarConcret,
-                out centPointBeam, out centPointBeamTop, out centPointBeamBottom);
-            double beamH_cent = centPointBeamTop.Z;
+            FindTopAndBottomPointofElement(roof, wallFace,
+                    out roofTop, out roofUnderside, out roofMiddle);
+            FindTopAndBottomPointofElement(beam, wallFace,
+                out beamTop, out beamUnderside, out beamMiddle);
+            double beamUndersideZ = beamUnderside.Z;
 
-            double roofH_cent = centPointRoofTop.Z;
-            double wallH_bottom = targetWallBottomPoint.Z;
+            double roofUndersideZ = roofUnderside.Z;
+            double wallTopZ = wallTop.Z;
 
-            double roofH_wall_offset = roofH_cent - wallH_bottom;
-            double beamH_wall_offset = beamH_cent - wallH_bottom;
+            double roofGap = roofUndersideZ - wallTopZ;
+            double beamGap = beamUndersideZ - wallTopZ;
 
             // If the roof is higher, the beam is the lower limit. A level beam raises the
             // parameter by the beam gap, and a sloped beam cuts the wall. On a tie, the roof is
             // cut.
-            if (roofH_wall_offset > beamH_wall_offset)
+            if (roofGap > beamGap)
             {
-                if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                 {
-                    // For example, with the beam top at 11.0 and the wall base at 9.0, 2.0 is
+                    // For example, with the beam underside at 11.0 and the wall top at 9.0, 2.0 is
                     // added.
-                    sizeForMaterial.Set(sizeForMaterial.AsDouble() + beamH_wall_offset);
+                    heightParameter.Set(heightParameter.AsDouble() + beamGap);
                 }
                 else
                 {
-                    tempWall = CreateNewWall(
-                    tar_wall, fi, tarConcret, 1, isSelectedHoleForWall);
+                    newWall = CreateNewWall(
+                    wall, beam, wallFace, 1, isTopChanged);
                 }
             }
             else
             {
-                tempWall = CreateNewWall(
-                    tar_wall, fpr, tarConcret, 1, isSelectedHoleForWall);
+                newWall = CreateNewWall(
+                    wall, roof, wallFace, 1, isTopChanged);
             }
-            return tempWall;
+            return newWall;
         }
 
         /// <summary>
@@ -784,61 +784,61 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// overload.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Wall CutWallByIfIsCertainHeight(
-            Wall tar_wall, XYZ targetWallBottomPoint, PlanarFace tarConcret,
-            Floor tarFloor, FamilyInstance fi, Parameter z_Param, Parameter z_Param2,
-            Parameter sizeForMaterial, bool isSelectedHoleForWall
+        private Wall AlignTopToLowerElement(
+            Wall wall, XYZ wallTop, PlanarFace wallFace,
+            Floor floor, FamilyInstance beam, Parameter startOffset, Parameter endOffset,
+            Parameter heightParameter, bool isTopChanged
             )
         {
-            Wall tempWall = null;
-            XYZ centPointBeam = new XYZ();
-            XYZ centPointBeamTop = new XYZ();
-            XYZ centPointBeamBottom = new XYZ();
+            Wall newWall = null;
+            XYZ beamTop = new XYZ();
+            XYZ beamUnderside = new XYZ();
+            XYZ beamMiddle = new XYZ();
 
-            XYZ centPointRoof = new XYZ();
-            XYZ centPointRoofTop = new XYZ();
-            XYZ centPointRoofBottom = new XYZ();
+            XYZ floorTop = new XYZ();
+            XYZ floorUnderside = new XYZ();
+            XYZ floorMiddle = new XYZ();
 
-            FindTopAndBottomPointofElement(tarFloor, tarConcret,
-                out centPointRoof, out centPointRoofTop, out centPointRoofBottom);
-            FindTopAndBottomPointofElement(fi, tarConcret,
-                out centPointBeam, out centPointBeamTop, out centPointBeamBottom);
+            FindTopAndBottomPointofElement(floor, wallFace,
+                out floorTop, out floorUnderside, out floorMiddle);
+            FindTopAndBottomPointofElement(beam, wallFace,
+                out beamTop, out beamUnderside, out beamMiddle);
 
-            double beamH_cent = centPointBeamTop.Z;
+            double beamUndersideZ = beamUnderside.Z;
 
-            double roofH_cent = centPointRoofTop.Z;
-            double wallH_bottom = targetWallBottomPoint.Z;
+            double floorUndersideZ = floorUnderside.Z;
+            double wallTopZ = wallTop.Z;
 
-            double roofH_wall_offset = roofH_cent - wallH_bottom;
-            double beamH_wall_offset = beamH_cent - wallH_bottom;
+            double floorGap = floorUndersideZ - wallTopZ;
+            double beamGap = beamUndersideZ - wallTopZ;
 
             // Floor is at or below the beam. A flat floor raises the parameter by the floor gap,
             // and a shape-edited floor is cut against the face.
-            if (roofH_wall_offset <= beamH_wall_offset)
+            if (floorGap <= beamGap)
             {
-                if (tarFloor.SlabShapeEditor != null && !tarFloor.SlabShapeEditor.IsEnabled)
+                if (floor.SlabShapeEditor != null && !floor.SlabShapeEditor.IsEnabled)
                 {
-                    sizeForMaterial.Set(sizeForMaterial.AsDouble() + roofH_wall_offset);
+                    heightParameter.Set(heightParameter.AsDouble() + floorGap);
                 }
                 else
                 {
-                    tempWall = CreateNewWall(
-                        tar_wall, tarFloor, tarConcret, 1, isSelectedHoleForWall);
+                    newWall = CreateNewWall(
+                        wall, floor, wallFace, 1, isTopChanged);
                 }
             }
             else
             {
-                if (Geometry.IsEqual(z_Param.AsDouble(), z_Param2.AsDouble()))
+                if (Geometry.IsEqual(startOffset.AsDouble(), endOffset.AsDouble()))
                 {
-                    sizeForMaterial.Set(sizeForMaterial.AsDouble() + beamH_wall_offset);
+                    heightParameter.Set(heightParameter.AsDouble() + beamGap);
                 }
                 else
                 {
-                    tempWall = CreateNewWall(
-                    tar_wall, fi, tarConcret, 1, isSelectedHoleForWall);
+                    newWall = CreateNewWall(
+                    wall, beam, wallFace, 1, isTopChanged);
                 }
             }
-            return tempWall;
+            return newWall;
         }
     }
 }
