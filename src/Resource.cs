@@ -35,12 +35,12 @@ namespace WallCreateAndEdit
         public static string FlyAshShalecoalcinderHollowBrick => "粉煤灰页岩煤渣空心砖";
 
         // Location lines.
-        public static string InWallCenter => "墙中心线";
-        public static string OutOfWallCenter => "核心层中心线";
-        public static string TheInsideOfTheWallMask => "面层面：内部";
-        public static string WallsTheOutsideMask => "面层面：外部";
-        public static string LongestLineFSNeiBu => "核心面：内部";
-        public static string LongestLineFSWaiBu => "核心面：外部";
+        public static string WallCenterline => "墙中心线";
+        public static string CoreCenterline => "核心层中心线";
+        public static string FinishFaceInterior => "面层面：内部";
+        public static string FinishFaceExterior => "面层面：外部";
+        public static string CoreFaceInterior => "核心面：内部";
+        public static string CoreFaceExterior => "核心面：外部";
 
         // Wall heights in millimetres; an empty one reaches the level above.
         public static string CustomHeight => "";

@@ -8,7 +8,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         public static string[] m_useArray = { WallCreateAndEdit.Resource.OuterWall, WallCreateAndEdit.Resource.InternalWall, WallCreateAndEdit.Resource.ParapetWall, WallCreateAndEdit.Resource.RetainingWall, WallCreateAndEdit.Resource.OuterWallWithThermalLayer, WallCreateAndEdit.Resource.CurtainWall };
         public static string[] m_materialArray = { WallCreateAndEdit.Resource.Brick, WallCreateAndEdit.Resource.AeratedConcreteBlock, WallCreateAndEdit.Resource.AeratedConcrete, WallCreateAndEdit.Resource.ExtrudedForamedBoards, WallCreateAndEdit.Resource.FlyAshLimestoneHollowBrick, WallCreateAndEdit.Resource.RockwoolOrRockwoolBoard, WallCreateAndEdit.Resource.FlyAshLightsandconcreteHollowBrick, WallCreateAndEdit.Resource.ConcreteHollowBlock, WallCreateAndEdit.Resource.FlyAshConcreteHollowBrick, WallCreateAndEdit.Resource.FlyAshShalecoalcinderHollowBrick };
-        public static string[] m_locationArray = { WallCreateAndEdit.Resource.InWallCenter, WallCreateAndEdit.Resource.OutOfWallCenter, WallCreateAndEdit.Resource.TheInsideOfTheWallMask, WallCreateAndEdit.Resource.WallsTheOutsideMask, WallCreateAndEdit.Resource.LongestLineFSNeiBu, WallCreateAndEdit.Resource.LongestLineFSWaiBu };
+        public static string[] m_locationArray = { WallCreateAndEdit.Resource.WallCenterline, WallCreateAndEdit.Resource.CoreCenterline, WallCreateAndEdit.Resource.FinishFaceInterior, WallCreateAndEdit.Resource.FinishFaceExterior, WallCreateAndEdit.Resource.CoreFaceInterior, WallCreateAndEdit.Resource.CoreFaceExterior };
         public static string[] m_wallHeight = { WallCreateAndEdit.Resource.CustomHeight, WallCreateAndEdit.Resource.TopOfTheBoard, WallCreateAndEdit.Resource.EtaTopOffset, WallCreateAndEdit.Resource.Es1Top, WallCreateAndEdit.Resource.Es2Top, WallCreateAndEdit.Resource.Es3Top, WallCreateAndEdit.Resource.Es4Top, WallCreateAndEdit.Resource.Es5Top, WallCreateAndEdit.Resource.Es6Top, WallCreateAndEdit.Resource.Es7Top };
         public static string m_wallDataFileName = WallCreateAndEdit.Resource.wallDataFileName;
         public static string m_strKeepWarmThickness = WallCreateAndEdit.Resource.AIR_GAP_QH_HOUSNAME;
@@ -25,12 +25,12 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         public static string m_strWallHeightMin = "100";
         /// <summary> 斜线填充的砖墙为承重墙 </summary>
         public static string Hatching = WallCreateAndEdit.Resource.Brick;
-        public static string m_strLocationWallCenter = WallCreateAndEdit.Resource.InWallCenter;
-        public static string m_strLocationCoreCenter = WallCreateAndEdit.Resource.OutOfWallCenter;
-        public static string m_strLocationSurfaceOuter = WallCreateAndEdit.Resource.WallsTheOutsideMask;
-        public static string m_strLocationSurfaceInner = WallCreateAndEdit.Resource.TheInsideOfTheWallMask;
-        public static string m_strLocationCoreOuter = WallCreateAndEdit.Resource.LongestLineFSWaiBu;
-        public static string m_strLocationCoreInner = WallCreateAndEdit.Resource.LongestLineFSNeiBu;
+        public static string m_strLocationWallCenter = WallCreateAndEdit.Resource.WallCenterline;
+        public static string m_strLocationCoreCenter = WallCreateAndEdit.Resource.CoreCenterline;
+        public static string m_strLocationSurfaceOuter = WallCreateAndEdit.Resource.FinishFaceExterior;
+        public static string m_strLocationSurfaceInner = WallCreateAndEdit.Resource.FinishFaceInterior;
+        public static string m_strLocationCoreOuter = WallCreateAndEdit.Resource.CoreFaceExterior;
+        public static string m_strLocationCoreInner = WallCreateAndEdit.Resource.CoreFaceInterior;
         public static string m_strMaterialName1 = WallCreateAndEdit.Resource.Brick;
         public static string m_strMaterialName2 = WallCreateAndEdit.Resource.AeratedConcreteBlock;
         public static string m_strMaterialName3 = WallCreateAndEdit.Resource.AeratedConcrete;
