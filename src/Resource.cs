@@ -43,16 +43,16 @@ namespace WallCreateAndEdit
         public static string CoreFaceExterior => "核心面：外部";
 
         // Wall heights in millimetres; an empty one reaches the level above.
-        public static string CustomHeight => "";
-        public static string TopOfTheBoard => "3000";
-        public static string EtaTopOffset => "2800";
-        public static string Es1Top => "2900";
-        public static string Es2Top => "3100";
-        public static string Es3Top => "3200";
-        public static string Es4Top => "3300";
-        public static string Es5Top => "3600";
-        public static string Es6Top => "3900";
-        public static string Es7Top => "4200";
+        public static string HeightToLevelAbove => "";
+        public static string Height3000 => "3000";
+        public static string Height2800 => "2800";
+        public static string Height2900 => "2900";
+        public static string Height3100 => "3100";
+        public static string Height3200 => "3200";
+        public static string Height3300 => "3300";
+        public static string Height3600 => "3600";
+        public static string Height3900 => "3900";
+        public static string Height4200 => "4200";
 
         public static string wallDataFileName => "DrawWallConfig.xml";
         public static string AIR_GAP_QH_HOUSNAME => "0";
