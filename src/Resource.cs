@@ -55,11 +55,11 @@ namespace WallCreateAndEdit
         public static string Height4200 => "4200";
 
         public static string wallDataFileName => "DrawWallConfig.xml";
-        public static string AIR_GAP_QH_HOUSNAME => "0";
-        public static string BASE_FSHOUS_NAME => "基本墙";
-        public static string BASE_MXQ_QHOUS_NAME => "叠层墙";
-        public static string G200 => "200";
+        public static string NoInsulationThickness => "0";
+        public static string BasicWall => "基本墙";
+        public static string StackedWall => "叠层墙";
+        public static string DefaultWallWidth => "200";
 
-        public static string RoomSegmentStart => "房间边界";
+        public static string RoomBoundary => "房间边界";
     }
 }

@@ -11,16 +11,16 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         public static string[] m_locationArray = { WallCreateAndEdit.Resource.WallCenterline, WallCreateAndEdit.Resource.CoreCenterline, WallCreateAndEdit.Resource.FinishFaceInterior, WallCreateAndEdit.Resource.FinishFaceExterior, WallCreateAndEdit.Resource.CoreFaceInterior, WallCreateAndEdit.Resource.CoreFaceExterior };
         public static string[] m_wallHeight = { WallCreateAndEdit.Resource.HeightToLevelAbove, WallCreateAndEdit.Resource.Height3000, WallCreateAndEdit.Resource.Height2800, WallCreateAndEdit.Resource.Height2900, WallCreateAndEdit.Resource.Height3100, WallCreateAndEdit.Resource.Height3200, WallCreateAndEdit.Resource.Height3300, WallCreateAndEdit.Resource.Height3600, WallCreateAndEdit.Resource.Height3900, WallCreateAndEdit.Resource.Height4200 };
         public static string m_wallDataFileName = WallCreateAndEdit.Resource.wallDataFileName;
-        public static string m_strKeepWarmThickness = WallCreateAndEdit.Resource.AIR_GAP_QH_HOUSNAME;
-        public static string m_strBaseWall = WallCreateAndEdit.Resource.BASE_FSHOUS_NAME;
-        public static string m_strLaminatedWall = WallCreateAndEdit.Resource.BASE_MXQ_QHOUS_NAME;
+        public static string m_strKeepWarmThickness = WallCreateAndEdit.Resource.NoInsulationThickness;
+        public static string m_strBaseWall = WallCreateAndEdit.Resource.BasicWall;
+        public static string m_strLaminatedWall = WallCreateAndEdit.Resource.StackedWall;
         public static string m_strCurtainWall = WallCreateAndEdit.Resource.CurtainWall;
         /// <summary>
         /// In millimetres.
         /// </summary>
         public static double m_dDefaultWallHeight = 3000;
         public static double m_dExtendLocationCv = 0.3;
-        public static string m_strDefaultWallWidth = WallCreateAndEdit.Resource.G200;
+        public static string m_strDefaultWallWidth = WallCreateAndEdit.Resource.DefaultWallWidth;
         public static string m_strEmpty = "";
         public static string m_strWallHeightMin = "100";
         /// <summary> 斜线填充的砖墙为承重墙 </summary>

@@ -51,7 +51,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             try
             {
                 tempTransaction = new Transaction(m_cmdData.Application.ActiveUIDocument.Document);
-                tempTransaction.Start(WallCreateAndEdit.Resource.RoomSegmentStart);
+                tempTransaction.Start(WallCreateAndEdit.Resource.RoomBoundary);
                 // Existing rooms in the view are deleted first so that every plan circuit is
                 // reported as unlocated and gets a fresh room in the next step.
                 DeleteAllRoom();
