@@ -17,7 +17,7 @@ namespace HYArchMethodLibrary.Utils
         }
 
         /// <summary>The edge of a curve, or of the curve walked backwards when reverse is set.</summary>
-        public EdgeInfo(Autodesk.Revit.DB.Curve curve, bool reverse)
+        public EdgeInfo(Curve curve, bool reverse)
         {
             StartPoint = curve.GetEndPoint(reverse ? 1 : 0);
             EndPoint = curve.GetEndPoint(reverse ? 0 : 1);

@@ -101,12 +101,12 @@ namespace HYArchMethodLibrary.Utils
 
         /// <summary>The crossing of the two curves (made unbound where asked) nearest the point; null
         /// when they don't cross.</summary>
-        public static XYZ IntersectWithTwoCurves(Autodesk.Revit.DB.Curve curve1, Autodesk.Revit.DB.Curve curve2, XYZ point, bool extend1, bool extend2, Application app)
+        public static XYZ IntersectWithTwoCurves(Curve curve1, Curve curve2, XYZ point, bool extend1, bool extend2, Application app)
         {
-            Func<Autodesk.Revit.DB.Curve, bool, Autodesk.Revit.DB.Curve> prepare = (c, extend) =>
+            Func<Curve, bool, Curve> prepare = (c, extend) =>
             {
                 if (!extend) return c;
-                Autodesk.Revit.DB.Curve copy = c.Clone();
+                Curve copy = c.Clone();
                 copy.MakeUnbound();
                 return copy;
             };
