@@ -35,31 +35,31 @@ namespace WallCreateAndEdit
         public static string FlyAshShalecoalcinderHollowBrick => "粉煤灰页岩煤渣空心砖";
 
         // Location lines.
-        public static string InWallCenter => "墙中心线";
-        public static string OutOfWallCenter => "核心层中心线";
-        public static string TheInsideOfTheWallMask => "面层面：内部";
-        public static string WallsTheOutsideMask => "面层面：外部";
-        public static string LongestLineFSNeiBu => "核心面：内部";
-        public static string LongestLineFSWaiBu => "核心面：外部";
+        public static string WallCenterline => "墙中心线";
+        public static string CoreCenterline => "核心层中心线";
+        public static string FinishFaceInterior => "面层面：内部";
+        public static string FinishFaceExterior => "面层面：外部";
+        public static string CoreFaceInterior => "核心面：内部";
+        public static string CoreFaceExterior => "核心面：外部";
 
         // Wall heights in millimetres; an empty one reaches the level above.
-        public static string CustomHeight => "";
-        public static string TopOfTheBoard => "3000";
-        public static string EtaTopOffset => "2800";
-        public static string Es1Top => "2900";
-        public static string Es2Top => "3100";
-        public static string Es3Top => "3200";
-        public static string Es4Top => "3300";
-        public static string Es5Top => "3600";
-        public static string Es6Top => "3900";
-        public static string Es7Top => "4200";
+        public static string HeightToLevelAbove => "";
+        public static string Height3000 => "3000";
+        public static string Height2800 => "2800";
+        public static string Height2900 => "2900";
+        public static string Height3100 => "3100";
+        public static string Height3200 => "3200";
+        public static string Height3300 => "3300";
+        public static string Height3600 => "3600";
+        public static string Height3900 => "3900";
+        public static string Height4200 => "4200";
 
         public static string wallDataFileName => "DrawWallConfig.xml";
-        public static string AIR_GAP_QH_HOUSNAME => "0";
-        public static string BASE_FSHOUS_NAME => "基本墙";
-        public static string BASE_MXQ_QHOUS_NAME => "叠层墙";
-        public static string G200 => "200";
+        public static string NoInsulationThickness => "0";
+        public static string BasicWall => "基本墙";
+        public static string StackedWall => "叠层墙";
+        public static string DefaultWallWidth => "200";
 
-        public static string RoomSegmentStart => "房间边界";
+        public static string RoomBoundary => "房间边界";
     }
 }
