@@ -121,9 +121,9 @@ view 20 plan level=1 active
             {
                 host.Answer<OutWallOffsetForm>(f =>
                 {
-                    TestHost.Control<ComboBox>(f, "Local_ad1f3f4a_4307_4b59_ae10_11e349f8dda6").SelectedIndex = (int)WallRefLineType.WRT_FinishFaceExterior;
-                    TestHost.Control<RadioButton>(f, "vqFYNd1ERY").Checked = true;
-                    TestHost.Click(f, "pWWXKSmVD");
+                    TestHost.Control<ComboBox>(f, "refLineComboBox").SelectedIndex = (int)WallRefLineType.WRT_FinishFaceExterior;
+                    TestHost.Control<RadioButton>(f, "linkedOffsetRadioButton").Checked = true;
+                    TestHost.Click(f, "buttonOK");
                 });
                 host.Answer<ViewResultsForm>(f => TestHost.Click(f, "btnOK"));
                 Result result = host.Run(new CmdOutWallsOffset());
@@ -146,9 +146,9 @@ view 20 plan level=1 active
         {
             host.Answer<OutWallOffsetForm>(f =>
             {
-                TestHost.Control<ComboBox>(f, "Local_ad1f3f4a_4307_4b59_ae10_11e349f8dda6").SelectedIndex = (int)WallRefLineType.WRT_FinishFaceExterior;
-                TestHost.Control<RadioButton>(f, "vqFYNd1ERY").Checked = true;
-                TestHost.Click(f, "pWWXKSmVD");
+                TestHost.Control<ComboBox>(f, "refLineComboBox").SelectedIndex = (int)WallRefLineType.WRT_FinishFaceExterior;
+                TestHost.Control<RadioButton>(f, "linkedOffsetRadioButton").Checked = true;
+                TestHost.Click(f, "buttonOK");
             });
             host.Answer<ViewResultsForm>(f => TestHost.Click(f, "btnOK"));
         }
@@ -216,7 +216,7 @@ view 20 plan level=1 active
             {
                 host.Answer<ChangeOutWallTypeForm>(f => TestHost.Click(f, "buttonCancel"));
                 host.Run(new CmdOutWallsChangeType());
-                host.Answer<OutWallOffsetForm>(f => TestHost.Click(f, "Local_67ece95c_63bf_4487_ad1e_2497c8ac8edf"));
+                host.Answer<OutWallOffsetForm>(f => TestHost.Click(f, "buttonCancel"));
                 host.Run(new CmdOutWallsOffset());
                 host.Answer<OffsetInternalWallForm>(f => TestHost.Click(f, "buttonCancel"));
                 host.Run(new CmdOffsetInternalWall());

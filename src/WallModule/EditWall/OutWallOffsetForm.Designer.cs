@@ -35,7 +35,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             // 
             selfOffsetRadioButton.AutoSize = true;
             selfOffsetRadioButton.Location = new System.Drawing.Point(146, 45);
-            selfOffsetRadioButton.Name = "visServBon";
+            selfOffsetRadioButton.Name = "selfOffsetRadioButton";
             selfOffsetRadioButton.Size = new System.Drawing.Size(95, 16);
             selfOffsetRadioButton.TabIndex = 11;
             selfOffsetRadioButton.Text = "仅修改自身偏移";
@@ -46,7 +46,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             linkedOffsetRadioButton.AutoSize = true;
             linkedOffsetRadioButton.Checked = true;
             linkedOffsetRadioButton.Location = new System.Drawing.Point(21, 45);
-            linkedOffsetRadioButton.Name = "vqFYNd1ERY";
+            linkedOffsetRadioButton.Name = "linkedOffsetRadioButton";
             linkedOffsetRadioButton.Size = new System.Drawing.Size(119, 16);
             linkedOffsetRadioButton.TabIndex = 10;
             linkedOffsetRadioButton.TabStop = true;
@@ -65,7 +65,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             "墙体核心层内部边",
             "墙体核心层外部边"});
             refLineComboBox.Location = new System.Drawing.Point(117, 14);
-            refLineComboBox.Name = "Local_ad1f3f4a_4307_4b59_ae10_11e349f8dda6";
+            refLineComboBox.Name = "refLineComboBox";
             refLineComboBox.Size = new System.Drawing.Size(102, 20);
             refLineComboBox.TabIndex = 9;
             // 
@@ -73,7 +73,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             // 
             refLineLabel.AutoSize = true;
             refLineLabel.Location = new System.Drawing.Point(40, 17);
-            refLineLabel.Name = "Local_e7cda59b_02ff_452a_a66c_0a4574546ecb";
+            refLineLabel.Name = "refLineLabel";
             refLineLabel.Size = new System.Drawing.Size(65, 12);
             refLineLabel.TabIndex = 8;
             refLineLabel.Text = "墙对齐方式";
@@ -82,7 +82,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             // 
             buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             buttonCancel.Location = new System.Drawing.Point(146, 73);
-            buttonCancel.Name = "Local_67ece95c_63bf_4487_ad1e_2497c8ac8edf";
+            buttonCancel.Name = "buttonCancel";
             buttonCancel.Size = new System.Drawing.Size(75, 23);
             buttonCancel.TabIndex = 7;
             buttonCancel.Text = "取消";
@@ -92,7 +92,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             // 
             buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             buttonOK.Location = new System.Drawing.Point(42, 73);
-            buttonOK.Name = "pWWXKSmVD";
+            buttonOK.Name = "buttonOK";
             buttonOK.Size = new System.Drawing.Size(75, 23);
             buttonOK.TabIndex = 6;
             buttonOK.Text = "应该";
@@ -114,7 +114,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "Local_6f50f79f_375f_41b7_9ba1_af7d67355d74";
+            this.Name = "OutWallOffsetForm";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "输出对话框";
