@@ -87,8 +87,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             sr.BaseStream.Seek(0, SeekOrigin.Begin);
             // The lines are read in the order SaveTheFormSet writes them: alignment index, linked
             // flag, self flag, X, Y. Changing one side means changing the other.
-            int rulerIndex = Convert.ToInt32(sr.ReadLine());
-            refLineComboBox.SelectedIndex = rulerIndex;
+            refLineComboBox.SelectedIndex = Convert.ToInt32(sr.ReadLine());
             linkedOffsetRadioButton.Checked = Convert.ToBoolean(sr.ReadLine());
             selfOffsetRadioButton.Checked = Convert.ToBoolean(sr.ReadLine());
             //注意，这个配置是防止前面的文件是错的，后面的是对的，读不出来

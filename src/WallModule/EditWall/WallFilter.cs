@@ -18,27 +18,23 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		public bool AllowElement(Element elem)
 		{
 			bool result;
-			bool flag = elem.Category == null;
-			if (flag)
+			if (elem.Category == null)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag2 = null == elem.Category.Id;
-				if (flag2)
+				if (null == elem.Category.Id)
 				{
 					result = false;
 				}
 				else
 				{
-					// Category id -2000011 is compared as a raw integer; an element of that category
+					// The category id is compared with OST_Walls; an element of that category
 					// that is not a Wall (an in-place wall) is refused.
-					bool flag3 = -2000011 == elem.Category.Id.IntegerValue;
-					if (flag3)
+					if ((int)BuiltInCategory.OST_Walls == elem.Category.Id.IntegerValue)
 					{
-						bool flag4 = !(elem is Wall wall) || wall.WallType.Kind != WallKind.Basic;
-						if (flag4)
+						if (!(elem is Wall wall) || wall.WallType.Kind != WallKind.Basic)
 						{
 							result = false;
 						}
