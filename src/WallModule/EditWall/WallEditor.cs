@@ -54,8 +54,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
 			}
 			else
 			{
-				bool flag2 = oriCurve.GetType() == typeof(Arc);
-				if (!flag2)
+				bool isArc = oriCurve.GetType() == typeof(Arc);
+				if (!isArc)
 				{
 					result = false;
 					return result;
@@ -70,8 +70,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
 				double offsetLength = offsetDirection.GetLength();
 				double angle1 =Geometry.getAngle(XYZ.Zero, midDirection);
 				double angle2 = Geometry.getAngle(XYZ.Zero, offsetDirection);
-				bool flag4 = Geometry.GreaterThan(Geometry.IntersectionAngle(angle1,angle2),Math.PI / 2.0);
-				if (flag4)
+				bool isInward = Geometry.GreaterThan(Geometry.IntersectionAngle(angle1,angle2),Math.PI / 2.0);
+				if (isInward)
 				{
 					offsetLength = -offsetLength;
 				}
@@ -127,8 +127,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
 					double offsetLength = offsetDirection.GetLength();
 					double angle1 = Geometry.getAngle(XYZ.Zero, midDirection);
 					double angle2 = Geometry.getAngle(XYZ.Zero, offsetDirection);
-					bool flag4 = Geometry.GreaterThan(Geometry.IntersectionAngle(angle1, angle2),	Math.PI / 2.0);
-					if (flag4)
+					bool isInward = Geometry.GreaterThan(Geometry.IntersectionAngle(angle1, angle2),	Math.PI / 2.0);
+					if (isInward)
 					{
 						offsetLength = -offsetLength;
 					}
@@ -187,11 +187,9 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		{
 			foreach (Parameter parameter in source.Parameters)
 			{
-				bool isReadOnly = parameter.IsReadOnly;
-				if (!isReadOnly)
+				if (!parameter.IsReadOnly)
 				{
-					bool hasValue = parameter.HasValue;
-					if (hasValue)
+					if (parameter.HasValue)
 					{
 						try
 						{
@@ -232,8 +230,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
 			{
 				Element element = doc.GetElement(current);
 				FamilyInstance fi = element as FamilyInstance;
-				bool flag = fi != null;
-				if (flag)
+				if (fi != null)
 				{
 					Element host=fi.Host;
 					if(host!=null)
@@ -254,10 +251,10 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		/// plain FamilyInstance, or creation throws.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private bool CreateParasiticElement(Element cur, Element newWall, XYZ offsetVec, ref List<ElementId> newElementIds )
+		private bool CreateParasiticElement(Element element, Element newWall, XYZ offsetVec, ref List<ElementId> newElementIds )
 		{
-			FamilyInstance instance = cur as FamilyInstance;
-			LocationPoint location = cur.Location as LocationPoint;
+			FamilyInstance instance = element as FamilyInstance;
+			LocationPoint location = element.Location as LocationPoint;
 			bool result;
 			if (location == null)
 			{
@@ -266,12 +263,11 @@ namespace WallCreateAndEdit.WallModule.EditWall
 			else
 			{
 				XYZ position = location.Point+offsetVec;
-				bool flag = cur.GetType() == typeof(FamilyInstance);
-				if (flag)
+				if (element.GetType() == typeof(FamilyInstance))
 				{
 					Document doc=m_cmdData.Application.ActiveUIDocument.Document;
-					FamilySymbol fs = instance.Symbol;
-					if (fs == null)
+					FamilySymbol symbol = instance.Symbol;
+					if (symbol == null)
 					{
 						result = false;
 						return result;
@@ -287,14 +283,13 @@ namespace WallCreateAndEdit.WallModule.EditWall
 						}
 						// Hosting behaviour value 5 takes the face-based path; every other value
 						// is placed with a host and level.
-						bool flag2 = parameter.AsInteger() != 5;
-						if (flag2)
+						if (parameter.AsInteger() != 5)
 						{
-							ElementId levelloc = instance.get_Parameter(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM)
+							ElementId levelId = instance.get_Parameter(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM)
 								.AsElementId();
-							Level level = doc.GetElement(levelloc) as Level;
-							UnifiedModified.ActivateFamilySymbol(fs);
-							fi = doc.Create.NewFamilyInstance(position,fs,newWall,level,instance.StructuralType);
+							Level level = doc.GetElement(levelId) as Level;
+							UnifiedModified.ActivateFamilySymbol(symbol);
+							fi = doc.Create.NewFamilyInstance(position,symbol,newWall,level,instance.StructuralType);
 							// Newly placed instances may default to a different hand or facing, so
 							// the source flip state is copied.
 							MatchFlipState(instance, ref fi);
@@ -303,21 +298,19 @@ namespace WallCreateAndEdit.WallModule.EditWall
 						{
 							// Hand crossed with facing gives the direction normal to the host
 							// face, used to pick the face to place on.
-							XYZ maybeRef = instance.HandOrientation.CrossProduct(instance.FacingOrientation);
-							Reference reference = FindNearestFaceReference(newWall, position, maybeRef);
+							XYZ faceNormal = instance.HandOrientation.CrossProduct(instance.FacingOrientation);
+							Reference reference = FindNearestFaceReference(newWall, position, faceNormal);
 							XYZ refDir = instance.HandOrientation;
-							UnifiedModified.ActivateFamilySymbol(fs);
-							fi = doc.Create.NewFamilyInstance(reference,position,refDir,fs);
+							UnifiedModified.ActivateFamilySymbol(symbol);
+							fi = doc.Create.NewFamilyInstance(reference,position,refDir,symbol);
 						}
 					}
-					catch (Exception exception)
+					catch (Exception)
 					{
-						string text = exception.Message;
 						result = false;
 						return result;
 					}
-					bool flag3 = fi == null;
-					if (flag3)
+					if (fi == null)
 					{
 						result = false;
 						return result;
@@ -338,13 +331,11 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void MatchFlipState(FamilyInstance source, ref FamilyInstance dest)
 		{
-			bool flag = source.FacingFlipped != dest.FacingFlipped;
-			if (flag)
+			if (source.FacingFlipped != dest.FacingFlipped)
 			{
 				dest.flipFacing();
 			}
-			bool flag2 = source.HandFlipped != dest.HandFlipped;
-			if (flag2)
+			if (source.HandFlipped != dest.HandFlipped)
 			{
 				dest.flipHand();
 			}
@@ -355,11 +346,9 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		{
 			foreach (Parameter parameter in source.Parameters)
 			{
-				bool isReadOnly = parameter.IsReadOnly;
-				if (!isReadOnly)
+				if (!parameter.IsReadOnly)
 				{
-					bool hasValue = parameter.HasValue;
-					if (hasValue)
+					if (parameter.HasValue)
 					{
 						try
 						{
@@ -391,42 +380,36 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private Reference FindNearestFaceReference(Element element, XYZ location, XYZ faceDir)
 		{
-			IEnumerator<GeometryObject> @enumerator = element.get_Geometry(m_options).GetEnumerator();
+			IEnumerator<GeometryObject> enumerator = element.get_Geometry(m_options).GetEnumerator();
 			List<GeometryObject> geometryObjects = new List<GeometryObject>();
-			while (@enumerator.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				geometryObjects.Add(@enumerator.Current);
+				geometryObjects.Add(enumerator.Current);
 			}
 			double nearestDist = double.MaxValue;
 			Reference nearestRef = null;
 			foreach (GeometryObject geometryObject in geometryObjects)
 			{
 				Solid solid = geometryObject as Solid;
-				bool flag = solid == null;
-				if (!flag)
+				if (solid != null)
 				{
 					foreach (Face face in solid.Faces)
 					{
-						bool flag2 = face.GetType() != typeof(PlanarFace);
-						if (!flag2)
+						if (face.GetType() == typeof(PlanarFace))
 						{
 							PlanarFace planarFace = face as PlanarFace;
 							IntersectionResult intersectionResult = planarFace.Project(location);
-							bool flag3 = intersectionResult == null;
-							if (!flag3)
+							if (intersectionResult != null)
 							{
-								bool flag4 = planarFace.FaceNormal.IsAlmostEqualTo(faceDir) || planarFace.FaceNormal.IsAlmostEqualTo(-faceDir);
-								if (flag4)
+								if (planarFace.FaceNormal.IsAlmostEqualTo(faceDir) || planarFace.FaceNormal.IsAlmostEqualTo(-faceDir))
 								{
-									bool flag5 = Geometry.IsEqual(intersectionResult.Distance, 0.0);
-									if (flag5)
+									if (Geometry.IsEqual(intersectionResult.Distance, 0.0))
 									{
 										return planarFace.Reference;
 									}
 									// Less-or-equal lets a later face at equal distance replace an
 									// earlier one.
-									bool flag6 = Geometry.Lessthan_Or_Equal(intersectionResult.Distance, nearestDist);
-									if (flag6)
+									if (Geometry.Lessthan_Or_Equal(intersectionResult.Distance, nearestDist))
 									{
 										nearestDist = intersectionResult.Distance;
 										nearestRef = planarFace.Reference;
