@@ -113,12 +113,12 @@ namespace WallCreateAndEdit.WallModule.EditWall
             wallSearch.Search(true, ref outWalls);
             // Picked walls narrow the search result. Walls the search did not classify as outer
             // are dropped even if picked.
-            if (changeOutWallTypeForm.SelectOutWall) ReloadWallDatas(selecIds, ref outWalls);
+            if (changeOutWallTypeForm.SelectOutWall) KeepPickedWalls(selecIds, ref outWalls);
 
 
             // The user confirms the list first. Cancelling here stops the command before any type
             // is changed.
-            Result result = RemoveNonOuterWall(outWalls, ref msg); //移除非外墙
+            Result result = ConfirmOutWalls(outWalls, ref msg); //移除非外墙
             if (result != Result.Succeeded) return result;
 
             result = ChangeWallType(outWalls, changeOutWallTypeForm.SelectWallType, ref msg);
@@ -127,7 +127,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             return Result.Succeeded;
         }
 
-        Result RemoveNonOuterWall(List<WallData> outWalls, ref string msg)
+        Result ConfirmOutWalls(List<WallData> outWalls, ref string msg)
         {
             Document doc = _commandData.Application.ActiveUIDocument.Document;
             Transaction trans = null;
@@ -137,13 +137,13 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 trans = new Transaction(doc);
                 trans.Start("移除非外墙");
                 Select(outWalls);
-                var reviewWalls = RemoveNonExternalWall(outWalls);
-                ViewResultsForm showVegistratesForm =
+                var reviewWalls = CollectWallIds(outWalls);
+                ViewResultsForm resultsForm =
                     new ViewResultsForm(_commandData.Application.ActiveUIDocument, reviewWalls);
-                showVegistratesForm.SetOutput("以下墙体不是外墙，将被移除，是不是要继续操作？");
+                resultsForm.SetOutput("以下墙体不是外墙，将被移除，是不是要继续操作？");
                 // The confirmation runs inside an open transaction. Cancelling clears the
                 // highlight and rolls back.
-                if (showVegistratesForm.ShowDialog() != DialogResult.OK)
+                if (resultsForm.ShowDialog() != DialogResult.OK)
                 {
                     RevitVersionFuncs.ClearSelection(_commandData.Application.ActiveUIDocument.Selection);
                     if (trans != null && trans.HasStarted() && !trans.HasEnded()) trans.RollBack();
@@ -256,8 +256,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 trans = new Transaction(_commandData.Application.ActiveUIDocument.Document);
                 trans.Start("外墙的翻转");
 
-                List<Wall> needFlipToUser = new List<Wall>();
-                List<ElementId> needFlipToUserDb = new List<ElementId>();
+                List<Wall> wallsToFlip = new List<Wall>();
+                List<ElementId> wallIdsToFlip = new List<ElementId>();
 
                 foreach (WallData wallData in outWalls)
                 {
@@ -283,20 +283,20 @@ namespace WallCreateAndEdit.WallModule.EditWall
                     // and is left as it is.
                     if (!GreaterThan(interSectionAngle, Math.PI / 2)) continue;
 
-                    needFlipToUser.Add(wall);
-                    needFlipToUserDb.Add(wall.Id);
+                    wallsToFlip.Add(wall);
+                    wallIdsToFlip.Add(wall.Id);
                 }
 
                 // Selecting the walls is what highlights them in the view while the confirmation
                 // dialog is open.
-                Select(needFlipToUser);
+                Select(wallsToFlip);
 
-                ViewResultsForm showVegistratesForm =
-                    new ViewResultsForm(_commandData.Application.ActiveUIDocument, needFlipToUserDb);
-                showVegistratesForm.SetOutput("以下墙体不是外墙，将被移除，是不是要继续操作？");
+                ViewResultsForm resultsForm =
+                    new ViewResultsForm(_commandData.Application.ActiveUIDocument, wallIdsToFlip);
+                resultsForm.SetOutput("以下墙体不是外墙，将被移除，是不是要继续操作？");
                 // The transaction is already started when the dialog opens. Cancelling rolls it
                 // back, so nothing is changed.
-                if (showVegistratesForm.ShowDialog() != DialogResult.OK)
+                if (resultsForm.ShowDialog() != DialogResult.OK)
                 {
                     RevitVersionFuncs.ClearSelection(_commandData.Application.ActiveUIDocument.Selection);
                     if (trans != null && trans.HasStarted() && !trans.HasEnded()) trans.RollBack();
@@ -306,14 +306,14 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 // The location line is switched to the value 1 for the duration of the flip.
                 // ChangeRefParameter hands back the previous value, and the second call restores
                 // it, so each wall keeps its own location line setting after flipping.
-                int userExtension = 1;
-                foreach (Wall w in needFlipToUser)
+                int flipRefLineType = 1;
+                foreach (Wall w in wallsToFlip)
                 {
                     // This starts at 1 because ChangeRefParameter also returns 1 when the wall has
                     // no such parameter or the read fails. In that case the restore call writes 1
                     // again.
                     int refParameter = 1;
-                    refParameter = ChangeRefParameter(w, userExtension);
+                    refParameter = ChangeRefParameter(w, flipRefLineType);
                     w.Flip();
                     ChangeRefParameter(w, refParameter);
                 }
@@ -381,12 +381,12 @@ namespace WallCreateAndEdit.WallModule.EditWall
             }
             else
             {
-                OffsetInternalWallForm off = new OffsetInternalWallForm();
+                OffsetInternalWallForm offsetInternalWallForm = new OffsetInternalWallForm();
 
-                if (off.ShowDialog() != DialogResult.OK) return Result.Cancelled;
+                if (offsetInternalWallForm.ShowDialog() != DialogResult.OK) return Result.Cancelled;
 
-                isSelect = off.SelectWall;
-                wallRefLineType = off.TheWallRefLineType;
+                isSelect = offsetInternalWallForm.SelectWall;
+                wallRefLineType = offsetInternalWallForm.TheWallRefLineType;
             }
 
 
@@ -400,15 +400,15 @@ namespace WallCreateAndEdit.WallModule.EditWall
             }
 
             WallSearchManager wallSearch = new WallSearchManager(_commandData);
-            List<WallData> wallsMsg = new List<WallData>();
-            wallSearch.Search(isOutWall, ref wallsMsg);
+            List<WallData> wallDatas = new List<WallData>();
+            wallSearch.Search(isOutWall, ref wallDatas);
 
             // Filtering by the requested line type happens before the user's pick is applied, so
             // picked walls that are already on that line are dropped too.
-            RemoveExisting(wallRefLineType, ref wallsMsg);
+            RemoveExisting(wallRefLineType, ref wallDatas);
 
 
-            if (isSelect) ReloadWallDatas(selecIds, ref wallsMsg);
+            if (isSelect) KeepPickedWalls(selecIds, ref wallDatas);
 
 
             Transaction trans = null;
@@ -418,14 +418,14 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 trans.Start("墙定位线偏移");
 
                 //高亮墙体 同时进行高亮显示
-                Select(wallsMsg);
+                Select(wallDatas);
 
-                List<ElementId> wallIds = ToWallIDs(wallsMsg);
-                ViewResultsForm showVegistratesForm =
+                List<ElementId> wallIds = ToWallIDs(wallDatas);
+                ViewResultsForm resultsForm =
                     new ViewResultsForm(_commandData.Application.ActiveUIDocument, wallIds);
-                showVegistratesForm.SetOutput("将以下墙体进行偏移?");
+                resultsForm.SetOutput("将以下墙体进行偏移?");
                 // Cancelling clears the highlight and rolls back, so no location lines change.
-                if (showVegistratesForm.ShowDialog() != DialogResult.OK)
+                if (resultsForm.ShowDialog() != DialogResult.OK)
                 {
                     RevitVersionFuncs.ClearSelection(_commandData.Application.ActiveUIDocument.Selection);
                     if (trans != null && trans.HasStarted() && !trans.HasEnded()) trans.RollBack();
@@ -438,13 +438,13 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 {
                     // Outer walls are moved with their corners recomputed together. Inner walls
                     // are moved one by one with their joins toggled.
-                    Result resultPianyi = OffsetOutWall(wallsMsg, wallRefLineType);
-                    if (resultPianyi != Result.Succeeded) { trans.RollBack(); return resultPianyi; }
+                    Result offsetResult = OffsetOutWall(wallDatas, wallRefLineType);
+                    if (offsetResult != Result.Succeeded) { trans.RollBack(); return offsetResult; }
                 }
                 else
                 {
-                    Result resultPianyi = HandleInterWallOffset(wallsMsg, (int) wallRefLineType); //偏移内墙
-                    if (resultPianyi != Result.Succeeded) { trans.RollBack(); return resultPianyi; }
+                    Result offsetResult = HandleInterWallOffset(wallDatas, (int) wallRefLineType); //偏移内墙
+                    if (offsetResult != Result.Succeeded) { trans.RollBack(); return offsetResult; }
                 }
 
                 RevitVersionFuncs.ClearSelection(_commandData.Application.ActiveUIDocument.Selection);
@@ -492,8 +492,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
             //##4.2 偏移墙体
             for (int i = 0; i < outWalls.Count; i++)
             {
-                WallData wallMsg = outWalls[i];
-                Wall wall = _commandData.Application.ActiveUIDocument.Document.GetElement(wallMsg.Id) as Wall;
+                WallData wallData = outWalls[i];
+                Wall wall = _commandData.Application.ActiveUIDocument.Document.GetElement(wallData.Id) as Wall;
                 if (wall != null)
                 {
                     XYZ newStart = newStarts[i];
@@ -593,13 +593,13 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 }
                 else if (bCurve.GetType() == typeof(Arc))
                 {
-                    Arc ar = bCurve as Arc;
+                    Arc arc = bCurve as Arc;
 
-                    XYZ p0 = ar.GetHYEndPoint(0);
-                    XYZ p1 = ar.GetHYEndPoint(1);
-                    XYZ center = ar.Center;
+                    XYZ p0 = arc.GetHYEndPoint(0);
+                    XYZ p1 = arc.GetHYEndPoint(1);
+                    XYZ center = arc.Center;
                     //##计算出中点
-                    XYZ middle = CalculatMidPoint(p0, p1, center, ar.Normal);
+                    XYZ middle = CalculatMidPoint(p0, p1, center, arc.Normal);
                     // For an arc, a translation cannot just be added, because every point must
                     // move along its own radius. The offset is therefore applied radially to the
                     // mid point and both ends.
@@ -613,20 +613,20 @@ namespace WallCreateAndEdit.WallModule.EditWall
                     // it points toward the centre and the radius shrinks. For example, with radius
                     // 10 and a translation of length 0.2 pointing inward, all three points end up
                     // at radius 9.8.
-                    bool isNattureMiss = GreaterThan(intersection, Math.PI / 2);
-                    if (isNattureMiss)
+                    bool isInward = GreaterThan(intersection, Math.PI / 2);
+                    if (isInward)
                         offsetValue = -offsetValue;
 
-                    XYZ offsetVectort = midDirection * offsetValue;
+                    XYZ radialOffset = midDirection * offsetValue;
                     //##偏移中心点
-                    middle += offsetVectort;
+                    middle += radialOffset;
 
 
-                    offsetVectort = (p0 - center).Normalize() * offsetValue;
-                    p0 += offsetVectort;
+                    radialOffset = (p0 - center).Normalize() * offsetValue;
+                    p0 += radialOffset;
 
-                    offsetVectort = (p1 - center).Normalize() * offsetValue;
-                    p1 += offsetVectort;
+                    radialOffset = (p1 - center).Normalize() * offsetValue;
+                    p1 += radialOffset;
 
                     curve = RevitDocumentExtension.CreatHYArc(
                         _commandData.Application.ActiveUIDocument.Document,
@@ -644,9 +644,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string err = e.Message;
                 return false;
             }
         }
@@ -689,8 +688,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
                         // The midpoint of the nearest pair of ends serves as the hint for choosing
                         // among several intersections. The flags tell which end of each curve is
                         // replaced.
-                        XYZ twoPoint = JugePointIsEqual(c1, c2, ref isI0, ref isJ0);
-                        XYZ intersection = IntersectWithTwoCurves(c1, c2, twoPoint, true, true,
+                        XYZ nearEndsMidPoint = GetNearEndsMidPoint(c1, c2, ref isI0, ref isJ0);
+                        XYZ intersection = IntersectWithTwoCurves(c1, c2, nearEndsMidPoint, true, true,
                             _commandData.Application.Application);
                         if (intersection != null)
                         {
@@ -708,13 +707,13 @@ namespace WallCreateAndEdit.WallModule.EditWall
         }
 
 
-        XYZ JugePointIsEqual(Curve t1, Curve t2, ref bool isI0, ref bool isJ0)
+        XYZ GetNearEndsMidPoint(Curve curve1, Curve curve2, ref bool isI0, ref bool isJ0)
         {
-            XYZ i1 = t1.GetHYEndPoint(0);
-            XYZ i2 = t1.GetHYEndPoint(1);
+            XYZ i1 = curve1.GetHYEndPoint(0);
+            XYZ i2 = curve1.GetHYEndPoint(1);
 
-            XYZ j1 = t2.GetHYEndPoint(0);
-            XYZ j2 = t2.GetHYEndPoint(1);
+            XYZ j1 = curve2.GetHYEndPoint(0);
+            XYZ j2 = curve2.GetHYEndPoint(1);
 
             // All four end-to-end distances are compared, and the smallest decides which ends
             // meet. For example, distances 0.0, 5, 5 and 10 choose i1/j1, so both starts get
@@ -724,42 +723,42 @@ namespace WallCreateAndEdit.WallModule.EditWall
             double i2j1 = i2.DistanceTo(j1);
             double i2j2 = i2.DistanceTo(j2);
 
-            List<double> list = new List<double>();
-            list.Add(i1j1);
-            list.Add(i1j2);
-            list.Add(i2j1);
-            list.Add(i2j2);
-            list.Sort();
+            List<double> distances = new List<double>();
+            distances.Add(i1j1);
+            distances.Add(i1j2);
+            distances.Add(i2j1);
+            distances.Add(i2j2);
+            distances.Sort();
 
-            XYZ pt = null;
-            if (IsEqual(list[0], i1j1))
+            XYZ midPoint = null;
+            if (IsEqual(distances[0], i1j1))
             {
-                pt = CalculatMidPoint(i1, j1);
+                midPoint = CalculatMidPoint(i1, j1);
                 isI0 = true;
                 isJ0 = true;
             }
-            else if (IsEqual(list[0], i1j2))
+            else if (IsEqual(distances[0], i1j2))
             {
-                pt = CalculatMidPoint(i1, j2);
+                midPoint = CalculatMidPoint(i1, j2);
                 isI0 = true;
                 isJ0 = false;
             }
-            else if (IsEqual(list[0], i2j1))
+            else if (IsEqual(distances[0], i2j1))
             {
-                pt = CalculatMidPoint(i2, j1);
+                midPoint = CalculatMidPoint(i2, j1);
                 isI0 = false;
                 isJ0 = true;
             }
-            else if (IsEqual(list[0], i2j2))
+            else if (IsEqual(distances[0], i2j2))
             {
-                pt = CalculatMidPoint(i2, j2);
+                midPoint = CalculatMidPoint(i2, j2);
                 isI0 = false;
                 isJ0 = false;
             }
 
 
-            // pt stays null only if none of the comparisons match the sorted minimum.
-            return pt;
+            // midPoint stays null only if none of the comparisons match the sorted minimum.
+            return midPoint;
         }
 
 
@@ -845,7 +844,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
         /// </summary>
         /// <param name="selecIds"></param>
         /// <param name="walls"></param>
-        void ReloadWallDatas(List<ElementId> selecIds, ref List<WallData> walls)
+        void KeepPickedWalls(List<ElementId> selecIds, ref List<WallData> walls)
         {
             // Only walls that are both found by the search and picked by the user remain. Picked
             // walls the search did not return are ignored. j is stepped back after each removal to
@@ -867,12 +866,12 @@ namespace WallCreateAndEdit.WallModule.EditWall
         /// <summary>
         ///     存储id
         /// </summary>
-        /// <param name="wallsMsg"></param>
+        /// <param name="wallDatas"></param>
         /// <returns></returns>
-        List<ElementId> ToWallIDs(List<WallData> wallsMsg)
+        List<ElementId> ToWallIDs(List<WallData> wallDatas)
         {
             List<ElementId> wallIds = new List<ElementId>();
-            foreach (WallData ele in wallsMsg)
+            foreach (WallData ele in wallDatas)
                 wallIds.Add(ele.Id);
 
             return wallIds;
@@ -979,7 +978,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
         /// </summary>
         /// <param name="outWalls"></param>
         /// <returns></returns>
-        List<ElementId> RemoveNonExternalWall(List<WallData> outWalls)
+        List<ElementId> CollectWallIds(List<WallData> outWalls)
         {
             List<ElementId> reviewWalls = new List<ElementId>();
 
@@ -993,16 +992,16 @@ namespace WallCreateAndEdit.WallModule.EditWall
         /// <summary>
         ///     重新生成模型并连接几何图形
         /// </summary>
-        /// <param name="doc"></param>
-        /// <param name="isAutoJiaoJie"></param>
-        void ReloadRevitDoc(UIDocument doc, bool isAutoJiaoJie)
+        /// <param name="uiDoc"></param>
+        /// <param name="autoJoin"></param>
+        void ReloadRevitDoc(UIDocument uiDoc, bool autoJoin)
         {
             // Regeneration comes first so AutoJoinElements works on up-to-date geometry. The view
             // is refreshed last so it shows the result.
-            doc.Document.Regenerate();
-            if (isAutoJiaoJie) doc.Document.AutoJoinElements();
+            uiDoc.Document.Regenerate();
+            if (autoJoin) uiDoc.Document.AutoJoinElements();
 
-            doc.RefreshActiveView();
+            uiDoc.RefreshActiveView();
         }
     }
 }
