@@ -85,7 +85,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             {
                 // The collector returns every spatial element, so areas and spaces are filtered
                 // out here and only rooms are deleted.
-                Room room = (SpatialElement)element as Room;
+                Room room = element as Room;
                 if (room != null)
                 {
                     deleteElementId.Add(room.Id);
@@ -100,7 +100,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
         private List<RoomData> GetBoundingSegmentList()
         {
             Autodesk.Revit.DB.Document document = m_cmdData.Application.ActiveUIDocument.Document;
-            Level targetLeve = m_cmdData.Application.ActiveUIDocument.ActiveView.GenLevel;
+            Level targetLevel = m_cmdData.Application.ActiveUIDocument.ActiveView.GenLevel;
 
             List<RoomData> roomDataList = new List<RoomData>();
             // The limit is a squared length: 10 mm in feet, squared, so circuits smaller than
@@ -108,7 +108,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             double dLimitArea = Assist.AssistFunc.mmToFeet(10.0);
             dLimitArea = dLimitArea * dLimitArea;
             SpatialElementBoundaryOptions options = new SpatialElementBoundaryOptions();
-            foreach (PlanCircuit planCircuit in document.get_PlanTopology(targetLeve).Circuits)
+            foreach (PlanCircuit planCircuit in document.get_PlanTopology(targetLevel).Circuits)
             {
                 // Circuits that already hold a room are skipped, as are those under the area
                 // limit.
@@ -146,7 +146,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
         /// <summary>
         /// 墙列表
         /// </summary>
-        private bool GetWallList(ref List<WallData> m_wallDatas)
+        private bool GetWallList(ref List<WallData> wallDatas)
         {
             // Both the class and the category filters are applied, so only wall elements in the
             // walls category of the active view are collected.
@@ -160,7 +160,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 {
                     WallData wallData = MakeWallData(wall);
                     if (wallData != null)
-                        m_wallDatas.Add(wallData);
+                        wallDatas.Add(wallData);
                 }
             }
             return true;
@@ -187,10 +187,10 @@ namespace WallCreateAndEdit.WallModule.EditWall
             else if (locationCurveCv.GetType() == typeof(Arc))
             {
                 Arc locationCurveArc = locationCurveCv as Arc;
-                EdgeInfo offsetOfPositiveInt = new EdgeInfo(HYArchMethodLibrary.Utils.Geometry.OffsetArc(m_cmdData.Application.Application, locationCurveArc, offsetWidthOfHalf), false);
-                EdgeInfo offsetNegativeInt = new EdgeInfo(HYArchMethodLibrary.Utils.Geometry.OffsetArc(m_cmdData.Application.Application, locationCurveArc, -offsetWidthOfHalf), false);
+                EdgeInfo offsetOfPositive = new EdgeInfo(HYArchMethodLibrary.Utils.Geometry.OffsetArc(m_cmdData.Application.Application, locationCurveArc, offsetWidthOfHalf), false);
+                EdgeInfo offsetOfNegative = new EdgeInfo(HYArchMethodLibrary.Utils.Geometry.OffsetArc(m_cmdData.Application.Application, locationCurveArc, -offsetWidthOfHalf), false);
                 EdgeInfo locationArcEdge = new EdgeInfo(locationCurveArc, false);
-                return new WallData(offsetOfPositiveInt, offsetNegativeInt, locationArcEdge, wall.Id);
+                return new WallData(offsetOfPositive, offsetOfNegative, locationArcEdge, wall.Id);
             }
 
             // Walls whose location curve is neither a line nor an arc yield null and are left out
@@ -253,10 +253,10 @@ namespace WallCreateAndEdit.WallModule.EditWall
         /// <summary>
         /// 查找
         /// </summary>
-        private void SearchBoundingSegmentWithWallData(RoomData.BoundingSegment m_boundingSegment, ref WallData wallData)
+        private void SearchBoundingSegmentWithWallData(RoomData.BoundingSegment boundingSegment, ref WallData wallData)
         {
             // Only the segments a room reported for this same wall can mark its faces.
-            if (m_boundingSegment.WallId.IntegerValue != wallData.Id.IntegerValue)
+            if (boundingSegment.WallId.IntegerValue != wallData.Id.IntegerValue)
             {
                 return;
             }
@@ -266,9 +266,9 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
             // Mixed pairs, where one curve is a line and the other an arc, match neither branch
             // and leave both flags unchanged.
-            if (m_boundingSegment.Curve.IsArc == false && wallData.PositiveLine.IsArc == false)
+            if (boundingSegment.Curve.IsArc == false && wallData.PositiveLine.IsArc == false)
             {
-                EdgeInfo src = m_boundingSegment.Curve;
+                EdgeInfo src = boundingSegment.Curve;
                 EdgeInfo judge = wallData.PositiveLine;
                 XYZ overlapStart = null, overlapEnd = null;
                 var overlapType = HYArchMethodLibrary.Utils.Geometry.IsOverlapOfTwoLine(
@@ -304,9 +304,9 @@ namespace WallCreateAndEdit.WallModule.EditWall
                         break;
                 }
             }
-            else if (m_boundingSegment.Curve.IsArc == true && wallData.PositiveLine.IsArc == true)
+            else if (boundingSegment.Curve.IsArc == true && wallData.PositiveLine.IsArc == true)
             {
-                EdgeInfo src = m_boundingSegment.Curve;
+                EdgeInfo src = boundingSegment.Curve;
                 XYZ srcStartPoint = src.StartPoint, srcEndPoint = src.EndPoint;
                 XYZ srcCenter = null;
                 HYArchMethodLibrary.Utils.Geometry.GetCenterWithBulge(srcStartPoint, srcEndPoint, src.Bulge, ref srcCenter);
@@ -335,7 +335,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 HYArchMethodLibrary.Utils.Geometry.GetCenterWithBulge(judge.StartPoint, judge.EndPoint, judge.Bulge, ref judgeCenter);
 
                 XYZ overlapStart = null, overlapEnd = null;
-                var overlapType = (HYArchMethodLibrary.Utils.Geometry.OverlapType)HYArchMethodLibrary.Utils.Geometry.IsOverlapOfTwoArc(
+                var overlapType = HYArchMethodLibrary.Utils.Geometry.IsOverlapOfTwoArc(
                     MakeXYZ(srcStartPoint), MakeXYZ(srcEndPoint), MakeXYZ(srcCenter),
                     MakeXYZ(judge.StartPoint), MakeXYZ(judge.EndPoint), MakeXYZ(judgeCenter),
                     ref overlapStart, ref overlapEnd, 1e-9);
@@ -351,7 +351,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 }
 
                 EdgeInfo negative = wallData.NegativeLine;
-                overlapType = (HYArchMethodLibrary.Utils.Geometry.OverlapType)HYArchMethodLibrary.Utils.Geometry.IsOverlapOfTwoArc(
+                overlapType = HYArchMethodLibrary.Utils.Geometry.IsOverlapOfTwoArc(
                     MakeXYZ(srcStartPoint), MakeXYZ(srcEndPoint), MakeXYZ(srcCenter),
                     MakeXYZ(negative.StartPoint), MakeXYZ(negative.EndPoint), MakeXYZ(judgeCenter),
                     ref overlapStart, ref overlapEnd, 1e-9);
