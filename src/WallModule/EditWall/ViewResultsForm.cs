@@ -19,7 +19,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
         private readonly List<ElementId> _wallsId = new List<ElementId>();
         private int _curWallIndex;
         private bool _isFormExpend = true;
-        private bool _isZoming = true;
+        private bool _showsAllWalls = true;
         private int _offsetDistance;
 
         #region 构造函数
@@ -32,7 +32,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             InitializeComponent();
             btnExpend.Image = Resources.right;
             _isFormExpend = true;
-            _isZoming = true;
+            _showsAllWalls = true;
             // Integer division happens first, so a 12-pixel label gives 12 / 3 * 5 = 20 pixels.
             // The form starts collapsed by this amount, and btnExpend_Click adds or removes the
             // same amount.
@@ -44,7 +44,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             if (_wallsId.Count == 0)
             {
                 btnLast.Enabled = false;
-                btnRefresh.Enabled = false;
+                btnAll.Enabled = false;
                 btnNext.Enabled = false;
                 barLevel.Enabled = false;
                 btnOK.Enabled = false;
@@ -94,7 +94,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 _uiDoc.ShowElements(_wallsId);
                 // After showing all walls, this flag stops a slider scroll from zooming back to a
                 // single wall.
-                _isZoming = true;
+                _showsAllWalls = true;
             }
         }
 
@@ -111,7 +111,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             var curWall = _uiDoc.Document.GetElement(_wallsId[_curWallIndex]);
             ElementZoom(curWall);
             // Clearing the flag lets a slider scroll zoom again on this wall with the new range.
-            _isZoming = false;
+            _showsAllWalls = false;
         }
 
         //循环索引
@@ -126,7 +126,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
             var curWall = _uiDoc.Document.GetElement(_wallsId[_curWallIndex]);
             ElementZoom(curWall);
-            _isZoming = false;
+            _showsAllWalls = false;
         }
 
         /// <summary>
@@ -143,24 +143,24 @@ namespace WallCreateAndEdit.WallModule.EditWall
             var bb = curWall.get_BoundingBox(_uiDoc.ActiveView);
             if (bb == null)
             {
-                if (!(curWall is Wall tmpWall))
+                if (!(curWall is Wall wall))
                 {
                     return;
                 }
 
-                var c =
-                    (tmpWall.Location as LocationCurve)?.Curve;
-                var cType = c?.GetType();
-                if (cType == typeof(Line))
+                var curve =
+                    (wall.Location as LocationCurve)?.Curve;
+                var curveType = curve?.GetType();
+                if (curveType == typeof(Line))
                 {
-                    var lineBoundingBox = Geometry.CalculateBoundingBox2D(c as Line);
+                    var lineBoundingBox = Geometry.CalculateBoundingBox2D(curve as Line);
                     bb = new BoundingBoxXYZ();
                     bb.Min = new XYZ(lineBoundingBox.Min.U, lineBoundingBox.Min.V, 0);
                     bb.Max = new XYZ(lineBoundingBox.Max.U, lineBoundingBox.Max.V, 0);
                 }
-                else if (cType == typeof(Arc))
+                else if (curveType == typeof(Arc))
                 {
-                    var arcBoundingBox = Geometry.CalculateBoundingBox2D(c as Arc);
+                    var arcBoundingBox = Geometry.CalculateBoundingBox2D(curve as Arc);
                     bb = new BoundingBoxXYZ();
                     bb.Min = new XYZ(arcBoundingBox.Min.U, arcBoundingBox.Min.V, 0);
                     bb.Max = new XYZ(arcBoundingBox.Max.U, arcBoundingBox.Max.V, 0);
@@ -174,14 +174,14 @@ namespace WallCreateAndEdit.WallModule.EditWall
             // Slider value v in -5..5 sets the scale. When v > 0 it is 2 * (v + 1), so v = 2 gives
             // 6. When v < 0 it is 2 / (1 - v), so v = -3 gives 0.5. When v is 0 it stays 2.
             double scale = 2;
-            var tmpZoomValue = barLevel.Value;
-            if (tmpZoomValue > 0)
+            var zoomValue = barLevel.Value;
+            if (zoomValue > 0)
             {
-                scale *= tmpZoomValue + 1;
+                scale *= zoomValue + 1;
             }
-            else if (tmpZoomValue < 0)
+            else if (zoomValue < 0)
             {
-                scale /= -tmpZoomValue + 1;
+                scale /= -zoomValue + 1;
             }
             // Each corner is pushed outward along the box diagonal by length * scale. With a
             // diagonal of 10 and scale 2, the zoom rectangle's diagonal becomes 10 + 2 * 20 = 50.
@@ -211,14 +211,14 @@ namespace WallCreateAndEdit.WallModule.EditWall
         /// <param name="elementsId">构件ID</param>
         private void SetSelection(List<ElementId> elementsId)
         {
-            var tmpList = new List<Element>();
+            var elements = new List<Element>();
             foreach (var elementId in elementsId)
             {
-                var tmpWall = _uiDoc.Document.GetElement(elementId);
-                tmpList.Add(tmpWall);
+                var element = _uiDoc.Document.GetElement(elementId);
+                elements.Add(element);
             }
 
-            Assist.RevitVersionFuncs.SetSelection(_uiDoc.Selection, tmpList);
+            Assist.RevitVersionFuncs.SetSelection(_uiDoc.Selection, elements);
         }
 
         /// <summary>
@@ -259,14 +259,14 @@ namespace WallCreateAndEdit.WallModule.EditWall
             }
         }
 
-        private void Refresh_Click(object sender, EventArgs e)
+        private void barLevel_Scroll(object sender, EventArgs e)
         {
             // The slider re-zooms only in single-wall mode, and only when the index points inside
             // the list.
             if (_curWallIndex < _wallsId.Count
                 && _curWallIndex != -1)
             {
-                if (!_isZoming)
+                if (!_showsAllWalls)
                 {
                     var curWall = _uiDoc.Document.GetElement(_wallsId[_curWallIndex]);
                     if (curWall == null) return;
@@ -278,17 +278,17 @@ namespace WallCreateAndEdit.WallModule.EditWall
         private void ViewResultsForm_Load(object sender, EventArgs e)
         {
             Icon = WelviVio.LIB.Resource.WelviVioIcon;
-            Vsetting();
+            LoadSettings();
         }
 
         private void ViewResultsForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            Msetting();
+            SaveSettings();
         }
 
-        private void Vsetting()
+        private void LoadSettings()
         {
-            // The settings file holds three lines in this order: slider value, X, then Y. Msetting
+            // The settings file holds three lines in this order: slider value, X, then Y. SaveSettings
             // writes the same order.
             var fileName = Path.GetTempPath() + "fjBzhRsetting";
             if (!File.Exists(fileName))
@@ -324,7 +324,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             fstream.Close();
         }
 
-        private void Msetting()
+        private void SaveSettings()
         {
             // FileMode.Create overwrites the settings from the previous session.
             var fstream = new FileStream(Path.GetTempPath()
@@ -362,12 +362,12 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
         private void btnAll_MouseMove(object sender, MouseEventArgs e)
         {
-            if (toolTip1.GetToolTip(btnRefresh) == btnRefresh.Tag.ToString())
+            if (toolTip1.GetToolTip(btnAll) == btnAll.Tag.ToString())
             {
                 return;
             }
 
-            toolTip1.SetToolTip(btnRefresh, btnRefresh.Tag.ToString());
+            toolTip1.SetToolTip(btnAll, btnAll.Tag.ToString());
         }
 
         private void btnExpend_MouseMove(object sender, MouseEventArgs e)
@@ -385,7 +385,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
         //窗口私有成员
         private System.ComponentModel.IContainer components;
         private Label lblOutput;
-        private Button btnRefresh;
+        private Button btnAll;
         private Button btnOK;
         private Button btnCancel;
         private Button btnNext;
@@ -400,7 +400,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             components = new System.ComponentModel.Container();
             var resources = new System.ComponentModel.ComponentResourceManager(typeof(ViewResultsForm));
             lblOutput = new Label();
-            btnRefresh = new Button();
+            btnAll = new Button();
             btnOK = new Button();
             btnCancel = new Button();
             btnNext = new Button();
@@ -424,15 +424,15 @@ namespace WallCreateAndEdit.WallModule.EditWall
             lblOutput.Text = @"未选择到墙元素!";
 
             //全部构件显示Button
-            btnRefresh.Location = new System.Drawing.Point(36, 61);
-            btnRefresh.Name = "btnRefresh";
-            btnRefresh.Size = new System.Drawing.Size(73, 23);
-            btnRefresh.TabIndex = 1;
-            btnRefresh.Tag = "视图列表窗口";
-            btnRefresh.Text = @"视图列表窗口";
-            btnRefresh.UseVisualStyleBackColor = true;
-            btnRefresh.Click += btnAll_Click;
-            btnRefresh.MouseMove += btnAll_MouseMove;
+            btnAll.Location = new System.Drawing.Point(36, 61);
+            btnAll.Name = "btnAll";
+            btnAll.Size = new System.Drawing.Size(73, 23);
+            btnAll.TabIndex = 1;
+            btnAll.Tag = "视图列表窗口";
+            btnAll.Text = @"视图列表窗口";
+            btnAll.UseVisualStyleBackColor = true;
+            btnAll.Click += btnAll_Click;
+            btnAll.MouseMove += btnAll_MouseMove;
 
             //菜单栏Button
             btnOK.DialogResult = DialogResult.OK;
@@ -493,7 +493,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             barLevel.Size = new System.Drawing.Size(104, 45);
             barLevel.TabIndex = 7;
             barLevel.TickStyle = TickStyle.None;
-            barLevel.Scroll += Refresh_Click;
+            barLevel.Scroll += barLevel_Scroll;
 
             //滚动条说明Lable
             lblBarText.AutoSize = true;
@@ -515,7 +515,7 @@ namespace WallCreateAndEdit.WallModule.EditWall
             Controls.Add(btnNext);
             Controls.Add(btnCancel);
             Controls.Add(btnOK);
-            Controls.Add(btnRefresh);
+            Controls.Add(btnAll);
             Controls.Add(lblOutput);
             FormBorderStyle = FormBorderStyle.FixedSingle;
             Icon = (System.Drawing.Icon)resources.GetObject("$this.Icon");
