@@ -27,13 +27,13 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
     [Transaction(TransactionMode.Manual), Journaling(JournalingMode.NoCommandData), Regeneration(RegenerationOption.Manual)]
     public class CmdWallAlignmentToBeam : IExternalCommand
     {
+        private ExternalCommandData m_cmdData;
+        private Document m_dBDocument;
         /// <summary>
         /// Amount in feet by which each wall's top is raised for a moment so that beams and floors
         /// just above the current top are also caught by the intersection test. It is set in the
         /// constructor from 1500 mm.
         /// </summary>
-        private ExternalCommandData m_cmdData;
-        private Document m_dBDocument;
         private double m_offSet = 0;
         /// <summary>
         /// For each picked wall: lift its top by m_offSet, collect the beams and floors it then
@@ -105,34 +105,34 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
 
                         // 加入集合中进行判断：Beam，Floor
                         m_dBDocument.Regenerate();
-                        FilteredElementCollector colls = new FilteredElementCollector(m_dBDocument);
-                        colls.OfClass(typeof(FamilyInstance));
+                        FilteredElementCollector beamsAndFloors = new FilteredElementCollector(m_dBDocument);
+                        beamsAndFloors.OfClass(typeof(FamilyInstance));
 
                         //federate instance filter
-                        colls.OfCategory(BuiltInCategory.OST_StructuralFraming);
+                        beamsAndFloors.OfCategory(BuiltInCategory.OST_StructuralFraming);
                         //
-                        FilteredElementCollector coll = new FilteredElementCollector(m_dBDocument);
-                        coll.OfClass(typeof(Floor));//结构楼板
+                        FilteredElementCollector floors = new FilteredElementCollector(m_dBDocument);
+                        floors.OfClass(typeof(Floor));//结构楼板
                         // Floors are merged in, so the result holds both structural framing
                         // instances and floors.
-                        colls.UnionWith(coll);//整合构件相交测试器
+                        beamsAndFloors.UnionWith(floors);//整合构件相交测试器
 
-                        ElementIntersectsElementFilter isSectionFileter = new ElementIntersectsElementFilter(wall);//新构件器
+                        ElementIntersectsElementFilter intersectsFilter = new ElementIntersectsElementFilter(wall);//新构件器
 
-                        colls.WherePasses(isSectionFileter);//检查元素相交
+                        beamsAndFloors.WherePasses(intersectsFilter);//检查元素相交
 
-                        IList<Element> list = colls.ToElements();
+                        IList<Element> metElements = beamsAndFloors.ToElements();
 
                         //撤销操作
                         tran.RollBack();
-                        if (list.Count < 1)
+                        if (metElements.Count < 1)
                         {
                             // A wall that meets nothing keeps its original height.
                             continue;
                         }
                         // This is an absolute elevation in feet. It is NaN when no element in the
                         // list qualifies (a sloped beam alone): such a wall keeps its height too.
-                        double height = GetListHeight(list);//获取高度
+                        double height = GetListHeight(metElements);//获取高度
                         if (double.IsNaN(height))
                             continue;
 
@@ -172,7 +172,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                             try
                             {
                                 tran1.Start();
-                                foreach (var item in list)
+                                foreach (var item in metElements)
                                 {
                                     // The beam or floor is passed first, so it ends up as the
                                     // cutting element.
@@ -224,8 +224,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                 Parameter parameter = view.GetUnderLayParameter();
 
                 // The old underlay id is kept so ComebackBaseline can put it back.
-                ElementId tempId = parameter.AsElementId();
-                oldBaselineValue = tempId;
+                oldBaselineValue = parameter.AsElementId();
                 parameter.Set(ElementId.InvalidElementId);
                 tran.Commit();
             }
@@ -242,9 +241,9 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
         /// <summary>
         /// 恢复显示的底图
         /// </summary>
-        /// <param name="m"></param>
+        /// <param name="oldBaselineValue"></param>
         #region 恢复显示的底图
-        private void ComebackBaseline(ElementId m)
+        private void ComebackBaseline(ElementId oldBaselineValue)
         {
             Autodesk.Revit.DB.Transaction tran = null;
             try
@@ -253,7 +252,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                 tran.Start("enable baseline");
                 ViewPlan view = m_cmdData.Application.ActiveUIDocument.ActiveView as ViewPlan;
                 Parameter parameter = view.GetUnderLayParameter();
-                parameter.Set(m);
+                parameter.Set(oldBaselineValue);
 
                 tran.Commit();
             }
@@ -271,10 +270,10 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
         /// <summary>
         /// 选择墙
         /// </summary>
-        /// <param name="m"></param>
+        /// <param name="walls"></param>
         /// <returns></returns>
         #region 选择墙
-        private bool Select(ref List<Wall> m)
+        private bool Select(ref List<Wall> walls)
         {
             IList<Reference> refers = null;
             Selection sel = m_cmdData.Application.ActiveUIDocument.Selection;
@@ -300,7 +299,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                         count++;
                         continue;
                     }
-                    m.Add(wall);
+                    walls.Add(wall);
                 }
             }
 
@@ -310,7 +309,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
             }
 
             // Returns false when every picked wall was skipped, so the command ends as cancelled.
-            if (m.Count == 0)
+            if (walls.Count == 0)
             {
                 return false;
             }
@@ -343,10 +342,10 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                 {
                     Floor floor = ele as Floor;
                     double offset = floor.get_Parameter(BuiltInParameter.FLOOR_HEIGHTABOVELEVEL_PARAM).AsDouble();
-                    Parameter pa = floor.get_Parameter(BuiltInParameter.LEVEL_PARAM);
+                    Parameter levelParam = floor.get_Parameter(BuiltInParameter.LEVEL_PARAM);
                     // Floor elevation is its level elevation plus its height-above-level offset,
                     // both in feet.
-                    double elevation = (m_dBDocument.GetElement(pa.AsElementId()) as Level).Elevation + offset;
+                    double elevation = (m_dBDocument.GetElement(levelParam.AsElementId()) as Level).Elevation + offset;
                     isVaild = true;
                     // Equal values also replace max, so the highest elevation wins.
                     if (!max.GreaterThan(elevation))
@@ -357,12 +356,12 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                 }
                 else if (ele.GetType() == typeof(FamilyInstance))
                 {
-                    double XOffset = ele.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION).AsDouble();
-                    double YOffset = ele.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION).AsDouble();
+                    double startOffset = ele.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION).AsDouble();
+                    double endOffset = ele.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION).AsDouble();
 
                     // Only level beams (equal start and end offsets) contribute. Others are
                     // ignored even if they intersect.
-                    if (XOffset.IsEqual(YOffset))
+                    if (startOffset.IsEqual(endOffset))
                     {
                         double elevation = GetConnectInstanceElevationFirst(ele as FamilyInstance);
                         isVaild = true;
