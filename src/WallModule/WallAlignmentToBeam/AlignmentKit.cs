@@ -100,8 +100,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                 transaction.Start("墙——隐藏基线");
                 //隐藏复合
                 Parameter parm = (m_ComandData.Application.ActiveUIDocument.ActiveView as ViewPlan).GetUnderLayParameter();
-                ElementId elemId = parm.AsElementId();
-                oldBaselineValue = elemId;
+                oldBaselineValue = parm.AsElementId();
                 parm.Set(ElementId.InvalidElementId);
                 transaction.Commit();
             }
@@ -167,9 +166,9 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                     }
                     else
                     {
-                        double unconnectheight = item.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).AsDouble();
-                        oldValue.Add(unconnectheight);
-                        item.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).Set(unconnectheight + m_OffsetVaule);
+                        double topOffset = item.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).AsDouble();
+                        oldValue.Add(topOffset);
+                        item.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).Set(topOffset + m_OffsetVaule);
                     }
                 }
                 catch (Exception)
@@ -233,15 +232,15 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
         {
             // The base elevation is the base level plus base offset, or 0 when the wall has no
             // base level.
-            double finishHeight = GetWallFinishHeight(wall);
+            double baseElevation = GetWallBaseElevation(wall);
             ElementId topConstraint = wall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).AsElementId();
 
             //顶约束为无限制
             if (topConstraint == ElementId.InvalidElementId)
             {
-                double value = 0;
+                double beamBottom = 0;
                 //如果与梁没接触，就恢复原来墙体的高度
-                if (!GetBeamBottomHeight(wall, ref value))
+                if (!GetBeamBottomHeight(wall, ref beamBottom))
                 {
                     wall.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).Set(oldWallHeight);
                 }//与梁接触了
@@ -250,7 +249,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                     // Unconnected height is measured from the wall base, so the base elevation is
                     // taken off the beam bottom, e.g. beam bottom 12 ft minus base 3 ft gives a
                     // height of 9 ft.
-                    double newWallHeight = value - finishHeight;
+                    double newWallHeight = beamBottom - baseElevation;
                     // A beam bottom at or below the wall base would give no height, so the earlier
                     // height is put back.
                     if (Geometry.Lessthan_Or_Equal(newWallHeight, 0))
@@ -266,15 +265,15 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
             else
             {
                 Level topLevel = m_Doc.GetElement(topConstraint) as Level;
-                double value = 0;
+                double beamBottom = 0;
                 //如果与梁没接触，就恢复原来墙体的高度
-                if (!GetBeamBottomHeight(wall, ref value))
+                if (!GetBeamBottomHeight(wall, ref beamBottom))
                 {
                     wall.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).Set(oldWallHeight);
                 }//与梁接触了
                 else
                 {
-                    double newWallHeigth = value - finishHeight;
+                    double newWallHeigth = beamBottom - baseElevation;
                     if (Geometry.Lessthan_Or_Equal(newWallHeigth, 0))
                     {
                         wall.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).Set(oldWallHeight);
@@ -283,7 +282,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                     {
                         // A top offset is relative to the top level, so the level elevation is
                         // taken off the absolute beam bottom rather than the base elevation.
-                        double offsetVaule = value - topLevel.Elevation;
+                        double offsetVaule = beamBottom - topLevel.Elevation;
                         wall.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).Set(offsetVaule);
                     }
                 }
@@ -295,9 +294,9 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
         /// 获取与墙体相交的梁的底标高
         /// </summary>
         /// <param name="wall"></param>
-        /// <param name="rsults"></param>
+        /// <param name="beamBottom"></param>
         /// <returns></returns>
-        private bool GetBeamBottomHeight(Wall wall, ref double rsults)
+        private bool GetBeamBottomHeight(Wall wall, ref double beamBottom)
         {
             try
             {
@@ -316,29 +315,29 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                 {
                     if (element.GetType() != typeof(FamilyInstance))
                         continue;
-                    ElementId level = element.get_Parameter(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM).AsElementId();
-                    Level reflevel = m_Doc.GetElement(level) as Level;
-                    double offset = element.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION).AsDouble();
-                    double offset1 = element.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION).AsDouble();
+                    ElementId levelId = element.get_Parameter(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM).AsElementId();
+                    Level reflevel = m_Doc.GetElement(levelId) as Level;
+                    double startOffset = element.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION).AsDouble();
+                    double endOffset = element.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION).AsDouble();
                     //先判断起点、终点标高是不是相同的
-                    if (Geometry.IsEqual(offset, offset1))
+                    if (Geometry.IsEqual(startOffset, endOffset))
                     {
-                        double height = element.get_Parameter(BuiltInParameter.Z_OFFSET_VALUE).AsDouble();
-                        double high = GetBeamHeight(element as FamilyInstance);
+                        double zOffset = element.get_Parameter(BuiltInParameter.Z_OFFSET_VALUE).AsDouble();
+                        double depth = GetBeamHeight(element as FamilyInstance);
                         // Z justification sets how the beam depth is taken below the reference: 3
                         // means none of it, 1 means half, any other value the full depth.
-                        int type = element.get_Parameter(BuiltInParameter.Z_JUSTIFICATION).AsInteger();
-                        if (type == 3)
+                        int zJustification = element.get_Parameter(BuiltInParameter.Z_JUSTIFICATION).AsInteger();
+                        if (zJustification == 3)
                         {
-                            high = 0;
+                            depth = 0;
                         }
-                        else if (type == 1)
+                        else if (zJustification == 1)
                         {
-                            high = high * 0.5;
+                            depth = depth * 0.5;
                         }
                         // Bottom = level elevation + end offset + z offset - depth; with several
                         // beams the lowest bottom wins.
-                        double tempBottomHeight = reflevel.Elevation + offset + height - high;
+                        double tempBottomHeight = reflevel.Elevation + startOffset + zOffset - depth;
                         bintersect = true;
                         if (Geometry.GreaterThan(bottomValue, tempBottomHeight))
                         {
@@ -348,7 +347,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                 }
                 if (bintersect == true)
                 {
-                    rsults = bottomValue;
+                    beamBottom = bottomValue;
                     return true;
                 }
                 else
@@ -365,7 +364,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
         /// </summary>
         /// <param name="wall"></param>
         /// <returns></returns>
-        private double GetWallFinishHeight(Wall wall)
+        private double GetWallBaseElevation(Wall wall)
         {
             try
             {
@@ -374,8 +373,8 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                 if (bottomConstraint == ElementId.InvalidElementId)
                     return 0.0;
                 Level bottomLevel = m_Doc.GetElement(bottomConstraint) as Level;
-                double wallFinishElevation = wall.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble();
-                return bottomLevel.Elevation + wallFinishElevation;
+                double baseOffset = wall.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble();
+                return bottomLevel.Elevation + baseOffset;
             }
             catch (Exception)
             {
@@ -411,7 +410,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                     Solid solid = geomObject as Solid;
                     if (solid != null && Geometry.GreaterThan(solid.Volume, 0))
                     {
-                        return solid as Solid;
+                        return solid;
                     }
                 }
                 return null;
@@ -434,13 +433,13 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                 Options option = m_ComandData.Application.Application.Create.NewGeometryOptions();
                 option.DetailLevel = ViewDetailLevel.Fine;
                 option.ComputeReferences = true;
-                List<Solid> _Solids = new List<Solid>();
+                List<Solid> solids = new List<Solid>();
                 GeometryElement geomElement = familyInstance.get_Geometry(option);
                 if (null == geomElement)
                 {
                     return 0.0;
                 }
-                List<double> zsDouble = new List<double>();
+                List<double> faceZs = new List<double>();
                 foreach (GeometryObject geomObject in Assist.RevitVersionFuncs.GetGeometryObjectArray(geomElement))
                 {
                     if (geomObject.GetType() == typeof(Solid))
@@ -448,7 +447,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                         Solid solid = geomObject as Solid;
                         if (solid != null && Geometry.GreaterThan(solid.Volume, 0))
                         {
-                            _Solids.Add(solid);
+                            solids.Add(solid);
                         }
                     }
                     else
@@ -456,18 +455,18 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                         GeometryInstance geomInstance = geomObject as GeometryInstance;
                         if (null != geomInstance)
                         {
-                            foreach (GeometryObject geomObject1 in Assist.RevitVersionFuncs.GetGeometryObjectArray(geomInstance.GetInstanceGeometry()))
+                            foreach (GeometryObject instanceObject in Assist.RevitVersionFuncs.GetGeometryObjectArray(geomInstance.GetInstanceGeometry()))
                             {
-                                Solid solid = geomObject1 as Solid;
+                                Solid solid = instanceObject as Solid;
                                 if (solid != null && Geometry.GreaterThan(solid.Volume, 0))
                                 {
-                                    _Solids.Add(solid);
+                                    solids.Add(solid);
                                 }
                             }
                         }
                     }
                 }
-                foreach (Solid solid in _Solids)
+                foreach (Solid solid in solids)
                 {
                     foreach (Face face in solid.Faces)
                     {
@@ -480,7 +479,7 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                             {
                                 Edge edge = face.EdgeLoops[0][0];
                                 IntersectionResult result = face.Project(edge.AsCurve().GetEndPoint(0));
-                                zsDouble.Add(result.XYZPoint.Z);
+                                faceZs.Add(result.XYZPoint.Z);
                             }
                             catch (Exception)
                             {
@@ -490,13 +489,13 @@ namespace WallCreateAndEdit.WallModule.WallAlignmentToBeam
                 }
                 // At least a top and a bottom face are needed; otherwise the depth is 0 and the
                 // beam bottom is taken as its reference height.
-                if (zsDouble.Count < 2)
+                if (faceZs.Count < 2)
                 {
                     return 0.0;
                 }
-                zsDouble.Sort();
+                faceZs.Sort();
                 // For example faces at z 10.0 and 8.5 give a depth of 1.5 ft.
-                return Math.Abs(zsDouble[zsDouble.Count - 1] - zsDouble[0]);
+                return Math.Abs(faceZs[faceZs.Count - 1] - faceZs[0]);
             }
             catch (Exception)
             {
