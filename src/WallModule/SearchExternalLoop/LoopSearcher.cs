@@ -28,7 +28,7 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
         /// </summary>
         public List<Curve> GetEdgeLoopsByEdgeList(List<Curve> curveList, ref List<Curve> interiorCurves)
         {
-            List<Curve> leftLines = new List<Curve>();
+            List<Curve> loopCurves = new List<Curve>();
             //第一步 转换为自定义棱线数据结构
             List<MapEdge> sourceEdges = ConvertELines(curveList);
 
@@ -38,30 +38,30 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
 
             //第四步 扫描闭合区域
             //暂存找到的所有的有效棱线环
-            List<List<MapEdge>> trueEdgePhase = new List<List<MapEdge>>();
-            if (!ScanCloseArea(allNodes, ref trueEdgePhase))
+            List<List<MapEdge>> foundLoops = new List<List<MapEdge>>();
+            if (!ScanCloseArea(allNodes, ref foundLoops))
             {
-                return leftLines;
+                return loopCurves;
             }
 
             //处理重复棱线的情况
-            List<List<MapEdge>> optimizeTrueEdgePhase = new List<List<MapEdge>>();
-            RemoveDuplicateEdge(trueEdgePhase, ref optimizeTrueEdgePhase);
+            List<List<MapEdge>> splitLoops = new List<List<MapEdge>>();
+            RemoveDuplicateEdge(foundLoops, ref splitLoops);
 
             //将自定义结构转换为Curve
             List<List<Curve>> allNewOuterEdges = new List<List<Curve>>();
-            ConvertMapEdgeToCurve(optimizeTrueEdgePhase, ref allNewOuterEdges);
+            ConvertMapEdgeToCurve(splitLoops, ref allNewOuterEdges);
             foreach (List<Curve> curveRing in allNewOuterEdges)
             {
-                leftLines.AddRange(curveRing);
+                loopCurves.AddRange(curveRing);
             }
 
 
             // Matching is by input index, so this must run on the loops after splitting, whose
             // edges still carry the index given in ConvertELines.
-            GetInteriorCurves(optimizeTrueEdgePhase, curveList, ref interiorCurves);
+            GetInteriorCurves(splitLoops, curveList, ref interiorCurves);
 
-            return leftLines;
+            return loopCurves;
         }
 
         /// <summary>
@@ -79,9 +79,9 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                 // Endpoints are flattened to Z = 0 so that curves at different heights share
                 // vertices in the plan graph.
                 XYZ first = revitCurve.GetHYEndPoint(0);
-                XYZ m_first = new XYZ(first.X, first.Y, 0);
+                XYZ flatFirst = new XYZ(first.X, first.Y, 0);
                 XYZ second = revitCurve.GetHYEndPoint(1);
-                XYZ m_second = new XYZ(second.X, second.Y, 0);
+                XYZ flatSecond = new XYZ(second.X, second.Y, 0);
                 // Exact type checks: only Arc and Line are kept, and any other curve type is
                 // skipped without an edge. Its index then never appears in a loop, so
                 // GetInteriorCurves reports it as interior.
@@ -89,16 +89,16 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                 {
                     Arc arc = revitCurve as Arc;
                     XYZ center = arc.Center;
-                    XYZ m_Center = new XYZ(center.X, center.Y, 0);
+                    XYZ flatCenter = new XYZ(center.X, center.Y, 0);
                     // The list index is stored as the edge id so that GetInteriorCurves can later
                     // map loop edges back to curveList positions.
-                    MapEdge line = MapEdge.NewEdge(new ElementId(i), m_first, m_second, m_Center, arc.Normal, 0, 0);
-                    edges.Add(line);
+                    MapEdge edge = MapEdge.NewEdge(new ElementId(i), flatFirst, flatSecond, flatCenter, arc.Normal, 0, 0);
+                    edges.Add(edge);
                 }
                 else if (revitCurve.GetType() == typeof(Line))
                 {
-                    MapEdge line = MapEdge.NewEdge(new ElementId(i), m_first, m_second, 0, 0);
-                    edges.Add(line);
+                    MapEdge edge = MapEdge.NewEdge(new ElementId(i), flatFirst, flatSecond, 0, 0);
+                    edges.Add(edge);
                 }
             }
             return edges;
@@ -108,40 +108,40 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
         /// 将棱线转换成拓扑的顶点，同时建立棱线和顶点的双向指向链接
         /// </summary>
         /// <param name="edges"></param>
-        /// <param name="emptyTops"></param>
-        private void ConvertNodes(List<MapEdge> edges, ref List<MapNode> emptyTops)
+        /// <param name="nodes"></param>
+        private void ConvertNodes(List<MapEdge> edges, ref List<MapNode> nodes)
         {
             // Endpoints within 1e-4 of each other are merged into one vertex through the tolerant
             // comparer, so slightly mismatched wall ends still connect.
             Dictionary<XYZ, MapNode> topDict = new Dictionary<XYZ, MapNode>(new XYZEquityComparer());
-            foreach (MapEdge lineInfo in edges)
+            foreach (MapEdge edge in edges)
             {
-                XYZ point = lineInfo.StartPoint;
+                XYZ point = edge.StartPoint;
                 if (!topDict.ContainsKey(point))
                 {
                     List<MapEdge> neighbors = new List<MapEdge>();
-                    neighbors.Add(lineInfo);
+                    neighbors.Add(edge);
                     MapNode node = new MapNode(point, neighbors);
                     topDict.Add(point, node);
 
                 }
                 else
                 {
-                    topDict[point].AddEdge(lineInfo);
+                    topDict[point].AddEdge(edge);
                 }
 
-                point = lineInfo.EndPoint;
+                point = edge.EndPoint;
                 if (!topDict.ContainsKey(point))
                 {
                     List<MapEdge> neighbors = new List<MapEdge>();
-                    neighbors.Add(lineInfo);
+                    neighbors.Add(edge);
                     MapNode node = new MapNode(point, neighbors);
                     topDict.Add(point, node);
 
                 }
                 else
                 {
-                    topDict[point].AddEdge(lineInfo);
+                    topDict[point].AddEdge(edge);
                 }
             }
             foreach (KeyValuePair<XYZ, MapNode> node in topDict)
@@ -149,7 +149,7 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                 // Each vertex's edges are sorted anticlockwise here; the scan steps to the next
                 // edge in this order to turn consistently around each region.
                 node.Value.AnticlockwiseSortElements();
-                emptyTops.Add(node.Value);
+                nodes.Add(node.Value);
             }
         }
 
@@ -159,43 +159,43 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
         /// repeat, dropping the repeated edge both times. For edges [a,b,c,b,d] the parts are [a,d]
         /// and [c]; only parts with more than one edge are kept.
         /// </summary>
-        private void RemoveDuplicateEdge(List<List<MapEdge>> trunedges, ref List<List<MapEdge>> optimzeEdges)
+        private void RemoveDuplicateEdge(List<List<MapEdge>> loops, ref List<List<MapEdge>> splitLoops)
         {
-            for (int i = 0; i < trunedges.Count; i++)
+            for (int i = 0; i < loops.Count; i++)
             {
-                List<MapEdge> trunedge = trunedges[i];
-                for (int h = 0; h < trunedge.Count - 1; h++)
+                List<MapEdge> loop = loops[i];
+                for (int h = 0; h < loop.Count - 1; h++)
                 {
-                    MapEdge curEdge = trunedge[h];
+                    MapEdge curEdge = loop[h];
                     // The search starts after h, so the match is always a later edge; the
                     // dupliIndex != h check can never fail.
-                    int dupliIndex = trunedge.FindIndex(h + 1, e => { return e.SameAs(curEdge); });
+                    int dupliIndex = loop.FindIndex(h + 1, e => { return e.SameAs(curEdge); });
                     if (dupliIndex >= 0 && dupliIndex != h)
                     {
                         //如果找到了重复边，就分割成为两块
                         //暂存的第一块闭合环
-                        List<MapEdge> reIndex1 = trunedge.GetRange(0, h);
+                        List<MapEdge> firstPart = loop.GetRange(0, h);
                         //暂存的第二块闭合环
-                        List<MapEdge> reIndex2 = trunedge.GetRange(h + 1, dupliIndex - h - 1);
-                        List<MapEdge> resIndex3 = new List<MapEdge>();
-                        if (dupliIndex < trunedge.Count - 1)
+                        List<MapEdge> secondPart = loop.GetRange(h + 1, dupliIndex - h - 1);
+                        List<MapEdge> tailPart = new List<MapEdge>();
+                        if (dupliIndex < loop.Count - 1)
                         {
-                            resIndex3 = trunedge.GetRange(dupliIndex + 1, trunedge.Count - (dupliIndex + 1));
+                            tailPart = loop.GetRange(dupliIndex + 1, loop.Count - (dupliIndex + 1));
                         }
-                        reIndex1.AddRange(resIndex3);
-                        if (reIndex1.Count > 1)
+                        firstPart.AddRange(tailPart);
+                        if (firstPart.Count > 1)
                         {
                             // New parts go to the end of the list being looped over, so they are
                             // scanned again in later passes and split further if they still repeat
                             // an edge.
-                            trunedges.Add(reIndex1);
+                            loops.Add(firstPart);
                         }
-                        if (reIndex2.Count > 1)
+                        if (secondPart.Count > 1)
                         {
-                            trunedges.Add(reIndex2);
+                            loops.Add(secondPart);
                         }
                         //删除当前的闭合环
-                        trunedges.RemoveAt(i);
+                        loops.RemoveAt(i);
                         // Steps back after the removal so the loop that slid into slot i is not
                         // skipped.
                         i--;
@@ -207,18 +207,18 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
 
             //分割后重新计算拓扑关系
             List<MapEdge> allEdge = new List<MapEdge>();
-            foreach (List<MapEdge> tempEdge in trunedges)
+            foreach (List<MapEdge> loop in loops)
             {
-                optimzeEdges.Add(tempEdge);
-                allEdge.AddRange(tempEdge);
+                splitLoops.Add(loop);
+                allEdge.AddRange(loop);
             }
 
             List<MapNode> allNode = new List<MapNode>();
             // The graph is rebuilt from the split loops alone; the corner adjustment below changes
             // the points held by those edge objects, which are the same objects listed in
-            // optimzeEdges.
+            // splitLoops.
             ConvertNodes(allEdge, ref allNode);
-            OptimizeTreatContinuousArcEdge(ref allNode);
+            TrimEdgesAtCorners(ref allNode);
         }
 
 
@@ -227,7 +227,7 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
         /// directions are not opposite (gap not equal to pi) get the shared end moved to where they
         /// intersect. Edges meeting in a straight run are left as they are.
         /// </summary>
-        private void OptimizeTreatContinuousArcEdge(ref List<MapNode> allNode)
+        private void TrimEdgesAtCorners(ref List<MapNode> allNode)
         {
             foreach (MapNode node in allNode)
             {
@@ -270,7 +270,7 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
         /// </summary>
         private void ModifyPointOnEdge(XYZ point, ref MapEdge edge1, ref MapEdge edge2)
         {
-            Curve ref1 = null;
+            Curve curve1 = null;
 
             XYZ edge1LeftPoint = edge1.CurNegativeStartPoint(point);
             XYZ edge1RightPoint = edge1.CurNegativeEndPoint(point);
@@ -280,27 +280,27 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                 XYZ arcMidPoint = Geometry.CalculatMidPoint(edge1LeftPoint, edge1RightPoint, arcCenter, XYZ.BasisZ);
                 // Arcs are rebuilt through a mid point taken from the stored centre, so the new
                 // arc keeps the original circle.
-                ref1 = RevitDocumentExtension.CreatHYArc(m_commandData.Application.ActiveUIDocument.Document, edge1LeftPoint, edge1RightPoint, arcMidPoint);
+                curve1 = RevitDocumentExtension.CreatHYArc(m_commandData.Application.ActiveUIDocument.Document, edge1LeftPoint, edge1RightPoint, arcMidPoint);
             }
             else
             {
-                ref1 = edge1LeftPoint.HYGetBound(edge1RightPoint);
+                curve1 = edge1LeftPoint.HYGetBound(edge1RightPoint);
             }
 
-            Curve ref2 = null;
+            Curve curve2 = null;
             XYZ edge2LeftPoint = edge2.CurPositiveStartPoint(point);
             XYZ edge2RightPoint = edge2.CurPositiveEndPoint(point);
             if (edge2.IsArcEdge)
             {
                 XYZ arcCenter = edge2.Center;
                 XYZ arcMidPoint = Geometry.CalculatMidPoint(edge2LeftPoint, edge2RightPoint, arcCenter, XYZ.BasisZ);
-                ref2 = RevitDocumentExtension.CreatHYArc(m_commandData.Application.ActiveUIDocument.Document, edge2LeftPoint, edge2RightPoint, arcMidPoint);
+                curve2 = RevitDocumentExtension.CreatHYArc(m_commandData.Application.ActiveUIDocument.Document, edge2LeftPoint, edge2RightPoint, arcMidPoint);
             }
             else
             {
-                ref2 = edge2LeftPoint.HYGetBound(edge2RightPoint);
+                curve2 = edge2LeftPoint.HYGetBound(edge2RightPoint);
             }
-            XYZ intersectPoint = Geometry.IntersectWithTwoCurves(ref1, ref2, point, true, true, m_commandData.Application.Application);
+            XYZ intersectPoint = Geometry.IntersectWithTwoCurves(curve1, curve2, point, true, true, m_commandData.Application.Application);
             if (intersectPoint == null) { return; }
 
             edge1.SetCurNegativeStartPoint(point, intersectPoint);
@@ -316,26 +316,26 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
         private bool ScanCloseArea(List<MapNode> topNodes, ref List<List<MapEdge>> trueEdges)
         {
             int curStatus = -1;
-            int fromPreFailure = 0;
+            int failureCount = 0;
             int scanStepIndex = 0;
             // The step budget is fixed from the starting vertex count, even though topNodes
             // shrinks as loops are removed.
             int maxStepIndex = topNodes.Count * 4;
             bool isBeginning = true;
 
-            List<XYZ> vectorList = new List<XYZ>();
+            List<XYZ> pointList = new List<XYZ>();
             List<double> bulgeList = new List<double>();
             List<MapEdge> edgeList = new List<MapEdge>();
 
-            MapNode initNode = null;
+            MapNode curNode = null;
             MapNode preNode = null;
             // Fewer than two vertices cannot form a loop.
-            while (topNodes.Count > 1 && (fromPreFailure < 2 && scanStepIndex < maxStepIndex))
+            while (topNodes.Count > 1 && (failureCount < 2 && scanStepIndex < maxStepIndex))
             {
                 //如果上一步的状态是检查闭合组成功或者是设定的起点，那么重新找起点
                 if (curStatus == -1 || curStatus == 1)
                 {
-                    vectorList = new List<XYZ>();
+                    pointList = new List<XYZ>();
                     bulgeList = new List<double>();
                     edgeList = new List<MapEdge>();
 
@@ -344,8 +344,8 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                     {
                         return false;
                     }
-                    initNode = node;
-                    vectorList.Add(initNode.Position);
+                    curNode = node;
+                    pointList.Add(curNode.Position);
                     scanStepIndex++;
 
                     preNode = null;
@@ -354,35 +354,35 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
 
                 //查找邻接点
                 MapEdge connectEdge = null;
-                MapNode nextNode = FindNextNode(isBeginning, preNode, initNode, topNodes, out connectEdge);
+                MapNode nextNode = FindNextNode(isBeginning, preNode, curNode, topNodes, out connectEdge);
                 if (nextNode != null)
                 {
                     // 这里算一下下两个点之间对应的棱线的凸度
-                    double prebulge = connectEdge.CurBulge(initNode.Position);
+                    double prebulge = connectEdge.CurBulge(curNode.Position);
                     bulgeList.Add(prebulge);
                     edgeList.Add(connectEdge);
 
                     //更新数据
-                    preNode = initNode;
+                    preNode = curNode;
                     isBeginning = false;
-                    initNode = nextNode;
-                    vectorList.Add(initNode.Position);
+                    curNode = nextNode;
+                    pointList.Add(curNode.Position);
                     scanStepIndex++;
 
                     // A loop closes when the walk gets back to the start point within 1e-4.
-                    if (IsCheckCloseArea(vectorList))
+                    if (IsCheckCloseArea(pointList))
                     {
                         // 这里算一下下下两个点之间对应的棱线的凸度
-                        double currbulge = connectEdge.CurBulge(initNode.Position);
+                        double currbulge = connectEdge.CurBulge(curNode.Position);
                         bulgeList.Add(currbulge);
-                        if (vectorList.Count > 1)
+                        if (pointList.Count > 1)
                         {
                             // edgeList is added by reference and replaced with a new list on the
                             // next restart, so stored loops are not changed later.
                             trueEdges.Add(edgeList);
                         }
 
-                        RemoveEdgeNode(ref topNodes, vectorList, bulgeList);
+                        RemoveEdgeNode(ref topNodes, pointList, bulgeList);
                         curStatus = 1;
                     }
                     else
@@ -390,7 +390,7 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                         curStatus = 0;
                     }
 
-                    fromPreFailure = 0;
+                    failureCount = 0;
 
                 }
                 else
@@ -398,12 +398,12 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                     //失败
                     preNode = null;
                     isBeginning = true;
-                    fromPreFailure++;
+                    failureCount++;
 
                     //这个判断用于存储起点前失败的情况，这种情况一般都是第二个不能形成闭合区域，那么就从第一个作为照搬起点的点，进行不同的起始点作为下一个点的判断，有可能能组成新的闭合区域，这种方式可以解决部分这样的问题，但是不能完全覆盖,会形成新的问题，保留边棱线之前的多段线，其实都是不满足条件的
-                    if (fromPreFailure == 2)
+                    if (failureCount == 2)
                     {
-                        if (vectorList.Count > 1)
+                        if (pointList.Count > 1)
                         {
                             trueEdges.Add(edgeList);
                         }
@@ -420,21 +420,21 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
         {
             // Takes the lowest Y, then the lowest X, to start from. That is an extreme vertex,
             // which lies on the outer boundary.
-            XYZ first = nodes[0].Position;
+            XYZ lowest = nodes[0].Position;
             MapNode foundNode = null;
             foreach (MapNode node in nodes)
             {
                 XYZ curPoint = node.Position;
                 // Points equal to the current best within tolerance still replace the match, so
                 // the last of them found is used.
-                if (curPoint.IsAlmostEqualTo(first, 0.0001))
+                if (curPoint.IsAlmostEqualTo(lowest, 0.0001))
                 {
                     foundNode = node;
                     continue;
                 }
-                if (ComparePointFirst(curPoint, first))
+                if (ComparePointFirst(curPoint, lowest))
                 {
-                    first = curPoint;
+                    lowest = curPoint;
                     foundNode = node;
                 }
 
@@ -494,9 +494,9 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                     edge.GetWinding(curNode.Position, ref winding);
                     if (winding != -1) { break; }
 
-                    double tempAngle = 0;
-                    edge.GetAngle(curNode.Position, ref tempAngle);
-                    if (!tempAngle.GreaterThan(Math.PI) || !tempAngle.Lessthan_Or_Equal(3.0 * Math.PI / 2))
+                    double edgeAngle = 0;
+                    edge.GetAngle(curNode.Position, ref edgeAngle);
+                    if (!edgeAngle.GreaterThan(Math.PI) || !edgeAngle.Lessthan_Or_Equal(3.0 * Math.PI / 2))
                     {
                         break;
                     }
@@ -524,15 +524,15 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
             {
                 // Takes the edge after the arriving one in the vertex's sorted order, wrapping to
                 // the first. A result of null means the walk breaks.
-                int mapIndex = curNode.FindLinkEdgeWithOtherNode(preNode.Position);
-                if (mapIndex != -1)
+                int edgeIndex = curNode.FindLinkEdgeWithOtherNode(preNode.Position);
+                if (edgeIndex != -1)
                 {
-                    mapIndex++;
-                    if (mapIndex == curNode.EdgeList.Count)
+                    edgeIndex++;
+                    if (edgeIndex == curNode.EdgeList.Count)
                     {
-                        mapIndex = 0;
+                        edgeIndex = 0;
                     }
-                    findEdge = curNode.EdgeList[mapIndex];
+                    findEdge = curNode.EdgeList[edgeIndex];
                     findEdge.SetIsPositiveDirection(curNode.Position);
                     XYZ foundPoint = findEdge.CurEndPoint(curNode.Position);
                     foundNode = FindNodeWithPoint(nodes, foundPoint);
@@ -579,14 +579,14 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
 
 
         //将已经找到的组成闭合区域的顶点和棱线以及凸度移除，
-        private void RemoveEdgeNode(ref List<MapNode> topNodes, List<XYZ> vectorList, List<double> bulgeList)
+        private void RemoveEdgeNode(ref List<MapNode> topNodes, List<XYZ> pointList, List<double> bulgeList)
         {
             List<List<XYZ>> cleanPolys = new List<List<XYZ>>();
             List<List<double>> bulges = new List<List<double>>();
 
             List<EdgeInfo> simpleCurves = new List<EdgeInfo>();
 
-            Geometry.ConvertToSimpleClosedPolylineAndSimpleCurve(vectorList, bulgeList,
+            Geometry.ConvertToSimpleClosedPolylineAndSimpleCurve(pointList, bulgeList,
                 ref cleanPolys, ref bulges, ref simpleCurves);
 
             List<List<XYZ>> fittingPolys = new List<List<XYZ>>();
@@ -604,7 +604,7 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
 
             //存储已经找到的顶点
             List<int> removeVertexs = new List<int>();
-            List<UV> movePoints = new List<UV>();
+            List<UV> removedPoints = new List<UV>();
             for (int i = 0; i < topNodes.Count; i++)
             {
                 XYZ testNodePoint = topNodes[i].Position;
@@ -629,7 +629,7 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                         if (Geometry.Is_Point_OnSegment(curEdge.StartPoint, curEdge.EndPoint, center, XYZ.BasisZ, testNodePoint, 1e-09))
                         {
                             removeVertexs.Add(i);
-                            movePoints.Add(new UV(testNodePoint.X, testNodePoint.Y));
+                            removedPoints.Add(new UV(testNodePoint.X, testNodePoint.Y));
                             inside = true;
                             break;
                         }
@@ -637,7 +637,7 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                     else if (Geometry.Is_Point_OnSegment(curEdge.StartPoint, curEdge.EndPoint, testNodePoint, 1e-09))
                     {
                         removeVertexs.Add(i);
-                        movePoints.Add(new UV(testNodePoint.X, testNodePoint.Y));
+                        removedPoints.Add(new UV(testNodePoint.X, testNodePoint.Y));
                         inside = true;
                         break;
                     }
@@ -651,7 +651,7 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                         if (Geometry.PointInPloygon(fittingPolys[m], testNodePoint, 0.0001, 0.0001) != -1)
                         {
                             removeVertexs.Add(i);
-                            movePoints.Add(new UV(testNodePoint.X, testNodePoint.Y));
+                            removedPoints.Add(new UV(testNodePoint.X, testNodePoint.Y));
                             break;
                         }
                     }
@@ -661,18 +661,18 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
             }
 
             List<int> removeIndexs = new List<int>();
-            for (int i = 0; i < movePoints.Count; i++)
+            for (int i = 0; i < removedPoints.Count; i++)
             {
                 int topNodeIndex = removeVertexs[i];
-                MapNode T = topNodes[topNodeIndex];
-                List<MapEdge> edgeList = T.EdgeList;
-                XYZ curPoint = T.Position;
+                MapNode node = topNodes[topNodeIndex];
+                List<MapEdge> edgeList = node.EdgeList;
+                XYZ curPoint = node.Position;
                 //移除掉位于闭合区域内的顶点对应的拓扑棱线
                 for (int j = 0; j < edgeList.Count;)
                 {
                     XYZ searchEndPoint = edgeList[j].CurEndPoint(curPoint);
                     UV searchUVPoint = new UV(searchEndPoint.X, searchEndPoint.Y);
-                    int index = movePoints.FindIndex(m => { return m.IsAlmostEqualTo(searchUVPoint, 0.0001); });
+                    int index = removedPoints.FindIndex(m => { return m.IsAlmostEqualTo(searchUVPoint, 0.0001); });
                     if (index == -1)
                     {
                         j++;
@@ -704,7 +704,7 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                 }
                 else
                 {
-                    T.AnticlockwiseSortElements();
+                    node.AnticlockwiseSortElements();
                 }
             }
 
@@ -741,19 +741,19 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
                         endPoint = edge.NegativeEndPoint;
                     }
 
-                    Curve c = null;
+                    Curve curve = null;
                     if (edge.IsArcEdge)
                     {
-                        XYZ cepoint = edge.Center;
-                        XYZ mPoint = Geometry.CalculatMidPoint(startPoint, endPoint, cepoint, arcNormal);
-                        c = RevitDocumentExtension.CreatHYArc(m_commandData.Application.ActiveUIDocument.Document, startPoint, endPoint, mPoint);
+                        XYZ center = edge.Center;
+                        XYZ midPoint = Geometry.CalculatMidPoint(startPoint, endPoint, center, arcNormal);
+                        curve = RevitDocumentExtension.CreatHYArc(m_commandData.Application.ActiveUIDocument.Document, startPoint, endPoint, midPoint);
                     }
                     else
                     {
-                        c = startPoint.HYGetBound(endPoint);
+                        curve = startPoint.HYGetBound(endPoint);
                     }
 
-                    curves.Add(c);
+                    curves.Add(curve);
                 }
                 output.Add(curves);
             }
@@ -763,9 +763,9 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
         {
             //获取闭合环中所有棱线的编号
             List<ElementId> elementIds = new List<ElementId>();
-            foreach (List<MapEdge> curveList_Edges in curveLoops)
+            foreach (List<MapEdge> loop in curveLoops)
             {
-                foreach (MapEdge edge in curveList_Edges)
+                foreach (MapEdge edge in loop)
                 {
                     elementIds.Add(edge.ComponentId);
                 }
