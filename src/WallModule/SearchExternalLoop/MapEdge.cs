@@ -605,14 +605,14 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
         public static MapEdge NewEdge(ElementId id, XYZ ptStart, XYZ ptEnd, double posiHalfWidth, double negaHalfWidth)
         {
             XYZ dirPosi = (ptEnd - ptStart).Normalize();//正向量
-            XYZ dirPosiNeg = Geometry.RotateTo(dirPosi, -Math.PI / 2, XYZ.BasisZ);//正旋转90
+            XYZ dirPosiSide = Geometry.RotateTo(dirPosi, -Math.PI / 2, XYZ.BasisZ);//正旋转90
 
-            XYZ dirNega = dirPosiNeg.Negate();//负向量
-            dirPosiNeg *= posiHalfWidth;
+            XYZ dirNega = dirPosiSide.Negate();//负向量
+            dirPosiSide *= posiHalfWidth;
             dirNega *= negaHalfWidth;
 
-            XYZ offsetPositiveStart = ptStart + dirPosiNeg;
-            XYZ offsetPositiveEnd = ptEnd + dirPosiNeg;
+            XYZ offsetPositiveStart = ptStart + dirPosiSide;
+            XYZ offsetPositiveEnd = ptEnd + dirPosiSide;
             XYZ offsetNegativeStart = ptStart + dirNega;
             XYZ offsetNegativeEnd = ptEnd + dirNega;
 

@@ -25,19 +25,19 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
             position = rhs.position;
             edges = rhs.edges;
         }
-        public MapNode(XYZ ptPosition, List<MapEdge> EdgeList)
+        public MapNode(XYZ ptPosition, List<MapEdge> edgeList)
         {
             position = ptPosition;
-            edges = EdgeList;
+            edges = edgeList;
         }
         #region 功能函数
         /// <summary>
         /// 为节点添加边
         /// </summary>
-        /// <param name="Edge"></param>
-        public void AddEdge(MapEdge Edge)
+        /// <param name="edge"></param>
+        public void AddEdge(MapEdge edge)
         {
-            edges.Add(Edge);
+            edges.Add(edge);
         }
         /// <summary>
         /// 为节点移除边

@@ -14,10 +14,10 @@ namespace WallCreateAndEdit.WallModule.SearchExternalLoop
 
         public int GetHashCode(XYZ obj)
         {
-            string text = obj.X.ToString("0.0000");
-            string text2 = obj.Y.ToString("0.0000");
-            string text3 = obj.Z.ToString("0.0000");
-            return ("XYZ(" + text + "UNREADABLE" + text2 + "UNREADABLE" + text3 + ")").GetHashCode();
+            string xText = obj.X.ToString("0.0000");
+            string yText = obj.Y.ToString("0.0000");
+            string zText = obj.Z.ToString("0.0000");
+            return ("XYZ(" + xText + "UNREADABLE" + yText + "UNREADABLE" + zText + ")").GetHashCode();
         }
     }
 }
