@@ -537,11 +537,9 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 // below. Otherwise both offsets would be measured from the new line and dValue
                 // would be 0.
                 int curReferenceType = wall.get_Parameter(BuiltInParameter.WALL_KEY_REF_PARAM).AsInteger();
-                WallType wallType = wall.WallType;
 
 
                 //##墙核心层
-                CompoundStructure cs = wallType.GetCompoundStructure();
                 CompoundStructureLayerAnalyzer.OffsetForWallLocationLine wallLocationLineOffsets =
                     CompoundStructureLayerAnalyzer.AnalyzerOffset(wall);
 
@@ -899,10 +897,8 @@ namespace WallCreateAndEdit.WallModule.EditWall
                 if (!ele.GetOrientation(false, ref offsetVector)) continue;
 
                 int curReferenceType = wall.get_Parameter(BuiltInParameter.WALL_KEY_REF_PARAM).AsInteger();
-                WallType wallType = wall.WallType;
 
                 //##墙核心层
-                CompoundStructure cs = wallType.GetCompoundStructure();
                 CompoundStructureLayerAnalyzer.OffsetForWallLocationLine wallLocationLineOffsets =
                     CompoundStructureLayerAnalyzer.AnalyzerOffset(wall);
 
