@@ -1,7 +1,7 @@
 namespace WallCreateAndEdit.WallModule.AssistPara
 {
     /// <summary>
-    /// Prompts and names of the wall drawing job. The function texts are the purposes of the form's
+    /// Prompts and names of the wall drawing command. The function texts are the purposes of the form's
     /// list that map to Revit's wall functions; the others map to exterior.
     /// </summary>
     public static class DrawWallResource
