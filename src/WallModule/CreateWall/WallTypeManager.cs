@@ -41,10 +41,10 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             {
                 if (tmpWallType.Name == strProTypeName)
                 {
-                    // MatchWallType returns true on a mismatch, so a same-named type whose
+                    // IsInsulationMismatched returns true on a mismatch, so a same-named type whose
                     // insulation differs is kept and rewritten below, while a matching one is
                     // returned unchanged with no transaction opened.
-                    if (MatchWallType(tmpWallType))
+                    if (IsInsulationMismatched(tmpWallType))
                         retWallType = tmpWallType;
                     else
                         return tmpWallType;
@@ -98,7 +98,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
                 //墙体材料元素
                 CompoundStructureLayer clayer1 = new CompoundStructureLayer(Common.MMToFeet(double.Parse(m_useData.strWallWidth)),
-                        MaterialFunctionAssignment.Structure, Give2FillId());
+                        MaterialFunctionAssignment.Structure, GetFillMaterialId());
                 lstClayer.Add(clayer1);
 
                 //右侧保温层
@@ -115,7 +115,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 if (lstClayer.Count == 1 && 2015 == Convert.ToInt32(m_commandData.Application.Application.VersionNumber))
                 {
                     compoundStructure = CompoundStructure.CreateSingleLayerCompoundStructure(MaterialFunctionAssignment.Structure,
-                        Common.MMToFeet(double.Parse(m_useData.strWallWidth)), Give2FillId());
+                        Common.MMToFeet(double.Parse(m_useData.strWallWidth)), GetFillMaterialId());
                 }
                 else
                 {
@@ -127,19 +127,19 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 // outside the core. Only one structure layer is ever added, so both indexes end up
                 // equal.
                 int lengthOfLayers = lstClayer.Count;
-                int first = 0;
+                int layerIndex = 0;
                 int firstStructure = -1;
                 int lastStructureIndex = -1;
 
-                for (; first < lengthOfLayers; ++first)
+                for (; layerIndex < lengthOfLayers; ++layerIndex)
                 {
-                    if (lstClayer[first].Function == MaterialFunctionAssignment.Structure)
+                    if (lstClayer[layerIndex].Function == MaterialFunctionAssignment.Structure)
                     {
                         if (firstStructure == -1)
                         {
-                            firstStructure = first;
+                            firstStructure = layerIndex;
                         }
-                        lastStructureIndex = first;
+                        lastStructureIndex = layerIndex;
                     }
                 }
                 if (firstStructure == -1)
@@ -189,10 +189,10 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 判断族类保温层材料的跟当前选择是否不匹配
         /// </summary>
-        /// <param name="m_wallType"></param>
-        private bool MatchWallType(WallType m_wallType)
+        /// <param name="wallType"></param>
+        private bool IsInsulationMismatched(WallType wallType)
         {
-            IList<CompoundStructureLayer> cStructLayers = m_wallType.GetCompoundStructure().GetLayers();
+            IList<CompoundStructureLayer> cStructLayers = wallType.GetCompoundStructure().GetLayers();
             for (int i = 0; i < cStructLayers.Count; i++)
             {
                 if (cStructLayers[i].Function == MaterialFunctionAssignment.Insulation)
@@ -222,30 +222,30 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         ///  获取材料ID，获取墙体材料ID
         /// </summary>
-        private ElementId Give2FillId()
+        private ElementId GetFillMaterialId()
         {
             // Looks up the fill material by name and creates it when absent.
             List<Material> lstMaterial = Common.GetAllMaterial(m_doc);
-            ElementId m_materialId = null;
+            ElementId materialId = null;
             foreach (Material tmpMaterial in lstMaterial)
             {
                 if (m_useData.strMaterial2FillName.Key == tmpMaterial.Name)
                 {
-                    m_materialId = tmpMaterial.Id;
+                    materialId = tmpMaterial.Id;
                     break;
                 }
             }
-            if (null == m_materialId)
+            if (null == materialId)
             {
                 // The missing material is made by duplicating the first material in the document,
                 // so this throws when the document has none; the copy's cut pattern is then set to
                 // an invalid id.
                 Material newMaterial = lstMaterial[0].Duplicate(m_useData.strMaterial2FillName.Key);
                 Assist.RevitVersionFuncs.SetCutPatternId(ref newMaterial, ElementId.InvalidElementId);
-                m_materialId = newMaterial.Id;
+                materialId = newMaterial.Id;
             }
 
-            return m_materialId;
+            return materialId;
         }        
 
         /// <summary>
@@ -295,10 +295,10 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // against nulls.
             foreach (Element tempElem in wallTypeCollector.OfClass(typeof(WallType)).ToElements())
             {
-                WallType m_wallType = tempElem as WallType;
-                if (m_wallType != null)
+                WallType wallType = tempElem as WallType;
+                if (wallType != null)
                 {
-                    lstAllWallType.Add(m_wallType);
+                    lstAllWallType.Add(wallType);
                 }
             }
 
