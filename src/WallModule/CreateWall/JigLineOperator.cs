@@ -18,9 +18,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
         private List<DetailCurve> m_pLstTempJig = new List<DetailCurve>();
 
-        private int Count = -1;
+        private int m_nLastPointIndex = -1;
 
-        private List<List<DetailCurve>> m_lstAll_list = new List<List<DetailCurve>>();
+        private List<List<DetailCurve>> m_lstPreviewCurves = new List<List<DetailCurve>>();
 
         private DrawWallForm m_frmDrawWall = null;
 
@@ -34,8 +34,8 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             m_lstPoints      = new List<XYZ>();
             m_lstTempCurve   = new List<Curve>();
             m_pLstTempJig    = new List<DetailCurve>();
-            Count            = -1;
-            m_lstAll_list    = new List<List<DetailCurve>>();
+            m_nLastPointIndex = -1;
+            m_lstPreviewCurves = new List<List<DetailCurve>>();
             doc              = inputDoc;
             m_frmDrawWall    = inputForm;
             m_wmWallTypeManager = new WallTypeManager(doc, m_frmDrawWall.m_lstWallTypes,commandData);
@@ -50,9 +50,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         public void ClearSelectPt()
         {
-            // Count returns to -1 so the next point starts a new chain instead of joining the old
+            // m_nLastPointIndex returns to -1 so the next point starts a new chain instead of joining the old
             // one.
-            Count = -1;
+            m_nLastPointIndex = -1;
             m_lstPoints.Clear();
         }
 
@@ -76,7 +76,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
 
             m_lstPoints.Add(input);
-            Count = Count + 1;
+            m_nLastPointIndex = m_nLastPointIndex + 1;
 
             AddWall(ref inputUseData);
         }
@@ -93,7 +93,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // Only the arc's end point is stored, which makes it the start of the next segment.
             // The arc itself is drawn from the three given points.
             m_lstPoints.Add(ptEnd);
-            Count = Count + 1;
+            m_nLastPointIndex = m_nLastPointIndex + 1;
             AddArcWall(ptStart, ptEnd, ptMid, ref inputUseData);
         }
 
@@ -118,26 +118,26 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 获取墙体宽度
         /// </summary>
-        /// <param name="m"></param>
+        /// <param name="useData"></param>
         /// <returns></returns>
-        private double GetWallWidth(UseData m)
+        private double GetWallWidth(UseData useData)
         {
             // 0.4 is the fallback used when the wall type lookup throws.
             double width = 0.4;
 
-            if (m.wallTypeId == ElementId.InvalidElementId)
+            if (useData.wallTypeId == ElementId.InvalidElementId)
             {
                 // The widths entered in the form are summed here without converting millimetres to
                 // feet, unlike CreateStraightLine.
-                width = double.Parse(m.strLeftKeepWarmWidth) +
-                        double.Parse(m.strWallWidth) +
-                        double.Parse(m.strRightKeepWarmWidth);
+                width = double.Parse(useData.strLeftKeepWarmWidth) +
+                        double.Parse(useData.strWallWidth) +
+                        double.Parse(useData.strRightKeepWarmWidth);
             }
             else
             {
                 try
                 {
-                    width = (doc.GetElement(m.wallTypeId) as WallType).Width;
+                    width = (doc.GetElement(useData.wallTypeId) as WallType).Width;
                 }
                 catch
                 {
@@ -151,16 +151,16 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 生成直线边线、中线
         /// </summary>
-        /// <param name="m"></param>
+        /// <param name="useData"></param>
         /// <param name="inputPt1"></param>
         /// <param name="inputPt2"></param>
         /// <param name="line"></param>
         /// <returns></returns>
-        private List<Curve> CreateSideLine(UseData m, XYZ inputPt1, XYZ inputPt2, ref Curve line)
+        private List<Curve> CreateSideLine(UseData useData, XYZ inputPt1, XYZ inputPt2, ref Curve line)
         {
-            double width = GetWallWidth(m);
+            double width = GetWallWidth(useData);
 
-            CreateStraightLine(m, inputPt1, inputPt2, ref line);
+            CreateStraightLine(useData, inputPt1, inputPt2, ref line);
             // A wall type without thickness, such as a curtain wall, has no outline: only its line
             // is previewed.
             if (width == 0) return new List<Curve>() { line };
@@ -176,27 +176,27 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // the other face reversed so each curve begins where the previous one ends.
             return new List<Curve>()
             {
-                Line.CreateBound((line1 as Line).GetEndPoint(0), (line2 as Line).GetEndPoint(0)),
+                Line.CreateBound(line1.GetEndPoint(0), line2.GetEndPoint(0)),
                 line2,
-                Line.CreateBound((line2 as Line).GetEndPoint(1), (line1 as Line).GetEndPoint(1)),
-                GetOffsetLine(line1)
+                Line.CreateBound(line2.GetEndPoint(1), line1.GetEndPoint(1)),
+                GetReversedCurve(line1)
             };
         }
 
         /// <summary>
         /// 生成弧线边线、中线
         /// </summary>
-        /// <param name="m"></param>
+        /// <param name="useData"></param>
         /// <param name="inputPt1"></param>
         /// <param name="inputPt2"></param>
         /// <param name="inputPt3"></param>
         /// <param name="line"></param>
         /// <returns></returns>
-        private List<Curve> CreateSideArcLine(UseData m, XYZ inputPt1, XYZ inputPt2, XYZ inputPt3, ref Curve line)
+        private List<Curve> CreateSideArcLine(UseData useData, XYZ inputPt1, XYZ inputPt2, XYZ inputPt3, ref Curve line)
         {
-            double width = GetWallWidth(m);
+            double width = GetWallWidth(useData);
 
-            CreateArcLine(m, inputPt1, inputPt2, inputPt3, ref line);
+            CreateArcLine(useData, inputPt1, inputPt2, inputPt3, ref line);
             if (width == 0) return new List<Curve>() { line };
 
             // This is the same face construction as the straight case, applied to arcs. A failed
@@ -207,10 +207,10 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
             return new List<Curve>()
             {
-                Line.CreateBound((line1 as Arc).GetEndPoint(0), (line2 as Arc).GetEndPoint(0)),
+                Line.CreateBound(line1.GetEndPoint(0), line2.GetEndPoint(0)),
                 line2,
-                Line.CreateBound((line2 as Arc).GetEndPoint(1), (line1 as Arc).GetEndPoint(1)),
-                GetOffsetLine(line1)
+                Line.CreateBound(line2.GetEndPoint(1), line1.GetEndPoint(1)),
+                GetReversedCurve(line1)
             };
         }
 
@@ -238,7 +238,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         /// <param name="line"></param>
         /// <returns></returns>
-        private Curve GetOffsetLine(Curve line)
+        private Curve GetReversedCurve(Curve line)
         {
             if (line is Line)
             {
@@ -262,9 +262,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <param name="inputUseData"></param>
         private void AddWall(ref UseData inputUseData)
         {
-            // A segment needs two points. Count is -1 before the first point and 0 after it, so
+            // A segment needs two points. m_nLastPointIndex is -1 before the first point and 0 after it, so
             // nothing is drawn until the second point arrives.
-            if (Count <= 0)
+            if (m_nLastPointIndex <= 0)
             {
                 return;
             }
@@ -317,7 +317,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             t_Tran.Start();
             try
             {
-                List<DetailCurve> pLstTemp = new List<DetailCurve>();
+                List<DetailCurve> segmentCurves = new List<DetailCurve>();
 
                 foreach (Curve c_line in lstLine)
                 {
@@ -325,13 +325,13 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     // is needed. They are remembered per segment so deleteDetailCures can remove
                     // them later.
                     DetailCurve detailCurve = doc.Create.NewDetailCurve(doc.ActiveView, c_line);
-                    pLstTemp.Add(detailCurve);
+                    segmentCurves.Add(detailCurve);
                 }
 
                 t_Tran.Commit();
                 // A segment's list is recorded only after a successful commit, so deletion never
                 // sees elements that were rolled back.
-                m_lstAll_list.Add(pLstTemp);
+                m_lstPreviewCurves.Add(segmentCurves);
             }
             catch (Exception)
             {
@@ -351,7 +351,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <param name="inputUseData"></param>
         private void AddArcWall(XYZ ptStart, XYZ ptEnd, XYZ ptMid, ref UseData inputUseData)
         {
-            if (Count <= 0)
+            if (m_nLastPointIndex <= 0)
             {
                 return;
             }
@@ -393,16 +393,16 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             t_Tran.Start();
             try
             {
-                List<DetailCurve> pLstTemp = new List<DetailCurve>();
+                List<DetailCurve> segmentCurves = new List<DetailCurve>();
 
                 foreach (Curve c_line in lstLine)
                 {
                     DetailCurve detailCurve = doc.Create.NewDetailCurve(doc.ActiveView, c_line);
-                    pLstTemp.Add(detailCurve);
+                    segmentCurves.Add(detailCurve);
                 }
 
                 t_Tran.Commit();
-                m_lstAll_list.Add(pLstTemp);
+                m_lstPreviewCurves.Add(segmentCurves);
             }
             catch (Exception)
             {
@@ -414,37 +414,37 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 生成直线
         /// </summary>
-        /// <param name="m"></param>
+        /// <param name="useData"></param>
         /// <param name="inputPt1"></param>
         /// <param name="inputPt2"></param>
         /// <param name="curve"></param>
-        private void CreateStraightLine(UseData m, XYZ inputPt1, XYZ inputPt2, ref Curve curve)
+        private void CreateStraightLine(UseData useData, XYZ inputPt1, XYZ inputPt2, ref Curve curve)
         {
             Curve offset = null;
             double width = 0;
-            double location_i = 0;                //位置线与核心层中心的偏量
-            double location_j = 0;                //位置线与核心层表面上侧面的偏量
-            double location_k = 0;                //位置线与核心层表面下侧面的偏量
-            double location_h = 0;                //位置线与面层1表面的偏量
+            double coreStartDepth = 0;                //位置线与核心层中心的偏量
+            double coreEndDepth = 0;                //位置线与核心层表面上侧面的偏量
+            double finish1Depth = 0;                //位置线与核心层表面下侧面的偏量
+            double finish2Depth = 0;                //位置线与面层1表面的偏量
 
-            if (m.wallTypeId == ElementId.InvalidElementId)
+            if (useData.wallTypeId == ElementId.InvalidElementId)
             {
                 width = (HYArchMethodLibrary.Utils.Common.MMToFeet(
-                    double.Parse(m.strLeftKeepWarmWidth)
-                    + double.Parse(m.strWallWidth)
-                    + double.Parse(m.strRightKeepWarmWidth)));
+                    double.Parse(useData.strLeftKeepWarmWidth)
+                    + double.Parse(useData.strWallWidth)
+                    + double.Parse(useData.strRightKeepWarmWidth)));
             }
             else
             {
                 try
                 {
-                    WallType nowWallType = doc.GetElement(m.wallTypeId) as WallType;
+                    WallType nowWallType = doc.GetElement(useData.wallTypeId) as WallType;
 
-                    GetCoreWidth(nowWallType,
-                        ref location_i,
-                        ref location_j,
-                        ref location_k,
-                        ref location_h);
+                    GetLayerDepths(nowWallType,
+                        ref coreStartDepth,
+                        ref coreEndDepth,
+                        ref finish1Depth,
+                        ref finish2Depth);
 
                     width = nowWallType.Width;
                 }
@@ -463,7 +463,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // full width gives the far face.
             offset = HYRGeometry.CurveUtility.CurveUtility.CreateOffsetCurve(line, width / 2);
 
-            switch (m.location)
+            switch (useData.location)
             {
                 case LocationCv.WallCenter: //墙中心线对正
 
@@ -474,14 +474,14 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
                     double location_CoreCenter = 0;
 
-                    if (m.wallTypeId == ElementId.InvalidElementId)
+                    if (useData.wallTypeId == ElementId.InvalidElementId)
                     {
                         // Core centre for an entered wall is the left insulation plus half the
                         // core, in mm converted to feet. For example, with 50 mm of insulation and
                         // a 200 mm core, the offset is 150 mm.
                         location_CoreCenter =
-                            HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(m.strLeftKeepWarmWidth)
-                                                                      + double.Parse(m.strWallWidth) / 2);
+                            HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(useData.strLeftKeepWarmWidth)
+                                                                      + double.Parse(useData.strWallWidth) / 2);
 
                         curve = CreateOffsetCurve(offset, -location_CoreCenter);
                     }
@@ -489,7 +489,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     {
                         // This is the midpoint between the start and end depths of the core,
                         // measured from the first layer.
-                        location_CoreCenter = location_i + (location_j - location_i) / 2;
+                        location_CoreCenter = coreStartDepth + (coreEndDepth - coreStartDepth) / 2;
 
                         curve = CreateOffsetCurve(offset, -location_CoreCenter);
                     }
@@ -500,69 +500,69 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     // The text "无" marks a side that has no insulation, so the core edge is the
                     // face itself. Any other value is parsed as a number, and text that is not a
                     // number makes double.Parse throw.
-                    if (m.wallTypeId == ElementId.InvalidElementId
-                        && m.strLeftKeepWarmWidth == "无")
+                    if (useData.wallTypeId == ElementId.InvalidElementId
+                        && useData.strLeftKeepWarmWidth == "无")
                     {
                         curve = offset;
                     }
-                    else if (m.wallTypeId == ElementId.InvalidElementId
-                             && m.strLeftKeepWarmWidth != "无")
+                    else if (useData.wallTypeId == ElementId.InvalidElementId
+                             && useData.strLeftKeepWarmWidth != "无")
                     {
                         double location_CoreLayer_nowall = HYArchMethodLibrary.Utils.Common.MMToFeet(
-                            double.Parse(m.strLeftKeepWarmWidth));
+                            double.Parse(useData.strLeftKeepWarmWidth));
 
                         curve = CreateOffsetCurve(offset, -location_CoreLayer_nowall);
                     }
-                    else if (m.wallTypeId != ElementId.InvalidElementId)
+                    else if (useData.wallTypeId != ElementId.InvalidElementId)
                     {
-                        curve = CreateOffsetCurve(offset, -location_i);
+                        curve = CreateOffsetCurve(offset, -coreStartDepth);
                     }
                     break;
 
                 case LocationCv.CoreLayerInner://墙核心层内部边缘对正
 
-                    if (m.wallTypeId == ElementId.InvalidElementId
-                        && m.strRightKeepWarmWidth == "无")
+                    if (useData.wallTypeId == ElementId.InvalidElementId
+                        && useData.strRightKeepWarmWidth == "无")
                     {
                         curve = CreateOffsetCurve(offset, -width);
                     }
-                    else if (m.wallTypeId == ElementId.InvalidElementId
-                             && m.strRightKeepWarmWidth != "无")
+                    else if (useData.wallTypeId == ElementId.InvalidElementId
+                             && useData.strRightKeepWarmWidth != "无")
                     {
                         // The inner core edge lies at the full width minus the right-hand
                         // insulation.
                         curve = CreateOffsetCurve(offset,
                             -(width - HYArchMethodLibrary.Utils.Common.MMToFeet(
-                                double.Parse(m.strRightKeepWarmWidth))));
+                                double.Parse(useData.strRightKeepWarmWidth))));
                     }
-                    else if (m.wallTypeId != ElementId.InvalidElementId)
+                    else if (useData.wallTypeId != ElementId.InvalidElementId)
                     {
-                        curve = CreateOffsetCurve(offset, -location_j);
+                        curve = CreateOffsetCurve(offset, -coreEndDepth);
                     }
 
                     break;
 
                 case LocationCv.SurfaceLayerInner://墙面层面1内部边缘对正
 
-                    if (m.wallTypeId == ElementId.InvalidElementId)
+                    if (useData.wallTypeId == ElementId.InvalidElementId)
                     {
                         curve = CreateOffsetCurve(offset, -width);
                     }
                     else
                     {
-                        curve = CreateOffsetCurve(offset, -location_h);
+                        curve = CreateOffsetCurve(offset, -finish2Depth);
                     }
                     break;
 
                 case LocationCv.SurfaceLayerOuter://墙面层面1外部边缘对正
 
-                    if (m.wallTypeId == ElementId.InvalidElementId)
+                    if (useData.wallTypeId == ElementId.InvalidElementId)
                     {
                         curve = offset;
                     }
                     else
                     {
-                        curve = CreateOffsetCurve(offset, -location_k);
+                        curve = CreateOffsetCurve(offset, -finish1Depth);
                     }
                     break;
             }
@@ -571,37 +571,37 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 生成弧线
         /// </summary>
-        /// <param name="m"></param>
+        /// <param name="useData"></param>
         /// <param name="inputPt1"></param>
         /// <param name="inputPt2"></param>
         /// <param name="inputPt3"></param>
         /// <param name="curve"></param>
-        private void CreateArcLine(UseData m, XYZ inputPt1, XYZ inputPt2, XYZ inputPt3, ref Curve curve)
+        private void CreateArcLine(UseData useData, XYZ inputPt1, XYZ inputPt2, XYZ inputPt3, ref Curve curve)
         {
             double width = 0;
-            double location_i = 0;                //位置线与核心层中心的偏量
-            double location_j = 0;                //位置线与核心层表面上侧面的偏量
-            double location_k = 0;                //位置线与核心层表面下侧面的偏量
-            double location_h = 0;                //位置线与面层1表面的偏量
+            double coreStartDepth = 0;                //位置线与核心层中心的偏量
+            double coreEndDepth = 0;                //位置线与核心层表面上侧面的偏量
+            double finish1Depth = 0;                //位置线与核心层表面下侧面的偏量
+            double finish2Depth = 0;                //位置线与面层1表面的偏量
 
-            if (m.wallTypeId == ElementId.InvalidElementId)
+            if (useData.wallTypeId == ElementId.InvalidElementId)
             {
                 width = (HYArchMethodLibrary.Utils.Common.MMToFeet
-                    (double.Parse(m.strLeftKeepWarmWidth)
-                                             + double.Parse(m.strWallWidth)
-                                             + double.Parse(m.strRightKeepWarmWidth)));
+                    (double.Parse(useData.strLeftKeepWarmWidth)
+                                             + double.Parse(useData.strWallWidth)
+                                             + double.Parse(useData.strRightKeepWarmWidth)));
             }
             else
             {
                 try
                 {
-                    WallType nowWallType = doc.GetElement(m.wallTypeId) as WallType;
+                    WallType nowWallType = doc.GetElement(useData.wallTypeId) as WallType;
 
-                    GetCoreWidth(nowWallType,
-                        ref location_i,
-                        ref location_j,
-                        ref location_k,
-                        ref location_h);
+                    GetLayerDepths(nowWallType,
+                        ref coreStartDepth,
+                        ref coreEndDepth,
+                        ref finish1Depth,
+                        ref finish2Depth);
 
                     width = nowWallType.Width;
                 }
@@ -618,7 +618,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
             offset = CreateOffsetCurve(arcLine, width / 2);
 
-            switch (m.location)
+            switch (useData.location)
             {
                 case LocationCv.WallCenter: //墙中心线对正
 
@@ -629,18 +629,18 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
                     double location_CoreCenter = 0;
 
-                    if (m.wallTypeId == ElementId.InvalidElementId)
+                    if (useData.wallTypeId == ElementId.InvalidElementId)
                     {
                         location_CoreCenter = HYArchMethodLibrary.Utils.Common.MMToFeet(
-                            double.Parse(m.strLeftKeepWarmWidth)
-                            + double.Parse(m.strWallWidth) / 2);
+                            double.Parse(useData.strLeftKeepWarmWidth)
+                            + double.Parse(useData.strWallWidth) / 2);
 
                         curve = CreateOffsetCurve(offset, -location_CoreCenter);
                     }
                     else
                     {
                         location_CoreCenter
-                            = location_i + (location_j - location_i) / 2;
+                            = coreStartDepth + (coreEndDepth - coreStartDepth) / 2;
 
                         curve = CreateOffsetCurve(offset, -location_CoreCenter);
                     }
@@ -649,68 +649,68 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
                 case LocationCv.CoreLayerOuter://墙核心层外部边缘对正
 
-                    if (m.wallTypeId == ElementId.InvalidElementId
-                        && m.strLeftKeepWarmWidth == "无")
+                    if (useData.wallTypeId == ElementId.InvalidElementId
+                        && useData.strLeftKeepWarmWidth == "无")
                     {
                         curve = offset;
                     }
-                    else if (m.wallTypeId == ElementId.InvalidElementId
-                             && m.strLeftKeepWarmWidth != "无")
+                    else if (useData.wallTypeId == ElementId.InvalidElementId
+                             && useData.strLeftKeepWarmWidth != "无")
                     {
                         double location_CoreLayer_nowall = HYArchMethodLibrary.Utils.Common.MMToFeet(
-                            double.Parse(m.strLeftKeepWarmWidth));
+                            double.Parse(useData.strLeftKeepWarmWidth));
 
                         curve = CreateOffsetCurve(offset, -location_CoreLayer_nowall);
                     }
-                    else if (m.wallTypeId != ElementId.InvalidElementId)
+                    else if (useData.wallTypeId != ElementId.InvalidElementId)
                     {
-                        curve = CreateOffsetCurve(offset, -location_i);
+                        curve = CreateOffsetCurve(offset, -coreStartDepth);
                     }
                     break;
 
                 case LocationCv.CoreLayerInner://墙核心层内部边缘对正
 
-                    if (m.wallTypeId == ElementId.InvalidElementId
-                        && m.strRightKeepWarmWidth == "无")
+                    if (useData.wallTypeId == ElementId.InvalidElementId
+                        && useData.strRightKeepWarmWidth == "无")
                     {
                         curve = CreateOffsetCurve(offset, -width);
                     }
-                    else if (m.wallTypeId == ElementId.InvalidElementId
-                             && m.strRightKeepWarmWidth != "无")
+                    else if (useData.wallTypeId == ElementId.InvalidElementId
+                             && useData.strRightKeepWarmWidth != "无")
                     {
                         curve = CreateOffsetCurve(
                             offset, -(width - HYArchMethodLibrary.Utils.Common.MMToFeet(
-                            double.Parse(m.strRightKeepWarmWidth))));
+                            double.Parse(useData.strRightKeepWarmWidth))));
                     }
-                    else if (m.wallTypeId != ElementId.InvalidElementId)
+                    else if (useData.wallTypeId != ElementId.InvalidElementId)
                     {
-                        curve = CreateOffsetCurve(offset, -location_j);
+                        curve = CreateOffsetCurve(offset, -coreEndDepth);
                     }
 
                     break;
 
                 case LocationCv.SurfaceLayerInner://墙面层面1内部边缘对正
 
-                    if (m.wallTypeId == ElementId.InvalidElementId)
+                    if (useData.wallTypeId == ElementId.InvalidElementId)
                     {
                         curve = CreateOffsetCurve(offset, -width);
                     }
                     else
                     {
-                        curve = CreateOffsetCurve(offset, -location_h);
+                        curve = CreateOffsetCurve(offset, -finish2Depth);
                     }
 
                     break;
 
                 case LocationCv.SurfaceLayerOuter://墙面层面1外部边缘对正
 
-                    if (m.wallTypeId == ElementId.InvalidElementId)
+                    if (useData.wallTypeId == ElementId.InvalidElementId)
                     {
                         curve = offset;
                     }
                     else
                     {
-                        curve = CreateOffsetCurve(offset, -location_k);
+                        curve = CreateOffsetCurve(offset, -finish1Depth);
                     }
                     break;
             }
@@ -750,12 +750,12 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 {
                     dRadius = arc.Radius + dOffsetDist;
                 }
-                XYZ xyz = (ptStartLine - ptCenter).Normalize();
-                XYZ xyz2 = (ptEndLine - ptCenter).Normalize();
-                XYZ p = ptCenter + xyz * dRadius;
-                XYZ p2 = ptCenter + xyz2 * dRadius;
+                XYZ startDir = (ptStartLine - ptCenter).Normalize();
+                XYZ endDir = (ptEndLine - ptCenter).Normalize();
+                XYZ ptNewStart = ptCenter + startDir * dRadius;
+                XYZ ptNewEnd = ptCenter + endDir * dRadius;
                 XYZ ptMid = ptCenter + xyzProject * dRadius;
-                return Arc.Create(p, p2, ptMid);
+                return Arc.Create(ptNewStart, ptNewEnd, ptMid);
             }
 
             return null;
@@ -764,61 +764,61 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 获得墙的核心厚度
         /// </summary>
-        /// <param name="inputGKFWallType"></param>
-        /// <param name="location_i"></param>
-        /// <param name="location_j"></param>
-        /// <param name="location_k"></param>
-        /// <param name="location_h"></param>
-        private void GetCoreWidth(WallType inputGKFWallType,
-            ref double location_i, ref double location_j, ref double location_k, ref double location_h)
+        /// <param name="wallType"></param>
+        /// <param name="coreStartDepth"></param>
+        /// <param name="coreEndDepth"></param>
+        /// <param name="finish1Depth"></param>
+        /// <param name="finish2Depth"></param>
+        private void GetLayerDepths(WallType wallType,
+            ref double coreStartDepth, ref double coreEndDepth, ref double finish1Depth, ref double finish2Depth)
         {
             int i = 0;                     //计数变量
-            bool bl = false;
+            bool isFinish1Found = false;
 
             // GetCompoundStructure returns null for wall types without layers, and every depth is
             // then left at 0.
-            if (inputGKFWallType.GetCompoundStructure() != null)
+            if (wallType.GetCompoundStructure() != null)
             {
-                int firstCoreMin = inputGKFWallType.GetCompoundStructure().GetFirstCoreLayerIndex();
+                int firstCoreIndex = wallType.GetCompoundStructure().GetFirstCoreLayerIndex();
 
-                int lastCoreMax = inputGKFWallType.GetCompoundStructure().GetLastCoreLayerIndex();
+                int lastCoreIndex = wallType.GetCompoundStructure().GetLastCoreLayerIndex();
 
-                IList<CompoundStructureLayer> layers = inputGKFWallType.GetCompoundStructure().GetLayers();
+                IList<CompoundStructureLayer> layers = wallType.GetCompoundStructure().GetLayers();
                 foreach (CompoundStructureLayer csLayer in layers)
                 {
-                    // location_j sums layer widths up to and including the last core layer, while
-                    // location_i sums only the layers before the first core layer. Both are
+                    // coreEndDepth sums layer widths up to and including the last core layer, while
+                    // coreStartDepth sums only the layers before the first core layer. Both are
                     // measured from the first layer.
-                    location_j = location_j + csLayer.Width;
+                    coreEndDepth = coreEndDepth + csLayer.Width;
 
-                    if (i == lastCoreMax)
+                    if (i == lastCoreIndex)
                         break;
 
-                    if (i < firstCoreMin)
-                        location_i = location_i + csLayer.Width;
+                    if (i < firstCoreIndex)
+                        coreStartDepth = coreStartDepth + csLayer.Width;
 
                     i = i + 1;
                 }
 
                 foreach (CompoundStructureLayer csLayer in layers)
                 {
-                    // location_k is meant to be the depth to the first Finish1 layer, but it is
+                    // finish1Depth is meant to be the depth to the first Finish1 layer, but it is
                     // reset to 0 after every layer that is not Finish1, so it stays 0.
                     if (csLayer.Function == MaterialFunctionAssignment.Finish1)
                     {
-                        bl = true;
+                        isFinish1Found = true;
                         break;
                     }
-                    location_k = location_k + csLayer.Width;
-                    if (bl == false)
-                        location_k = 0;
+                    finish1Depth = finish1Depth + csLayer.Width;
+                    if (isFinish1Found == false)
+                        finish1Depth = 0;
                 }
 
                 foreach (CompoundStructureLayer csLayer in layers)
                 {
-                    // location_h is the depth through the first Finish2 layer, or the whole width
+                    // finish2Depth is the depth through the first Finish2 layer, or the whole width
                     // if there is none.
-                    location_h = location_h + csLayer.Width;
+                    finish2Depth = finish2Depth + csLayer.Width;
 
                     if (csLayer.Function == MaterialFunctionAssignment.Finish2)
                         break;
@@ -840,9 +840,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 // All recorded previews are deleted in a single transaction; one already gone, for
                 // example by undo, is skipped. If any deletion fails, none of them are removed, but
                 // the record is cleared either way.
-                foreach (var _list in m_lstAll_list)
+                foreach (var segmentCurves in m_lstPreviewCurves)
                 {
-                    foreach (var item in _list)
+                    foreach (var item in segmentCurves)
                     {
                         if (item.IsValidObject)
                             doc.Delete(item.Id);
@@ -855,7 +855,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 t_Tran.RollBack();
             }
 
-            m_lstAll_list.Clear();
+            m_lstPreviewCurves.Clear();
         }
 
         #endregion
