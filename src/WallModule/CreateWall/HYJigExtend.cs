@@ -27,7 +27,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         //标注字体及格式
         private Font m_Font;
         private StringFormat m_myStringFormat;
-        private static Color m_teseColor;
+        private static Color m_labelColor;
         private static SolidBrush m_myBrush;
         #endregion
 
@@ -36,8 +36,8 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 根据墙体参数设置偏移信息
         /// </summary>
-        /// <param name="tmpData">墙体参数</param>
-        public void SetJigInfo(UseData tmpData)
+        /// <param name="useData">墙体参数</param>
+        public void SetJigInfo(UseData useData)
         {
             WallType wallType = null;
             double leftSumOffset = 0;
@@ -47,18 +47,18 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
             // An invalid type id means the widths come from the form text in millimetres.
             // double.Parse throws if any of the three fields is not numeric.
-            if (tmpData.wallTypeId == ElementId.InvalidElementId)
+            if (useData.wallTypeId == ElementId.InvalidElementId)
             {
                 //默认
-                m_dbWallWidth = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(tmpData.strLeftKeepWarmWidth)
-                    + double.Parse(tmpData.strWallWidth)
-                    + double.Parse(tmpData.strRightKeepWarmWidth));
+                m_dbWallWidth = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(useData.strLeftKeepWarmWidth)
+                    + double.Parse(useData.strWallWidth)
+                    + double.Parse(useData.strRightKeepWarmWidth));
             }
             else//新建或编辑
             {
                 try
                 {
-                    wallType = m_uiDoc.Document.GetElement(tmpData.wallTypeId) as WallType;
+                    wallType = m_uiDoc.Document.GetElement(useData.wallTypeId) as WallType;
                     GetLeftRightWallWidth(wallType, ref leftSumOffset, ref rightSumOffset, ref leftOffset, ref rightOffset);
                     m_dbWallWidth = wallType.Width;
                 }
@@ -69,35 +69,35 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // OffsetList always ends up with either no entries or two entries that add up to
             // m_dbWallWidth: the first is the distance from the picked line to one face, the
             // second the rest of the thickness. DrawOffsetLine, DrawArc and the typed-radius
-            // GetArcCenter all read OffsetList[0] and the total, so that pairing has to hold.
+            // GetArcMidPoint all read OffsetList[0] and the total, so that pairing has to hold.
             OffsetList.Clear();
-            if (tmpData.location == LocationCv.CoreCenter)
+            if (useData.location == LocationCv.CoreCenter)
             {
                 LineOffsetStage = nLineOffsetStage.Single;
-                if (tmpData.wallTypeId == ElementId.InvalidElementId)
+                if (useData.wallTypeId == ElementId.InvalidElementId)
                 {
                     // For example, a 50 mm warm layer, a 200 mm wall and a 50 mm warm layer give a
                     // total of 300 mm. The core centre then sits 50 + 100 = 150 mm from one face,
                     // so both offsets are 150 mm converted to feet.
-                    double leftoffset3 = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(tmpData.strLeftKeepWarmWidth) + double.Parse(tmpData.strWallWidth) / 2);
-                    OffsetList.Add(leftoffset3);
-                    OffsetList.Add(m_dbWallWidth - leftoffset3);
+                    double coreCenterOffset = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(useData.strLeftKeepWarmWidth) + double.Parse(useData.strWallWidth) / 2);
+                    OffsetList.Add(coreCenterOffset);
+                    OffsetList.Add(m_dbWallWidth - coreCenterOffset);
                 }
                 else
                 {
                     // This is the midpoint between the core's two boundaries, measured from the
                     // first layer.
-                    double leftOffset2 = leftSumOffset + (rightSumOffset - leftSumOffset) / 2;
-                    OffsetList.Add(leftOffset2);
-                    OffsetList.Add(m_dbWallWidth - leftOffset2);
+                    double coreCenterOffset = leftSumOffset + (rightSumOffset - leftSumOffset) / 2;
+                    OffsetList.Add(coreCenterOffset);
+                    OffsetList.Add(m_dbWallWidth - coreCenterOffset);
                 }
             }
-            else if (tmpData.location == LocationCv.CoreLayerInner)
+            else if (useData.location == LocationCv.CoreLayerInner)
             {
                 // The text "默认值" in the warm-layer field means no thickness was typed; the wall is
                 // then split evenly.
-                if (tmpData.wallTypeId == ElementId.InvalidElementId
-                    && tmpData.strRightKeepWarmWidth == "默认值")
+                if (useData.wallTypeId == ElementId.InvalidElementId
+                    && useData.strRightKeepWarmWidth == "默认值")
                 {
                     LineOffsetStage = nLineOffsetStage.Double;
 
@@ -108,16 +108,16 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                         OffsetList.Add(m_dbWallWidth / 2);
                     }
                 }
-                else if (tmpData.wallTypeId == ElementId.InvalidElementId
-                    && tmpData.strRightKeepWarmWidth != "默认值")
+                else if (useData.wallTypeId == ElementId.InvalidElementId
+                    && useData.strRightKeepWarmWidth != "默认值")
                 {
                     LineOffsetStage = nLineOffsetStage.Single;
 
-                    double tmpWidth = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(tmpData.strRightKeepWarmWidth));
-                    OffsetList.Add(m_dbWallWidth - tmpWidth);
-                    OffsetList.Add(tmpWidth);
+                    double keepWarmWidth = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(useData.strRightKeepWarmWidth));
+                    OffsetList.Add(m_dbWallWidth - keepWarmWidth);
+                    OffsetList.Add(keepWarmWidth);
                 }
-                else if (tmpData.wallTypeId != ElementId.InvalidElementId)
+                else if (useData.wallTypeId != ElementId.InvalidElementId)
                 {
                     LineOffsetStage = nLineOffsetStage.Single;
 
@@ -125,10 +125,10 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     OffsetList.Add(m_dbWallWidth - rightSumOffset);
                 }
             }
-            else if (tmpData.location == LocationCv.CoreLayerOuter)
+            else if (useData.location == LocationCv.CoreLayerOuter)
             {
-                if (tmpData.wallTypeId == ElementId.InvalidElementId
-                    && tmpData.strLeftKeepWarmWidth == "默认值")
+                if (useData.wallTypeId == ElementId.InvalidElementId
+                    && useData.strLeftKeepWarmWidth == "默认值")
                 {
                     LineOffsetStage = nLineOffsetStage.Zero;
 
@@ -138,16 +138,16 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                         OffsetList.Add(m_dbWallWidth / 2);
                     }
                 }
-                else if (tmpData.wallTypeId == ElementId.InvalidElementId
-                    && tmpData.strLeftKeepWarmWidth != "默认值")
+                else if (useData.wallTypeId == ElementId.InvalidElementId
+                    && useData.strLeftKeepWarmWidth != "默认值")
                 {
                     LineOffsetStage = nLineOffsetStage.Single;
 
-                    double tmpWidth = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(tmpData.strLeftKeepWarmWidth));
-                    OffsetList.Add(tmpWidth);
-                    OffsetList.Add(m_dbWallWidth - tmpWidth);
+                    double keepWarmWidth = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(useData.strLeftKeepWarmWidth));
+                    OffsetList.Add(keepWarmWidth);
+                    OffsetList.Add(m_dbWallWidth - keepWarmWidth);
                 }
-                else if (tmpData.wallTypeId != ElementId.InvalidElementId)
+                else if (useData.wallTypeId != ElementId.InvalidElementId)
                 {
                     LineOffsetStage = nLineOffsetStage.Single;
 
@@ -155,9 +155,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     OffsetList.Add(m_dbWallWidth - leftSumOffset);
                 }
             }
-            else if (tmpData.location == LocationCv.SurfaceLayerInner)
+            else if (useData.location == LocationCv.SurfaceLayerInner)
             {
-                if (tmpData.wallTypeId != ElementId.InvalidElementId)
+                if (useData.wallTypeId != ElementId.InvalidElementId)
                 {
                     LineOffsetStage = nLineOffsetStage.Double;
                     if (m_dbWallWidth > 0)
@@ -173,9 +173,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     OffsetList.Add(rightOffset);
                 }
             }
-            else if (tmpData.location == LocationCv.SurfaceLayerOuter)
+            else if (useData.location == LocationCv.SurfaceLayerOuter)
             {
-                if (tmpData.wallTypeId != ElementId.InvalidElementId)
+                if (useData.wallTypeId != ElementId.InvalidElementId)
                 {
                     LineOffsetStage = nLineOffsetStage.Zero;
                     if (m_dbWallWidth > 0)
@@ -191,7 +191,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     OffsetList.Add(m_dbWallWidth - leftOffset);
                 }
             }
-            else if (tmpData.location == LocationCv.WallCenter)
+            else if (useData.location == LocationCv.WallCenter)
             {
                 LineOffsetStage = nLineOffsetStage.Single;
                 if (m_dbWallWidth > 0)
@@ -204,47 +204,47 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 计算墙类型各结构层的偏移宽度
         /// </summary>
-        /// <param name="m">墙类型</param>
+        /// <param name="wallType">墙类型</param>
         /// <param name="leftSumOffset"></param>
         /// <param name="rightSumOffset"></param>
         /// <param name="leftOffset"></param>
         /// <param name="rightOffset"></param>
-        private void GetLeftRightWallWidth(WallType m, ref double leftSumOffset
+        private void GetLeftRightWallWidth(WallType wallType, ref double leftSumOffset
             , ref double rightSumOffset, ref double leftOffset, ref double rightOffset)
         {
-            int tmpIndex = 0;
-            bool flag = false;
+            int layerIndex = 0;
+            bool isFinish1Found = false;
             // With no compound structure, all four outputs stay at the zero values the caller
             // passed in.
-            if (m.GetCompoundStructure() != null)
+            if (wallType.GetCompoundStructure() != null)
             {
-                int startCoreIndex = m.GetCompoundStructure().GetFirstCoreLayerIndex();
-                int endCoreIndex = m.GetCompoundStructure().GetLastCoreLayerIndex();
-                var layers = m.GetCompoundStructure().GetLayers();
+                int startCoreIndex = wallType.GetCompoundStructure().GetFirstCoreLayerIndex();
+                int endCoreIndex = wallType.GetCompoundStructure().GetLastCoreLayerIndex();
+                var layers = wallType.GetCompoundStructure().GetLayers();
                 foreach (var layer in layers)
                 {
                     // rightSumOffset sums layers up to and including the last core layer.
                     // leftSumOffset sums only the layers before the first core layer.
                     rightSumOffset = rightSumOffset + layer.Width;
-                    if (tmpIndex == endCoreIndex)
+                    if (layerIndex == endCoreIndex)
                     {
                         break;
                     }
-                    if (tmpIndex < startCoreIndex)
+                    if (layerIndex < startCoreIndex)
                     {
                         leftSumOffset = leftSumOffset + layer.Width;
                     }
-                    tmpIndex++;
+                    layerIndex++;
                 }
                 foreach (var layer in layers)
                 {
                     if (layer.Function == MaterialFunctionAssignment.Finish1)
                     {
-                        flag = true;
+                        isFinish1Found = true;
                         break;
                     }
                     leftOffset = leftOffset + layer.Width;
-                    if (!flag)
+                    if (!isFinish1Found)
                     {
                         leftOffset = 0;
                     }
@@ -294,7 +294,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
             m_myStringFormat.Alignment = StringAlignment.Center;
             m_myStringFormat.LineAlignment = StringAlignment.Center;
-            m_teseColor = Color.FromArgb(126, 163, 255);
+            m_labelColor = Color.FromArgb(126, 163, 255);
             // The text brush takes the jig pen's colour, not the blue used for dimension lines.
             m_myBrush = new SolidBrush(JigPen.Color);
             //注册窗口消息触发事件
@@ -365,7 +365,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 CurrentStage = EStage.eEndPt;
                 m_ptStart = ptStart;
                 m_ptEnd = UiDoc.Selection.PickPoint(strPrompt);
-                m_ptEnd = WhenEnterKeyDown(PtStart, m_ptEnd);
+                m_ptEnd = SnapPoint(PtStart, m_ptEnd);
             }
             catch
             {
@@ -380,10 +380,10 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     // The cursor is projected along the view direction onto the plane through the
                     // start point, so that the direction and length are measured in that plane.
                     ptCur = Line.CreateUnbound(ptCur, UiDoc.ActiveView.ViewDirection).Project(m_ptStart).XYZPoint;
-                    ptCur = WhenEnterKeyDown(PtStart, ptCur);
+                    ptCur = SnapPoint(PtStart, ptCur);
                     double dbLength = NumbericTools.mmToFeet(Convert.ToDouble(m_prompDlg.GetInputValue()));
-                    XYZ dirTem = (ptCur - PtStart).Normalize();
-                    m_ptEnd = PtStart + dirTem * dbLength;
+                    XYZ direction = (ptCur - PtStart).Normalize();
+                    m_ptEnd = PtStart + direction * dbLength;
                     // Clearing the input keeps the next prompt from reusing the old value.
                     m_prompDlg.SetInputValue("");
                 }
@@ -404,7 +404,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <returns></returns>
         public XYZ PickArcMidPoint(XYZ ptStart, XYZ ptEnd, string strPrompt = "请确定弧线中点或输入半径值：")
         {
-            XYZ dbPtMid = null;
+            XYZ ptMid = null;
             // The loop only repeats when a typed radius is rejected. A picked point or any other
             // cancellation leaves after one pass.
             while (true)
@@ -414,10 +414,10 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     CurrentStage = EStage.eArcMidPt;
                     m_ptStart = ptStart;
                     m_ptEnd = ptEnd;
-                    dbPtMid = UiDoc.Selection.PickPoint(strPrompt);
+                    ptMid = UiDoc.Selection.PickPoint(strPrompt);
                     // The picked point is replaced by the arc midpoint, so the caller gets a point
                     // that lies on the arc.
-                    dbPtMid = GetArcCenter(PtStart, PtEnd, dbPtMid);
+                    ptMid = GetArcMidPoint(PtStart, PtEnd, ptMid);
                 }
                 catch
                 {
@@ -432,22 +432,22 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                         m_prompDlg.SetInputValue("");
                         double dbLength = NumbericTools.mmToFeet(Convert.ToDouble(strLength));
                         //根据输入的半径值计算弧线中点
-                        dbPtMid = GetArcCenter(PtStart, PtEnd, ptCur, dbLength);
-                        if (dbPtMid == null)
+                        ptMid = GetArcMidPoint(PtStart, PtEnd, ptCur, dbLength);
+                        if (ptMid == null)
                         {
                             continue;
                         }
                     }
                     else
                     {
-                        dbPtMid = null;
+                        ptMid = null;
                     }
                 }
                 break;
             }
 
             CurrentStage = EStage.eNoOper;
-            return dbPtMid;
+            return ptMid;
         }
         #endregion
         #region Dispose函数
@@ -481,7 +481,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         /// <param name="ptPick">当前经过纠偏后理论上的当前点击点（若纠偏状态未知，传入当前点击点即可）</param>
         /// <param name="ptRef">参考点</param>
-        private XYZ WhenEnterKeyDown(XYZ ptRef, XYZ ptPick)
+        private XYZ SnapPoint(XYZ ptRef, XYZ ptPick)
         {
             XYZ ptResult = ptPick;
             // The same snapping rules as DrawLine are used, so the committed point matches the
@@ -535,8 +535,8 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 绘制直线
         /// </summary>
-        /// <param name="m"></param>
-        private void DrawLine(PaintEventArgs m)
+        /// <param name="paintEventArgs"></param>
+        private void DrawLine(PaintEventArgs paintEventArgs)
         {
             XYZ ptCur = Client2Revit(m_ptCur);
             //如果开启了画动态点，则根据相应设定规则处理取点
@@ -560,10 +560,10 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     ptCur = ptAxisResult;
                     m_ptCur = Revit2Client(ptCur);
 
-                    DrawAxisLine(m.Graphics, PtStart, ptCur);
+                    DrawAxisLine(paintEventArgs.Graphics, PtStart, ptCur);
                 }
             }
-            XGraphics Graph = new XGraphics(m.Graphics, JigPen);
+            XGraphics Graph = new XGraphics(paintEventArgs.Graphics, JigPen);
             //绘制直线
             if (OffsetList.Count < 1)
             {
@@ -583,14 +583,14 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 绘制弧线
         /// </summary>
-        /// <param name="m"></param>
-        private void DrawArc(PaintEventArgs m)
+        /// <param name="paintEventArgs"></param>
+        private void DrawArc(PaintEventArgs paintEventArgs)
         {
-            XYZ dbPtMidCur = Client2Revit(m_ptCur);
+            XYZ ptCursor = Client2Revit(m_ptCur);
             XYZ dirTem = (PtEnd - PtStart).Normalize().CrossProduct(UiDoc.ActiveView.ViewDirection);
 
-            XYZ dbPtMid = GetArcCenter(PtStart, PtEnd, dbPtMidCur);
-            Arc data = Arc.Create(PtStart, PtEnd, dbPtMid);
+            XYZ ptMid = GetArcMidPoint(PtStart, PtEnd, ptCursor);
+            Arc arc = Arc.Create(PtStart, PtEnd, ptMid);
             //来存储多重墙的偏移值
             double dSumWallOffset = 0;
             foreach (var offset in OffsetList)
@@ -610,23 +610,23 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 dbLength = OffsetList[0];
             }
             //数据修正
-            Arc f = GetArcOffset(data, -dbLength);
-            System.Drawing.Point drawStartPt = Revit2Client(f.GetEndPoint(0));
-            System.Drawing.Point drawEndPt = Revit2Client(f.GetEndPoint(1));
-            System.Drawing.Point drawMidPt = Revit2Client(f.Evaluate(0.5, true));
-            System.Drawing.Point drawCenterPt = Revit2Client(f.Center);
+            Arc edgeArc = GetArcOffset(arc, -dbLength);
+            System.Drawing.Point drawStartPt = Revit2Client(edgeArc.GetEndPoint(0));
+            System.Drawing.Point drawEndPt = Revit2Client(edgeArc.GetEndPoint(1));
+            System.Drawing.Point drawMidPt = Revit2Client(edgeArc.Evaluate(0.5, true));
+            System.Drawing.Point drawCenterPt = Revit2Client(edgeArc.Center);
             // Arcs shorter than 3 pixels, or with a radius under 3 pixels on screen, are skipped.
             if (XUiJigBase.TwoPointDist(drawStartPt, drawEndPt) < 3 || XUiJigBase.TwoPointDist(drawCenterPt, drawStartPt) < 3)
             {
                 return;
             }
             //开始绘图
-            XGraphics Graph = new XGraphics(m.Graphics, JigPen);
+            XGraphics Graph = new XGraphics(paintEventArgs.Graphics, JigPen);
             XArc2D xArc2D = new XArc2D(drawCenterPt, drawStartPt, drawEndPt, drawMidPt, TwoPointDist(drawCenterPt, drawStartPt));
             xArc2D.Draw(Graph);
             //以存储最大半径的圆弧（目前只存储半径值，影响的是文字注释）
             XArc2D xMaxArc2D = xArc2D;
-            double drawMaxRad = f.Radius;
+            double drawMaxRad = edgeArc.Radius;
             //绘制两端的线
             System.Drawing.Point drawStartPt1 = new System.Drawing.Point(0,0);
             System.Drawing.Point drawEndPt1 = new System.Drawing.Point(0, 0);
@@ -635,18 +635,18 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             foreach (var offset in OffsetList)
             {
                 //依次偏移并绘制墙体各边缘的弧线
-                f = GetArcOffset(f, offset);
-                drawStartPt1 = Revit2Client(f.GetEndPoint(0));
-                drawEndPt1 = Revit2Client(f.GetEndPoint(1));
-                drawMidPt1 = Revit2Client(f.Evaluate(0.5, true));
-                drawCenterPt1 = Revit2Client(f.Center);
+                edgeArc = GetArcOffset(edgeArc, offset);
+                drawStartPt1 = Revit2Client(edgeArc.GetEndPoint(0));
+                drawEndPt1 = Revit2Client(edgeArc.GetEndPoint(1));
+                drawMidPt1 = Revit2Client(edgeArc.Evaluate(0.5, true));
+                drawCenterPt1 = Revit2Client(edgeArc.Center);
                 xArc2D = new XArc2D(drawCenterPt1, drawStartPt1, drawEndPt1, drawMidPt1, TwoPointDist(drawCenterPt1, drawStartPt1));
                 xArc2D.Draw(Graph);
                 // The radius label is attached to the largest offset arc, so it sits on the outer
                 // face.
-                if (drawMaxRad < f.Radius)
+                if (drawMaxRad < edgeArc.Radius)
                 {
-                    drawMaxRad = f.Radius;
+                    drawMaxRad = edgeArc.Radius;
                     xMaxArc2D = xArc2D;
                 }
             }
@@ -689,30 +689,29 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             XYZ xyzPoint = new XYZ(ptPoint.X, ptPoint.Y, 0);
             XYZ footPoint = Geometry.CalculateFootPoint(xyzStart, xyzEnd, xyzPoint);
 
-            bool ba = Geometry.LessThan(xyzPoint.DistanceTo(footPoint),5);
-            return ba;
+            return Geometry.LessThan(xyzPoint.DistanceTo(footPoint),5);
         }
         /// <summary>
         /// 对原有圆弧数据进行偏移
         /// </summary>
-        /// <param name="m"></param>
+        /// <param name="arc"></param>
         /// <param name="dbOffset"></param>
         /// <returns></returns>
-        private Arc GetArcOffset(Arc m, Double dbOffset)
+        private Arc GetArcOffset(Arc arc, Double dbOffset)
         {
-            XYZ ptArcStart = m.GetEndPoint(0);
-            XYZ ptArcEnd = m.GetEndPoint(1);
+            XYZ ptArcStart = arc.GetEndPoint(0);
+            XYZ ptArcEnd = arc.GetEndPoint(1);
             XYZ dirTem = (ptArcEnd - ptArcStart).Normalize().CrossProduct(UiDoc.ActiveView.ViewDirection);
-            XYZ ptArcCenter = m.Center;
-            XYZ ptArcMid = m.Evaluate(0.5, true);
+            XYZ ptArcCenter = arc.Center;
+            XYZ ptArcMid = arc.Evaluate(0.5, true);
             // By default the radius shrinks by the offset, and it grows when the chord normal
             // points the same way as the arc's bulge. For example, radius 10 with offset 0.5 gives
             // 9.5 or 10.5. The new arc keeps the same centre and sweep.
-            double dbArcRadius = m.Radius - dbOffset;
+            double dbArcRadius = arc.Radius - dbOffset;
             XYZ dirArc = (ptArcMid - ptArcCenter).Normalize();
             if (Geometry.IsEqual(dirTem, dirArc))
             {
-                dbArcRadius = m.Radius + dbOffset;
+                dbArcRadius = arc.Radius + dbOffset;
             }
             //当 dirStart dirTem dirEnd 同向，都向上或都向下，与存储方向dirArc同向，就需要外扩
             //计算向量，然后让其乘以半径比例缩放，再加给圆心
@@ -723,8 +722,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             XYZ NewArcPtMid = ptArcCenter + dirArc * dbArcRadius;
             // Arc.Create goes through start, end and midpoint rebuilt on the new radius. This
             // keeps the bulge direction of the source arc.
-            Arc newArc = Arc.Create(NewArcPtStart, NewArcPtEnd, NewArcPtMid);
-            return newArc;
+            return Arc.Create(NewArcPtStart, NewArcPtEnd, NewArcPtMid);
         }
 
         /// <summary>
@@ -734,7 +732,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <param name="ptEnd"></param>
         /// <param name="ptPoint"></param>
         /// <returns></returns>
-        private XYZ GetArcCenter(XYZ ptStart, XYZ ptEnd, XYZ ptPoint)
+        private XYZ GetArcMidPoint(XYZ ptStart, XYZ ptEnd, XYZ ptPoint)
         {
             // A cursor within 5 pixels of the chord line counts as lying on it. In that case a
             // semicircle is used: the midpoint is the chord midpoint stepped half a chord along
@@ -755,56 +753,56 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 在已知直线起点终点的情况下，根据给出的偏移值计算圆心，最终返回得出圆弧的圆心
         /// </summary>
-        /// <param name="m"></param>
-        /// <param name="n"></param>
+        /// <param name="ptStart"></param>
+        /// <param name="ptEnd"></param>
         /// <param name="judgePoint"></param>
-        /// <param name="length"></param>
+        /// <param name="radius"></param>
         /// <returns></returns>
-        private XYZ GetArcCenter(XYZ m, XYZ n, XYZ judgePoint, double length)
+        private XYZ GetArcMidPoint(XYZ ptStart, XYZ ptEnd, XYZ judgePoint, double radius)
         {
-            XYZ midCenter = GetArcCenter(m, n, judgePoint);
+            XYZ cursorArcMid = GetArcMidPoint(ptStart, ptEnd, judgePoint);
             //起点终点所在向量的法向
-            XYZ dirTem = (n - m).Normalize().CrossProduct(UiDoc.ActiveView.ViewDirection);
+            XYZ chordNormal = (ptEnd - ptStart).Normalize().CrossProduct(UiDoc.ActiveView.ViewDirection);
             //半径所在终点与起点中点向量
-            XYZ mn = Geometry.CalculatMidPoint( m, n );
+            XYZ chordMid = Geometry.CalculatMidPoint( ptStart, ptEnd );
             //计算垂足及方向
-            XYZ ms = Geometry.CalculateFootPoint(m, n, midCenter);
-            XYZ mnDir = (midCenter - ms).Normalize();
+            XYZ footPoint = Geometry.CalculateFootPoint(ptStart, ptEnd, cursorArcMid);
+            XYZ bulgeDir = (cursorArcMid - footPoint).Normalize();
             //起点终点到中点距离
-            double dbMN = 0.5 * m.DistanceTo(n);
+            double halfChord = 0.5 * ptStart.DistanceTo(ptEnd);
 
-            double Length = 0;
+            double sumOffset = 0;
             foreach (var offset in OffsetList)
             {
-                Length += offset;
+                sumOffset += offset;
             }
             //画偏心时，如果相反方向，墙体偏心会有问题
-            bool isEqual = Geometry.IsEqual(dirTem, mnDir);
+            bool bulgesAlongNormal = Geometry.IsEqual(chordNormal, bulgeDir);
             // The offset depends on the placement stage and on which side of the chord the cursor
             // is. This lets the typed value act as the radius of the drawn edge arc rather than of
             // the picked reference line.
-            double WallLineOffsetLength = isEqual ? -Length : 0;
+            double WallLineOffsetLength = bulgesAlongNormal ? -sumOffset : 0;
             if (LineOffsetStage == nLineOffsetStage.Double)
             {
-                WallLineOffsetLength = isEqual ? 0 : -Length;
+                WallLineOffsetLength = bulgesAlongNormal ? 0 : -sumOffset;
             }
             else if (LineOffsetStage == nLineOffsetStage.Single)
             {
-                WallLineOffsetLength = isEqual ? -(Length - OffsetList[0]) : -OffsetList[0];
+                WallLineOffsetLength = bulgesAlongNormal ? -(sumOffset - OffsetList[0]) : -OffsetList[0];
             }
-            double maxRadius = dbMN;
+            double minRadius = halfChord;
 
             // radiusOffset is the typed radius corrected by how far the picked line sits from the
             // drawn edge. It cannot be smaller than half the chord, because no circle through both
             // ends would then exist.
-            double radiusOffset = length + WallLineOffsetLength;
+            double radiusOffset = radius + WallLineOffsetLength;
             //半径偏移修正
-            if (radiusOffset < maxRadius)//如果计算的半径值需要填入长度大于起终点垂直时
+            if (radiusOffset < minRadius)//如果计算的半径值需要填入长度大于起终点垂直时
             {
                 // The minimum shown to the user is converted back to millimetres and includes the
                 // same placement correction, so it matches what the user must type. Returning null
                 // makes PickArcMidPoint prompt again.
-                double radiusOffsetTmp = NumbericTools.feetTomm(maxRadius - WallLineOffsetLength);
+                double radiusOffsetTmp = NumbericTools.feetTomm(minRadius - WallLineOffsetLength);
                 MessageBox.Show(string.Format("圆弧方向值应该大于起终点垂直\n当前方向数值最小为{0}", radiusOffsetTmp), "提示");
                 return null;
             }
@@ -812,16 +810,16 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // chord gives a half-chord of 2, and a radius of 2.5 gives sqrt(6.25 - 4) = 1.5. The
             // returned midpoint then lies 2.5 - 1.5 = 1 ft from the chord for the minor arc, or
             // 2.5 + 1.5 = 4 ft for the major arc.
-            double arcOffset = Math.Sqrt(radiusOffset * radiusOffset - maxRadius * maxRadius);
-            Arc m1 = Arc.Create(m, n, midCenter);
-            ms = Geometry.CalculateFootPoint(m, n, m1.Center);
+            double arcOffset = Math.Sqrt(radiusOffset * radiusOffset - minRadius * minRadius);
+            Arc cursorArc = Arc.Create(ptStart, ptEnd, cursorArcMid);
+            footPoint = Geometry.CalculateFootPoint(ptStart, ptEnd, cursorArc.Center);
             // The arc through the cursor decides the branch. If its centre is on the same side of
             // the chord as the cursor, the major arc is kept; otherwise the minor arc is kept.
-            if (Geometry.IsEqual(((m1.Center - ms).Normalize()), mnDir))
+            if (Geometry.IsEqual(((cursorArc.Center - footPoint).Normalize()), bulgeDir))
             {
-                return mn + mnDir * (radiusOffset + arcOffset);
+                return chordMid + bulgeDir * (radiusOffset + arcOffset);
             }
-            return mn + mnDir * (radiusOffset - arcOffset);
+            return chordMid + bulgeDir * (radiusOffset - arcOffset);
         }
 
 
@@ -874,15 +872,15 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 绘制直线时调用，绘制墙体各偏移线
         /// </summary>
-        /// <param name="m"></param>
-        /// <param name="n"></param>
+        /// <param name="ptStart"></param>
+        /// <param name="ptEnd"></param>
         /// <param name="Graph"></param>
-        private void DrawOffsetLine(XYZ m, XYZ n, XGraphics Graph)
+        private void DrawOffsetLine(XYZ ptStart, XYZ ptEnd, XGraphics Graph)
         {
             //绘制直线 求n-m的单位向量
-            Transform unitP = Transform.CreateRotation(UiDoc.ActiveView.ViewDirection, -Math.PI / 2);
-            XYZ normalVector = (n - m).Normalize();
-            XYZ normalPVector = unitP.OfVector(normalVector);
+            Transform rotation = Transform.CreateRotation(UiDoc.ActiveView.ViewDirection, -Math.PI / 2);
+            XYZ direction = (ptEnd - ptStart).Normalize();
+            XYZ normal = rotation.OfVector(direction);
             double dbSumWallWidth = 0.0;
             foreach (var offset in OffsetList)
             {
@@ -904,50 +902,50 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // For example, with offsets {0.3, 0.2}: Single places lines at -0.3, 0 and +0.2, so
             // the picked line is an inner boundary. Double places them at -0.5, -0.2 and 0, so the
             // picked line is the last face. Zero places them at 0, 0.3 and 0.5.
-            m -= normalPVector * dbLength;
-            n -= normalPVector * dbLength;
+            ptStart -= normal * dbLength;
+            ptEnd -= normal * dbLength;
             //线偏移
             if (IfDrawOffset)
             {
                 // These two caps join the outermost faces at both ends, so the preview reads as a
                 // closed outline.
-                XYZ m1 = m + normalPVector * dbSumWallWidth;
-                XYZ n1 = n + normalPVector * dbSumWallWidth;
-                new XLine2D(Revit2Client(m), Revit2Client(m1)).Draw(Graph);
-                new XLine2D(Revit2Client(n), Revit2Client(n1)).Draw(Graph);
+                XYZ ptStartFar = ptStart + normal * dbSumWallWidth;
+                XYZ ptEndFar = ptEnd + normal * dbSumWallWidth;
+                new XLine2D(Revit2Client(ptStart), Revit2Client(ptStartFar)).Draw(Graph);
+                new XLine2D(Revit2Client(ptEnd), Revit2Client(ptEndFar)).Draw(Graph);
             }
-            new XLine2D(Revit2Client(m), Revit2Client(n)).Draw(Graph);
+            new XLine2D(Revit2Client(ptStart), Revit2Client(ptEnd)).Draw(Graph);
             foreach (var offset in OffsetList)
             {
-                m += normalPVector * offset;
-                n += normalPVector * offset;
-                new XLine2D(Revit2Client(m), Revit2Client(n)).Draw(Graph);
+                ptStart += normal * offset;
+                ptEnd += normal * offset;
+                new XLine2D(Revit2Client(ptStart), Revit2Client(ptEnd)).Draw(Graph);
             }
         }
         /// <summary>
         /// 绘制指向直线的箭头线条
         /// </summary>
-        /// <param name="m"></param>
-        /// <param name="n"></param>
-        /// <param name="v"></param>
+        /// <param name="ptStart"></param>
+        /// <param name="ptEnd"></param>
+        /// <param name="text"></param>
         /// <param name="Graph"></param>
-        private void DrawTextNearLine(System.Drawing.Point m, System.Drawing.Point n, string v, XGraphics Graph)
+        private void DrawTextNearLine(System.Drawing.Point ptStart, System.Drawing.Point ptEnd, string text, XGraphics Graph)
         {
             // The points are sorted so the label direction stays consistent. Lines shorter than 10
             // pixels get no dimension.
-            SortTwoPoint(ref m, ref n);
-            if (XUiJigBase.TwoPointDist(m, n) < 10)
+            SortTwoPoint(ref ptStart, ref ptEnd);
+            if (XUiJigBase.TwoPointDist(ptStart, ptEnd) < 10)
             {
                 return;
             }
 
-            double Angle = XUiJigBase.TwoPointAngle(m, n);
+            double Angle = XUiJigBase.TwoPointAngle(ptStart, ptEnd);
             double VerticalAngle = Angle + Math.PI / 2;
             //保存之前的线条颜色，在接下来绘图中，把画笔颜色改为调制好的蓝色，绘图完成后，再将颜色改为原色
             Color oldColor = Graph.m_pen.Color;
-            Graph.m_pen.Color = m_teseColor;
-            Point offsetStart = XUiJigBase.OffsetPoint(m, VerticalAngle, m_nRulerLength);
-            Point offsetEnd = XUiJigBase.OffsetPoint(n, VerticalAngle, m_nRulerLength);
+            Graph.m_pen.Color = m_labelColor;
+            Point offsetStart = XUiJigBase.OffsetPoint(ptStart, VerticalAngle, m_nRulerLength);
+            Point offsetEnd = XUiJigBase.OffsetPoint(ptEnd, VerticalAngle, m_nRulerLength);
             Point offsetStart1 = XUiJigBase.OffsetPoint(offsetStart, VerticalAngle, m_nLableLength);
             new XLine2D(offsetStart, offsetStart1).Draw(Graph);
             Point offsetEnd1 = XUiJigBase.OffsetPoint(offsetEnd, VerticalAngle, m_nLableLength);
@@ -958,51 +956,51 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             new XLine2D(XUiJigBase.OffsetPoint(ptoffsetStart1, Angle, -m_nRulerLength),
                         XUiJigBase.OffsetPoint(offsetEnd, Angle, m_nRulerLength)).Draw(Graph);
 
-            Point ptText = XUiJigBase.OffsetPoint(XUiJigBase.OffsetPoint(ptoffsetStart1, Angle, XUiJigBase.TwoPointDist(m, n) / 2), VerticalAngle, (int)(m_nRulerLength + m_Font.Height / 2) + 0);
-            PointF p = new PointF(ptText.X, ptText.Y);
+            Point ptText = XUiJigBase.OffsetPoint(XUiJigBase.OffsetPoint(ptoffsetStart1, Angle, XUiJigBase.TwoPointDist(ptStart, ptEnd) / 2), VerticalAngle, (int)(m_nRulerLength + m_Font.Height / 2));
+            PointF ptTextF = new PointF(ptText.X, ptText.Y);
             float angle = (float)-(Angle / Math.PI * 180);
             Graph.m_graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixel;
             // The Graphics.Transform getter returns a copy, so myMatrix keeps the unrotated state
             // that is restored after the text is drawn.
             Matrix myMatrix = Graph.m_graphics.Transform;
             Matrix myMatrix1 = Graph.m_graphics.Transform;
-            myMatrix1.RotateAt(angle, p);
+            myMatrix1.RotateAt(angle, ptTextF);
             Graph.m_graphics.Transform = myMatrix1;
-            Graph.m_graphics.DrawString(v, m_Font, m_myBrush, p, m_myStringFormat);
+            Graph.m_graphics.DrawString(text, m_Font, m_myBrush, ptTextF, m_myStringFormat);
             Graph.m_graphics.Transform = myMatrix;
             Graph.m_pen.Color = oldColor;
         }
         /// <summary>
         /// 绘制指向曲线的箭头指向
         /// </summary>
-        /// <param name="m"></param>
-        /// <param name="n"></param>
-        /// <param name="l"></param>
-        /// <param name="v"></param>
+        /// <param name="ptStart"></param>
+        /// <param name="ptEnd"></param>
+        /// <param name="ptLabel"></param>
+        /// <param name="text"></param>
         /// <param name="Graph"></param>
-        private void DrawTextNearLabelLine(System.Drawing.Point m, System.Drawing.Point n, System.Drawing.Point l, string v, XGraphics Graph)
+        private void DrawTextNearLabelLine(System.Drawing.Point ptStart, System.Drawing.Point ptEnd, System.Drawing.Point ptLabel, string text, XGraphics Graph)
         {
             //排序取值大小的处理
-            SortTwoPoint(ref m, ref n);
+            SortTwoPoint(ref ptStart, ref ptEnd);
 
-            double Angle = XUiJigBase.TwoPointAngle(m, n);
+            double Angle = XUiJigBase.TwoPointAngle(ptStart, ptEnd);
             double VerticalAngle = Angle + Math.PI / 2;
 
             //保存之前的线条颜色，在接下来绘图中，把画笔颜色改为调制好的蓝色，绘图完成后，再将颜色改为原色
             Color oldColor = Graph.m_pen.Color;
-            Graph.m_pen.Color = m_teseColor;
+            Graph.m_pen.Color = m_labelColor;
             //绘制标注线
-            new XLine2D(m, n).Draw(Graph);
+            new XLine2D(ptStart, ptEnd).Draw(Graph);
             //中间文字内容 绘制文字
-            Point ptLabelDrawPoint = XUiJigBase.OffsetPoint(l, VerticalAngle, (int)(m_nRulerLength + m_Font.Height / 2) + 0);
-            PointF p = new PointF(ptLabelDrawPoint.X, ptLabelDrawPoint.Y);
+            Point ptLabelDrawPoint = XUiJigBase.OffsetPoint(ptLabel, VerticalAngle, (int)(m_nRulerLength + m_Font.Height / 2));
+            PointF ptTextF = new PointF(ptLabelDrawPoint.X, ptLabelDrawPoint.Y);
             float angle = -(float)(Angle / Math.PI * 180);
             Graph.m_graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixel;
             Matrix myMatrix = Graph.m_graphics.Transform;
             Matrix myMatrix1 = Graph.m_graphics.Transform;
-            myMatrix1.RotateAt(angle, p);
+            myMatrix1.RotateAt(angle, ptTextF);
             Graph.m_graphics.Transform = myMatrix1;
-            Graph.m_graphics.DrawString(v, m_Font, m_myBrush, p, m_myStringFormat);
+            Graph.m_graphics.DrawString(text, m_Font, m_myBrush, ptTextF, m_myStringFormat);
             Graph.m_graphics.Transform = myMatrix;
             Graph.m_pen.Color = oldColor;
         }
@@ -1018,53 +1016,53 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         {
             //获取原笔颜色
             Color oldColor = Graph.m_pen.Color;
-            Graph.m_pen.Color = m_teseColor;
+            Graph.m_pen.Color = m_labelColor;
             //三个点的相些角度
             double CenterStartPtAngle = XUiJigBase.TwoPointAngle(ptCenter, ptStart);
-            double CenterMidPtAngle = XUiJigBase.TwoPointAngle(ptCenter, ptEnd);
-            double CenterEndPtAngle = XUiJigBase.TwoPointAngle(ptCenter, ptPointOnArc);
+            double CenterEndPtAngle = XUiJigBase.TwoPointAngle(ptCenter, ptEnd);
+            double CenterMidPtAngle = XUiJigBase.TwoPointAngle(ptCenter, ptPointOnArc);
             //三个直线开始点
             Point offsetStart = XUiJigBase.OffsetPoint(ptStart, CenterStartPtAngle, m_nRulerLength);
-            Point offsetMid = XUiJigBase.OffsetPoint(ptEnd, CenterMidPtAngle, m_nRulerLength);
-            Point offsetEnd = XUiJigBase.OffsetPoint(ptPointOnArc, CenterEndPtAngle, m_nRulerLength);
+            Point offsetEnd = XUiJigBase.OffsetPoint(ptEnd, CenterEndPtAngle, m_nRulerLength);
+            Point offsetMid = XUiJigBase.OffsetPoint(ptPointOnArc, CenterMidPtAngle, m_nRulerLength);
             //绘制起终点对称线条
             Point offsetStart1 = XUiJigBase.OffsetPoint(offsetStart, CenterStartPtAngle, m_nLableLength);
             new XLine2D(offsetStart, offsetStart1).Draw(Graph);
-            Point offsetMid2 = XUiJigBase.OffsetPoint(offsetMid, CenterMidPtAngle, m_nLableLength);
-            new XLine2D(offsetMid, offsetMid2).Draw(Graph);
+            Point offsetEnd1 = XUiJigBase.OffsetPoint(offsetEnd, CenterEndPtAngle, m_nLableLength);
+            new XLine2D(offsetEnd, offsetEnd1).Draw(Graph);
             offsetStart = XUiJigBase.OffsetPoint(offsetStart, CenterStartPtAngle, m_nLableLength - m_nRulerLength);
-            offsetMid = XUiJigBase.OffsetPoint(offsetMid, CenterMidPtAngle, m_nLableLength - m_nRulerLength);
             offsetEnd = XUiJigBase.OffsetPoint(offsetEnd, CenterEndPtAngle, m_nLableLength - m_nRulerLength);
+            offsetMid = XUiJigBase.OffsetPoint(offsetMid, CenterMidPtAngle, m_nLableLength - m_nRulerLength);
             //绘制中间圆弧虚线
-            new XArc2D(ptCenter, offsetStart, offsetMid, offsetEnd, TwoPointDist(ptCenter, offsetStart))
+            new XArc2D(ptCenter, offsetStart, offsetEnd, offsetMid, TwoPointDist(ptCenter, offsetStart))
                 .Draw(Graph);
-            double MidPtRotateAngle = CenterEndPtAngle;
+            double MidPtRotateAngle = CenterMidPtAngle;
             if (Geometry.LessThan(Math.PI, MidPtRotateAngle))
             {
                 MidPtRotateAngle -= Math.PI;
             }
-            Point textMidPt = XUiJigBase.OffsetPoint(offsetEnd, MidPtRotateAngle, (int)(m_nRulerLength + m_Font.Height / 2) + 0);
-            PointF p1111 = new PointF(textMidPt.X, textMidPt.Y);
-            double angle1 = XUiJigBase.GetStandardAngle(CenterEndPtAngle + Math.PI / 2);
+            Point textMidPt = XUiJigBase.OffsetPoint(offsetMid, MidPtRotateAngle, (int)(m_nRulerLength + m_Font.Height / 2));
+            PointF ptText = new PointF(textMidPt.X, textMidPt.Y);
+            double textAngle = XUiJigBase.GetStandardAngle(CenterMidPtAngle + Math.PI / 2);
             // Angles between 90° and 270° are turned by 180° so the text never reads upside down.
-            if (Geometry.LessThan(Math.PI / 2, angle1) && Geometry.Lessthan_Or_Equal(angle1, 3 * Math.PI / 2))
+            if (Geometry.LessThan(Math.PI / 2, textAngle) && Geometry.Lessthan_Or_Equal(textAngle, 3 * Math.PI / 2))
             {
-                angle1 = XUiJigBase.GetStandardAngle(angle1 - Math.PI);
+                textAngle = XUiJigBase.GetStandardAngle(textAngle - Math.PI);
             }
-            float angle = -(float)(angle1 / Math.PI * 180);
+            float angle = -(float)(textAngle / Math.PI * 180);
             Graph.m_graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixel;
             Matrix myMatrix = Graph.m_graphics.Transform;
             Matrix myMatrix1 = Graph.m_graphics.Transform;
-            myMatrix1.RotateAt(angle, p1111);
-            XYZ a = new XYZ(ptCenter.X, ptCenter.Y, 0);
-            XYZ b = new XYZ(ptStart.X, ptStart.Y, 0);
-            XYZ c = new XYZ(ptEnd.X, ptEnd.Y, 0);
-            XYZ d = new XYZ(ptPointOnArc.X, ptPointOnArc.Y, 0);
+            myMatrix1.RotateAt(angle, ptText);
+            XYZ xyzCenter = new XYZ(ptCenter.X, ptCenter.Y, 0);
+            XYZ xyzStart = new XYZ(ptStart.X, ptStart.Y, 0);
+            XYZ xyzEnd = new XYZ(ptEnd.X, ptEnd.Y, 0);
+            XYZ xyzOnArc = new XYZ(ptPointOnArc.X, ptPointOnArc.Y, 0);
             // The label shows the sweep in degrees, measured on screen points.
-            double calcAngle = GetAngle_MNLR(a, b, c, d) / Math.PI * 180;
-            string number = "R" + (calcAngle).ToString("f0");
+            double calcAngle = GetAngle_MNLR(xyzCenter, xyzStart, xyzEnd, xyzOnArc) / Math.PI * 180;
+            string text = "R" + (calcAngle).ToString("f0");
             Graph.m_graphics.Transform = myMatrix1;
-            Graph.m_graphics.DrawString(number, m_Font, m_myBrush, p1111, m_myStringFormat);
+            Graph.m_graphics.DrawString(text, m_Font, m_myBrush, ptText, m_myStringFormat);
             Graph.m_graphics.Transform = myMatrix;
             //恢复原笔颜色
             Graph.m_pen.Color = oldColor;
