@@ -30,10 +30,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 return Result.Failed;
             }
 
-            CmdViewType viewType = CmdViewType.DrawWall;
             // The view is switched or checked before drawing starts; if that fails, the command
             // ends with no message.
-            if (SwitchView.SetUsableView(viewType, commandData) != Result.Succeeded)
+            if (SwitchView.SetUsableView(CmdViewType.DrawWall, commandData) != Result.Succeeded)
             {
                 return Result.Failed;
             }

@@ -47,7 +47,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary>
         /// 标高及其高程
         /// </summary>
-        private List<KeyValuePair<Level, double>> m_KVPLevelelevationWallOffset;
+        private List<KeyValuePair<Level, double>> m_levelElevations;
 
         /// <summary>
         /// 获取imessage的消息参数
@@ -71,7 +71,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // points.
             m_bFirstDraw = true;
             m_wallTypes = new List<WallType>();
-            m_KVPLevelelevationWallOffset = new List<KeyValuePair<Level, double>>();
+            m_levelElevations = new List<KeyValuePair<Level, double>>();
             m_commandData = commandData;
             m_UIdoc = commandData.Application.ActiveUIDocument;
             m_doc = m_UIdoc.Document;
@@ -105,8 +105,8 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
 
             //窗体显示后，向Revit主窗口发送消息7，避免预览的墙被遮挡
-            int flags = 7;
-            SendMessage(_hWndRevit.Handle, flags, IntPtr.Zero, IntPtr.Zero);
+            int WM_SETFOCUS = 7;
+            SendMessage(_hWndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
 
             JigLineOperator jlo = new JigLineOperator(m_doc, df, m_commandData);
             // Every batch of walls is committed in its own transaction inside this group, and
@@ -129,10 +129,10 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                                 jlo.ClearSelectPt();
                             try
                             {
-                                // A failed or cancelled pick throws out of getWnadrawPoint;
+                                // A failed or cancelled pick throws out of pickWallPoints;
                                 // whatever segments were already added to pointDatas are still
                                 // used below.
-                                getWnadrawPoint(jlo, hyjig, df, ref pointDatas);
+                                pickWallPoints(jlo, hyjig, df, ref pointDatas);
                             }
                             catch (System.Exception)
                             { }
@@ -189,8 +189,8 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // Merging needs at least two segments.
             if (pointDatas.Count > 1)
                 reSetCurveList(ref pointDatas);
-            Transaction trun = new Transaction(m_doc, DrawWallResource.WallJig0003);
-            trun.Start();
+            Transaction transaction = new Transaction(m_doc, DrawWallResource.WallJig0003);
+            transaction.Start();
             foreach (var item in pointDatas)
             {
                 try
@@ -230,12 +230,12 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 catch (System.Exception ex)
                 {
                     // The batch is undone as a whole, and the user is told why its walls are gone.
-                    trun.RollBack();
+                    transaction.RollBack();
                     HYMessageBox.Show(ex.Message);
                     return Result.Failed;
                 }
             }
-            trun.Commit();
+            transaction.Commit();
             return Result.Succeeded;
         }
 
@@ -249,7 +249,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // start into one curve. Example: three collinear lines 0 to 1, 1 to 2 and 2 to 3 with
             // the same settings become one line 0 to 3. The list is rebuilt in place.
             Curve curveTotalend;
-            List<UseData> needPointData = new List<UseData>();
+            List<UseData> mergedPointDatas = new List<UseData>();
             for (int i = 0; i < pointDatas.Count; i++)
             {
                 UseData ud1 = pointDatas[i];
@@ -268,10 +268,10 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     else
                         break;
                 }
-                needPointData.Add(ud1);
+                mergedPointDatas.Add(ud1);
             }
             pointDatas.Clear();
-            pointDatas.AddRange(needPointData);
+            pointDatas.AddRange(mergedPointDatas);
         }
 
         /// <summary>
@@ -340,20 +340,20 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         private bool createBondArc(Arc wallline1, Arc wallline2, ref Curve curveTotal)
         {
             // Centres, radii and the joint are compared within 1 mm.
-            double length = Assist.AssistFunc.mmToFeet(1);
-            if (!wallline1.Center.IsEqual(wallline2.Center, length))
+            double tolerance = Assist.AssistFunc.mmToFeet(1);
+            if (!wallline1.Center.IsEqual(wallline2.Center, tolerance))
                 return false;
-            if (!wallline1.Radius.IsEqual(wallline2.Radius, length))
+            if (!wallline1.Radius.IsEqual(wallline2.Radius, tolerance))
                 return false;
             XYZ end_pointa1 = wallline1.GetEndPoint(0);
             XYZ end_pointa2 = wallline1.GetEndPoint(1);
             XYZ end_pointb1 = wallline2.GetEndPoint(0);
             XYZ end_pointb2 = wallline2.GetEndPoint(1);
-            if (!end_pointa2.IsEqual(end_pointb1, length))
+            if (!end_pointa2.IsEqual(end_pointb1, tolerance))
                 return false;
             // If the two arcs together close a full circle, the start and end would coincide and
             // Arc.Create could not build the arc from them, so they stay separate.
-            if (end_pointa1.IsEqual(end_pointb2, length))
+            if (end_pointa1.IsEqual(end_pointb2, tolerance))
                 return false;
             // The shared point of the two arcs is on the merged arc and serves as its third point.
             curveTotal = Arc.Create(end_pointa1, end_pointb2, end_pointb1);
@@ -363,22 +363,22 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// 得到墙的顶部标高及顶部偏移
         /// </summary>
         /// <param name="useData">墙交互数据</param>
-        /// <param name="d_level">墙高度</param>
+        /// <param name="dWallHeight">墙高度</param>
         /// <returns></returns>
-        private void getLevelAndHeigt(UseData useData, out double d_level)
+        private void getLevelAndHeigt(UseData useData, out double dWallHeight)
         {
-            KeyValuePair<Level, double> kvp_first = new KeyValuePair<Level, double>();
-            KeyValuePair<Level, double> kvp_second = new KeyValuePair<Level, double>();
+            KeyValuePair<Level, double> levelAbove = new KeyValuePair<Level, double>();
+            KeyValuePair<Level, double> levelBelow = new KeyValuePair<Level, double>();
             // Refreshes the level list that getLevel and the search below read.
             GetAllLevels();
             //当前标高
-            Level curlevel = getLevel(m_doc.ActiveView.GenLevel);
+            Level upperLevel = getLevel(m_doc.ActiveView.GenLevel);
             //显示指定标高
             if (useData.strWallHeight == "")
             {
-                if (curlevel != null && curlevel.Id.IntegerValue == m_doc.ActiveView.GenLevel.Id.IntegerValue)
+                if (upperLevel != null && upperLevel.Id.IntegerValue == m_doc.ActiveView.GenLevel.Id.IntegerValue)
                 {
-                    d_level = HYArchMethodLibrary.Utils.Common.MMToFeet(DataDefine.m_dDefaultWallHeight);
+                    dWallHeight = HYArchMethodLibrary.Utils.Common.MMToFeet(DataDefine.m_dDefaultWallHeight);
                     m_chooseLevel = m_doc.ActiveView.GenLevel;
                     m_LeveloffsetHeigt = HYArchMethodLibrary.Utils.Common.MMToFeet(DataDefine.m_dDefaultWallHeight);
                 }
@@ -386,53 +386,53 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 {
                     // Example: view level at 0 and next level at 3000 mm give a height of 3000 mm
                     // and a top offset of 0.
-                    d_level = curlevel.Elevation - m_doc.ActiveView.GenLevel.Elevation;
-                    m_chooseLevel = curlevel;
+                    dWallHeight = upperLevel.Elevation - m_doc.ActiveView.GenLevel.Elevation;
+                    m_chooseLevel = upperLevel;
                     m_LeveloffsetHeigt = 0;
                 }
             }
             else
             {
-                d_level = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(useData.strWallHeight));
+                dWallHeight = HYArchMethodLibrary.Utils.Common.MMToFeet(double.Parse(useData.strWallHeight));
                 // The top is placed at the level nearest to the absolute top elevation, plus an
                 // offset.
-                double totaloffset = m_doc.ActiveView.GenLevel.Elevation + d_level;
-                for (int i = 0; i < m_KVPLevelelevationWallOffset.Count; i++)
+                double topElevation = m_doc.ActiveView.GenLevel.Elevation + dWallHeight;
+                for (int i = 0; i < m_levelElevations.Count; i++)
                 {
                     // Above the highest level the wall is attached to that level with a positive
                     // offset.
-                    if (m_KVPLevelelevationWallOffset.Last().Value.LessThan(totaloffset))
+                    if (m_levelElevations.Last().Value.LessThan(topElevation))
                     {
-                        m_chooseLevel = m_KVPLevelelevationWallOffset.Last().Key;
-                        m_LeveloffsetHeigt = totaloffset - m_KVPLevelelevationWallOffset.Last().Value;
+                        m_chooseLevel = m_levelElevations.Last().Key;
+                        m_LeveloffsetHeigt = topElevation - m_levelElevations.Last().Value;
                         return;
                     }
                     // The list is ascending, so the first entry at or above the top gives the
                     // level above, and the entry before it gives the level below. When i is 0,
-                    // kvp_second keeps its default: no level and a value of 0.
-                    if (!m_KVPLevelelevationWallOffset[i].Value.LessThan(totaloffset))
+                    // levelBelow keeps its default: no level and a value of 0.
+                    if (!m_levelElevations[i].Value.LessThan(topElevation))
                     {
-                        kvp_first = m_KVPLevelelevationWallOffset[i];
+                        levelAbove = m_levelElevations[i];
                         if (i - 1 < 0) break;
-                        kvp_second = m_KVPLevelelevationWallOffset[i - 1];
+                        levelBelow = m_levelElevations[i - 1];
                         break;
                     }
                 }
-                double diffFirst = kvp_first.Value - totaloffset;
-                double diffSecond = totaloffset - kvp_second.Value;
+                double diffAbove = levelAbove.Value - topElevation;
+                double diffBelow = topElevation - levelBelow.Value;
                 
                 // The nearer level wins, and a tie goes to the upper level. Example: levels at 0,
                 // 3000 and 6000 mm with the view at 0. A height of 4000 picks 3000 with an offset
                 // of +1000, and a height of 5000 picks 6000 with an offset of -1000.
-                if (Math.Abs(diffFirst).LessThan( Math.Abs(diffSecond))||Math.Abs(diffFirst).IsEqual(Math.Abs(diffSecond)))
+                if (Math.Abs(diffAbove).LessThan( Math.Abs(diffBelow))||Math.Abs(diffAbove).IsEqual(Math.Abs(diffBelow)))
                 {
-                    m_chooseLevel = kvp_first.Key;
-                    m_LeveloffsetHeigt = -diffFirst;
+                    m_chooseLevel = levelAbove.Key;
+                    m_LeveloffsetHeigt = -diffAbove;
                 }
                 else
                 {
-                    m_chooseLevel = kvp_second.Key;
-                    m_LeveloffsetHeigt = diffSecond;
+                    m_chooseLevel = levelBelow.Key;
+                    m_LeveloffsetHeigt = diffBelow;
                 }
             }
         }
@@ -457,8 +457,8 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             levels.Reverse();
             foreach (Level level in levels)
             {
-                // Entries are appended to m_KVPLevelelevationWallOffset on every call.
-                m_KVPLevelelevationWallOffset.Add(new KeyValuePair<Level, double>(level, level.Elevation));
+                // Entries are appended to m_levelElevations on every call.
+                m_levelElevations.Add(new KeyValuePair<Level, double>(level, level.Elevation));
             }
             return levels;
         }
@@ -474,7 +474,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // The list is ascending, so an equal elevation is remembered and the first higher
             // level replaces it and stops the search. The result is null only when no level is at
             // or above gl.
-            foreach (var item in m_KVPLevelelevationWallOffset)
+            foreach (var item in m_levelElevations)
             {
                 Level level = item.Key;
                 if (level != null)
@@ -501,13 +501,13 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <param name="drawWall">类DrawWallForm对象</param>
         /// <param name="pointDatas">墙交互数据</param>
         /// <returns></returns>
-        private XYZ getWnadrawPoint(JigLineOperator jlo, HYJigExtend hyjig, DrawWallForm drawWall, ref List<UseData> pointDatas)
+        private XYZ pickWallPoints(JigLineOperator jlo, HYJigExtend hyjig, DrawWallForm drawWall, ref List<UseData> pointDatas)
         {
-            XYZ xyz = null;
+            XYZ pickedPoint = null;
             // Picks points until one comes back null, which is how Enter or cancel ends a chain.
             do
             {
-                xyz = null;
+                pickedPoint = null;
                 XYZ endPoint = jlo.GetEndPoint();
                 hyjig.SetJigInfo(drawWall.GetUseData());
                 try
@@ -515,9 +515,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     // The first point of a chain only sets a start; a segment exists from the
                     // second point on.
                     if (endPoint == null && m_bFirstDraw)//第一次是空
-                        xyz = hyjig.PickStartPoint(DrawWallResource.WallJig0001);
+                        pickedPoint = hyjig.PickStartPoint(DrawWallResource.WallJig0001);
                     else
-                        xyz = hyjig.PickEndPoint(endPoint, DrawWallResource.WallJig0001);
+                        pickedPoint = hyjig.PickEndPoint(endPoint, DrawWallResource.WallJig0001);
                 }
                 catch (System.Exception)
                 {
@@ -526,29 +526,29 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     if (jlo.GetEndPoint() != null && drawWall.m_isChangeMaterial)
                         m_bFirstDraw = false;
                     // A failed pick propagates to the caller.
-                    if (xyz == null)
+                    if (pickedPoint == null)
                         throw;
                 }
-                if (xyz != null)
+                if (pickedPoint != null)
                 {
                     UseData useData = drawWall.GetUseData();
                     if (useData.createArcWall && endPoint != null)
                     {
                         // Arc end points closer than 1 mm are ignored. A missing mid point ends
                         // the chain.
-                        if (endPoint.DistanceTo(xyz) > Assist.AssistFunc.mmToFeet(1))
+                        if (endPoint.DistanceTo(pickedPoint) > Assist.AssistFunc.mmToFeet(1))
                         {
                             hyjig.SetJigInfo(useData);
-                            XYZ midpoint = hyjig.PickArcMidPoint(endPoint, xyz, DrawWallResource.WallArc0001);
+                            XYZ midpoint = hyjig.PickArcMidPoint(endPoint, pickedPoint, DrawWallResource.WallArc0001);
                             if (midpoint != null)
-                                jlo.AddArcPoint(endPoint, xyz, midpoint, ref useData);
+                                jlo.AddArcPoint(endPoint, pickedPoint, midpoint, ref useData);
                             else
-                                xyz = null;
+                                pickedPoint = null;
                         }
                     }
                     else
                     {
-                        jlo.AddOnePoint(xyz, ref useData);
+                        jlo.AddOnePoint(pickedPoint, ref useData);
                     }
                     // Only picks that produced a curve are kept.
                     if (useData.wallCurve != null)
@@ -556,8 +556,8 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                         pointDatas.Add(useData);
                     }
                 }
-            } while (xyz != null);
-            return xyz;//回车退出
+            } while (pickedPoint != null);
+            return pickedPoint;//回车退出
         }
 
         /// <summary>
