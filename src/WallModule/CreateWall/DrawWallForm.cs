@@ -39,7 +39,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
         private bool m_selectedIndexChangeable;
 
-        private bool m_bIsArc;
+        private bool m_bIsWallTypePage;
 
         public bool m_bIsClickCLose;
 
@@ -51,27 +51,27 @@ namespace WallCreateAndEdit.WallModule.CreateWall
 
         private Previewer m_rightPreViewer;
 
-        private List<XYZ> m_lstXYZ1;
+        private List<XYZ> m_lstLeftOutline;
 
-        private List<XYZ> m_lstXYZ2;
+        private List<XYZ> m_lstRightOutline;
 
         private bool m_isLeftMaterialClick;
 
         private bool m_isRightMaterialClick;
 
-        private ControlInfoManager ConInfo2;
+        private ControlInfoManager m_controlInfo;
 
         private List<KeyValuePair<Control, bool>> m_ComboboxList;
 
-        private string m_wallTypeNameCreate;
+        private string m_wallTypeNameToSelect;
 
-        private int m_wallHeightCreateIndexCreate;
+        private int m_wallHeightSlot;
 
-        private int m_wallHeightCreateIndexUpdate;
+        private int m_wallHeightSlotSecond;
 
         private string m_strFileName;
 
-        private XmlDocument ReadXml;
+        private XmlDocument m_configXml;
 
         private IContainer components;
 
@@ -179,17 +179,17 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             m_WallWidthPreSecond = "300";
             m_lstWallHeight = new List<string>();
             m_lstWallHeightSecond = new List<string>();
-            m_lstXYZ1 = new List<XYZ>();
-            m_lstXYZ2 = new List<XYZ>();
+            m_lstLeftOutline = new List<XYZ>();
+            m_lstRightOutline = new List<XYZ>();
             m_ComboboxList = new List<KeyValuePair<Control, bool>>();
-            m_wallHeightCreateIndexCreate = 1;
-            m_wallHeightCreateIndexUpdate = 1;
-            m_wallTypeNameCreate = strWallFSType;
+            m_wallHeightSlot = 1;
+            m_wallHeightSlotSecond = 1;
+            m_wallTypeNameToSelect = strWallFSType;
             m_OriginalDoc = inputdoc;
             m_lstWallTypes = inputTypes;
             InitializeComponent();
             InitControlData();
-            ConInfo2 = new ControlInfoManager(this, m_ComboboxList);
+            m_controlInfo = new ControlInfoManager(this, m_ComboboxList);
             // Starts narrow, so only the tab control and the toolbar show. The wall type panel to
             // the right is revealed only when SwitchPage widens the client area for page 1.
             base.ClientSize = new Size(tabWall.Width + 8, toolStripWallShape.Bottom + 5);
@@ -215,14 +215,14 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         {
             if (tabWall.SelectedIndex == 0)
             {
-                m_bIsArc = false;
+                m_bIsWallTypePage = false;
                 m_controlData.nPageNum = 0;
                 base.ClientSize = new Size(tabWall.Width + 8, toolStripWallShape.Bottom + 5);
                 return;
             }
             if (tabWall.SelectedIndex == 1)
             {
-                m_bIsArc = true;
+                m_bIsWallTypePage = true;
                 m_controlData.nPageNum = 1;
                 btnLeftMaterialSecond.Enabled = false;
                 btnRightMaterialSecond.Enabled = false;
@@ -290,7 +290,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         private void treeWallTypes_AfterSelect(object sender, TreeViewEventArgs e)
         {
-            double num = 0.0;
+            double previewWidth = 0.0;
             WallType wallType = null;
             TreeNode selectedNode = treeWallTypes.SelectedNode;
             if (selectedNode != null && selectedNode.Name != "")
@@ -304,17 +304,17 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             {
                 case WallKind.Stacked:
                 case WallKind.Curtain:
-                    num = wallType.Width;
+                    previewWidth = wallType.Width;
                     break;
                 // For basic walls the preview width is the sum of the core layers only. The
                 // numeric box still shows the full type width.
                 case WallKind.Basic:
                     {
                         int firstCoreLayerIndex = wallType.GetCompoundStructure().GetFirstCoreLayerIndex();
-                        int num4 = wallType.GetCompoundStructure().GetLastCoreLayerIndex();
-                        for (int i = firstCoreLayerIndex; i <= num4; i++)
+                        int lastCoreLayerIndex = wallType.GetCompoundStructure().GetLastCoreLayerIndex();
+                        for (int i = firstCoreLayerIndex; i <= lastCoreLayerIndex; i++)
                         {
-                            num += wallType.GetCompoundStructure().GetLayerWidth(i);
+                            previewWidth += wallType.GetCompoundStructure().GetLayerWidth(i);
                         }
                         break;
                     }
@@ -322,7 +322,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // wallType.Width is scaled by DataDefine.m_dUnit before display, and the same factor
             // scales the core width passed to the preview.
             numWallWidthSecond.Value = decimal.Parse((wallType.Width * DataDefine.m_dUnit).ToString());
-            UpdateWallOutline(num * DataDefine.m_dUnit, isLeft: false);
+            UpdateWallOutline(previewWidth * DataDefine.m_dUnit, isLeft: false);
             m_rightPreViewer.Refresh();
         }
 
@@ -331,34 +331,33 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             // Outline order is 0 = top-left (3.2, 4), 1 = bottom-left, 2 = bottom-right, 3 =
             // top-right. The location and insulation curves index these positions directly, so the
             // order must be kept.
-            if (m_lstXYZ1.Count == 0)
+            if (m_lstLeftOutline.Count == 0)
             {
-                m_lstXYZ1.Add(new XYZ(3.2, 4.0, 0.0));
-                m_lstXYZ1.Add(new XYZ(3.2, 2.0, 0.0));
-                m_lstXYZ1.Add(new XYZ(4.0, 2.0, 0.0));
-                m_lstXYZ1.Add(new XYZ(4.0, 4.0, 0.0));
+                m_lstLeftOutline.Add(new XYZ(3.2, 4.0, 0.0));
+                m_lstLeftOutline.Add(new XYZ(3.2, 2.0, 0.0));
+                m_lstLeftOutline.Add(new XYZ(4.0, 2.0, 0.0));
+                m_lstLeftOutline.Add(new XYZ(4.0, 4.0, 0.0));
             }
-            if (m_lstXYZ2.Count == 0)
+            if (m_lstRightOutline.Count == 0)
             {
                 // The second outline starts as a copy of the first; after that, UpdateWallOutline
                 // with isLeft false reshapes it on its own.
-                m_lstXYZ2.AddRange(m_lstXYZ1);
+                m_lstRightOutline.AddRange(m_lstLeftOutline);
             }
             Icon = Resource.HongYeIcon;
-            ConInfo2.SetControlInfoToForm();
+            m_controlInfo.SetControlInfoToForm();
             btnArchWall.Checked = true;
             // ReadConfig runs after SetControlInfoToForm, so values from the XML file override
             // whatever that call restored. Setting the page number in ReadConfig also fires
             // tabWall_SelectedIndexChanged.
             ReadConfig();
-            string text = numWallWidth.Value.ToString();
-            UpdateWallOutline(double.Parse(text), isLeft: false);
+            UpdateWallOutline(double.Parse(numWallWidth.Value.ToString()), isLeft: false);
             m_rightPreViewer.Refresh();
             // Selecting by name runs after ReadConfig, so a type passed by the caller wins over
             // the saved tab and wall type.
-            if (m_wallTypeNameCreate != null)
+            if (m_wallTypeNameToSelect != null)
             {
-                SelectWallType(m_wallTypeNameCreate);
+                SelectWallType(m_wallTypeNameToSelect);
             }
         }
 
@@ -371,7 +370,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         {
             try
             {
-                ConInfo2.GetControlInfoToXml();
+                m_controlInfo.GetControlInfoToXml();
                 SaveConfig();
             }
             catch (Exception)
@@ -397,7 +396,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                         try
                         {
                             list = GetPreviewCurves();
-                            if (!m_bIsArc)
+                            if (!m_bIsWallTypePage)
                             {
                                 m_leftPreViewer.Curves = list;
                             }
@@ -425,14 +424,14 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         public void PressEsc()
         {
             m_bIsClickCLose = true;
-            byte bVk = 27;
-            int dwFlags = 0;
-            int dwFlags2 = 2;
-            int wMsg = 7;
-            SendMessage(DrawWallManager._hWndRevit.Handle, wMsg, IntPtr.Zero, IntPtr.Zero);
+            byte VK_ESCAPE = 27;
+            int keyDownFlags = 0;
+            int KEYEVENTF_KEYUP = 2;
+            int WM_SETFOCUS = 7;
+            SendMessage(DrawWallManager._hWndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
             // Key-down followed by key-up of the same key.
-            keybd_event(bVk, 0, dwFlags, 0);
-            keybd_event(bVk, 0, dwFlags2, 0);
+            keybd_event(VK_ESCAPE, 0, keyDownFlags, 0);
+            keybd_event(VK_ESCAPE, 0, KEYEVENTF_KEYUP, 0);
         }
 
         /// <summary>
@@ -620,42 +619,42 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         }
 
         /// <summary>
-        /// Keeps a ring of remembered heights. A new entry replaces slot m_wallHeightCreateIndex*,
+        /// Keeps a ring of remembered heights. A new entry replaces slot m_wallHeightSlot*,
         /// which cycles through 1..9, so slot 0 is never overwritten. The list needs at least ten
         /// entries or RemoveAt throws.
         /// </summary>
         private void cmbWallHeight_MouseLeave(object sender, EventArgs e)
         {
-            bool flag = false;
-            // m_bIsArc, not the sender, decides which combo is checked; both height combos share
+            bool isHeightAdded = false;
+            // m_bIsWallTypePage, not the sender, decides which combo is checked; both height combos share
             // this handler.
-            if (!m_bIsArc && cmbWallHeight.Text == "")
+            if (!m_bIsWallTypePage && cmbWallHeight.Text == "")
             {
                 HYMessageBox.Show("墙高不能为空！");
             }
-            else if (m_bIsArc && cmbWallHeightSecond.Text == "")
+            else if (m_bIsWallTypePage && cmbWallHeightSecond.Text == "")
             {
                 HYMessageBox.Show("墙高不能为空！");
             }
             else
             {
                 base.OnMouseLeave(e);
-                if (!m_bIsArc)
+                if (!m_bIsWallTypePage)
                 {
                     if (cmbWallHeight.Text != "" && !m_lstWallHeight.Contains(cmbWallHeight.Text))
                     {
-                        flag = true;
-                        m_lstWallHeight.RemoveAt(m_wallHeightCreateIndexCreate);
-                        m_lstWallHeight.Insert(m_wallHeightCreateIndexCreate, cmbWallHeight.Text);
-                        m_wallHeightCreateIndexCreate++;
-                        if (m_wallHeightCreateIndexCreate > 9)
+                        isHeightAdded = true;
+                        m_lstWallHeight.RemoveAt(m_wallHeightSlot);
+                        m_lstWallHeight.Insert(m_wallHeightSlot, cmbWallHeight.Text);
+                        m_wallHeightSlot++;
+                        if (m_wallHeightSlot > 9)
                         {
-                            m_wallHeightCreateIndexCreate = 1;
+                            m_wallHeightSlot = 1;
                         }
                     }
                     // The combo items are rebuilt from the list only after initialization and only
                     // when a value was actually inserted.
-                    if (m_selectedIndexChangeable && flag)
+                    if (m_selectedIndexChangeable && isHeightAdded)
                     {
                         cmbWallHeight.Items.Clear();
                         foreach (string item in m_lstWallHeight)
@@ -669,21 +668,21 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 {
                     if (cmbWallHeightSecond.Text != "" && !m_lstWallHeightSecond.Contains(cmbWallHeightSecond.Text))
                     {
-                        flag = true;
-                        m_lstWallHeightSecond.RemoveAt(m_wallHeightCreateIndexUpdate);
-                        m_lstWallHeightSecond.Insert(m_wallHeightCreateIndexUpdate, cmbWallHeightSecond.Text);
-                        m_wallHeightCreateIndexUpdate++;
-                        if (m_wallHeightCreateIndexUpdate > 9)
+                        isHeightAdded = true;
+                        m_lstWallHeightSecond.RemoveAt(m_wallHeightSlotSecond);
+                        m_lstWallHeightSecond.Insert(m_wallHeightSlotSecond, cmbWallHeightSecond.Text);
+                        m_wallHeightSlotSecond++;
+                        if (m_wallHeightSlotSecond > 9)
                         {
-                            m_wallHeightCreateIndexUpdate = 1;
+                            m_wallHeightSlotSecond = 1;
                         }
                     }
-                    if (m_selectedIndexChangeable && flag)
+                    if (m_selectedIndexChangeable && isHeightAdded)
                     {
                         cmbWallHeightSecond.Items.Clear();
-                        foreach (string item2 in m_lstWallHeightSecond)
+                        foreach (string item in m_lstWallHeightSecond)
                         {
-                            cmbWallHeightSecond.Items.Add(item2);
+                            cmbWallHeightSecond.Items.Add(item);
                         }
                         cmbWallHeightSecond.Refresh();
                     }
@@ -705,18 +704,18 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         {
             tabWall.SelectedIndex = 1;
             SwitchPage();
-            foreach (object node in treeWallTypes.Nodes)
+            foreach (TreeNode node in treeWallTypes.Nodes)
             {
-                foreach (TreeNode node2 in ((TreeNode)node).Nodes)
+                foreach (TreeNode typeNode in node.Nodes)
                 {
-                    if (!(node2.Text != strTargetWallName))
+                    if (typeNode.Text == strTargetWallName)
                     {
                         if (treeWallTypes.SelectedNode != null)
                         {
                             treeWallTypes.SelectedNode.Checked = false;
                         }
-                        node2.Checked = true;
-                        treeWallTypes.SelectedNode = node2;
+                        typeNode.Checked = true;
+                        treeWallTypes.SelectedNode = typeNode;
                         return;
                     }
                 }
@@ -752,10 +751,10 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 cmbWallHeight.Items.Add(item);
                 cmbWallHeightSecond.Items.Add(item);
             }
-            foreach (string item2 in DataDefine.m_wallHeight)
+            foreach (string item in DataDefine.m_wallHeight)
             {
-                m_lstWallHeight.Add(item2);
-                m_lstWallHeightSecond.Add(item2);
+                m_lstWallHeight.Add(item);
+                m_lstWallHeightSecond.Add(item);
             }
             cmbPurpose.SelectedIndex = 0;
             cmbPurposeSecond.SelectedIndex = 0;
@@ -777,24 +776,24 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         private void InitWallTypeTree()
         {
             treeWallTypes.Nodes.Clear();
-            TreeNode treeNode = treeWallTypes.Nodes.Add(DataDefine.m_strBaseWall);
-            TreeNode treeNode2 = treeWallTypes.Nodes.Add(DataDefine.m_strLaminatedWall);
-            TreeNode treeNode3 = treeWallTypes.Nodes.Add(DataDefine.m_strCurtainWall);
-            foreach (WallType lstWallType in m_lstWallTypes)
+            TreeNode basicNode = treeWallTypes.Nodes.Add(DataDefine.m_strBaseWall);
+            TreeNode stackedNode = treeWallTypes.Nodes.Add(DataDefine.m_strLaminatedWall);
+            TreeNode curtainNode = treeWallTypes.Nodes.Add(DataDefine.m_strCurtainWall);
+            foreach (WallType wallType in m_lstWallTypes)
             {
-                string name = lstWallType.Name;
-                string text = lstWallType.Id.IntegerValue.ToString();
-                if (lstWallType.Kind == WallKind.Basic)
+                string name = wallType.Name;
+                string idText = wallType.Id.IntegerValue.ToString();
+                if (wallType.Kind == WallKind.Basic)
                 {
-                    treeNode.Nodes.Add(text, name);
+                    basicNode.Nodes.Add(idText, name);
                 }
-                else if (lstWallType.Kind == WallKind.Stacked)
+                else if (wallType.Kind == WallKind.Stacked)
                 {
-                    treeNode2.Nodes.Add(text, name);
+                    stackedNode.Nodes.Add(idText, name);
                 }
-                else if (lstWallType.Kind == WallKind.Curtain)
+                else if (wallType.Kind == WallKind.Curtain)
                 {
-                    treeNode3.Nodes.Add(text, name);
+                    curtainNode.Nodes.Add(idText, name);
                 }
             }
             treeWallTypes.ExpandAll();
@@ -805,13 +804,13 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             }
             foreach (TreeNode node in treeWallTypes.Nodes)
             {
-                foreach (TreeNode node2 in node.Nodes)
+                foreach (TreeNode typeNode in node.Nodes)
                 {
                     // Node names are the integer ids written in the loop above, so int.Parse
                     // succeeds on every child node.
-                    if (int.Parse(node2.Name) == m_WallSelectedTypeId.IntegerValue)
+                    if (int.Parse(typeNode.Name) == m_WallSelectedTypeId.IntegerValue)
                     {
-                        treeWallTypes.SelectedNode = node2;
+                        treeWallTypes.SelectedNode = typeNode;
                         break;
                     }
                 }
@@ -824,15 +823,15 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         private void ReloadWallTypes()
         {
-            List<WallType> list = new List<WallType>();
+            List<WallType> wallTypes = new List<WallType>();
             foreach (Autodesk.Revit.DB.Element item in new FilteredElementCollector(m_OriginalDoc).OfClass(typeof(WallType)).ToElements())
             {
-                if (item is WallType item2)
+                if (item is WallType wallType)
                 {
-                    list.Add(item2);
+                    wallTypes.Add(wallType);
                 }
             }
-            m_lstWallTypes = list;
+            m_lstWallTypes = wallTypes;
             InitWallTypeTree();
         }
 
@@ -844,17 +843,17 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         {
             foreach (Control control in Controls)
             {
-                foreach (Control control2 in control.Controls)
+                foreach (Control child in control.Controls)
                 {
-                    if (!(control2 is TabPage))
+                    if (!(child is TabPage))
                     {
                         continue;
                     }
-                    foreach (Control control3 in control2.Controls)
+                    foreach (Control pageControl in child.Controls)
                     {
-                        if (control3 is ComboBox)
+                        if (pageControl is ComboBox)
                         {
-                            m_ComboboxList.Add(new KeyValuePair<Control, bool>(control3, value: false));
+                            m_ComboboxList.Add(new KeyValuePair<Control, bool>(pageControl, value: false));
                         }
                     }
                 }
@@ -908,48 +907,48 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         {
             if (isLeft)
             {
-                List<XYZ> list = new List<XYZ>();
-                list.AddRange(m_lstXYZ1);
+                List<XYZ> outline = new List<XYZ>();
+                outline.AddRange(m_lstLeftOutline);
                 if (numLeftKeepWarmWidth.Value.ToString() != DataDefine.m_strKeepWarmThickness)
                 {
-                    XYZ point = new XYZ(list[0].X - DataDefine.MMToViewData(m_controlData.strLeftKeepWarmWidth), list[0].Y, list[0].Z);
-                    XYZ point2 = new XYZ(list[1].X - DataDefine.MMToViewData(m_controlData.strLeftKeepWarmWidth), list[1].Y, list[1].Z);
-                    lstCurveInfo.Add(CreateCurveInfo(PenColor.Red, 2f, point, point2));
+                    XYZ leftTop = new XYZ(outline[0].X - DataDefine.MMToViewData(m_controlData.strLeftKeepWarmWidth), outline[0].Y, outline[0].Z);
+                    XYZ leftBottom = new XYZ(outline[1].X - DataDefine.MMToViewData(m_controlData.strLeftKeepWarmWidth), outline[1].Y, outline[1].Z);
+                    lstCurveInfo.Add(CreateCurveInfo(PenColor.Red, 2f, leftTop, leftBottom));
                 }
                 if (numRightKeepWarmWidth.Value.ToString() != DataDefine.m_strKeepWarmThickness)
                 {
-                    XYZ point3 = new XYZ(list[2].X + DataDefine.MMToViewData(m_controlData.strRightKeepWarmWidth), list[2].Y, list[2].Z);
-                    XYZ point4 = new XYZ(list[3].X + DataDefine.MMToViewData(m_controlData.strRightKeepWarmWidth), list[3].Y, list[3].Z);
-                    lstCurveInfo.Add(CreateCurveInfo(PenColor.Red, 2f, point3, point4));
+                    XYZ rightBottom = new XYZ(outline[2].X + DataDefine.MMToViewData(m_controlData.strRightKeepWarmWidth), outline[2].Y, outline[2].Z);
+                    XYZ rightTop = new XYZ(outline[3].X + DataDefine.MMToViewData(m_controlData.strRightKeepWarmWidth), outline[3].Y, outline[3].Z);
+                    lstCurveInfo.Add(CreateCurveInfo(PenColor.Red, 2f, rightBottom, rightTop));
                 }
             }
             else
             {
-                List<XYZ> list2 = new List<XYZ>();
-                list2.AddRange(m_lstXYZ2);
-                XYZ point5 = new XYZ(list2[0].X - DataDefine.m_dExtendLocationCv, list2[0].Y, list2[0].Z);
-                XYZ point6 = new XYZ(list2[1].X - DataDefine.m_dExtendLocationCv, list2[1].Y, list2[1].Z);
-                lstCurveInfo.Add(CreateCurveInfo(PenColor.Red, 2f, point5, point6));
-                XYZ point7 = new XYZ(list2[2].X + DataDefine.m_dExtendLocationCv, list2[2].Y, list2[2].Z);
-                XYZ point8 = new XYZ(list2[3].X + DataDefine.m_dExtendLocationCv, list2[3].Y, list2[3].Z);
-                lstCurveInfo.Add(CreateCurveInfo(PenColor.Red, 2f, point7, point8));
+                List<XYZ> outline = new List<XYZ>();
+                outline.AddRange(m_lstRightOutline);
+                XYZ leftTop = new XYZ(outline[0].X - DataDefine.m_dExtendLocationCv, outline[0].Y, outline[0].Z);
+                XYZ leftBottom = new XYZ(outline[1].X - DataDefine.m_dExtendLocationCv, outline[1].Y, outline[1].Z);
+                lstCurveInfo.Add(CreateCurveInfo(PenColor.Red, 2f, leftTop, leftBottom));
+                XYZ rightBottom = new XYZ(outline[2].X + DataDefine.m_dExtendLocationCv, outline[2].Y, outline[2].Z);
+                XYZ rightTop = new XYZ(outline[3].X + DataDefine.m_dExtendLocationCv, outline[3].Y, outline[3].Z);
+                lstCurveInfo.Add(CreateCurveInfo(PenColor.Red, 2f, rightBottom, rightTop));
             }
         }
 
         private CurveInfo GetLocationCurve()
         {
-            CurveInfo lstCurveInfo = default(CurveInfo);
+            CurveInfo curveInfo = default(CurveInfo);
             if (tabWall.SelectedIndex == 0)
             {
-                CalcLocationCurve(m_locationCv, ref lstCurveInfo);
-                return lstCurveInfo;
+                CalcLocationCurve(m_locationCv, ref curveInfo);
+                return curveInfo;
             }
             if (tabWall.SelectedIndex == 1)
             {
-                CalcLocationCurve(m_locationCvSecond, ref lstCurveInfo, isLeft: false);
-                return lstCurveInfo;
+                CalcLocationCurve(m_locationCvSecond, ref curveInfo, isLeft: false);
+                return curveInfo;
             }
-            return lstCurveInfo;
+            return curveInfo;
         }
 
         /// <summary>
@@ -958,60 +957,60 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// insulation thickness on page 0; on page 1 the left offset is the fixed extension and the
         /// right offset is zero.
         /// </summary>
-        private void CalcLocationCurve(LocationCv location, ref CurveInfo lstCurveInfo, bool isLeft = true)
+        private void CalcLocationCurve(LocationCv location, ref CurveInfo curveInfo, bool isLeft = true)
         {
-            double num = 0.0;
-            double num2 = 0.0;
-            List<XYZ> list = new List<XYZ>();
+            double leftOffset = 0.0;
+            double rightOffset = 0.0;
+            List<XYZ> outline = new List<XYZ>();
             if (isLeft)
             {
-                list.AddRange(m_lstXYZ1);
-                num = DataDefine.MMToViewData(numLeftKeepWarmWidth.Value.ToString());
-                num2 = DataDefine.MMToViewData(numRightKeepWarmWidth.Value.ToString());
+                outline.AddRange(m_lstLeftOutline);
+                leftOffset = DataDefine.MMToViewData(numLeftKeepWarmWidth.Value.ToString());
+                rightOffset = DataDefine.MMToViewData(numRightKeepWarmWidth.Value.ToString());
             }
             else
             {
-                list.AddRange(m_lstXYZ2);
-                num = DataDefine.m_dExtendLocationCv;
+                outline.AddRange(m_lstRightOutline);
+                leftOffset = DataDefine.m_dExtendLocationCv;
             }
-            XYZ xYZ = HYRGeometry.Geometry.CalculatMidPoint(list[0], list[3]);
-            XYZ xYZ2 = HYRGeometry.Geometry.CalculatMidPoint(list[1], list[2]);
-            xYZ = new XYZ(xYZ.X, xYZ.Y + DataDefine.m_dExtendLocationCv, xYZ.Z);
-            xYZ2 = new XYZ(xYZ2.X, xYZ2.Y - DataDefine.m_dExtendLocationCv, xYZ2.Z);
+            XYZ ptTop = HYRGeometry.Geometry.CalculatMidPoint(outline[0], outline[3]);
+            XYZ ptBottom = HYRGeometry.Geometry.CalculatMidPoint(outline[1], outline[2]);
+            ptTop = new XYZ(ptTop.X, ptTop.Y + DataDefine.m_dExtendLocationCv, ptTop.Z);
+            ptBottom = new XYZ(ptBottom.X, ptBottom.Y - DataDefine.m_dExtendLocationCv, ptBottom.Z);
             switch (location)
             {
                 case LocationCv.WallCenter:
                     if (isLeft)
                     {
-                        CalcWallCenterCurve(ref lstCurveInfo);
+                        CalcWallCenterCurve(ref curveInfo);
                     }
                     else
                     {
-                        lstCurveInfo = CreateCurveInfo(PenColor.Blue, 2f, xYZ, xYZ2);
+                        curveInfo = CreateCurveInfo(PenColor.Blue, 2f, ptTop, ptBottom);
                     }
                     break;
                 case LocationCv.CoreCenter:
-                    lstCurveInfo = CreateCurveInfo(PenColor.Blue, 2f, xYZ, xYZ2);
+                    curveInfo = CreateCurveInfo(PenColor.Blue, 2f, ptTop, ptBottom);
                     break;
                 case LocationCv.SurfaceLayerOuter:
-                    xYZ = new XYZ(list[0].X - num, xYZ.Y, xYZ.Z);
-                    xYZ2 = new XYZ(list[1].X - num, xYZ2.Y, xYZ2.Z);
-                    lstCurveInfo = CreateCurveInfo(PenColor.Blue, 2f, xYZ, xYZ2);
+                    ptTop = new XYZ(outline[0].X - leftOffset, ptTop.Y, ptTop.Z);
+                    ptBottom = new XYZ(outline[1].X - leftOffset, ptBottom.Y, ptBottom.Z);
+                    curveInfo = CreateCurveInfo(PenColor.Blue, 2f, ptTop, ptBottom);
                     break;
                 case LocationCv.SurfaceLayerInner:
-                    xYZ = new XYZ(list[3].X + num2, xYZ.Y, xYZ.Z);
-                    xYZ2 = new XYZ(list[2].X + num2, xYZ2.Y, xYZ2.Z);
-                    lstCurveInfo = CreateCurveInfo(PenColor.Blue, 2f, xYZ, xYZ2);
+                    ptTop = new XYZ(outline[3].X + rightOffset, ptTop.Y, ptTop.Z);
+                    ptBottom = new XYZ(outline[2].X + rightOffset, ptBottom.Y, ptBottom.Z);
+                    curveInfo = CreateCurveInfo(PenColor.Blue, 2f, ptTop, ptBottom);
                     break;
                 case LocationCv.CoreLayerOuter:
-                    xYZ = new XYZ(list[0].X, xYZ.Y, xYZ.Z);
-                    xYZ2 = new XYZ(list[1].X, xYZ2.Y, xYZ2.Z);
-                    lstCurveInfo = CreateCurveInfo(PenColor.Blue, 2f, xYZ, xYZ2);
+                    ptTop = new XYZ(outline[0].X, ptTop.Y, ptTop.Z);
+                    ptBottom = new XYZ(outline[1].X, ptBottom.Y, ptBottom.Z);
+                    curveInfo = CreateCurveInfo(PenColor.Blue, 2f, ptTop, ptBottom);
                     break;
                 case LocationCv.CoreLayerInner:
-                    xYZ = new XYZ(list[3].X, xYZ.Y, xYZ.Z);
-                    xYZ2 = new XYZ(list[2].X, xYZ2.Y, xYZ2.Z);
-                    lstCurveInfo = CreateCurveInfo(PenColor.Blue, 2f, xYZ, xYZ2);
+                    ptTop = new XYZ(outline[3].X, ptTop.Y, ptTop.Z);
+                    ptBottom = new XYZ(outline[2].X, ptBottom.Y, ptBottom.Z);
+                    curveInfo = CreateCurveInfo(PenColor.Blue, 2f, ptTop, ptBottom);
                     break;
             }
         }
@@ -1020,21 +1019,21 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// Center of the whole wall including insulation: the outline is widened by the left and
         /// right thicknesses before the midpoints are taken.
         /// </summary>
-        private void CalcWallCenterCurve(ref CurveInfo lstCurveInfo)
+        private void CalcWallCenterCurve(ref CurveInfo curveInfo)
         {
-            List<XYZ> list = new List<XYZ>();
-            list.AddRange(m_lstXYZ1);
-            double num = DataDefine.MMToViewData(numLeftKeepWarmWidth.Value.ToString());
-            double num2 = DataDefine.MMToViewData(numRightKeepWarmWidth.Value.ToString());
-            list[0] = new XYZ(list[0].X - num, list[0].Y, list[0].Z);
-            list[1] = new XYZ(list[1].X - num, list[1].Y, list[1].Z);
-            list[2] = new XYZ(list[2].X + num2, list[2].Y, list[2].Z);
-            list[3] = new XYZ(list[3].X + num2, list[3].Y, list[3].Z);
-            XYZ xYZ = HYRGeometry.Geometry.CalculatMidPoint(list[0], list[3]);
-            XYZ xYZ2 = HYRGeometry.Geometry.CalculatMidPoint(list[1], list[2]);
-            xYZ = new XYZ(xYZ.X, xYZ.Y + DataDefine.m_dExtendLocationCv, xYZ.Z);
-            xYZ2 = new XYZ(xYZ2.X, xYZ2.Y - DataDefine.m_dExtendLocationCv, xYZ2.Z);
-            lstCurveInfo = CreateCurveInfo(PenColor.Blue, 2f, xYZ, xYZ2);
+            List<XYZ> outline = new List<XYZ>();
+            outline.AddRange(m_lstLeftOutline);
+            double leftOffset = DataDefine.MMToViewData(numLeftKeepWarmWidth.Value.ToString());
+            double rightOffset = DataDefine.MMToViewData(numRightKeepWarmWidth.Value.ToString());
+            outline[0] = new XYZ(outline[0].X - leftOffset, outline[0].Y, outline[0].Z);
+            outline[1] = new XYZ(outline[1].X - leftOffset, outline[1].Y, outline[1].Z);
+            outline[2] = new XYZ(outline[2].X + rightOffset, outline[2].Y, outline[2].Z);
+            outline[3] = new XYZ(outline[3].X + rightOffset, outline[3].Y, outline[3].Z);
+            XYZ ptTop = HYRGeometry.Geometry.CalculatMidPoint(outline[0], outline[3]);
+            XYZ ptBottom = HYRGeometry.Geometry.CalculatMidPoint(outline[1], outline[2]);
+            ptTop = new XYZ(ptTop.X, ptTop.Y + DataDefine.m_dExtendLocationCv, ptTop.Z);
+            ptBottom = new XYZ(ptBottom.X, ptBottom.Y - DataDefine.m_dExtendLocationCv, ptBottom.Z);
+            curveInfo = CreateCurveInfo(PenColor.Blue, 2f, ptTop, ptBottom);
         }
 
         /// <summary>
@@ -1043,34 +1042,34 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         private List<CurveInfo> GetWallOutlineCurves()
         {
-            List<XYZ> list = new List<XYZ>();
-            List<CurveInfo> list2 = new List<CurveInfo>();
-            if (!m_bIsArc)
+            List<XYZ> outline = new List<XYZ>();
+            List<CurveInfo> curves = new List<CurveInfo>();
+            if (!m_bIsWallTypePage)
             {
-                list.AddRange(m_lstXYZ1);
+                outline.AddRange(m_lstLeftOutline);
             }
             else
             {
-                list.AddRange(m_lstXYZ2);
+                outline.AddRange(m_lstRightOutline);
             }
-            if (list.Count > 2)
+            if (outline.Count > 2)
             {
-                for (int i = 0; i < list.Count - 1; i++)
+                for (int i = 0; i < outline.Count - 1; i++)
                 {
-                    CurveInfo item = CreateCurveInfo(PenColor.Yellow, 2f, list[i], list[i + 1]);
+                    CurveInfo item = CreateCurveInfo(PenColor.Yellow, 2f, outline[i], outline[i + 1]);
                     if (item.CurveObj != null)
                     {
-                        list2.Add(item);
+                        curves.Add(item);
                     }
                 }
-                int index = list.Count - 1;
-                CurveInfo item2 = CreateCurveInfo(PenColor.Yellow, 2f, list[index], list[0]);
+                int index = outline.Count - 1;
+                CurveInfo item2 = CreateCurveInfo(PenColor.Yellow, 2f, outline[index], outline[0]);
                 if (item2.CurveObj != null)
                 {
-                    list2.Add(item2);
+                    curves.Add(item2);
                 }
             }
-            return list2;
+            return curves;
         }
 
         /// <summary>
@@ -1082,9 +1081,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         private void UpdateWallOutline(double dwallWidth, bool isLeft = true)
         {
-            double num = 1.0;
-            Autodesk.Revit.DB.Line line = null;
-            XYZ item = null;
+            double scale = 1.0;
+            Autodesk.Revit.DB.Line bottomEdge = null;
+            XYZ topLeft = null;
             // A zero width returns before anything changes, so neither the outline nor its
             // previous width moves.
             if (dwallWidth == 0.0)
@@ -1094,25 +1093,25 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             m_controlData.strWallWidth = dwallWidth.ToString();
             if (isLeft)
             {
-                if (m_lstXYZ1.Count == 0)
+                if (m_lstLeftOutline.Count == 0)
                 {
                     return;
                 }
-                line = Autodesk.Revit.DB.Line.CreateBound(m_lstXYZ1[1], m_lstXYZ1[2]);
-                item = m_lstXYZ1[0];
-                m_lstXYZ1.Clear();
+                bottomEdge = Autodesk.Revit.DB.Line.CreateBound(m_lstLeftOutline[1], m_lstLeftOutline[2]);
+                topLeft = m_lstLeftOutline[0];
+                m_lstLeftOutline.Clear();
             }
             else
             {
-                if (m_lstXYZ2.Count == 0)
+                if (m_lstRightOutline.Count == 0)
                 {
                     return;
                 }
-                line = Autodesk.Revit.DB.Line.CreateBound(m_lstXYZ2[1], m_lstXYZ2[2]);
-                item = m_lstXYZ2[0];
-                m_lstXYZ2.Clear();
+                bottomEdge = Autodesk.Revit.DB.Line.CreateBound(m_lstRightOutline[1], m_lstRightOutline[2]);
+                topLeft = m_lstRightOutline[0];
+                m_lstRightOutline.Clear();
             }
-            double num2 = line.Length;
+            double bottomLength = bottomEdge.Length;
             // The ratio is taken from the text forms of the widths, so equal text keeps a factor
             // of 1. Each outline keeps its own previous width (m_WallWidthPre for the left one,
             // m_WallWidthPreSecond for the right), updated afterwards, which makes its next call
@@ -1120,23 +1119,23 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             string widthPre = isLeft ? m_WallWidthPre : m_WallWidthPreSecond;
             if (m_controlData.strWallWidth != "" && m_controlData.strWallWidth != widthPre)
             {
-                num = double.Parse(m_controlData.strWallWidth) / double.Parse(widthPre);
+                scale = double.Parse(m_controlData.strWallWidth) / double.Parse(widthPre);
             }
             if (isLeft) m_WallWidthPre = dwallWidth.ToString(); else m_WallWidthPreSecond = dwallWidth.ToString();
-            num2 *= num;
+            bottomLength *= scale;
             if (isLeft)
             {
-                m_lstXYZ1.Add(item);
-                m_lstXYZ1.Add(new XYZ(3.2, 2.0, 0.0));
-                m_lstXYZ1.Add(new XYZ(3.2 + num2, 2.0, 0.0));
-                m_lstXYZ1.Add(new XYZ(3.2 + num2, 4.0, 0.0));
+                m_lstLeftOutline.Add(topLeft);
+                m_lstLeftOutline.Add(new XYZ(3.2, 2.0, 0.0));
+                m_lstLeftOutline.Add(new XYZ(3.2 + bottomLength, 2.0, 0.0));
+                m_lstLeftOutline.Add(new XYZ(3.2 + bottomLength, 4.0, 0.0));
             }
             else
             {
-                m_lstXYZ2.Add(item);
-                m_lstXYZ2.Add(new XYZ(3.2, 2.0, 0.0));
-                m_lstXYZ2.Add(new XYZ(3.2 + num2, 2.0, 0.0));
-                m_lstXYZ2.Add(new XYZ(3.2 + num2, 4.0, 0.0));
+                m_lstRightOutline.Add(topLeft);
+                m_lstRightOutline.Add(new XYZ(3.2, 2.0, 0.0));
+                m_lstRightOutline.Add(new XYZ(3.2 + bottomLength, 2.0, 0.0));
+                m_lstRightOutline.Add(new XYZ(3.2 + bottomLength, 4.0, 0.0));
             }
         }
 
@@ -1157,7 +1156,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// Line.CreateBound throws, for example on coincident points, the result carries a null
         /// curve, which callers check before use.
         /// </summary>
-        private CurveInfo CreateCurveInfo(PenColor clr, float width, XYZ xyz1, XYZ xyz2)
+        private CurveInfo CreateCurveInfo(PenColor clr, float width, XYZ ptFrom, XYZ ptTo)
         {
             Autodesk.Revit.DB.Transform transform = null;
             Autodesk.Revit.DB.Transform identity = Autodesk.Revit.DB.Transform.Identity;
@@ -1165,17 +1164,17 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             Autodesk.Revit.DB.Transform r2 = Autodesk.Revit.DB.Transform.Identity;
             transform = identity.Multiply(r);
             transform = transform.Multiply(r2);
-            XYZ xYZ = Geometry.TransformPoint(xyz1, transform);
-            XYZ xYZ2 = Geometry.TransformPoint(xyz2, transform);
-            Autodesk.Revit.DB.Line value = null;
+            XYZ ptStart = Geometry.TransformPoint(ptFrom, transform);
+            XYZ ptEnd = Geometry.TransformPoint(ptTo, transform);
+            Autodesk.Revit.DB.Line line = null;
             try
             {
-                value = Autodesk.Revit.DB.Line.CreateBound(xYZ, xYZ2);
-                return new CurveInfo(value, clr, width);
+                line = Autodesk.Revit.DB.Line.CreateBound(ptStart, ptEnd);
+                return new CurveInfo(line, clr, width);
             }
             catch (Exception)
             {
-                return new CurveInfo(value, clr, width);
+                return new CurveInfo(line, clr, width);
             }
         }
 
@@ -1184,7 +1183,6 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         private LocationCv GetLocation(string strLocation)
         {
-            LocationCv locationCv = LocationCv.WallCenter;
             if (strLocation == DataDefine.m_strLocationWallCenter)
             {
                 return LocationCv.WallCenter;
@@ -1209,7 +1207,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             {
                 return LocationCv.CoreLayerInner;
             }
-            return locationCv;
+            return LocationCv.WallCenter;
         }
 
         /// <summary>
@@ -1225,7 +1223,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             result.strWallWidth = numWallWidth.Value.ToString();
             result.strPurpose = cmbPurpose.Text;
             result.strMaterial2FillName = GetMaterialFill(cmbMaterial.Text);
-            if (m_bIsArc)
+            if (m_bIsWallTypePage)
             {
                 if (txtWallOffsetSecond.Text == "")
                 {
@@ -1259,7 +1257,6 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         private KeyValuePair<string, string> GetMaterialFill(string materialString)
         {
-            KeyValuePair<string, string> result = default(KeyValuePair<string, string>);
             if (materialString == DataDefine.m_strMaterialName1)
             {
                 return new KeyValuePair<string, string>(materialString, DataDefine.m_strMaterialFill1);
@@ -1300,11 +1297,11 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             {
                 return new KeyValuePair<string, string>(materialString, DataDefine.m_strMaterialFill10);
             }
-            return result;
+            return default(KeyValuePair<string, string>);
         }
 
         /// <summary>
-        /// Loads the config file from Product.DataLocation and keeps the document in ReadXml, which
+        /// Loads the config file from Product.DataLocation and keeps the document in m_configXml, which
         /// SaveConfig later writes back to m_strFileName. It returns null and shows a message on
         /// any load failure.
         /// </summary>
@@ -1315,11 +1312,11 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             m_strFileName = fileName;
             try
             {
-                ReadXml = new XmlDocument();
+                m_configXml = new XmlDocument();
                 // With no resolver, external entities and DTDs named in the file are not fetched.
-                ReadXml.XmlResolver = null;
-                ReadXml.Load(fileName);
-                result = ReadXml.DocumentElement;
+                m_configXml.XmlResolver = null;
+                m_configXml.Load(fileName);
+                result = m_configXml.DocumentElement;
                 return result;
             }
             catch (Exception)
@@ -1339,87 +1336,87 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             {
                 if (childNode.Name == DataDefine.m_strNodeWallHeight)
                 {
-                    if (childNode is XmlElement xmlElement)
+                    if (childNode is XmlElement element)
                     {
-                        xmlElement.SetAttribute(DataDefine.m_strValueAttribute, JoinValues(m_lstWallHeight));
+                        element.SetAttribute(DataDefine.m_strValueAttribute, JoinValues(m_lstWallHeight));
                     }
                 }
                 else if (childNode.Name == DataDefine.m_strNodeWallHeightSecond)
                 {
-                    if (childNode is XmlElement xmlElement2)
+                    if (childNode is XmlElement element)
                     {
-                        xmlElement2.SetAttribute(DataDefine.m_strValueAttribute, JoinValues(m_lstWallHeightSecond));
+                        element.SetAttribute(DataDefine.m_strValueAttribute, JoinValues(m_lstWallHeightSecond));
                     }
                 }
                 else if (childNode.Name == DataDefine.m_strNodeLeftKeepWarmWidth)
                 {
-                    if (childNode is XmlElement xmlElement3)
+                    if (childNode is XmlElement element)
                     {
-                        xmlElement3.SetAttribute(DataDefine.m_strValueAttribute, numLeftKeepWarmWidth.Value.ToString());
+                        element.SetAttribute(DataDefine.m_strValueAttribute, numLeftKeepWarmWidth.Value.ToString());
                     }
                 }
                 else if (childNode.Name == DataDefine.m_strNodeWallWidth)
                 {
-                    if (childNode is XmlElement xmlElement4)
+                    if (childNode is XmlElement element)
                     {
-                        xmlElement4.SetAttribute(DataDefine.m_strValueAttribute, numWallWidth.Value.ToString());
+                        element.SetAttribute(DataDefine.m_strValueAttribute, numWallWidth.Value.ToString());
                     }
                 }
                 else if (childNode.Name == DataDefine.m_strNodeRightKeepWarmWidth)
                 {
-                    if (childNode is XmlElement xmlElement5)
+                    if (childNode is XmlElement element)
                     {
-                        xmlElement5.SetAttribute(DataDefine.m_strValueAttribute, numRightKeepWarmWidth.Value.ToString());
+                        element.SetAttribute(DataDefine.m_strValueAttribute, numRightKeepWarmWidth.Value.ToString());
                     }
                 }
                 else if (childNode.Name == DataDefine.m_strNodeLeftKeepWarmId)
                 {
-                    if (childNode is XmlElement xmlElement6)
+                    if (childNode is XmlElement element)
                     {
                         // Stores the integer value of the element ids. An invalid id, for example
                         // after the material dialog was cancelled, is saved as that id's integer
                         // value.
-                        xmlElement6.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.strLeftKeepWarmId.IntegerValue.ToString());
+                        element.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.strLeftKeepWarmId.IntegerValue.ToString());
                     }
                 }
                 else if (childNode.Name == DataDefine.m_strNodeRightKeepWarmId)
                 {
-                    if (childNode is XmlElement xmlElement7)
+                    if (childNode is XmlElement element)
                     {
-                        xmlElement7.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.strRightKeepWarmId.IntegerValue.ToString());
+                        element.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.strRightKeepWarmId.IntegerValue.ToString());
                     }
                 }
                 else if (childNode.Name == DataDefine.m_strNodePageNum)
                 {
-                    if (childNode is XmlElement xmlElement8)
+                    if (childNode is XmlElement element)
                     {
-                        xmlElement8.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.nPageNum.ToString());
+                        element.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.nPageNum.ToString());
                     }
                 }
                 else if (childNode.Name == DataDefine.m_strNodeWallTypeId)
                 {
-                    if (childNode is XmlElement xmlElement9)
+                    if (childNode is XmlElement element)
                     {
-                        xmlElement9.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.wallTypeId.IntegerValue.ToString());
+                        element.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.wallTypeId.IntegerValue.ToString());
                     }
                 }
                 else if (childNode.Name == DataDefine.m_strNodeWallOffset)
                 {
-                    XmlElement xmlElement10 = childNode as XmlElement;
-                    xmlElement10.SetAttribute(DataDefine.m_strValueAttribute, txtWallOffset.Text);
+                    XmlElement element = childNode as XmlElement;
+                    element.SetAttribute(DataDefine.m_strValueAttribute, txtWallOffset.Text);
                 }
                 else if (childNode.Name == DataDefine.m_strNodeWallOffsetSecond)
                 {
-                    XmlElement xmlElement11 = childNode as XmlElement;
-                    xmlElement11.SetAttribute(DataDefine.m_strValueAttribute, txtWallOffsetSecond.Text);
+                    XmlElement element = childNode as XmlElement;
+                    element.SetAttribute(DataDefine.m_strValueAttribute, txtWallOffsetSecond.Text);
                 }
                 else if (childNode.Name == DataDefine.m_strNodeCreateArcWall)
                 {
-                    XmlElement xmlElement12 = childNode as XmlElement;
-                    xmlElement12.SetAttribute(DataDefine.m_strValueAttribute, btnArcWall.Checked.ToString());
+                    XmlElement element = childNode as XmlElement;
+                    element.SetAttribute(DataDefine.m_strValueAttribute, btnArcWall.Checked.ToString());
                 }
             }
-            ReadXml.Save(m_strFileName);
+            m_configXml.Save(m_strFileName);
         }
 
         /// <summary>
@@ -1428,21 +1425,21 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         private void ReadConfig()
         {
-            XmlElement xmlElement = LoadConfigRoot();
-            if (xmlElement == null)
+            XmlElement root = LoadConfigRoot();
+            if (root == null)
             {
                 return;
             }
-            foreach (XmlNode childNode in xmlElement.ChildNodes)
+            foreach (XmlNode childNode in root.ChildNodes)
             {
                 if (childNode.Name == DataDefine.m_strNodeWallHeight)
                 {
-                    XmlElement xmlElement2 = childNode as XmlElement;
+                    XmlElement element = childNode as XmlElement;
                     // The remembered heights fill both the combo and the list that it is rebuilt
                     // from and that SaveConfig writes back.
                     cmbWallHeight.Items.Clear();
                     m_lstWallHeight.Clear();
-                    foreach (string item in SplitValues(xmlElement2.GetAttribute(DataDefine.m_strValueAttribute)))
+                    foreach (string item in SplitValues(element.GetAttribute(DataDefine.m_strValueAttribute)))
                     {
                         cmbWallHeight.Items.Add(item);
                         m_lstWallHeight.Add(item);
@@ -1451,50 +1448,50 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 }
                 if (childNode.Name == DataDefine.m_strNodeWallHeightSecond)
                 {
-                    XmlElement xmlElement3 = childNode as XmlElement;
+                    XmlElement element = childNode as XmlElement;
                     cmbWallHeightSecond.Items.Clear();
                     m_lstWallHeightSecond.Clear();
-                    foreach (string item2 in SplitValues(xmlElement3.GetAttribute(DataDefine.m_strValueAttribute)))
+                    foreach (string item in SplitValues(element.GetAttribute(DataDefine.m_strValueAttribute)))
                     {
-                        cmbWallHeightSecond.Items.Add(item2);
-                        m_lstWallHeightSecond.Add(item2);
+                        cmbWallHeightSecond.Items.Add(item);
+                        m_lstWallHeightSecond.Add(item);
                     }
                     continue;
                 }
                 if (childNode.Name == DataDefine.m_strNodeLeftKeepWarmWidth)
                 {
-                    XmlElement xmlElement4 = childNode as XmlElement;
-                    numLeftKeepWarmWidth.Text = xmlElement4.GetAttribute(DataDefine.m_strValueAttribute);
+                    XmlElement element = childNode as XmlElement;
+                    numLeftKeepWarmWidth.Text = element.GetAttribute(DataDefine.m_strValueAttribute);
                     continue;
                 }
                 if (childNode.Name == DataDefine.m_strNodeWallWidth)
                 {
-                    XmlElement xmlElement5 = childNode as XmlElement;
-                    numWallWidth.Text = xmlElement5.GetAttribute(DataDefine.m_strValueAttribute);
+                    XmlElement element = childNode as XmlElement;
+                    numWallWidth.Text = element.GetAttribute(DataDefine.m_strValueAttribute);
                     continue;
                 }
                 if (childNode.Name == DataDefine.m_strNodeRightKeepWarmWidth)
                 {
-                    XmlElement xmlElement6 = childNode as XmlElement;
-                    numRightKeepWarmWidth.Text = xmlElement6.GetAttribute(DataDefine.m_strValueAttribute);
+                    XmlElement element = childNode as XmlElement;
+                    numRightKeepWarmWidth.Text = element.GetAttribute(DataDefine.m_strValueAttribute);
                     continue;
                 }
                 if (childNode.Name == DataDefine.m_strNodeLeftKeepWarmId)
                 {
-                    XmlElement xmlElement7 = childNode as XmlElement;
-                    m_controlData.strLeftKeepWarmId = new ElementId(int.Parse(xmlElement7.GetAttribute(DataDefine.m_strValueAttribute)));
+                    XmlElement element = childNode as XmlElement;
+                    m_controlData.strLeftKeepWarmId = new ElementId(int.Parse(element.GetAttribute(DataDefine.m_strValueAttribute)));
                     continue;
                 }
                 if (childNode.Name == DataDefine.m_strNodeRightKeepWarmId)
                 {
-                    XmlElement xmlElement8 = childNode as XmlElement;
-                    m_controlData.strRightKeepWarmId = new ElementId(int.Parse(xmlElement8.GetAttribute(DataDefine.m_strValueAttribute)));
+                    XmlElement element = childNode as XmlElement;
+                    m_controlData.strRightKeepWarmId = new ElementId(int.Parse(element.GetAttribute(DataDefine.m_strValueAttribute)));
                     continue;
                 }
                 if (childNode.Name == DataDefine.m_strNodePageNum)
                 {
-                    XmlElement xmlElement9 = childNode as XmlElement;
-                    m_controlData.nPageNum = int.Parse(xmlElement9.GetAttribute(DataDefine.m_strValueAttribute));
+                    XmlElement element = childNode as XmlElement;
+                    m_controlData.nPageNum = int.Parse(element.GetAttribute(DataDefine.m_strValueAttribute));
                     // Setting the tab index fires SelectedIndexChanged, which runs SwitchPage, so
                     // a saved page 1 widens the form and reloads the type tree here.
                     tabWall.SelectedIndex = m_controlData.nPageNum;
@@ -1502,32 +1499,30 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 }
                 if (childNode.Name == DataDefine.m_strNodeWallOffset)
                 {
-                    XmlElement xmlElement10 = childNode as XmlElement;
-                    string text = xmlElement10.GetAttribute(DataDefine.m_strValueAttribute);
-                    txtWallOffset.Text = text;
+                    XmlElement element = childNode as XmlElement;
+                    txtWallOffset.Text = element.GetAttribute(DataDefine.m_strValueAttribute);
                     continue;
                 }
                 if (childNode.Name == DataDefine.m_strNodeWallOffsetSecond)
                 {
-                    XmlElement xmlElement11 = childNode as XmlElement;
-                    string text2 = xmlElement11.GetAttribute(DataDefine.m_strValueAttribute);
-                    txtWallOffsetSecond.Text = text2;
+                    XmlElement element = childNode as XmlElement;
+                    txtWallOffsetSecond.Text = element.GetAttribute(DataDefine.m_strValueAttribute);
                     continue;
                 }
                 if (childNode.Name == DataDefine.m_strNodeCreateArcWall)
                 {
-                    XmlElement xmlElement12 = childNode as XmlElement;
+                    XmlElement element = childNode as XmlElement;
                     // Compares case-insensitively against "TRUE"; any other text selects the arch
                     // wall button.
-                    bool flag = xmlElement12.GetAttribute(DataDefine.m_strValueAttribute).ToUpper().CompareTo("TRUE") == 0;
-                    btnArchWall.Checked = !flag;
-                    btnArcWall.Checked = flag;
+                    bool isArc = element.GetAttribute(DataDefine.m_strValueAttribute).ToUpper().CompareTo("TRUE") == 0;
+                    btnArchWall.Checked = !isArc;
+                    btnArcWall.Checked = isArc;
                     continue;
                 }
                 if (childNode.Name == DataDefine.m_strNodeWallTypeId)
                 {
-                    XmlElement xmlElement13 = childNode as XmlElement;
-                    m_controlData.wallTypeId = new ElementId(int.Parse(xmlElement13.GetAttribute(DataDefine.m_strValueAttribute)));
+                    XmlElement element = childNode as XmlElement;
+                    m_controlData.wallTypeId = new ElementId(int.Parse(element.GetAttribute(DataDefine.m_strValueAttribute)));
                     // If the saved type no longer exists, the first basic wall type node is used
                     // instead. Any failure in that fallback, such as having no basic types, is
                     // ignored and the saved id is kept.
@@ -1568,7 +1563,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// </summary>
         private List<string> SplitValues(string strValue)
         {
-            int num = 0;
+            int barIndex = 0;
             List<string> list = new List<string>();
             while (true)
             {
@@ -1576,15 +1571,15 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 {
                     break;
                 }
-                num = strValue.IndexOf("|");
-                if (num == -1)
+                barIndex = strValue.IndexOf("|");
+                if (barIndex == -1)
                 {
                     break;
                 }
-                list.Add(strValue.Substring(0, num));
+                list.Add(strValue.Substring(0, barIndex));
                 // Removes the separator so the next search starts at the following value.
-                strValue = strValue.Substring(num).Remove(0, 1);
-                num = 0;
+                strValue = strValue.Substring(barIndex).Remove(0, 1);
+                barIndex = 0;
             }
             return list;
         }
