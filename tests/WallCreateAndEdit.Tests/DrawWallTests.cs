@@ -185,7 +185,7 @@ view 20 plan level=1 active
                 var data = new UseData
                 {
                     strPurpose = "内墙", strLeftKeepWarmWidth = "40", strWallWidth = "180", strRightKeepWarmWidth = "60",
-                    strLeftKeepWarmId = new ElementId(6), strRightKeepWarmId = ElementId.InvalidElementId,
+                    leftKeepWarmId = new ElementId(6), rightKeepWarmId = ElementId.InvalidElementId,
                     strMaterial2FillName = new KeyValuePair<string, string>("砖", "砌体-砖")
                 };
                 manager.SetUseData(data);
@@ -202,7 +202,7 @@ view 20 plan level=1 active
 
                 // The same name with the same insulation gives the type back; other insulation rewrites it.
                 Assert.Same(type, manager.CreateNewWallType());
-                data.strLeftKeepWarmId = new ElementId(5);
+                data.leftKeepWarmId = new ElementId(5);
                 manager.SetUseData(data);
                 Assert.Same(type, manager.CreateNewWallType());
                 Assert.Equal(5, type.GetCompoundStructure().GetLayers()[0].MaterialId.IntegerValue);
@@ -223,7 +223,7 @@ view 20 plan level=1 active
                     manager.SetUseData(new UseData
                     {
                         strPurpose = "内墙", strLeftKeepWarmWidth = left, strWallWidth = "180", strRightKeepWarmWidth = right,
-                        strLeftKeepWarmId = new ElementId(6), strRightKeepWarmId = new ElementId(6),
+                        leftKeepWarmId = new ElementId(6), rightKeepWarmId = new ElementId(6),
                         strMaterial2FillName = new KeyValuePair<string, string>("砖", "砌体-砖")
                     });
                     CompoundStructure cs = manager.CreateNewWallType().GetCompoundStructure();

@@ -15,9 +15,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary> 控件值右侧保温厚度 </summary>
         public string strRightKeepWarmWidth ;
         /// <summary> 左侧保温层材质id </summary>
-        public ElementId strLeftKeepWarmId ;
+        public ElementId leftKeepWarmId ;
         /// <summary> 右侧保温层材质id </summary>
-        public ElementId strRightKeepWarmId ;
+        public ElementId rightKeepWarmId ;
         /// <summary> 墙体类型 </summary>
         public ElementId wallTypeId ;
         /// <summary> 当前页码 </summary>

@@ -265,19 +265,19 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             {
                 if (m_isRightMaterialClick)
                 {
-                    m_controlData.strRightKeepWarmId = materialId;
+                    m_controlData.rightKeepWarmId = materialId;
                     m_isRightMaterialClick = false;
                 }
                 if (m_isLeftMaterialClick)
                 {
-                    m_controlData.strLeftKeepWarmId = materialId;
+                    m_controlData.leftKeepWarmId = materialId;
                     m_isLeftMaterialClick = false;
                 }
             }
             else
             {
-                m_controlData.strRightKeepWarmId = ElementId.InvalidElementId;
-                m_controlData.strLeftKeepWarmId = ElementId.InvalidElementId;
+                m_controlData.rightKeepWarmId = ElementId.InvalidElementId;
+                m_controlData.leftKeepWarmId = ElementId.InvalidElementId;
                 m_isRightMaterialClick = false;
                 m_isLeftMaterialClick = false;
             }
@@ -1246,8 +1246,8 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 result.location = GetLocation(cmbLocation.Text);
             }
             result.createArcWall = btnArcWall.Checked;
-            result.strLeftKeepWarmId = m_controlData.strLeftKeepWarmId;
-            result.strRightKeepWarmId = m_controlData.strRightKeepWarmId;
+            result.leftKeepWarmId = m_controlData.leftKeepWarmId;
+            result.rightKeepWarmId = m_controlData.rightKeepWarmId;
             return result;
         }
 
@@ -1376,14 +1376,14 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                         // Stores the integer value of the element ids. An invalid id, for example
                         // after the material dialog was cancelled, is saved as that id's integer
                         // value.
-                        element.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.strLeftKeepWarmId.IntegerValue.ToString());
+                        element.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.leftKeepWarmId.IntegerValue.ToString());
                     }
                 }
                 else if (childNode.Name == DataDefine.m_strNodeRightKeepWarmId)
                 {
                     if (childNode is XmlElement element)
                     {
-                        element.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.strRightKeepWarmId.IntegerValue.ToString());
+                        element.SetAttribute(DataDefine.m_strValueAttribute, m_controlData.rightKeepWarmId.IntegerValue.ToString());
                     }
                 }
                 else if (childNode.Name == DataDefine.m_strNodePageNum)
@@ -1479,13 +1479,13 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 if (childNode.Name == DataDefine.m_strNodeLeftKeepWarmId)
                 {
                     XmlElement element = childNode as XmlElement;
-                    m_controlData.strLeftKeepWarmId = new ElementId(int.Parse(element.GetAttribute(DataDefine.m_strValueAttribute)));
+                    m_controlData.leftKeepWarmId = new ElementId(int.Parse(element.GetAttribute(DataDefine.m_strValueAttribute)));
                     continue;
                 }
                 if (childNode.Name == DataDefine.m_strNodeRightKeepWarmId)
                 {
                     XmlElement element = childNode as XmlElement;
-                    m_controlData.strRightKeepWarmId = new ElementId(int.Parse(element.GetAttribute(DataDefine.m_strValueAttribute)));
+                    m_controlData.rightKeepWarmId = new ElementId(int.Parse(element.GetAttribute(DataDefine.m_strValueAttribute)));
                     continue;
                 }
                 if (childNode.Name == DataDefine.m_strNodePageNum)

@@ -38,9 +38,9 @@ namespace WallCreateAndEdit.WallModule.CreateWall
         /// <summary> 右侧保温厚度 </summary>
         public string strRightKeepWarmWidth ;
         /// <summary> 左侧保温材质Id </summary>
-        public ElementId strLeftKeepWarmId ;
+        public ElementId leftKeepWarmId ;
         /// <summary> 右侧保温材质Id </summary>
-        public ElementId strRightKeepWarmId ;
+        public ElementId rightKeepWarmId ;
         /// <summary> 物理厚度 </summary>
         public string strWallWidth ;
         /// <summary> 用途 </summary>

@@ -92,7 +92,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     // Widths are entered in millimetres and converted to feet; double.Parse throws
                     // on text that is not a number, which also ends in rollback.
                     CompoundStructureLayer clayer0 = new CompoundStructureLayer(Common.MMToFeet(double.Parse(m_useData.strLeftKeepWarmWidth)),
-                         MaterialFunctionAssignment.Insulation, m_useData.strLeftKeepWarmId);
+                         MaterialFunctionAssignment.Insulation, m_useData.leftKeepWarmId);
                     lstClayer.Add(clayer0);
                 }
 
@@ -106,7 +106,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                 {
                     CompoundStructureLayer clayer2 = null;
                     clayer2 = new CompoundStructureLayer(Common.MMToFeet(double.Parse(m_useData.strRightKeepWarmWidth)),
-                     MaterialFunctionAssignment.Insulation, m_useData.strRightKeepWarmId);
+                     MaterialFunctionAssignment.Insulation, m_useData.rightKeepWarmId);
                     lstClayer.Add(clayer2);
                 }
 
@@ -200,17 +200,17 @@ namespace WallCreateAndEdit.WallModule.CreateWall
                     // Compares by layer position: index 0 is checked against the left insulation
                     // and indexes 1 and 2 against the right. Returns false when there are no
                     // insulation layers at all.
-                    if (i == 0 && cStructLayers[i].MaterialId != m_useData.strLeftKeepWarmId)
+                    if (i == 0 && cStructLayers[i].MaterialId != m_useData.leftKeepWarmId)
                     {
                         return true;
                     }
 
-                    if (i == 1 && cStructLayers[i].MaterialId != m_useData.strRightKeepWarmId)
+                    if (i == 1 && cStructLayers[i].MaterialId != m_useData.rightKeepWarmId)
                     {
                         return true;
                     }
 
-                    if (i == 2 && cStructLayers[i].MaterialId != m_useData.strRightKeepWarmId)
+                    if (i == 2 && cStructLayers[i].MaterialId != m_useData.rightKeepWarmId)
                     {
                         return true;
                     }
