@@ -523,7 +523,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             {
                 e.Handled = true;
             }
-            else if (cmbWallHeight.Text == "" && cmbWallHeight.Text.Length == 0 && e.KeyChar == 48)
+            else if (cmbWallHeight.Text == "" && cmbWallHeight.Text.Length == 0 && e.KeyChar == '0')
             {
                 e.Handled = true;
             }
@@ -553,7 +553,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             {
                 e.Handled = true;
             }
-            else if (cmbWallHeightSecond.Text == "" && cmbWallHeightSecond.Text.Length == 0 && e.KeyChar == 48)
+            else if (cmbWallHeightSecond.Text == "" && cmbWallHeightSecond.Text.Length == 0 && e.KeyChar == '0')
             {
                 e.Handled = true;
             }
@@ -566,7 +566,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             {
                 e.Handled = true;
             }
-            else if (txtWallOffset.Text == "" && txtWallOffset.Text.Length == 0 && e.KeyChar == 48)
+            else if (txtWallOffset.Text == "" && txtWallOffset.Text.Length == 0 && e.KeyChar == '0')
             {
                 e.Handled = true;
             }
@@ -578,7 +578,7 @@ namespace WallCreateAndEdit.WallModule.CreateWall
             {
                 e.Handled = true;
             }
-            else if (txtWallOffsetSecond.Text == "" && txtWallOffsetSecond.Text.Length == 0 && e.KeyChar == 48)
+            else if (txtWallOffsetSecond.Text == "" && txtWallOffsetSecond.Text.Length == 0 && e.KeyChar == '0')
             {
                 e.Handled = true;
             }
