@@ -79,10 +79,10 @@ namespace WallCreateAndEdit.WallModule
             this.SetLevelList();
     BreakWallByLevelForm dlg = new BreakWallByLevelForm(cmdData,m_levels);
             dlg.Show(_hWndRevit);
-            const uint WM_ACTIVATE = 7;
+            const int WM_SETFOCUS = 7;
             // Activating Revit after Show returns focus there, so the rectangle pick can start
             // while the form stays visible.
-            SendMessage(_hWndRevit.Handle, (int)WM_ACTIVATE, IntPtr.Zero, IntPtr.Zero);
+            SendMessage(_hWndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
 
             try
             {

@@ -64,10 +64,10 @@ namespace WallCreateAndEdit.WallModule
                 // the user can still change the join mode on the panel.
                 form.Show(_hWndRevit);
 
-                int WM_ACTIVATE = 0x0007;
-                // Sends WM_ACTIVATE to the Revit window so focus goes back to it and the user can
+                int WM_SETFOCUS = 0x0007;
+                // Sends WM_SETFOCUS to the Revit window so focus goes back to it and the user can
                 // pick walls straight away instead of clicking the panel first.
-                SendMessage(_hWndRevit.Handle, WM_ACTIVATE, System.IntPtr.Zero, System.IntPtr.Zero);
+                SendMessage(_hWndRevit.Handle, WM_SETFOCUS, System.IntPtr.Zero, System.IntPtr.Zero);
 
                 Transaction transaction = null;
                 transaction = new Transaction(doc);

@@ -58,9 +58,9 @@ namespace WallCreateAndEdit.WallModule
             // The dialog is modeless and stays open across loop passes; its chamfer/fillet choice
             // and distances are read fresh on every pass.
             dlg2.Show(_hWndRevit);
-            int msg = 7;
+            int WM_SETFOCUS = 7;
             // Message 7 is sent to the main window after the dialog opens, before picking starts.
-            SendMessage(_hWndRevit.Handle, msg,
+            SendMessage(_hWndRevit.Handle, WM_SETFOCUS,
                 IntPtr.Zero, IntPtr.Zero);
             Result result = Result.Succeeded;
 

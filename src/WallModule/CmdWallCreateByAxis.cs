@@ -56,10 +56,10 @@ public class CmdWallCreateByAxis : Assist.HYCommandManual
             return Autodesk.Revit.UI.Result.Failed;
         }
 
-        var wMsg = 7;
+        int WM_SETFOCUS = 7;
         // Message 7 goes to the Revit main window after the dialog is shown and before the first
         // pick.
-        SendMessage(_hWndRevit.Handle, wMsg, System.IntPtr.Zero, System.IntPtr.Zero);
+        SendMessage(_hWndRevit.Handle, WM_SETFOCUS, System.IntPtr.Zero, System.IntPtr.Zero);
         // The loop has no exit condition. It ends only through the returns in the pick catch
         // blocks, and cancelling the pick counts as success.
         while (true)

@@ -37,8 +37,8 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
         try
         {
             dlgCurvesToWall.Show(_hWndRevit);
-            var wMsg = 7;
-            SendMessage(_hWndRevit.Handle, wMsg, System.IntPtr.Zero, System.IntPtr.Zero);
+            int WM_SETFOCUS = 7;
+            SendMessage(_hWndRevit.Handle, WM_SETFOCUS, System.IntPtr.Zero, System.IntPtr.Zero);
             // Each round takes one of three paths. A successful pick creates walls and repeats. A
             // failed pick with SendESC set may change the line style and then repeats. Any other
             // failed pick leaves the loop.
