@@ -22,8 +22,8 @@ public class CmdWallCreateByAxis : Assist.HYCommandManual
     {
         // Both commands work only in a plan view. If switching to a usable plan view fails, the
         // command stops before any dialog opens.
-        var flag = HYView.SwitchView.SetUsableView(HYView.CmdViewType.Plan, cmdData);
-        if (flag != Autodesk.Revit.UI.Result.Succeeded)
+        var viewResult = HYView.SwitchView.SetUsableView(HYView.CmdViewType.Plan, cmdData);
+        if (viewResult != Autodesk.Revit.UI.Result.Succeeded)
         {
             return Autodesk.Revit.UI.Result.Failed;
         }
@@ -92,52 +92,52 @@ public class CmdWallCreateByAxis : Assist.HYCommandManual
             }
 
             // This keeps only elements whose exact type is Grid, dropping everything else.
-            RemoveRaster(cmdData.Application.ActiveUIDocument.Document, ref pickedElements);
+            KeepGridsOnly(cmdData.Application.ActiveUIDocument.Document, ref pickedElements);
             Assist.AssistFunc.CompressArray(pickedElements);
             // Wall data is read again every round, so dialog edits apply to the next batch of
             // walls.
             dlgAxisToWall.GetWallData(ref m_data);
-            var list = new List<Curve>();
-            foreach (var item in pickedElements)
+            var gridCurves = new List<Curve>();
+            foreach (var element in pickedElements)
             {
-                var grid = item as Grid;
-                list.Add(grid.Curve);
+                var grid = element as Grid;
+                gridCurves.Add(grid.Curve);
             }
 
-            var list2 = new List<Curve>();
-            foreach (var item2 in list)
+            var pieces = new List<Curve>();
+            foreach (var gridCurve in gridCurves)
             {
                 // Each grid curve is formatted against the full picked set, and one curve may
                 // produce several pieces.
-                var collection = WallCreatorByCurve.FormatCurve(item2, list, m_doc, false);
-                list2.AddRange(collection);
+                var curvePieces = WallCreatorByCurve.FormatCurve(gridCurve, gridCurves, m_doc, false);
+                pieces.AddRange(curvePieces);
             }
 
             var loopSearcher = new SearchExternalLoop.LoopSearcher(cmdData);
-            var list3 = new List<Curve>();
-            // Closed outer loops are returned here. The remaining edges are written into list3 and
-            // become inner walls.
-            var collection2 = loopSearcher.GetEdgeLoopsByEdgeList(list2, ref list3);
+            var innerCurves = new List<Curve>();
+            // Closed outer loops are returned here. The remaining edges are written into
+            // innerCurves and become inner walls.
+            var outerLoops = loopSearcher.GetEdgeLoopsByEdgeList(pieces, ref innerCurves);
             var wallCreatorByCurve = new WallCreatorByCurve(m_uiApp, m_doc);
-            var list4 = wallCreatorByCurve.CreateWallByCurve(collection2, m_data.OutType, m_data.IdOutLevel, m_data.OutOffset, m_data.OutWallHeight, dlgAxisToWall.cbxBreak.Checked);
+            var outerWalls = wallCreatorByCurve.CreateWallByCurve(outerLoops, m_data.OutType, m_data.IdOutLevel, m_data.OutOffset, m_data.OutWallHeight, dlgAxisToWall.cbxBreak.Checked);
             // Inner walls always use offset 0.0, whatever offset the dialog holds.
-            var list5 = wallCreatorByCurve.CreateWallByCurve(list3, m_data.InType, m_data.IdInLevel, 0.0, m_data.InsideWallHeight, dlgAxisToWall.cbxBreak.Checked);
-            if (list4.Count == 0 && list5.Count == 0)
+            var innerWalls = wallCreatorByCurve.CreateWallByCurve(innerCurves, m_data.InType, m_data.IdInLevel, 0.0, m_data.InsideWallHeight, dlgAxisToWall.cbxBreak.Checked);
+            if (outerWalls.Count == 0 && innerWalls.Count == 0)
             {
                 WelviVio.Controls.HYMessageBox.Show(HiddenStrings.GetString(872));
             }
 
             // Joining runs after commit, outside this round's transaction.
             transaction.Commit();
-            wallCreatorByCurve.JoinLinkWalls(list4);
-            wallCreatorByCurve.JoinLinkWalls(list5);
+            wallCreatorByCurve.JoinLinkWalls(outerWalls);
+            wallCreatorByCurve.JoinLinkWalls(innerWalls);
         }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void RemoveRaster(Document document, ref List<Element> elementList)
+    private void KeepGridsOnly(Document document, ref List<Element> elementList)
     {
-        List<Element> list = new List<Element>();
+        List<Element> grids = new List<Element>();
         for (int i = 0; i < elementList.Count; i++)
         {
             Element element = elementList[i];
@@ -145,11 +145,11 @@ public class CmdWallCreateByAxis : Assist.HYCommandManual
             // The first check cannot change the result once the second holds.
             if (element.GetType() != typeof(MultiSegmentGrid) && element.GetType() == typeof(Grid))
             {
-                list.Add(element);
+                grids.Add(element);
             }
         }
 
         elementList.Clear();
-        elementList.AddRange(list);
+        elementList.AddRange(grids);
     }
 }

@@ -20,8 +20,8 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override Autodesk.Revit.UI.Result HYExcute(Autodesk.Revit.UI.ExternalCommandData cmdData, ref string message, Autodesk.Revit.DB.ElementSet elements)
     {
-        var flag = HYView.SwitchView.SetUsableView(HYView.CmdViewType.Plan, cmdData);
-        if (flag != Autodesk.Revit.UI.Result.Succeeded)
+        var viewResult = HYView.SwitchView.SetUsableView(HYView.CmdViewType.Plan, cmdData);
+        if (viewResult != Autodesk.Revit.UI.Result.Succeeded)
         {
             return Autodesk.Revit.UI.Result.Failed;
         }
@@ -47,16 +47,16 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
                 // Style names are read each round, so a style changed in the dialog filters the
                 // next pick.
                 var styleName = dlgCurvesToWall.LayerStyleName();
-                IList<Reference> list = new List<Reference>();
+                IList<Reference> references = new List<Reference>();
                 // The transaction starts only after picking succeeds, so a cancelled pick leaves
                 // nothing to roll back.
-                if (PickCurvesByLayerStyleName(styleName, ref list))
+                if (PickCurvesByLayerStyleName(styleName, ref references))
                 {
                     dlgCurvesToWall.GetWallData(ref m_data);
                     var curves = new List<Curve>();
                     // Only elements whose exact type is ModelLine, ModelArc, DetailLine or
                     // DetailArc add a curve. Anything else is skipped silently.
-                    foreach (var reference in list)
+                    foreach (var reference in references)
                     {
                         var element = m_doc.GetElement(reference);
                         if (element.GetType() == typeof(ModelLine))
@@ -81,25 +81,25 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
                         }
                     }
 
-                    var list2 = new List<Curve>();
-                    foreach (var item in curves)
+                    var pieces = new List<Curve>();
+                    foreach (var curve in curves)
                     {
                         // Each curve is formatted against every picked curve, and the result may
                         // hold more or fewer pieces than the input.
-                        var collection = WallCreatorByCurve.FormatCurve(item, curves, m_doc, true);
-                        list2.AddRange(collection);
+                        var curvePieces = WallCreatorByCurve.FormatCurve(curve, curves, m_doc, true);
+                        pieces.AddRange(curvePieces);
                     }
 
                     var wallCreatorByCurve = new WallCreatorByCurve(m_uiApp, m_doc);
                     var transaction = new Transaction(m_doc, HiddenStrings.GetString(898));
                     transaction.Start();
-                    List<List<Wall>> list3 = null;
+                    List<List<Wall>> walls = null;
                     try
                     {
                         // All walls in this command use the dialog's outer type, level, offset and
                         // height.
-                        list3 = wallCreatorByCurve.CreateWallByCurve(list2, m_data.OutType, m_data.IdOutLevel, m_data.OutOffset, m_data.OutWallHeight, dlgCurvesToWall.cbxBreak.Checked);
-                        if (list3.Count == 0)
+                        walls = wallCreatorByCurve.CreateWallByCurve(pieces, m_data.OutType, m_data.IdOutLevel, m_data.OutOffset, m_data.OutWallHeight, dlgCurvesToWall.cbxBreak.Checked);
+                        if (walls.Count == 0)
                         {
                             WelviVio.Controls.HYMessageBox.Show(HiddenStrings.GetString(872));
                         }
@@ -116,7 +116,7 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
 
                     transaction.Commit();
                     // Joining runs after commit, outside the round's transaction.
-                    wallCreatorByCurve.JoinLinkWalls(list3);
+                    wallCreatorByCurve.JoinLinkWalls(walls);
                     continue;
                 }
 
@@ -125,12 +125,12 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
                     // The flag is cleared first, so the next failed pick is not taken as another
                     // dialog request.
                     dlgCurvesToWall.SendESC = false;
-                    var text = "";
+                    var lineStyleName = "";
                     // A line is picked only when the dialog asked for it. Its style name then
                     // replaces the dialog's style.
-                    if (dlgCurvesToWall.PickBotton && TryPickLine(ref text))
+                    if (dlgCurvesToWall.PickBotton && TryPickLine(ref lineStyleName))
                     {
-                        dlgCurvesToWall.SetLayerStyle(text);
+                        dlgCurvesToWall.SetLayerStyle(lineStyleName);
                     }
 
                     continue;
