@@ -34,7 +34,7 @@ namespace WallCreateAndEdit.WallModule
                         if (levelList[j].Elevation > levelList[j + 1].Elevation)
                         {
                             sorted = false;
-                            Level temp = (Level)levelList[j];
+                            Level temp = levelList[j];
                             levelList[j] = levelList[j + 1];
                             levelList[j + 1] = temp;
                         }
@@ -251,11 +251,11 @@ namespace WallCreateAndEdit.WallModule
         {
             // Initial height of 4000 mm; the callers then reset the top constraint and height, so
             // this only has to be a valid positive value.
-            double walwidth = HYArchMethodLibrary.Utils.Common.MMToFeet(4000);
+            double initialHeight = HYArchMethodLibrary.Utils.Common.MMToFeet(4000);
 
             if (HYArchMethodLibrary.Utils.Geometry.IsEqual(offset, 0))
             {
-                wall = Wall.Create(this.doc, line, wallType.Id, level.Id, walwidth, 0, false, false);
+                wall = Wall.Create(this.doc, line, wallType.Id, level.Id, initialHeight, 0, false, false);
             }
             else
             {
@@ -270,7 +270,7 @@ namespace WallCreateAndEdit.WallModule
                 p1 = p1 + vector;
                 p2 = p2 + vector;
                 Line newLine = WelviVio.Revit.RevitExtension.HYLineEx.HYGetBound(p1, p2);
-                wall = Wall.Create(this.doc, newLine, wallType.Id, level.Id, walwidth, 0, false, false);
+                wall = Wall.Create(this.doc, newLine, wallType.Id, level.Id, initialHeight, 0, false, false);
             }
             // A straight wall that overlaps an existing wall is deleted and reported as not
             // created, so the caller skips it.
@@ -294,10 +294,10 @@ namespace WallCreateAndEdit.WallModule
         /// <returns></returns>
         private bool CreateArcWall(Arc arc, WallType wallType, double offset, Level level, out Wall wall)
         {
-            double walwidth = HYArchMethodLibrary.Utils.Common.MMToFeet(4000);
+            double initialHeight = HYArchMethodLibrary.Utils.Common.MMToFeet(4000);
             if (HYArchMethodLibrary.Utils.Geometry.IsEqual(offset, 0))
             {
-                wall = Wall.Create(this.doc, arc, wallType.Id, level.Id, walwidth, 0, false, false);
+                wall = Wall.Create(this.doc, arc, wallType.Id, level.Id, initialHeight, 0, false, false);
             }
             else
             {
@@ -324,7 +324,7 @@ namespace WallCreateAndEdit.WallModule
                 // to.
                 XYZ midPoint = HYArchMethodLibrary.Utils.Geometry.CalculatMidPoint(startPoint, endPoint, center, arc.Normal);
                 Arc newArc = RevitDocumentExtension.CreatHYArc(this.uiApp.Application, startPoint, endPoint, midPoint);
-                wall = Wall.Create(this.doc, newArc, wallType.Id, level.Id, walwidth, 0, false, false);
+                wall = Wall.Create(this.doc, newArc, wallType.Id, level.Id, initialHeight, 0, false, false);
             }
             // Arc walls are not checked for overlap, so this always returns true.
             return true;
@@ -346,22 +346,22 @@ namespace WallCreateAndEdit.WallModule
                 Curve curve1 = Assist.WallAssistFunc.GetWallCurve(wall);
                 foreach (Element item in eles)
                 {
-                    Wall innerWall = item as Wall;
+                    Wall otherWall = item as Wall;
                     // The filter can return the wall being tested; comparing against itself would
                     // always report an overlap.
-                    if (innerWall.Id == wall.Id)
+                    if (otherWall.Id == wall.Id)
                     {
                         continue;
                     }
-                    if (innerWall == null)
+                    if (otherWall == null)
                     {
                         continue;
                     }
                     else
                     {
-                        Curve curve2 = Assist.WallAssistFunc.GetWallCurve(innerWall);
-                        var type = Assist.CurveAssistFunc.GetOverlapType(uiApp, curve1, curve2);
-                        if (type != Assist.OverlapType.NoneOverlap)
+                        Curve curve2 = Assist.WallAssistFunc.GetWallCurve(otherWall);
+                        var overlapType = Assist.CurveAssistFunc.GetOverlapType(uiApp, curve1, curve2);
+                        if (overlapType != Assist.OverlapType.NoneOverlap)
                         {
                             return true;
                         }
@@ -453,13 +453,13 @@ namespace WallCreateAndEdit.WallModule
 
                 // Sorting by rotation starts from the end point that begins a counter-clockwise
                 // sweep: the start for a +Z normal, the end otherwise.
-                XYZ vector = arcCurve.GetHYEndPoint(1);
+                XYZ sweepStart = arcCurve.GetHYEndPoint(1);
                 if (arcCurve.Normal.IsAlmostEqualTo(XYZ.BasisZ))
                 {
-                    vector = arcCurve.GetHYEndPoint(0);
+                    sweepStart = arcCurve.GetHYEndPoint(0);
                 }
 
-                pnts.Sort(new SearchExternalLoop.RotationComparer(vector,
+                pnts.Sort(new SearchExternalLoop.RotationComparer(sweepStart,
                   center));
 
                 for (int i = 0; i < pnts.Count - 1; i++)
@@ -470,10 +470,10 @@ namespace WallCreateAndEdit.WallModule
                     if (!pnt1.IsAlmostEqualTo(pnt2))
                     {
                         //创建Arc,三点创建arc
-                        XYZ center1 = HYArchMethodLibrary.Utils.Geometry.CalculatMidPoint(pnt1,pnt2,center,XYZ.BasisZ);
+                        XYZ midPoint = HYArchMethodLibrary.Utils.Geometry.CalculatMidPoint(pnt1,pnt2,center,XYZ.BasisZ);
                         // Each piece is rebuilt through a mid point on the original circle, so the
                         // segments keep the original radius and centre.
-                        Arc arc = RevitDocumentExtension.CreatHYArc(doc.Application, pnt1, pnt2, center1);
+                        Arc arc = RevitDocumentExtension.CreatHYArc(doc.Application, pnt1, pnt2, midPoint);
                         ret.Add(arc);
                     }
                 }
