@@ -54,10 +54,10 @@ namespace WallCreateAndEdit.WallModule
             
             
             Document doc = cmdData.Application.ActiveUIDocument.Document;
-            DlgResetCorner dlg2 = new DlgResetCorner();
+            DlgResetCorner dialog = new DlgResetCorner();
             // The dialog is modeless and stays open across loop passes; its chamfer/fillet choice
             // and distances are read fresh on every pass.
-            dlg2.Show(_hWndRevit);
+            dialog.Show(_hWndRevit);
             int WM_SETFOCUS = 7;
             // Message 7 is sent to the main window after the dialog opens, before picking starts.
             SendMessage(_hWndRevit.Handle, WM_SETFOCUS,
@@ -81,8 +81,8 @@ namespace WallCreateAndEdit.WallModule
                     Wall wall = ele as Wall;
                     // A wall without a curve location makes these casts yield null, so the member
                     // access throws and the outer catch returns Failed.
-                    var ccc = wall.Location as LocationCurve;
-                    Line line = ccc.Curve as Line;
+                    var locationCurve = wall.Location as LocationCurve;
+                    Line line = locationCurve.Curve as Line;
                     //这时候的ele还是wall类型的
                     if (null == line)
                     {
@@ -92,11 +92,11 @@ namespace WallCreateAndEdit.WallModule
                     }
 
                     //选择第二面墙
-                    Reference reff = m_uiDoc.Selection.PickObject(ObjectType.Element, selFilter, "请选择另外一面与之拐角相连的墙");
-                    Element ele2 = m_doc.GetElement(reff);
+                    Reference pickref2 = m_uiDoc.Selection.PickObject(ObjectType.Element, selFilter, "请选择另外一面与之拐角相连的墙");
+                    Element ele2 = m_doc.GetElement(pickref2);
                     Wall wall2 = ele2 as Wall;
-                    var ccc2 = wall2.Location as LocationCurve;
-                    Line line2 = ccc2.Curve as Line;
+                    var locationCurve2 = wall2.Location as LocationCurve;
+                    Line line2 = locationCurve2.Curve as Line;
                     //这时候的ele还是wall类型的
                     if (null == line2)
                     {
@@ -106,23 +106,23 @@ namespace WallCreateAndEdit.WallModule
                     }
 
                     //获取墙端连接的墙
-                    ElementArray ele1Array = ccc.get_ElementsAtJoin(0);
-                    ElementArray ele2Array = ccc.get_ElementsAtJoin(1);
+                    ElementArray elementsAtStart = locationCurve.get_ElementsAtJoin(0);
+                    ElementArray elementsAtEnd = locationCurve.get_ElementsAtJoin(1);
                     List<ElementId> wallIds = new List<ElementId>();
-                    foreach (Autodesk.Revit.DB.Element item in ele1Array)
+                    foreach (Autodesk.Revit.DB.Element item in elementsAtStart)
                     {
                         wallIds.Add(item.Id);
                     }
 
-                    foreach (Autodesk.Revit.DB.Element item in ele2Array)
+                    foreach (Autodesk.Revit.DB.Element item in elementsAtEnd)
                     {
                         wallIds.Add(item.Id);
                     }
                     // Null when the two centre lines are parallel or overlap, since unbounded
                     // lines then have no single crossing point.
-                    XYZ insectPoint = GetIntersectPoint(wall, wall2);
+                    XYZ intersectPoint = GetIntersectPoint(wall, wall2);
                     //选中相同的墙
-                    while (null == insectPoint || wall.Id == wall2.Id)
+                    while (null == intersectPoint || wall.Id == wall2.Id)
                     {
                         //幕墙或叠层墙不再重新选择
                         if (wall.WallType.Kind == WallKind.Curtain || wall2.WallType.Kind == WallKind.Curtain || wall.WallType.Kind == WallKind.Stacked || wall2.WallType.Kind == WallKind.Stacked)
@@ -131,13 +131,13 @@ namespace WallCreateAndEdit.WallModule
                         }
 
                         WelviVio.Controls.HYMessageBox.Show("请选择平面上非独立的两条相交的墙");
-                        reff = m_uiDoc.Selection.PickObject(ObjectType.Element, selFilter, "请选择另外一面与之拐角相连的墙");
-                        wall2 = m_doc.GetElement(reff) as Wall;
-                        insectPoint = GetIntersectPoint(wall, wall2);
+                        pickref2 = m_uiDoc.Selection.PickObject(ObjectType.Element, selFilter, "请选择另外一面与之拐角相连的墙");
+                        wall2 = m_doc.GetElement(pickref2) as Wall;
+                        intersectPoint = GetIntersectPoint(wall, wall2);
                     }
                     
                     // Stacked walls that pass this check go on to the build, but only two basic
-                    // walls get trimmed in SetAlwaysJoin.
+                    // walls get trimmed in TrimToCutPoints.
                     if (wall.WallType.Kind == WallKind.Curtain || wall2.WallType.Kind == WallKind.Curtain)
                     {
                         WelviVio.Controls.HYMessageBox.Show("不能创建幕墙之间角度");
@@ -145,19 +145,19 @@ namespace WallCreateAndEdit.WallModule
                         continue;
                     }
                     // A stacked wall left the re-pick above without a crossing: picking starts again.
-                    if (null == insectPoint || wall.Id == wall2.Id)
+                    if (null == intersectPoint || wall.Id == wall2.Id)
                     {
                         WelviVio.Controls.HYMessageBox.Show("请选择平面上非独立的两条相交的墙");
                         transaction.RollBack();
                         continue;
                     }
                
-                    if (dlg2.m_bChamfer)
+                    if (dialog.m_bChamfer)
                     {
                         // Dialog values are in millimetres and compared before conversion; both
                         // chamfer legs must be at least 100 mm.
-                        double ccdist = 100;
-                        if (dlg2.Dist1 < ccdist || dlg2.Dist2 < ccdist)
+                        double minDistance = 100;
+                        if (dialog.Dist1 < minDistance || dialog.Dist2 < minDistance)
                         {
                             WelviVio.Controls.HYMessageBox.Show("距离不能小于100mm");
                             transaction.RollBack();
@@ -167,13 +167,13 @@ namespace WallCreateAndEdit.WallModule
                         {
                             // Distances are converted to feet, Revit's internal length unit,
                             // before any geometry is built.
-                            result = CreatChamfer(pickref, reff, Assist.AssistFunc.mmToFeet(dlg2.Dist1), Assist.AssistFunc.mmToFeet(dlg2.Dist2), ref message);
+                            result = CreatChamfer(pickref, pickref2, Assist.AssistFunc.mmToFeet(dialog.Dist1), Assist.AssistFunc.mmToFeet(dialog.Dist2), ref message);
                         }
                     }
                     else
                     {
-                        double ccdist = 100;
-                        if (dlg2.Radius < ccdist )
+                        double minDistance = 100;
+                        if (dialog.Radius < minDistance )
                         {
                             WelviVio.Controls.HYMessageBox.Show("半径不能小于100mm");
                             transaction.RollBack();
@@ -182,7 +182,7 @@ namespace WallCreateAndEdit.WallModule
                         else
                         {
 
-                            result = CreatCurveFillet(pickref, reff, Assist.AssistFunc.mmToFeet(dlg2.Radius), ref message);
+                            result = CreatCurveFillet(pickref, pickref2, Assist.AssistFunc.mmToFeet(dialog.Radius), ref message);
                         }
 
 
@@ -196,7 +196,7 @@ namespace WallCreateAndEdit.WallModule
                     }
                     else
                     {
-                        dlg2.Close();
+                        dialog.Close();
                         transaction.RollBack();
                         break;
                     }
@@ -208,7 +208,7 @@ namespace WallCreateAndEdit.WallModule
                 {
 
                     transaction.RollBack();
-                    dlg2.Close();
+                    dialog.Close();
                     return Result.Succeeded;
 
                 }
@@ -259,7 +259,7 @@ namespace WallCreateAndEdit.WallModule
                 //交点
                 XYZ iPoint = GetIntersectPoint(wall1, wall2);
                 //判断两墙端点相对交点的方向
-                bool btest = IsIntersect(wall1, wall2, iPoint);
+                bool isEndToStart = IsEndToStart(wall1, wall2, iPoint);
 
                 //投影到墙中心线
                 var p3 = Assist.CurveAssistFunc.GetClosestPointTo(m_uiApp, Assist.WallAssistFunc.GetWallCurve(wall1), p1, false);
@@ -268,14 +268,14 @@ namespace WallCreateAndEdit.WallModule
                 var p4 = Assist.CurveAssistFunc.GetClosestPointTo(m_uiApp, Assist.WallAssistFunc.GetWallCurve(wall2), p2, false);
 
                 //分成两段
-                XYZ newp3 = iPoint + (p3 - iPoint).Normalize() * dist1;
-                XYZ newp4 = iPoint + (p4 - iPoint).Normalize() * dist2;
+                XYZ cutPoint1 = iPoint + (p3 - iPoint).Normalize() * dist1;
+                XYZ cutPoint2 = iPoint + (p4 - iPoint).Normalize() * dist2;
 
                 // Only two basic walls are trimmed and rejoined; for other kinds the new wall is
                 // still created but the originals keep their length.
                 if (wall1.WallType.Kind == WallKind.Basic && wall2.WallType.Kind == WallKind.Basic)
                 {
-                    SetAlwaysJoin(wall1, newp3, wall2, newp4, iPoint);
+                    TrimToCutPoints(wall1, cutPoint1, wall2, cutPoint2, iPoint);
                 }
 
 
@@ -283,25 +283,25 @@ namespace WallCreateAndEdit.WallModule
                 Assist.WallDatum wallDatum2 = WallAssistFunc.GetWallDatum(m_doc, wall2);
                 //创建线墙
                 //自动判断线的方向
-                var borderLine = GetCanBoundLine(newp3, newp4, btest);
+                var borderLine = GetCanBoundLine(cutPoint1, cutPoint2, isEndToStart);
                 // The new wall takes the first wall's type, level and flip; its height is then
                 // copied from the first wall below.
                 Wall joinWall = RevitVersionFuncs.NewWall(m_doc, borderLine, wallDatum.wallType, wallDatum.level, 15, 15, wall1.Flipped, false);
-                double topOffset1 = wall1.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble();
-                joinWall.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).Set(topOffset1);
+                double baseOffset = wall1.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble();
+                joinWall.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).Set(baseOffset);
                 ElementId topConstraintId1 = wall1.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).AsElementId();
                 // An invalid top constraint means the wall is unconnected, so its fixed height is
                 // copied; otherwise the top level and top offset are copied.
                 if (ElementId.InvalidElementId == topConstraintId1)
                 {
-                    double topValu1 = wall1.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble();
-                    joinWall.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).Set(topValu1);
+                    double height = wall1.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble();
+                    joinWall.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).Set(height);
                 }
                 else
                 {
-                    double topOffset11 = wall1.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).AsDouble();
+                    double topOffset = wall1.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).AsDouble();
                     joinWall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).Set(wallDatum.idTopLevel);
-                    joinWall.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).Set(topOffset11);
+                    joinWall.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).Set(topOffset);
 
                 }
             }
@@ -342,46 +342,46 @@ namespace WallCreateAndEdit.WallModule
                 //交点
                 XYZ iPoint = GetIntersectPoint(wall1, wall2);
                 //判断两墙端点相对交点的方向
-                bool btest = IsIntersect(wall1, wall2, iPoint);
+                bool isEndToStart = IsEndToStart(wall1, wall2, iPoint);
                 //投影到墙中心线
-                var p3 = (Assist.CurveAssistFunc.GetClosestPointTo(m_uiApp, Assist.WallAssistFunc.GetWallCurve(wall1), p1, false) - iPoint).Normalize();
-                var p4 = (Assist.CurveAssistFunc.GetClosestPointTo(m_uiApp, Assist.WallAssistFunc.GetWallCurve(wall2), p2, false) - iPoint).Normalize();
-                double dangle = p3.AngleTo(p4);
+                var dir1 = (Assist.CurveAssistFunc.GetClosestPointTo(m_uiApp, Assist.WallAssistFunc.GetWallCurve(wall1), p1, false) - iPoint).Normalize();
+                var dir2 = (Assist.CurveAssistFunc.GetClosestPointTo(m_uiApp, Assist.WallAssistFunc.GetWallCurve(wall2), p2, false) - iPoint).Normalize();
+                double angle = dir1.AngleTo(dir2);
                 // Tangent length from the corner is r / tan(θ/2). Example: walls at 90° with r = 1
                 // ft give 1 ft; at 60° about 1.73 ft. Equal cuts on both walls keep the arc
                 // tangent to both.
-                double dist0 = radius / Math.Tan(dangle / 2);
-                XYZ newp3 = iPoint + p3 * dist0;
-                XYZ newp4 = iPoint + p4 * dist0;
+                double tangentLength = radius / Math.Tan(angle / 2);
+                XYZ cutPoint1 = iPoint + dir1 * tangentLength;
+                XYZ cutPoint2 = iPoint + dir2 * tangentLength;
                 if (wall1.WallType.Kind == WallKind.Basic && wall2.WallType.Kind == WallKind.Basic)
                 {
-                    SetAlwaysJoin(wall1, newp3, wall2, newp4, iPoint);
+                    TrimToCutPoints(wall1, cutPoint1, wall2, cutPoint2, iPoint);
                 }
 
 
                 Assist.WallDatum wallDatum1 = WallAssistFunc.GetWallDatum(m_doc, wall1);
                 Assist.WallDatum wallDatum2 = WallAssistFunc.GetWallDatum(m_doc, wall2);
 
-                // Directions are recomputed from the trimmed points; e_z bisects the corner angle.
-                p3 = (newp3 - iPoint).Normalize();
-                p4 = (newp4 - iPoint).Normalize();
-                XYZ e_z = ((p3 + p4) / 2).Normalize();
+                // Directions are recomputed from the trimmed points; bisector halves the corner angle.
+                dir1 = (cutPoint1 - iPoint).Normalize();
+                dir2 = (cutPoint2 - iPoint).Normalize();
+                XYZ bisector = ((dir1 + dir2) / 2).Normalize();
                 // The arc centre sits r / sin(θ/2) along the bisector; at 90° with r = 1 ft that
                 // is about 1.41 ft from the corner.
-                double k = radius / Math.Sin(dangle / 2);
-                XYZ p = iPoint + e_z * k;
-                XYZ centre;
+                double centerDistance = radius / Math.Sin(angle / 2);
+                XYZ arcCenter = iPoint + bisector * centerDistance;
+                XYZ arcMiddle;
                 //计算中心点
-                Arc arc = RevitDocumentExtension.CreatHYArc(m_doc, p, radius, 0, 2 * Math.PI, XYZ.BasisX, XYZ.BasisY);
+                Arc circle = RevitDocumentExtension.CreatHYArc(m_doc, arcCenter, radius, 0, 2 * Math.PI, XYZ.BasisX, XYZ.BasisY);
                 //创建线
-                var line = HYLineEx.HYGetBound(p, iPoint);
+                var line = HYLineEx.HYGetBound(arcCenter, iPoint);
                 IntersectionResultArray intersect = null;
-                line.Intersect(arc, out intersect);
+                line.Intersect(circle, out intersect);
                 if (null != intersect)
                 {
                     if (intersect.Size == 1)
                     {
-                        centre = intersect[0].XYZPoint;
+                        arcMiddle = intersect[0].XYZPoint;
                     }
                     else
                     {
@@ -394,22 +394,22 @@ namespace WallCreateAndEdit.WallModule
                 }
                 //创建弧
                 //自动判断弧的方向
-                Arc aa = CreatArc(newp3, newp4, centre, btest);
-                Wall w = RevitVersionFuncs.NewWall(m_doc, aa, wallDatum1.wallType, wallDatum1.level, 15, 15, wall1.Flipped, false);
+                Arc filletArc = CreatArc(cutPoint1, cutPoint2, arcMiddle, isEndToStart);
+                Wall filletWall = RevitVersionFuncs.NewWall(m_doc, filletArc, wallDatum1.wallType, wallDatum1.level, 15, 15, wall1.Flipped, false);
                 //调整属性参数
-                double topOffset1 = wall1.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble();
-                w.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).Set(topOffset1);
+                double baseOffset = wall1.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).AsDouble();
+                filletWall.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET).Set(baseOffset);
                 ElementId topConstraintId1 = wall1.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).AsElementId();
                 if (ElementId.InvalidElementId == topConstraintId1)
                 {
-                    double topValu1 = wall1.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble();
-                    w.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).Set(topValu1);
+                    double height = wall1.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).AsDouble();
+                    filletWall.get_Parameter(BuiltInParameter.WALL_USER_HEIGHT_PARAM).Set(height);
                 }
                 else
                 {
-                    double topOffset11 = wall1.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).AsDouble();
-                    w.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).Set(wallDatum1.idTopLevel);
-                    w.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).Set(topOffset11);
+                    double topOffset = wall1.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).AsDouble();
+                    filletWall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE).Set(wallDatum1.idTopLevel);
+                    filletWall.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET).Set(topOffset);
 
                 }
 
@@ -460,12 +460,12 @@ namespace WallCreateAndEdit.WallModule
         /// 设置墙连接
         /// </summary>
         /// <param name="wall1"></param>
-        /// <param name="p3"></param>
+        /// <param name="cutPoint1"></param>
         /// <param name="wall2"></param>
-        /// <param name="p4"></param>
+        /// <param name="cutPoint2"></param>
         /// <param name="IntersectPt"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void SetAlwaysJoin(Wall wall1, XYZ p3, Wall wall2, XYZ p4, XYZ IntersectPt)
+        private void TrimToCutPoints(Wall wall1, XYZ cutPoint1, Wall wall2, XYZ cutPoint2, XYZ IntersectPt)
         {
             //解除墙连接
             WallUtils.DisallowWallJoinAtEnd(wall1, 0);
@@ -479,19 +479,19 @@ namespace WallCreateAndEdit.WallModule
             //根据距离判断需要重设哪一侧
             if (wall1Start.DistanceTo(IntersectPt) < wall1End.DistanceTo(IntersectPt))
             {
-                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall1, p3, wall1End);
+                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall1, cutPoint1, wall1End);
             }
             else
             {
-                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall1, wall1Start, p3);
+                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall1, wall1Start, cutPoint1);
             }
             if (wall2Start.DistanceTo(IntersectPt) < wall2End.DistanceTo(IntersectPt))
             {
-                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall2, p4, wall2End);
+                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall2, cutPoint2, wall2End);
             }
             else
             {
-                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall2, wall2Start, p4);
+                Assist.WallAssistFunc.ResetLineWall(m_app, m_doc, wall2, wall2Start, cutPoint2);
             }
 
 
@@ -534,7 +534,7 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="IntersectPt"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool IsIntersect(Wall wall1, Wall wall2, XYZ IntersectPt)
+        private bool IsEndToStart(Wall wall1, Wall wall2, XYZ IntersectPt)
         {
             //创建线墙
             Curve curve1 = Assist.WallAssistFunc.GetWallCurve(wall1);
@@ -555,43 +555,43 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// 判断墙线的可能性
         /// </summary>
-        /// <param name="xyz1"></param>
-        /// <param name="xyz2"></param>
-        /// <param name="bb"></param>
+        /// <param name="end1"></param>
+        /// <param name="end2"></param>
+        /// <param name="inOrder"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Line GetCanBoundLine(XYZ xyz1, XYZ xyz2, bool bb)
+        private Line GetCanBoundLine(XYZ end1, XYZ end2, bool inOrder)
         {
             Line line = null;
-            if (bb)
+            if (inOrder)
             {
-                line = HYLineEx.HYGetBound(xyz1, xyz2);
+                line = HYLineEx.HYGetBound(end1, end2);
             }
             else
             {
-                line = HYLineEx.HYGetBound(xyz2, xyz1);
+                line = HYLineEx.HYGetBound(end2, end1);
             }
             return line;
         }
         /// <summary>
         /// 获取可用的圆弧线
         /// </summary>
-        /// <param name="xyz1"></param>
-        /// <param name="xyz2"></param>
-        /// <param name="xyz3"></param>
-        /// <param name="bb"></param>
+        /// <param name="end1"></param>
+        /// <param name="end2"></param>
+        /// <param name="pointOnArc"></param>
+        /// <param name="inOrder"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Arc CreatArc(XYZ xyz1, XYZ xyz2, XYZ xyz3, bool bb)
+        private Arc CreatArc(XYZ end1, XYZ end2, XYZ pointOnArc, bool inOrder)
         {
             Arc arc = null;
-            if (bb)
+            if (inOrder)
             {
-                arc = RevitDocumentExtension.CreatHYArc(m_doc, xyz1, xyz2, xyz3);
+                arc = RevitDocumentExtension.CreatHYArc(m_doc, end1, end2, pointOnArc);
             }
             else
             {
-                arc = RevitDocumentExtension.CreatHYArc(m_doc, xyz2, xyz1, xyz3);
+                arc = RevitDocumentExtension.CreatHYArc(m_doc, end2, end1, pointOnArc);
             }
             return arc;
         }
