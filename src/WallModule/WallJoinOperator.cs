@@ -1561,7 +1561,7 @@ namespace WallCreateAndEdit.WallModule
 
             try
             {
-                string prompt = joinType == (JoinType)0 ? "请选择一个墙" : "请选择一个墙";
+                string prompt = joinType == JoinType.UnJoin ? "请选择一个墙" : "请选择一个墙";
 
                 reference = sel.PickObject(ObjectType.Element, new WallFilter(), prompt);
             }
@@ -1588,7 +1588,7 @@ namespace WallCreateAndEdit.WallModule
 
             if (Utils.Geometry.LessThan(distanceStart, distanceEnd))
             {
-                if ((int)joinType == 0)
+                if (joinType == JoinType.UnJoin)
                 {
                     WallUtils.DisallowWallJoinAtEnd(wall, 0);
                 }
@@ -1599,7 +1599,7 @@ namespace WallCreateAndEdit.WallModule
             }
             else
             {
-                if ((int)joinType == 0)
+                if (joinType == JoinType.UnJoin)
                 {
                     WallUtils.DisallowWallJoinAtEnd(wall, 1);
                 }
@@ -1627,7 +1627,7 @@ namespace WallCreateAndEdit.WallModule
 
             try
             {
-                string prompt = (int)joinType == 0 ? "请选择一个墙" : "请选择一个墙";
+                string prompt = joinType == JoinType.UnJoin ? "请选择一个墙" : "请选择一个墙";
 
                 reference = sel.PickObject(ObjectType.Element, new WallFilter(), prompt);
             }
@@ -1644,7 +1644,7 @@ namespace WallCreateAndEdit.WallModule
                 return true;
             }
 
-            if ((int)joinType == 0)
+            if (joinType == JoinType.UnJoin)
             {
                 WallUtils.DisallowWallJoinAtEnd(wall, 0);
                 WallUtils.DisallowWallJoinAtEnd(wall, 1);
@@ -1673,7 +1673,7 @@ namespace WallCreateAndEdit.WallModule
 
             try
             {
-                string prompt = (int)joinType == 0 ? "请框选多道墙" : "请框选多道墙";
+                string prompt = joinType == JoinType.UnJoin ? "请框选多道墙" : "请框选多道墙";
 
                 listSelectWall = sel.PickElementsByRectangle(new WallFilter(), prompt);
             }
@@ -1692,7 +1692,7 @@ namespace WallCreateAndEdit.WallModule
                     continue;
                 }
 
-                if ((int)joinType == 0)
+                if (joinType == JoinType.UnJoin)
                 {
                     WallUtils.DisallowWallJoinAtEnd(wall, 0);
                     WallUtils.DisallowWallJoinAtEnd(wall, 1);
