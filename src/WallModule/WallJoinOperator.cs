@@ -70,14 +70,14 @@ namespace WallCreateAndEdit.WallModule
                     //修改自己的
                     double mindis1 = double.MaxValue;
                     int index = 4;
-                    var listWall1 = DetermineParallelWallsToBreak(item, position, out index, out mindis1);
+                    var listWall1 = DeterminePerpendicularWallsToBreak(item, position, out index, out mindis1);
                     //处理可见记录的墙
-                    var resultWall = GetVisibleWall(listWall1, rankStr);
+                    var resultWall = KeepWallsOfType(listWall1, rankStr);
 
                     //查找可见相交的墙
                     var resultWall1 = GetVerticalIntersectionWall(item, resultWall);
                     //处理相交记录
-                    var verticalWall = GetVisibleWall(resultWall1, rankStr);
+                    var verticalWall = KeepWallsOfType(resultWall1, rankStr);
                     if (result.Count == 0 && resultWall.Count == 0 && verticalWall.Count == 0)
                     {
                         failedCount++;
@@ -95,13 +95,13 @@ namespace WallCreateAndEdit.WallModule
                     foreach (var item1 in result)
                     {
                         // Returns false, and the whole group is therefore rolled back, as soon as
-                        // a joined wall does not pass GetIsParallelWall.
-                        if (!GetIsParallelWall(item, item1))
+                        // a joined wall does not pass IsPerpendicularWall.
+                        if (!IsPerpendicularWall(item, item1))
                         {
                             HYMessageBox.Show("打断失败,无法修改未打断的墙");
                             return false;
                         }
-                        SetMatchWallJoin(_doc, item, item1);
+                        UnjoinWallGeometry(_doc, item, item1);
                     }
 
                     SetJoinWall(_uiDoc, resultWall, item, index);
@@ -139,7 +139,7 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="list"></param>
         /// <param name="str"></param>
         /// <returns></returns>
-        private List<Wall> GetVisibleWall(List<Wall> list, string str)
+        private List<Wall> KeepWallsOfType(List<Wall> list, string str)
         {
 
             for (int i = 0; i < list.Count; i++)
@@ -212,16 +212,16 @@ namespace WallCreateAndEdit.WallModule
             XYZ pointPick = null;
             // Neighbours are unjoined and re-snapped only if they all belong to one stacked wall,
             // or when `index` is 2 or 3.
-            if (IsWallParallelWall(uidoc.Document, list) || index == 2 || index == 3)
+            if (BelongToOneWall(uidoc.Document, list) || index == 2 || index == 3)
             {
                 for (int i = 0; i < list.Count; i++)
                 {
                     var tempWall = list[i];
                     //垂直打断
                     int wallJoinIndex = 0;
-                    if (IsWallJoinJudgment(tempWall, item, out wallJoinIndex))
+                    if (IsJoinedAtEnd(tempWall, item, out wallJoinIndex))
                     {
-                        SetWallNoJoinAll(uidoc, tempWall, wallJoinIndex);
+                        DisallowJoinAtEnd(uidoc, tempWall, wallJoinIndex);
                         //重新吸附方向/
                         if (index == 3)
                         {
@@ -258,7 +258,7 @@ namespace WallCreateAndEdit.WallModule
                 //修改了自己
                 if (index == 0 || index == 1 || index == 2)
                 {
-                    SetWallNoJoinAll(uidoc, item, index);
+                    DisallowJoinAtEnd(uidoc, item, index);
                 }
 
                 foreach (var itemWall in list)
@@ -464,12 +464,12 @@ namespace WallCreateAndEdit.WallModule
             if (Utils.Geometry.LessThan(minDistance, minDis))
             {
 
-                if (!GetIsParallelWall(item[0], reWall))
+                if (!IsPerpendicularWall(item[0], reWall))
                 {
                     HYMessageBox.Show("打断失败,无法修改未打断的墙");
                     return true;
                 }
-                SetMatchWallJoin(doc, item[0], reWall);
+                UnjoinWallGeometry(doc, item[0], reWall);
 
             }
             else
@@ -546,13 +546,13 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="doc"></param>
         /// <param name="walls"></param>
         /// <returns></returns>
-        private bool IsWallParallelWall(Document doc, List<Wall> walls)
+        private bool BelongToOneWall(Document doc, List<Wall> walls)
         {
             for (int i = 0; i < walls.Count; i++)
             {
                 for (int j = i; j < walls.Count; j++)
                 {
-                    if (!IsWallStackedWallJoin(doc, walls[i], walls[j]))
+                    if (!IsSameStackedWall(doc, walls[i], walls[j]))
                     {
                         return false;
                     }
@@ -566,7 +566,7 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="wallBest"></param>
         /// <param name="item"></param>
         /// <returns></returns>
-        private bool IsWallStackedWallJoin(Document doc, Wall wallBest, Wall item)
+        private bool IsSameStackedWall(Document doc, Wall wallBest, Wall item)
         {
             if (wallBest.IsStackedWallMember)
             {
@@ -606,16 +606,16 @@ namespace WallCreateAndEdit.WallModule
                 return;
             }
             //修改其它的墙，，应该要打断与他重合的墙
-            if (IsWallParallelWall(uidoc.Document, wall))
+            if (BelongToOneWall(uidoc.Document, wall))
             {
                 for (int i = 0; i < wall.Count; i++)
                 {
                     //垂直直角打断
                     var item = wall[i];
                     int wallJoinIndex = 0;
-                    if (IsWallJoinJudgment(item, tempWall, out wallJoinIndex))
+                    if (IsJoinedAtEnd(item, tempWall, out wallJoinIndex))
                     {
-                        SetWallNoJoinAll(uidoc, item, wallJoinIndex);
+                        DisallowJoinAtEnd(uidoc, item, wallJoinIndex);
 
                         //重新吸附方向
                         XYZ pointPick = null;
@@ -638,7 +638,7 @@ namespace WallCreateAndEdit.WallModule
             //修改了自己
             if (index == 0 || index == 1)
             {
-                SetWallNoJoinAll(uidoc, tempWall, index);
+                DisallowJoinAtEnd(uidoc, tempWall, index);
             }
             foreach (var item in wall)
             {
@@ -727,7 +727,7 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="doc"></param>
         /// <param name="wall"></param>
         /// <param name="joinWall"></param>
-        private void SetMatchWallJoin(Document doc, Wall wall, Wall joinWall)
+        private void UnjoinWallGeometry(Document doc, Wall wall, Wall joinWall)
         {
             List<Wall> wallList = GetStackedWall(doc, wall);
             List<Wall> joinWallList = GetStackedWall(doc, joinWall);
@@ -768,7 +768,7 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="item"></param>
         /// <param name="index"></param>
         /// <returns></returns>
-        private bool IsWallJoinJudgment(Wall wall, Wall item, out int index)
+        private bool IsJoinedAtEnd(Wall wall, Wall item, out int index)
         {
             index = 0;
             LocationCurve lineWall = wall.Location as LocationCurve;
@@ -802,7 +802,7 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="wal"></param>
         /// <param name="index"></param>
         /// <returns></returns>
-        private void SetWallNoJoinAll(UIDocument uidoc, Wall wal, int index)
+        private void DisallowJoinAtEnd(UIDocument uidoc, Wall wal, int index)
         {
 
             Transaction trans = new Transaction(uidoc.Document, "判断墙打断");
@@ -890,7 +890,7 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="uidoc"></param>
         /// <param name="item"></param>
         /// <returns></returns>
-        private FaceArray GetFaceFromWallBottomFace(UIDocument uidoc, Wall item)
+        private FaceArray GetWallFaces(UIDocument uidoc, Wall item)
         {
             //生成墙的面域
             FaceArray faceArray = new FaceArray();
@@ -1007,7 +1007,7 @@ namespace WallCreateAndEdit.WallModule
 
             //生生的面域边的墙方向上的那端点;
 
-            FaceArray myreferenceArray = GetFaceFromWallBottomFace(uidoc, wall);
+            FaceArray myreferenceArray = GetWallFaces(uidoc, wall);
 
 
             double distanceMinBest = Double.MaxValue;
@@ -1161,11 +1161,11 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="wallBest"></param>
         /// <param name="pointPick"></param>
         /// <returns></returns>
-        private List<Wall> DetermineParallelWallsToBreak(Wall wallBest, XYZ pointPick, out int index, out double mindis)
+        private List<Wall> DeterminePerpendicularWallsToBreak(Wall wallBest, XYZ pointPick, out int index, out double mindis)
         {
             List<Wall> resWall = new List<Wall>();
             mindis = Double.MaxValue;
-            resWall = GetSortWallDistance(wallBest, pointPick, out index);
+            resWall = GetJoinedWallsAtEnds(wallBest, pointPick, out index);
             //独立墙
             if (index == 4)
             {
@@ -1203,7 +1203,7 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="wallBest"></param>
         /// <param name="pointPick"></param>
         /// <returns></returns>
-        private List<Wall> GetSortWallDistance(Wall wallBest, XYZ pointPick, out int index)
+        private List<Wall> GetJoinedWallsAtEnds(Wall wallBest, XYZ pointPick, out int index)
         {
             List<Wall> resWall = new List<Wall>();
             index = 4;
@@ -1233,13 +1233,13 @@ namespace WallCreateAndEdit.WallModule
                 if (wallbegin.Count > 0)
                 {
                     index = 0;
-                    resWall.AddRange(GetMatchWallJoin(wallbegin, wallBest));
+                    resWall.AddRange(GetPerpendicularWalls(wallbegin, wallBest));
                 }
 
                 wallbegin = GetWallJoinWall(lineWall, 1);
                 if (wallbegin.Count > 0)
                 {
-                    resWall.AddRange(GetMatchWallJoin(wallbegin, wallBest));
+                    resWall.AddRange(GetPerpendicularWalls(wallbegin, wallBest));
                     if (index == 0)
                     {
                         index = 2;
@@ -1256,13 +1256,13 @@ namespace WallCreateAndEdit.WallModule
                 if (wallbegin.Count > 0)
                 {
                     index = 1;
-                    resWall.AddRange(GetMatchWallJoin(wallbegin, wallBest));
+                    resWall.AddRange(GetPerpendicularWalls(wallbegin, wallBest));
                 }
 
                 wallbegin = GetWallJoinWall(lineWall, 0);
                 if (wallbegin.Count > 0)
                 {
-                    resWall.AddRange(GetMatchWallJoin(wallbegin, wallBest));
+                    resWall.AddRange(GetPerpendicularWalls(wallbegin, wallBest));
                     if (index == 1)
                     {
                         index = 2;
@@ -1339,14 +1339,14 @@ namespace WallCreateAndEdit.WallModule
                 if (wallbegin.Count > 0)
                 {
                     index = 0;
-                    return GetMatchWallJoin(wallbegin, wallBest);
+                    return GetPerpendicularWalls(wallbegin, wallBest);
                 }
 
                 wallbegin = GetWallJoinWall(lineWall, 1);
                 if (wallbegin.Count > 0)
                 {
                     index = 1;
-                    return GetMatchWallJoin(wallbegin, wallBest);
+                    return GetPerpendicularWalls(wallbegin, wallBest);
                 }
             }
             else
@@ -1355,14 +1355,14 @@ namespace WallCreateAndEdit.WallModule
                 if (wallbegin.Count > 0)
                 {
                     index = 1;
-                    return GetMatchWallJoin(wallbegin, wallBest);
+                    return GetPerpendicularWalls(wallbegin, wallBest);
                 }
 
                 wallbegin = GetWallJoinWall(lineWall, 0);
                 if (wallbegin.Count > 0)
                 {
                     index = 0;
-                    return GetMatchWallJoin(wallbegin, wallBest);
+                    return GetPerpendicularWalls(wallbegin, wallBest);
                 }
             }
             return resWall;
@@ -1374,13 +1374,13 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="wallLit"></param>
         /// <param name="wall"></param>
         /// <returns></returns>
-        private List<Wall> GetMatchWallJoin(List<Wall> wallLit, Wall wall)
+        private List<Wall> GetPerpendicularWalls(List<Wall> wallLit, Wall wall)
         {
             List<Wall> resWall = new List<Wall>();
 
             foreach (var itemWall in wallLit)
             {
-                if (GetIsParallelWall(itemWall, wall))
+                if (IsPerpendicularWall(itemWall, wall))
                 {
                     resWall.Add(itemWall);
                 }
@@ -1393,7 +1393,7 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="w1"></param>
         /// <param name="wall"></param>
         /// <returns></returns>
-        private bool GetIsParallelWall(Wall w1, Wall wall)
+        private bool IsPerpendicularWall(Wall w1, Wall wall)
         {
             LocationCurve lw = w1.Location as LocationCurve;
             LocationCurve lwall = wall.Location as LocationCurve;
