@@ -61,24 +61,24 @@ namespace WallCreateAndEdit.WallModule
                 }
 
                 int failedCount = 0;
-                foreach (var item in wallList)
+                foreach (var member in wallList)
                 {
                     //处理已经打断的墙，获取已经打断的墙
-                    List<Wall> result = null;
-                    GetJoinedWall(_doc, item, position, out result);
+                    List<Wall> joinedWalls = null;
+                    GetJoinedWall(_doc, member, position, out joinedWalls);
 
                     //修改自己的
                     double mindis1 = double.MaxValue;
                     int index = 4;
-                    var listWall1 = DeterminePerpendicularWallsToBreak(item, position, out index, out mindis1);
+                    var endWalls = DeterminePerpendicularWallsToBreak(member, position, out index, out mindis1);
                     //处理可见记录的墙
-                    var resultWall = KeepWallsOfType(listWall1, rankStr);
+                    var sameTypeEndWalls = KeepWallsOfType(endWalls, rankStr);
 
                     //查找可见相交的墙
-                    var resultWall1 = GetVerticalIntersectionWall(item, resultWall);
+                    var crossingWalls = GetVerticalIntersectionWall(member, sameTypeEndWalls);
                     //处理相交记录
-                    var verticalWall = KeepWallsOfType(resultWall1, rankStr);
-                    if (result.Count == 0 && resultWall.Count == 0 && verticalWall.Count == 0)
+                    var sameTypeCrossingWalls = KeepWallsOfType(crossingWalls, rankStr);
+                    if (joinedWalls.Count == 0 && sameTypeEndWalls.Count == 0 && sameTypeCrossingWalls.Count == 0)
                     {
                         failedCount++;
                         // A member with nothing to break is skipped. The error is shown only when
@@ -92,22 +92,22 @@ namespace WallCreateAndEdit.WallModule
                         return false;
                     }
 
-                    foreach (var item1 in result)
+                    foreach (var joinedWall in joinedWalls)
                     {
                         // Returns false, and the whole group is therefore rolled back, as soon as
                         // a joined wall does not pass IsPerpendicularWall.
-                        if (!IsPerpendicularWall(item, item1))
+                        if (!IsPerpendicularWall(member, joinedWall))
                         {
                             HYMessageBox.Show("打断失败,无法修改未打断的墙");
                             return false;
                         }
-                        UnjoinWallGeometry(_doc, item, item1);
+                        UnjoinWallGeometry(_doc, member, joinedWall);
                     }
 
-                    SetJoinWall(_uiDoc, resultWall, item, index);
-                    // 3 makes SetJoinWall trim the right-angle walls and skip re-snapping `item`.
+                    SetJoinWall(_uiDoc, sameTypeEndWalls, member, index);
+                    // 3 makes SetJoinWall trim the right-angle walls and skip re-snapping `member`.
                     var indexVertical = 3;
-                    SetJoinWall(_uiDoc, verticalWall, item, indexVertical);
+                    SetJoinWall(_uiDoc, sameTypeCrossingWalls, member, indexVertical);
 
                 }
 
@@ -437,8 +437,8 @@ namespace WallCreateAndEdit.WallModule
             }
 
             //进行堆叠墙判断
-            var item = new List<Wall>();
-            if (!GetWall(doc, wall, out item))
+            var members = new List<Wall>();
+            if (!GetWall(doc, wall, out members))
             {
                 return true;
             }
@@ -446,15 +446,15 @@ namespace WallCreateAndEdit.WallModule
             //墙操作，找到墙best位置最近的墙把best打断,
             double minDistance = Double.MaxValue;
 
-            Wall reWall = null;
-            var judge = IsWallConnectWall(doc, item[0], position, out reWall, out minDistance);
+            Wall joinedWall = null;
+            var hasCrossingJoin = IsWallConnectWall(doc, members[0], position, out joinedWall, out minDistance);
             //墙操作，
             double minDis = Double.MaxValue;
             int index = 4;
-            var wallParallel = DetermineNearestWallsToBreak(item[0], position, out index, out minDis);
-            // `judge` is false when no geometry-joined wall intersects the picked wall's line at
+            var nearWalls = DetermineNearestWallsToBreak(members[0], position, out index, out minDis);
+            // `hasCrossingJoin` is false when no geometry-joined wall intersects the picked wall's line at
             // exactly one point.
-            if (index != 0 && index != 1 && !judge)
+            if (index != 0 && index != 1 && !hasCrossingJoin)
             {
                 HYMessageBox.Show("未找到被打断墙，请确保墙的正确性");
                 return true;
@@ -464,31 +464,31 @@ namespace WallCreateAndEdit.WallModule
             if (Utils.Geometry.LessThan(minDistance, minDis))
             {
 
-                if (!IsPerpendicularWall(item[0], reWall))
+                if (!IsPerpendicularWall(members[0], joinedWall))
                 {
                     HYMessageBox.Show("打断失败,无法修改未打断的墙");
                     return true;
                 }
-                UnjoinWallGeometry(doc, item[0], reWall);
+                UnjoinWallGeometry(doc, members[0], joinedWall);
 
             }
             else
             {
-                int walliCoutn = wallParallel.Count;
+                int handledCount = nearWalls.Count;
                 //自己的执行
-                SetWallingJoin(uidoc, wallParallel, item[0], index);
+                SetWallingJoin(uidoc, nearWalls, members[0], index);
                 // Other stacked members are processed only when their own nearest end has matching
-                // joins. `walliCoutn` adds up every wall handled.
-                for (int i = 1; i < item.Count; i++)
+                // joins. `handledCount` adds up every wall handled.
+                for (int i = 1; i < members.Count; i++)
                 {
-                    wallParallel = DetermineNearestWallsToBreak(item[i], position, out index, out minDis);
+                    nearWalls = DetermineNearestWallsToBreak(members[i], position, out index, out minDis);
                     if (index == 0 || index == 1)
                     {
-                        SetWallingJoin(uidoc, wallParallel, item[i], index);
-                        walliCoutn += wallParallel.Count;
+                        SetWallingJoin(uidoc, nearWalls, members[i], index);
+                        handledCount += nearWalls.Count;
                     }
                 }
-                if (walliCoutn == 0)
+                if (handledCount == 0)
                 {
                     HYMessageBox.Show("打断失败,无法修改未打断的墙");
                     return true;
@@ -669,7 +669,7 @@ namespace WallCreateAndEdit.WallModule
         /// <returns></returns>
         private List<Wall> GetStackedWall(Document doc, Wall wall)
         {
-            List<Wall> listRe = new List<Wall>();
+            List<Wall> walls = new List<Wall>();
             if (wall.IsStackedWall == true)
             {
                 var listWall = wall.GetStackedWallMemberIds();
@@ -684,7 +684,7 @@ namespace WallCreateAndEdit.WallModule
                     Wall wall1 = element as Wall;
                     if (wall1 != null)
                     {
-                        listRe.Add(wall1);
+                        walls.Add(wall1);
                     }
                 }
             }
@@ -692,11 +692,11 @@ namespace WallCreateAndEdit.WallModule
             //修改墙不是基础墙是堆叠墙
             else if (wall.IsStackedWallMember == true)
             {
-                var wallbase = doc.GetElementById(wall.StackedWallOwnerId) as Wall;
+                var owner = doc.GetElementById(wall.StackedWallOwnerId) as Wall;
 
-                if (wallbase != null)
+                if (owner != null)
                 {
-                    var listWall = wallbase.GetStackedWallMemberIds();
+                    var listWall = owner.GetStackedWallMemberIds();
 
                     foreach (var value in listWall)
                     {
@@ -708,17 +708,17 @@ namespace WallCreateAndEdit.WallModule
                         Wall wall1 = element as Wall;
                         if (wall1 != null)
                         {
-                            listRe.Add(wall1);
+                            walls.Add(wall1);
                         }
                     }
                 }
             }
             else
             {
-                listRe.Add(wall);
+                walls.Add(wall);
             }
 
-            return listRe;
+            return walls;
         }
 
         /// <summary>
@@ -799,10 +799,10 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// 关闭允许打断
         /// </summary>
-        /// <param name="wal"></param>
+        /// <param name="wall"></param>
         /// <param name="index"></param>
         /// <returns></returns>
-        private void DisallowJoinAtEnd(UIDocument uidoc, Wall wal, int index)
+        private void DisallowJoinAtEnd(UIDocument uidoc, Wall wall, int index)
         {
 
             Transaction trans = new Transaction(uidoc.Document, "判断墙打断");
@@ -812,12 +812,12 @@ namespace WallCreateAndEdit.WallModule
 
                 if (index == 2) //两种
                 {
-                    WallUtils.DisallowWallJoinAtEnd(wal, 0);
-                    WallUtils.DisallowWallJoinAtEnd(wal, 1);
+                    WallUtils.DisallowWallJoinAtEnd(wall, 0);
+                    WallUtils.DisallowWallJoinAtEnd(wall, 1);
                 }
                 else
                 {
-                    WallUtils.DisallowWallJoinAtEnd(wal, index);
+                    WallUtils.DisallowWallJoinAtEnd(wall, index);
                 }
 
                 // Regenerating and auto-joining inside the same transaction makes the new end
@@ -954,17 +954,17 @@ namespace WallCreateAndEdit.WallModule
         {
             pt = null;
             //找到最小，然后进行打断
-            XYZ bestDisandDir = null;
-            Line LinetemWall_1 = null;
-            if (!GetWallPositionInfomation(wallBest, ref bestDisandDir, ref LinetemWall_1))
+            XYZ bestDir = null;
+            Line bestLine = null;
+            if (!GetWallPositionInfomation(wallBest, ref bestDir, ref bestLine))
             {
                 return false;
             }
 
 
-            XYZ dir_1 = null;
-            Line Line_1 = null;
-            if (!GetWallPositionInfomation(wall, ref dir_1, ref Line_1))
+            XYZ wallDir = null;
+            Line wallLine = null;
+            if (!GetWallPositionInfomation(wall, ref wallDir, ref wallLine))
             {
                 return false;
             }
@@ -976,38 +976,38 @@ namespace WallCreateAndEdit.WallModule
             // `stPoint` becomes the end of `wallBest` that lies nearer to the line of `wall`, and
             // `endPoint` becomes the opposite end. All later distances are measured from
             // `endPoint`.
-            if (Utils.Geometry.LessThan(Line_1.Distance(LinetemWall_1.GetEndPoint(0)), Line_1.Distance(LinetemWall_1.GetEndPoint(1))))
+            if (Utils.Geometry.LessThan(wallLine.Distance(bestLine.GetEndPoint(0)), wallLine.Distance(bestLine.GetEndPoint(1))))
             {
-                stPoint = LinetemWall_1.GetEndPoint(0);
-                endPoint = LinetemWall_1.GetEndPoint(1);
+                stPoint = bestLine.GetEndPoint(0);
+                endPoint = bestLine.GetEndPoint(1);
             }
             else
             {
-                stPoint = LinetemWall_1.GetEndPoint(1);
-                endPoint = LinetemWall_1.GetEndPoint(0);
+                stPoint = bestLine.GetEndPoint(1);
+                endPoint = bestLine.GetEndPoint(0);
             }
-            // `dir_1` runs along `wall` and points from its far end toward the end nearest
+            // `wallDir` runs along `wall` and points from its far end toward the end nearest
             // `wallBest`. This lets the probe point be moved along `wall` by a fixed amount in a
             // known direction.
-            if (Utils.Geometry.LessThan(LinetemWall_1.Distance(Line_1.GetEndPoint(0)), LinetemWall_1.Distance(Line_1.GetEndPoint(1))))
+            if (Utils.Geometry.LessThan(bestLine.Distance(wallLine.GetEndPoint(0)), bestLine.Distance(wallLine.GetEndPoint(1))))
             {
-                dir_1 = (Line_1.GetEndPoint(0) - Line_1.GetEndPoint(1)).Normalize();
+                wallDir = (wallLine.GetEndPoint(0) - wallLine.GetEndPoint(1)).Normalize();
             }
             else
             {
-                dir_1 = (Line_1.GetEndPoint(1) - Line_1.GetEndPoint(0)).Normalize();
+                wallDir = (wallLine.GetEndPoint(1) - wallLine.GetEndPoint(0)).Normalize();
             }
 
-            int marg = 300;
-            // The probe point is moved back 300 mm along `dir_1` before it is projected onto the
+            int margin = 300;
+            // The probe point is moved back 300 mm along `wallDir` before it is projected onto the
             // faces. 304.8 converts millimetres to Revit's internal feet, so 300 / 304.8 ≈ 0.984
-            // ft. Line 1018 moves the projected point forward by the same amount, so the net
+            // ft. After the search the projected point is moved forward by the same amount, so the net
             // result stays on the face plane but at the original position along `wall`.
-            stPoint = stPoint - (marg / 304.8) * dir_1;
+            stPoint = stPoint - (margin / 304.8) * wallDir;
 
             //生生的面域边的墙方向上的那端点;
 
-            FaceArray myreferenceArray = GetWallFaces(uidoc, wall);
+            FaceArray wallFaces = GetWallFaces(uidoc, wall);
 
 
             double distanceMinBest = Double.MaxValue;
@@ -1016,7 +1016,7 @@ namespace WallCreateAndEdit.WallModule
 
 
             //找方向上面与方向，距离垂直最近的位置或者是最长方向
-            foreach (Face face in myreferenceArray)
+            foreach (Face face in wallFaces)
             {
                 var pface = face as PlanarFace;
                 if (pface == null)
@@ -1028,15 +1028,15 @@ namespace WallCreateAndEdit.WallModule
                 // A face is kept when its normal equals the direction of `wallBest` or its exact
                 // opposite, where the sum of the two unit vectors has length 0. Only those faces
                 // can cap `wallBest` end-on.
-                var value = (bestDisandDir + faceNormal).GetLength();
+                var value = (bestDir + faceNormal).GetLength();
 
-                if (bestDisandDir.IsAlmostEqualTo(faceNormal) || Utils.Geometry.IsEqual(value, 0))
+                if (bestDir.IsAlmostEqualTo(faceNormal) || Utils.Geometry.IsEqual(value, 0))
                 {
-                    var reintersection = face.Project(stPoint);
+                    var projection = face.Project(stPoint);
 
-                    if (reintersection != null)
+                    if (projection != null)
                     {
-                        XYZ pt2 = reintersection.XYZPoint;
+                        XYZ pt2 = projection.XYZPoint;
                         if (judge == true)
                         {
                             if (Utils.Geometry.LessThan(endPoint.DistanceTo(pt2), distanceMinBest))
@@ -1063,7 +1063,7 @@ namespace WallCreateAndEdit.WallModule
                 return false;
             }
 
-            pt = pt + (marg / 304.8) * dir_1;
+            pt = pt + (margin / 304.8) * wallDir;
 
             double resDis = endPoint.DistanceTo(pt);
 
@@ -1073,7 +1073,7 @@ namespace WallCreateAndEdit.WallModule
                 // A point no farther from `endPoint` than the wall's length lies on the wall
                 // itself, so it is accepted for trimming. For example, a wall 10 ft long with the
                 // point 7 ft from `endPoint` gives true.
-                if (!Utils.Geometry.LessThan(LinetemWall_1.Length, resDis))
+                if (!Utils.Geometry.LessThan(bestLine.Length, resDis))
                 {
                     return true;
                 }
@@ -1083,7 +1083,7 @@ namespace WallCreateAndEdit.WallModule
 
             // This is the reverse rule for extension. The point must lie beyond the current
             // length, so 12 ft from `endPoint` on a 10 ft wall gives true, and 7 ft gives false.
-            if (!Utils.Geometry.LessThan(LinetemWall_1.Length, resDis))
+            if (!Utils.Geometry.LessThan(bestLine.Length, resDis))
             {
                 return false;
             }
@@ -1185,12 +1185,12 @@ namespace WallCreateAndEdit.WallModule
             foreach (var itemWall in resWall)
             {
                 XYZ itemDir2 = null;
-                Line LineTemm = null;
-                if (GetWallPositionInfomation(itemWall, ref itemDir2, ref LineTemm))
+                Line wallLine = null;
+                if (GetWallPositionInfomation(itemWall, ref itemDir2, ref wallLine))
                 {
-                    if (Utils.Geometry.LessThan(LineTemm.Distance(pointPick), mindis))
+                    if (Utils.Geometry.LessThan(wallLine.Distance(pointPick), mindis))
                     {
-                        mindis = LineTemm.Distance(pointPick);
+                        mindis = wallLine.Distance(pointPick);
                     }
                 }
             }
@@ -1229,17 +1229,17 @@ namespace WallCreateAndEdit.WallModule
             (pt1 - pt2).Normalize();
             if (Utils.Geometry.LessThan((pointPick - pt1).GetLength(), (pointPick - pt2).GetLength()))
             {
-                var wallbegin = GetWallJoinWall(lineWall, 0);
-                if (wallbegin.Count > 0)
+                var joinedWalls = GetWallJoinWall(lineWall, 0);
+                if (joinedWalls.Count > 0)
                 {
                     index = 0;
-                    resWall.AddRange(GetPerpendicularWalls(wallbegin, wallBest));
+                    resWall.AddRange(GetPerpendicularWalls(joinedWalls, wallBest));
                 }
 
-                wallbegin = GetWallJoinWall(lineWall, 1);
-                if (wallbegin.Count > 0)
+                joinedWalls = GetWallJoinWall(lineWall, 1);
+                if (joinedWalls.Count > 0)
                 {
-                    resWall.AddRange(GetPerpendicularWalls(wallbegin, wallBest));
+                    resWall.AddRange(GetPerpendicularWalls(joinedWalls, wallBest));
                     if (index == 0)
                     {
                         index = 2;
@@ -1252,17 +1252,17 @@ namespace WallCreateAndEdit.WallModule
             }
             else
             {
-                var wallbegin = GetWallJoinWall(lineWall, 1);
-                if (wallbegin.Count > 0)
+                var joinedWalls = GetWallJoinWall(lineWall, 1);
+                if (joinedWalls.Count > 0)
                 {
                     index = 1;
-                    resWall.AddRange(GetPerpendicularWalls(wallbegin, wallBest));
+                    resWall.AddRange(GetPerpendicularWalls(joinedWalls, wallBest));
                 }
 
-                wallbegin = GetWallJoinWall(lineWall, 0);
-                if (wallbegin.Count > 0)
+                joinedWalls = GetWallJoinWall(lineWall, 0);
+                if (joinedWalls.Count > 0)
                 {
-                    resWall.AddRange(GetPerpendicularWalls(wallbegin, wallBest));
+                    resWall.AddRange(GetPerpendicularWalls(joinedWalls, wallBest));
                     if (index == 1)
                     {
                         index = 2;
@@ -1293,10 +1293,10 @@ namespace WallCreateAndEdit.WallModule
             foreach (var itemWall in resWall)
             {
                 XYZ itemDir = null;
-                Line LineTemm = null;
-                if (GetWallPositionInfomation(itemWall, ref itemDir, ref LineTemm) && Utils.Geometry.LessThan(LineTemm.Distance(pointPick), mindis))
+                Line wallLine = null;
+                if (GetWallPositionInfomation(itemWall, ref itemDir, ref wallLine) && Utils.Geometry.LessThan(wallLine.Distance(pointPick), mindis))
                 {
-                    mindis = LineTemm.Distance(pointPick);
+                    mindis = wallLine.Distance(pointPick);
                 }
             }
 
@@ -1335,34 +1335,34 @@ namespace WallCreateAndEdit.WallModule
             (pt1 - pt2).Normalize();
             if (Utils.Geometry.LessThan((pointPick - pt1).GetLength(), (pointPick - pt2).GetLength()))
             {
-                var wallbegin = GetWallJoinWall(lineWall, 0);
-                if (wallbegin.Count > 0)
+                var joinedWalls = GetWallJoinWall(lineWall, 0);
+                if (joinedWalls.Count > 0)
                 {
                     index = 0;
-                    return GetPerpendicularWalls(wallbegin, wallBest);
+                    return GetPerpendicularWalls(joinedWalls, wallBest);
                 }
 
-                wallbegin = GetWallJoinWall(lineWall, 1);
-                if (wallbegin.Count > 0)
+                joinedWalls = GetWallJoinWall(lineWall, 1);
+                if (joinedWalls.Count > 0)
                 {
                     index = 1;
-                    return GetPerpendicularWalls(wallbegin, wallBest);
+                    return GetPerpendicularWalls(joinedWalls, wallBest);
                 }
             }
             else
             {
-                var wallbegin = GetWallJoinWall(lineWall, 1);
-                if (wallbegin.Count > 0)
+                var joinedWalls = GetWallJoinWall(lineWall, 1);
+                if (joinedWalls.Count > 0)
                 {
                     index = 1;
-                    return GetPerpendicularWalls(wallbegin, wallBest);
+                    return GetPerpendicularWalls(joinedWalls, wallBest);
                 }
 
-                wallbegin = GetWallJoinWall(lineWall, 0);
-                if (wallbegin.Count > 0)
+                joinedWalls = GetWallJoinWall(lineWall, 0);
+                if (joinedWalls.Count > 0)
                 {
                     index = 0;
-                    return GetPerpendicularWalls(wallbegin, wallBest);
+                    return GetPerpendicularWalls(joinedWalls, wallBest);
                 }
             }
             return resWall;
@@ -1371,14 +1371,14 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         ///筛选相同规则的墙
         /// </summary>
-        /// <param name="wallLit"></param>
+        /// <param name="walls"></param>
         /// <param name="wall"></param>
         /// <returns></returns>
-        private List<Wall> GetPerpendicularWalls(List<Wall> wallLit, Wall wall)
+        private List<Wall> GetPerpendicularWalls(List<Wall> walls, Wall wall)
         {
             List<Wall> resWall = new List<Wall>();
 
-            foreach (var itemWall in wallLit)
+            foreach (var itemWall in walls)
             {
                 if (IsPerpendicularWall(itemWall, wall))
                 {
@@ -1452,9 +1452,9 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="wall"></param>
         /// <param name="item"></param>
         /// <returns></returns>
-        private bool IsWallConnectWall(Document doc, Wall wall, XYZ point, out Wall reWall, out double mindis)
+        private bool IsWallConnectWall(Document doc, Wall wall, XYZ point, out Wall nearestWall, out double mindis)
         {
-            reWall = null;
+            nearestWall = null;
             mindis = Double.MaxValue;
 
 
@@ -1487,8 +1487,8 @@ namespace WallCreateAndEdit.WallModule
                         XYZ pt = null;
                         //CurveIntersectCurve交情况
                         IntersectionResultArray results = new IntersectionResultArray();
-                        var temHar = itemLine.Intersect(itemLine1, out results);
-                        if (temHar != SetComparisonResult.Disjoint && results != null && !results.IsEmpty && results.Size == 1)
+                        var comparison = itemLine.Intersect(itemLine1, out results);
+                        if (comparison != SetComparisonResult.Disjoint && results != null && !results.IsEmpty && results.Size == 1)
                         {
                             pt = results[0].XYZPoint;
 
@@ -1497,14 +1497,14 @@ namespace WallCreateAndEdit.WallModule
                         if (pt != null && Utils.Geometry.LessThan(pt.DistanceTo(point), mindis))
                         {
                             mindis = pt.DistanceTo(point);
-                            reWall = wall1;
+                            nearestWall = wall1;
                         }
 
                     }
                 }
             }
 
-            if (reWall != null)
+            if (nearestWall != null)
             {
                 return true;
             }
@@ -1552,12 +1552,12 @@ namespace WallCreateAndEdit.WallModule
         /// 单一墙体打断
         /// </summary>
         /// <returns></returns>
-        public bool SetSingle(ExternalCommandData m_Revit, JoinType joinType)
+        public bool SetSingle(ExternalCommandData commandData, JoinType joinType)
         {
-            Document doc = m_Revit.Application.ActiveUIDocument.Document;
+            Document doc = commandData.Application.ActiveUIDocument.Document;
             Reference reference = null;
 
-            Selection sel = m_Revit.Application.ActiveUIDocument.Selection;
+            Selection sel = commandData.Application.ActiveUIDocument.Selection;
 
             try
             {
@@ -1609,21 +1609,21 @@ namespace WallCreateAndEdit.WallModule
                 }
             }
 
-            SetJoinAll(m_Revit.Application.ActiveUIDocument, true);
+            SetJoinAll(commandData.Application.ActiveUIDocument, true);
             return true;
         }
         /// <summary>
         /// 单一墙点全打断
         /// </summary>
-        /// <param name="m_Revit"></param>
+        /// <param name="commandData"></param>
         /// <param name="joinType"></param>
         /// <returns></returns>
-        public bool SetOne(ExternalCommandData m_Revit, JoinType joinType)
+        public bool SetOne(ExternalCommandData commandData, JoinType joinType)
         {
-            Document doc = m_Revit.Application.ActiveUIDocument.Document;
+            Document doc = commandData.Application.ActiveUIDocument.Document;
             Reference reference = null;
 
-            Selection sel = m_Revit.Application.ActiveUIDocument.Selection;
+            Selection sel = commandData.Application.ActiveUIDocument.Selection;
 
             try
             {
@@ -1655,21 +1655,21 @@ namespace WallCreateAndEdit.WallModule
                 WallUtils.AllowWallJoinAtEnd(wall, 1);
             }
 
-            SetJoinAll(m_Revit.Application.ActiveUIDocument, true);
+            SetJoinAll(commandData.Application.ActiveUIDocument, true);
             return true;
         }
         /// <summary>
         /// 多选打断
         /// </summary>
-        /// <param name="m_Revit"></param>
+        /// <param name="commandData"></param>
         /// <param name="joinType"></param>
         /// <returns></returns>
-        public bool SetMulti(ExternalCommandData m_Revit, JoinType joinType)
+        public bool SetMulti(ExternalCommandData commandData, JoinType joinType)
         {
-            Document doc = m_Revit.Application.ActiveUIDocument.Document;
+            Document doc = commandData.Application.ActiveUIDocument.Document;
             IList<Element> listSelectWall = null;
 
-            Selection sel = m_Revit.Application.ActiveUIDocument.Selection;
+            Selection sel = commandData.Application.ActiveUIDocument.Selection;
 
             try
             {
@@ -1704,7 +1704,7 @@ namespace WallCreateAndEdit.WallModule
                 }
             }
 
-            SetJoinAll(m_Revit.Application.ActiveUIDocument, true);
+            SetJoinAll(commandData.Application.ActiveUIDocument, true);
             return true;
         }
 
@@ -1713,11 +1713,11 @@ namespace WallCreateAndEdit.WallModule
         /// 设置允许相交墙的打断
         /// </summary>
         /// <param name="uid"></param>
-        /// <param name="flag"></param>
-        private void SetJoinAll(UIDocument uid, bool flag)
+        /// <param name="autoJoin"></param>
+        private void SetJoinAll(UIDocument uid, bool autoJoin)
         {
             uid.Document.Regenerate();
-            if (flag)
+            if (autoJoin)
             {
                 uid.Document.AutoJoinElements();
             }
