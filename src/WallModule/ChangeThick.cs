@@ -31,9 +31,9 @@ namespace WallCreateAndEdit.WallModule
       try
       {
         double thick = 0;
-        Wall1Filter f = new Wall1Filter();
-        Reference r = cmdData.Application.ActiveUIDocument.Selection.PickObject(ObjectType.Element, f, "选择要修改的单根墙");
-        Wall wall = cmdData.Application.ActiveUIDocument.Document.GetElement(r) as Wall;
+        Wall1Filter filter = new Wall1Filter();
+        Reference reference = cmdData.Application.ActiveUIDocument.Selection.PickObject(ObjectType.Element, filter, "选择要修改的单根墙");
+        Wall wall = cmdData.Application.ActiveUIDocument.Document.GetElement(reference) as Wall;
         // When several layers are structural, the last one's width wins. Stays 0 when none is.
         foreach (CompoundStructureLayer l in wall.WallType.GetCompoundStructure().GetLayers())
         {

@@ -31,24 +31,24 @@ namespace WallCreateAndEdit.WallModule
     {
       Transaction trans = new Transaction(cmdData.Application.ActiveUIDocument.Document, this.ToString());
       trans.Start();
-      // Despite its name, the flag stays true only when no structural layer exists; then a new one
+      // The flag stays true only when no structural layer exists; then a new one
       // may be inserted.
-      bool haveStruct = true;
+      bool lacksStructure = true;
       WallType wallType = m_refWall.WallType;
-      CompoundStructure s = wallType.GetCompoundStructure();
-      IList<CompoundStructureLayer> layers = s.GetLayers();
+      CompoundStructure structure = wallType.GetCompoundStructure();
+      IList<CompoundStructureLayer> layers = structure.GetLayers();
       foreach (CompoundStructureLayer l in layers)
       {
         if (l.Function == MaterialFunctionAssignment.Structure)
         {
-          haveStruct = false;
+          lacksStructure = false;
           // Millimetres to feet, as in ChangeThick: 200 / 304.8 ≈ 0.656 ft.
           l.Width = m_dNewThick/304.8;
         }
       }
       // A new layer is added only for a positive thickness; with 0 the structure is written back
       // unchanged in width.
-      if (haveStruct && m_dNewThick > 0)
+      if (lacksStructure && m_dNewThick > 0)
       {
         CompoundStructureLayer l = new CompoundStructureLayer();
         l.Function = MaterialFunctionAssignment.Structure;
@@ -58,8 +58,8 @@ namespace WallCreateAndEdit.WallModule
       }
       // Edited layers only take effect once written back to the structure and the structure to the
       // type.
-      s.SetLayers(layers);
-      wallType.SetCompoundStructure(s);
+      structure.SetLayers(layers);
+      wallType.SetCompoundStructure(structure);
       trans.Commit();
       return Result.Succeeded;
     }

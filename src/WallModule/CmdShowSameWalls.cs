@@ -47,18 +47,18 @@ namespace WallCreateAndEdit.WallModule
       IList<Element> walls=dwCol.ToElements();
       Autodesk.Revit.UI.Selection.Selection sel=ui.Selection;
       Assist.RevitVersionFuncs.ClearSelection(sel);
-      List<Element> realWalls=new List<Element>();
+      List<Element> sameTypeWalls=new List<Element>();
       foreach (Element e in walls)
       {
-        Wall sameWall=e as Wall;
-        if(sameWall!=null)
+        Wall otherWall=e as Wall;
+        if(otherWall!=null)
         {
           // Types are compared by ElementId, not by name.
-          if (sameWall.WallType.Id.Equals(wall.WallType.Id))
-              realWalls.Add(sameWall);
+          if (otherWall.WallType.Id.Equals(wall.WallType.Id))
+              sameTypeWalls.Add(otherWall);
         }
       }
-      Assist.RevitVersionFuncs.SetSelection(sel, realWalls);
+      Assist.RevitVersionFuncs.SetSelection(sel, sameTypeWalls);
     }
   }
 }

@@ -30,7 +30,7 @@ namespace WallCreateAndEdit.WallModule
 
             // The user must pick an element here; the filter and the checks below run only on the
             // element that is returned.
-            eRef = _cmdData.Application.ActiveUIDocument.Selection.PickObject(ObjectType.Element, "选择墙") as Reference;
+            eRef = _cmdData.Application.ActiveUIDocument.Selection.PickObject(ObjectType.Element, "选择墙");
 
             if(null == eRef)
             {
@@ -118,9 +118,9 @@ namespace WallCreateAndEdit.WallModule
             // structural layer, so the list always has at least one entry.
             if(null == cs)
             {
-                double wt = AssistFunc.feetToMM(wallType.Width);
-                string _function = "结构 [1]";
-                WallThicknessInfos info = new WallThicknessInfos(MaterialFunctionAssignment.Structure, _function , wt);
+                double width = AssistFunc.feetToMM(wallType.Width);
+                string function = "结构 [1]";
+                WallThicknessInfos info = new WallThicknessInfos(MaterialFunctionAssignment.Structure, function , width);
                 infos.Add(info);
             }
             else
@@ -162,9 +162,9 @@ namespace WallCreateAndEdit.WallModule
 
                     // Widths are shown to the user in millimetres and converted back to feet when
                     // the type is built.
-                    double w = AssistFunc.feetToMM(cl.Width);
+                    double width = AssistFunc.feetToMM(cl.Width);
 
-                    WallThicknessInfos info = new WallThicknessInfos(clFunction, function, w);
+                    WallThicknessInfos info = new WallThicknessInfos(clFunction, function, width);
                     infos.Add(info);
                 }
             }
