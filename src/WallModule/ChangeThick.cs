@@ -40,7 +40,7 @@ namespace WallCreateAndEdit.WallModule
           if (l.Function == MaterialFunctionAssignment.Structure)
           {
             // Internal feet to millimetres: 0.656 ft × 304.8 = 200 mm.
-            thick = l.Width * 304.8;
+            thick = Assist.AssistFunc.feetToMM(l.Width);
           }
         }
             // The dialog is shown modeless and owned by Revit's main window, so this command

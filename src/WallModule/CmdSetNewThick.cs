@@ -43,7 +43,7 @@ namespace WallCreateAndEdit.WallModule
         {
           lacksStructure = false;
           // Millimetres to feet, as in ChangeThick: 200 / 304.8 ≈ 0.656 ft.
-          l.Width = m_dNewThick/304.8;
+          l.Width = Assist.AssistFunc.mmToFeet(m_dNewThick);
         }
       }
       // A new layer is added only for a positive thickness; with 0 the structure is written back
@@ -52,7 +52,7 @@ namespace WallCreateAndEdit.WallModule
       {
         CompoundStructureLayer l = new CompoundStructureLayer();
         l.Function = MaterialFunctionAssignment.Structure;
-        l.Width = m_dNewThick / 304.8;
+        l.Width = Assist.AssistFunc.mmToFeet(m_dNewThick);
         // Inserted at index 0, the first layer of the list.
         layers.Insert(0, l);
       }

@@ -27,7 +27,7 @@ namespace WallCreateAndEdit.WallModule
             {
                 return false;
             }
-            if(-2000011 == elem.Category.Id.IntegerValue || -2003500 == elem.Category.Id.IntegerValue)
+            if((int)BuiltInCategory.OST_Walls == elem.Category.Id.IntegerValue || -2003500 == elem.Category.Id.IntegerValue)
             {
                 return true;
             }

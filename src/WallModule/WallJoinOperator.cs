@@ -1003,7 +1003,7 @@ namespace WallCreateAndEdit.WallModule
             // faces. 304.8 converts millimetres to Revit's internal feet, so 300 / 304.8 ≈ 0.984
             // ft. After the search the projected point is moved forward by the same amount, so the net
             // result stays on the face plane but at the original position along `wall`.
-            stPoint = stPoint - (margin / 304.8) * wallDir;
+            stPoint = stPoint - Assist.AssistFunc.mmToFeet(margin) * wallDir;
 
             //生生的面域边的墙方向上的那端点;
 
@@ -1063,7 +1063,7 @@ namespace WallCreateAndEdit.WallModule
                 return false;
             }
 
-            pt = pt + (margin / 304.8) * wallDir;
+            pt = pt + Assist.AssistFunc.mmToFeet(margin) * wallDir;
 
             double resDis = endPoint.DistanceTo(pt);
 
