@@ -90,13 +90,13 @@ namespace WallCreateAndEdit.WallModule
                 // Escape, which ends it here.
                 while (true)
                 {
-                    WallFilter wf = new WallFilter();
+                    WallFilter wallFilter = new WallFilter();
 
                     //如果直接调用 m_sel.PickObjects  在垫图窗口会一致重复调用导致错误 改用调用PickElementsByRectangle可以解决
-                    IList<Element> refs;
+                    IList<Element> pickedElements;
                     try
                     {
-                       refs = m_sel.PickElementsByRectangle(wf, "框选要分按楼层的墙体");
+                       pickedElements = m_sel.PickElementsByRectangle(wallFilter, "框选要分按楼层的墙体");
                     }
                     catch
                     {
@@ -106,13 +106,13 @@ namespace WallCreateAndEdit.WallModule
                         return Result.Succeeded;
                     }
                     
-                    if (refs.Count != 0)
+                    if (pickedElements.Count != 0)
                     {
                         bool hasCurtainwall = false;
                         List<Wall> walls = new List<Wall>();
-                        foreach (Element r in refs)
+                        foreach (Element element in pickedElements)
                         {
-                            Wall wall = r as Wall;
+                            Wall wall = element as Wall;
                             // One curtain wall rejects the whole batch; the message is shown and
                             // the pick repeats.
                             if (wall.WallType.Kind == WallKind.Curtain)

@@ -83,8 +83,8 @@ namespace WallCreateAndEdit.WallModule
                     {
                         if (form.TheType == ConnectType.单面连接)
                         {
-                            bool flag = wallJoinOper.SetSingle(_cmdData, JoinType.ReJoin);
-                            if (!flag)
+                            bool picked = wallJoinOper.SetSingle(_cmdData, JoinType.ReJoin);
+                            if (!picked)
                             {
                                 // A failed pick caused by pressing the panel's pick button only
                                 // restarts picking; the flag is cleared so the next failure ends
@@ -101,8 +101,8 @@ namespace WallCreateAndEdit.WallModule
                         }
                         else if (form.TheType == ConnectType.单连接) // 特殊单连接
                         {
-                            bool flag = wallJoinOper.SetOne(_cmdData, JoinType.ReJoin);
-                            if (!flag)
+                            bool picked = wallJoinOper.SetOne(_cmdData, JoinType.ReJoin);
+                            if (!picked)
                             {
                                 if (form.PickButton)
                                 {
@@ -114,8 +114,8 @@ namespace WallCreateAndEdit.WallModule
                         }
                         else
                         {
-                            bool flag = wallJoinOper.SetMulti(_cmdData, JoinType.ReJoin);
-                            if (!flag)
+                            bool picked = wallJoinOper.SetMulti(_cmdData, JoinType.ReJoin);
+                            if (!picked)
                             {
                                 if (form.PickButton)
                                 {

@@ -37,8 +37,8 @@ namespace WallCreateAndEdit.WallModule
                 {
                     return true;
                 }
-                Autodesk.Revit.DB.ModelLine ml = elem as ModelLine;
-                if (IsFilter(ml.LineStyle.Name))
+                Autodesk.Revit.DB.ModelLine modelLine = elem as ModelLine;
+                if (IsAllowedStyle(modelLine.LineStyle.Name))
                 {
                     return true;
                 }
@@ -49,8 +49,8 @@ namespace WallCreateAndEdit.WallModule
                 {
                     return true;
                 }
-                Autodesk.Revit.DB.ModelArc ml = elem as ModelArc;
-                if (IsFilter(ml.LineStyle.Name))
+                Autodesk.Revit.DB.ModelArc modelArc = elem as ModelArc;
+                if (IsAllowedStyle(modelArc.LineStyle.Name))
                 {
                     return true;
                 }
@@ -61,8 +61,8 @@ namespace WallCreateAndEdit.WallModule
                 {
                     return true;
                 }
-                DetailLine ml = elem as DetailLine;
-                if (IsFilter(ml.LineStyle.Name))
+                DetailLine detailLine = elem as DetailLine;
+                if (IsAllowedStyle(detailLine.LineStyle.Name))
                 {
                     return true;
                 }
@@ -73,8 +73,8 @@ namespace WallCreateAndEdit.WallModule
                 {
                     return true;
                 }
-                DetailArc ml = elem as DetailArc;
-                if (IsFilter(ml.LineStyle.Name))
+                DetailArc detailArc = elem as DetailArc;
+                if (IsAllowedStyle(detailArc.LineStyle.Name))
                 {
                     return true;
                 }
@@ -85,7 +85,7 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// 线样式过滤
         /// </summary>
-        private bool IsFilter(string lineStyleName)
+        private bool IsAllowedStyle(string lineStyleName)
         {
             // Culture-sensitive, case-sensitive match of the style name against each allowed name.
             foreach (string item in lineTypeNames)
