@@ -344,12 +344,12 @@ namespace WallCreateAndEdit.WallModule
             var main = (curveWall.GetHYEndPoint(1) - curveWall.GetHYEndPoint(0));
             var refe = (curveWall1.GetHYEndPoint(1) - curveWall1.GetHYEndPoint(0));
             double radian = main.AngleTo(refe);
-            const double piece = 1.571;
+            const double rightAngle = 1.571;
             const double tolerance = 0.001;
             // Both checks must hold: the angle must be within 0.001 rad of π/2 and also within
             // 0.001 of 1.571. Since π/2 ≈ 1.5708, an accepted angle falls roughly in the range
             // 1.5700 to 1.5718 rad. The two location lines must also meet.
-            if (Math.Abs(radian - Math.PI / 2) < tolerance && Utils.Geometry.IsEqual(radian, piece, tolerance)
+            if (Math.Abs(radian - Math.PI / 2) < tolerance && Utils.Geometry.IsEqual(radian, rightAngle, tolerance)
                 && curveWall.Intersect(curveWall1) != SetComparisonResult.Disjoint)
             {
                 isVertical = true;
