@@ -31,16 +31,16 @@ namespace WallCreateAndEdit.WallModule
       try
       {
         double thick = 0;
-        Wall1Filter f = new Wall1Filter();
-        Reference r = cmdData.Application.ActiveUIDocument.Selection.PickObject(ObjectType.Element, f, "选择要修改的单根墙");
-        Wall wall = cmdData.Application.ActiveUIDocument.Document.GetElement(r) as Wall;
+        Wall1Filter filter = new Wall1Filter();
+        Reference reference = cmdData.Application.ActiveUIDocument.Selection.PickObject(ObjectType.Element, filter, "选择要修改的单根墙");
+        Wall wall = cmdData.Application.ActiveUIDocument.Document.GetElement(reference) as Wall;
         // When several layers are structural, the last one's width wins. Stays 0 when none is.
         foreach (CompoundStructureLayer l in wall.WallType.GetCompoundStructure().GetLayers())
         {
           if (l.Function == MaterialFunctionAssignment.Structure)
           {
             // Internal feet to millimetres: 0.656 ft × 304.8 = 200 mm.
-            thick = l.Width * 304.8;
+            thick = Assist.AssistFunc.feetToMM(l.Width);
           }
         }
             // The dialog is shown modeless and owned by Revit's main window, so this command

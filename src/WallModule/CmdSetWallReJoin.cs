@@ -64,10 +64,10 @@ namespace WallCreateAndEdit.WallModule
                 // the user can still change the join mode on the panel.
                 form.Show(_hWndRevit);
 
-                int WM_ACTIVATE = 0x0007;
-                // Sends WM_ACTIVATE to the Revit window so focus goes back to it and the user can
+                int WM_SETFOCUS = 0x0007;
+                // Sends WM_SETFOCUS to the Revit window so focus goes back to it and the user can
                 // pick walls straight away instead of clicking the panel first.
-                SendMessage(_hWndRevit.Handle, WM_ACTIVATE, System.IntPtr.Zero, System.IntPtr.Zero);
+                SendMessage(_hWndRevit.Handle, WM_SETFOCUS, System.IntPtr.Zero, System.IntPtr.Zero);
 
                 Transaction transaction = null;
                 transaction = new Transaction(doc);
@@ -83,8 +83,8 @@ namespace WallCreateAndEdit.WallModule
                     {
                         if (form.TheType == ConnectType.单面连接)
                         {
-                            bool flag = wallJoinOper.SetSingle(_cmdData, JoinType.ReJoin);
-                            if (!flag)
+                            bool picked = wallJoinOper.SetSingle(_cmdData, JoinType.ReJoin);
+                            if (!picked)
                             {
                                 // A failed pick caused by pressing the panel's pick button only
                                 // restarts picking; the flag is cleared so the next failure ends
@@ -101,8 +101,8 @@ namespace WallCreateAndEdit.WallModule
                         }
                         else if (form.TheType == ConnectType.单连接) // 特殊单连接
                         {
-                            bool flag = wallJoinOper.SetOne(_cmdData, JoinType.ReJoin);
-                            if (!flag)
+                            bool picked = wallJoinOper.SetOne(_cmdData, JoinType.ReJoin);
+                            if (!picked)
                             {
                                 if (form.PickButton)
                                 {
@@ -114,8 +114,8 @@ namespace WallCreateAndEdit.WallModule
                         }
                         else
                         {
-                            bool flag = wallJoinOper.SetMulti(_cmdData, JoinType.ReJoin);
-                            if (!flag)
+                            bool picked = wallJoinOper.SetMulti(_cmdData, JoinType.ReJoin);
+                            if (!picked)
                             {
                                 if (form.PickButton)
                                 {
