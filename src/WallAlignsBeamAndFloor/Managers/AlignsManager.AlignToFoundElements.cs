@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using WelviVio.Controls;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 {
@@ -10,7 +9,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 向下对齐
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AlignToElement(Wall wall, Element element, List<Solid> solids, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
         {
             // Both profile lists are filled together; each null list skips its side of the
@@ -104,7 +102,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 对齐（向楼板对齐）
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AlignTopToElement(Element element, Wall wall, out Wall newWall, XYZ topPoint, XYZ bottomPoint, double elementMiddleZ, XYZ elementUnderside, PlanarFace face, IList<CurveLoop> curveLoops, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
         {
             // Stays null unless a new wall is built or a cut returns one;
@@ -309,7 +306,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 向楼板对齐
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AlignBaseToElement(Element element, Wall wall, Wall newWall, XYZ topPoint, XYZ bottomPoint, double elementMiddleZ, XYZ elementTop, PlanarFace wallFace, IList<CurveLoop> curveLoops, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
         {
             if (element is Floor)//构件是楼板
@@ -511,7 +507,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 按上下构件对齐
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AlignElements(Wall wall, List<Floor> floors, List<FootPrintRoof> roofs, List<FamilyInstance> beams, List<Solid> solids, bool isAlignsUp, bool isAlignsDown, bool isAlignsFloor, bool isAlignsBeam)
         {
             IList<CurveLoop> topLoops = null, baseLoops = null;

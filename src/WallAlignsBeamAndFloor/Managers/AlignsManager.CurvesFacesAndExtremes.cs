@@ -18,7 +18,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 布局处理
         /// </summary>
         /// <param name="curves"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void TrimCurvesAtIntersections(ref List<Curve> curves)
         {
             for (var i = 0; i < curves.Count - 1; i++)
@@ -89,7 +88,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="curves"></param>
         /// <param name="point"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void AdjustLoopEnds(ref List<Curve> curves, XYZ point)
         {
             var start = curves[0].GetEndPoint(0);
@@ -117,7 +115,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 以边界面贴靠
         /// </summary>
         /// <param name="wall"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         List<Curve> GetBoundaryFaceCurves(Wall wall)//以边界面贴靠
         {
             // The hosted elements are deleted inside a sub-transaction so the wall's solid is read without them.
@@ -208,7 +205,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 以绘制线贴靠(顶面）
         /// </summary>
         /// <param name="wall"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         List<Curve> GetDrawLineCurves(Wall wall)
         {
             using var sub = new SubTransaction(document);
@@ -281,7 +277,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="wall"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         Solid GetWallMaxSolid(Wall wall)
         {
             Solid solid = null;
@@ -307,7 +302,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="levelId"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static Level GetLevelById(ElementId levelId)
         {
             Level level = null;
@@ -329,7 +323,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="boundary"></param>
         /// <param name="butCurves"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         List<Curve> ConnectCurves(List<Curve> boundary, List<Curve> butCurves)
         {
             //处理墙体包络线绘制后面脱节相差错误
@@ -381,7 +374,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="floor"></param>
         /// <param name="direction">方向 0顶面，1底面</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         List<Face> GetFloorFaces(Floor floor, int direction, out Solid solid)
         {
             solid = null;
@@ -450,7 +442,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="instance"></param>
         /// <param name="direction">方向 0顶面，1底面</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         List<Face> GetFamilyInstanceFaces(FamilyInstance instance, int direction, out Solid solid)
         {
             solid = null;
@@ -587,7 +578,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="solids"></param>
         /// <param name="direction">方向 0顶面，1底面</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         XYZ GetSolidsExtremePoint(List<Solid> solids, int direction)
         {
             // A null list or an unknown direction gives the origin, not null.
@@ -664,7 +654,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="instance"></param>
         /// <param name="direction">方向 0顶面，1底面</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         XYZ GetFamilyInstanceExtremePoint(FamilyInstance instance, int direction)
         {
             if (instance == null)
@@ -762,7 +751,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="floor"></param>
         /// <param name="direction">方向 0底面，1顶面</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         XYZ GetFloorExtremePoint(Floor floor, int direction)
         {
             // Here 1 means the top face and 0 the bottom face, the reverse of the face methods

@@ -8,7 +8,6 @@ using System.Linq;
 using WallCreateAndEdit.Assist;
 using HYRevitCode.CurveUtility;
 using HYArchMethodLibrary.Utils;
-using System.Runtime.CompilerServices;
 
 namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
 {
@@ -25,7 +24,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="element">楼板</param>
         /// <returns>楼板轮廓线</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Curve GetLongestEdge(Element element)
         {
             Curve longestEdge = null;
@@ -141,7 +139,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="curves">线集</param>
         /// <param name="type">类型，为0时，求得的是线集中Z最小的顶点，为1时返回的是Z最大的点</param>
         /// <returns>顶点</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private XYZ GetLowestOrHighestPoint(List<Curve> curves, int type)
         {
             // Any type other than 0 or 1, or no curve at all (the element does not meet the wall
@@ -207,7 +204,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="topPoint">顶点</param>
         /// <param name="bottomPoint">底点</param>
         /// <param name="middlePoint">中间点</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void FindTopAndBottomPointofElement(Element element, PlanarFace planarFace, out XYZ topPoint, out XYZ bottomPoint, out XYZ middlePoint)
         {
             try
@@ -375,7 +371,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="wall">墙</param>
         /// <returns>0左-1右-2全</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private int DisallowWallJoins(Wall wall)
         {
             int disallowedEnds = -1;
@@ -408,7 +403,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="wall">墙</param>
         /// <param name="joinType">值（0左-1右-2全）</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AllowWallJoins(Wall wall, int joinType)
         {
             if (joinType == 0)
@@ -432,7 +426,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="wall">墙</param>
         /// <returns>墙所连接图元</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<ElementId> UnjoinWallGeometry(Wall wall)
         {
             List<ElementId> joinedIds = new List<ElementId>();
@@ -461,7 +454,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="wall">墙</param>
         /// <param name="joinedIds">图元</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void JoinWallGeometry(Wall wall, List<ElementId> joinedIds)
         {
             foreach (ElementId item in joinedIds)
@@ -487,7 +479,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="sideStart">顶点</param>
         /// <param name="sideEnd">底点</param>
         /// <param name="heightPoint">顶点</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void GetItemHeightPoint(XYZ wallCenterPoint, List<Curve> curves, XYZ sideStart, XYZ sideEnd, out XYZ heightPoint)
         {
             Curve removedCurve = null;
@@ -652,7 +643,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="wallStart">第一个参考点</param>
         /// <param name="wallEnd">第二个参考点</param>
         /// <param name="sideCurves">跟楼板相交的线集</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdjustWallSideEndPoints(ref XYZ sideStart, ref XYZ sideEnd, XYZ wallStart, XYZ wallEnd, ref List<Curve> sideCurves)
         {
             XYZ flatWallStart = new XYZ(wallStart.X, wallStart.Y, 0);
@@ -748,7 +738,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="crossFace">planarFace</param>
         /// <param name="curves">curves</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DrawCurvesOnPlane(List<Curve> curves, PlanarFace crossFace)
         {
             foreach (var item in curves)
@@ -769,7 +758,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 绘制体
         /// </summary>
         /// <param name="solid">体</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DrawSolidShape(Solid solid)
         {
             // The checking solid is added as a DirectShape in the Generic Models category.

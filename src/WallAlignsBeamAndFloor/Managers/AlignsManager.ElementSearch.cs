@@ -6,7 +6,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using HYRevitCode.ElementSearchUtility;
 using HYRGeometry;
-using System.Runtime.CompilerServices;
 using HYRevitCode.ElementSearchUtility.LinkDocumentSuite;
 
 namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
@@ -15,7 +14,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
     {
         #region
         //墙顶板齐
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Level GetLevelNearest(double elevation)
         {
             Level nearest = null;
@@ -48,7 +46,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             return nearest;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Options GetOptions()
         {
             // References are computed and the fine detail level is used so that roof faces come
@@ -66,7 +63,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="floors"></param>
         /// <param name="beams"></param>
         /// <param name="roofs"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void GetElementsInSolid(Solid searchSolid, out List<Floor> floors, out List<FamilyInstance> beams, out List<FootPrintRoof> roofs)
         {
             // The three lists are always created, so callers get empty lists rather than null when
@@ -140,7 +136,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <param name="elements">符合条件的相交构件集合</param>
         /// <param name="wallFace">墙面</param>
         /// <returns>相交构件</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Floor FindHighestFloor(List<Floor> elements, PlanarFace wallFace)
         {
             // Null input returns null; an empty list also returns null because the loop never
@@ -179,7 +174,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             return highest;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Floor FindLowestFloor(List<Floor> elements, PlanarFace wallFace)
         {
             Floor lowest = null;
@@ -216,7 +210,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private FamilyInstance FindHighestBeam(List<FamilyInstance> elements, PlanarFace wallFace)
         {
             FamilyInstance highest = null;
@@ -251,7 +244,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             return highest;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private FamilyInstance FindLowestBeam(List<FamilyInstance> elements, PlanarFace wallFace)
         {
             FamilyInstance lowest = null;
@@ -286,7 +278,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             return lowest;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private FootPrintRoof FindHighestRoof(List<FootPrintRoof> elements, PlanarFace wallFace)
         {
             FootPrintRoof highest = null;
@@ -321,7 +312,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             return highest;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private FootPrintRoof FindLowestRoof(List<FootPrintRoof> elements, PlanarFace wallFace)
         {
             FootPrintRoof lowest = null;
@@ -358,7 +348,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsRoofUnderSlab(Floor floor, FootPrintRoof roof, PlanarFace wallFace)
         {
             // Rules: no slab and no roof gives false, only a roof gives true, only a slab gives
@@ -425,7 +414,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 return false;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsRoofOverSlab(Floor floor, FootPrintRoof roof, PlanarFace wallFace)
         {
             // Same null rules as the maximum check: only a roof gives true, only a slab or neither
@@ -491,7 +479,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsRoofUnderBeam(FamilyInstance beam, FootPrintRoof roof, PlanarFace wallFace)
         {
             // Same null rules as the slab check, applied to a beam and a roof.
@@ -551,7 +538,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
                 return false;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsRoofOverBeam(FamilyInstance beam, FootPrintRoof roof, PlanarFace wallFace)
         {
             // Same null rules as the other checks, applied to a beam and a roof.
@@ -617,7 +603,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// up when it is 1; any other value returns an empty list. largestSolid reports the
         /// largest-volume solid seen.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<Autodesk.Revit.DB.Face> GetGeometryFacesWithZDirection(FootPrintRoof roof, int direction, out Solid largestSolid)
         {
             largestSolid = null;
@@ -685,7 +670,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             }
             return faces;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void TrimIntersectLines(ref List<Curve> curves, Curve longestEdge, Element element, XYZ wallStart, XYZ wallEnd)
         {
             // A single curve is left as it is; there is nothing to choose between.

@@ -7,7 +7,6 @@ using HYRevitCode.XYZUtility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 
 namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
@@ -17,7 +16,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
     /// </summary>
     public partial class AlignsManager
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<Curve> GetWallAlignsLines(Element element, PlanarFace wall_Face, Wall wall, int topOrBase, ElementId relatedLevelId, out double distance)
         {
             List<Curve> result;
@@ -201,7 +199,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         }
 
     
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<Curve> AddBottomSideLines(XYZ wallDirection, XYZ wall_StartXYZ , XYZ wall_EndXYZ, List<Face> elementFaces, List<Curve> intersectLines, XYZ middleLineStartPoint, XYZ middleLineEndPoint)
         {
             // A downward ray from the start of the wall side; where it meets an element face, a
@@ -315,7 +312,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             return intersectLines;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<Curve> AddTopSideLines(XYZ wallDirection, List<Face> elementFaces, List<Curve> intersectLines, XYZ middleLineStartPoint, XYZ middleLineEndPoint)
         {
             // Upward rays from the wall side ends; same scheme as the bottom case, but with no
@@ -415,7 +411,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             return intersectLines;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddEndVerticalLines(XYZ wallDirection, ref List<Curve> lines, XYZ wall_StartXYZ, XYZ wall_EndXYZ, bool isIntersectStart, bool isIntersectEnd)
         {
             if (!isIntersectStart)
@@ -482,7 +477,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         }
 
         
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void GetEndPointsOnDirection(XYZ wallDirection, List<Curve> lines, out XYZ firstPoint, out XYZ lastPoint, XYZ wall_startXYZ)
         {
             XYZ flatWallStart = new XYZ(wall_startXYZ.X, wall_startXYZ.Y, 0.0);
@@ -533,7 +527,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         }
 
     
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<Curve> SortLinesOnDirection(XYZ wallDirection, List<Curve> intersectLines)
         {
             // Each line is rebuilt so its start is the point lying first along the wall direction;

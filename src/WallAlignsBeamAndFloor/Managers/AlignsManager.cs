@@ -1,7 +1,6 @@
 using WelviVio.Controls;
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using WallCreateAndEdit.WallAlignsBeamAndFloor.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -40,7 +39,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="commandData"></param>
         /// <param name="form"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public AlignsManager(ExternalCommandData commandData, AlignsSetForm form)
         {
             wallsToRetry = new List<Element>();
@@ -59,7 +57,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 对齐梁、板
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool AlignsBeamsAndFloor()
         {
             // times starts at zero and is never reset here, so the second pass below can run at
@@ -107,7 +104,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 根据所选墙来对齐的基本方法
         /// </summary>
         /// <param name="wallElems"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AlignWalls(List<Element> wallElems)
         {
             // Each wall gets its own transaction, so a failure on one wall does not undo earlier
@@ -211,7 +207,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// 从输入的墙中获取其方向、起终点、宽度、最高点与最低点以及Solid等信息
         /// </summary>
         /// <param name="wall"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void GetWallInvolvedInformation(Wall wall)
         {
             Curve curve = (wall.Location as LocationCurve).Curve;
@@ -235,7 +230,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="wall"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<Solid> GetWallAllSolidFromRevit(Wall wall)
         {
             List<Solid> solidList = new List<Solid>();
@@ -275,7 +269,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="wall"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<XYZ> GetWallLowestAndHighestPoints(Wall wall)
         {
             List<XYZ> points = new List<XYZ>();
@@ -372,7 +365,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// </summary>
         /// <param name="tar_wall"></param>
         /// <param name="solids"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AlignToNearestAboveAndBelow(Wall wall, List<Solid> solids)
         {
             // Both outline lists are refreshed through ref before the null checks below. A null
@@ -394,7 +386,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 上方无对齐构件时，以墙顶轮廓向上查找最近的构件对齐
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SearchUpAndAlignTop(Wall wall, out Wall newWall)
         {
             IList<CurveLoop> bottomLoops = null;
@@ -405,7 +396,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// <summary>
         /// 下方无对齐构件时，以墙底轮廓向下查找最近的构件对齐；newWall 为顶部对齐生成的墙
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SearchDownAndAlignBase(Wall wall, Wall newWall)
         {
             IList<CurveLoop> topLoops = null;
@@ -413,7 +403,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
             AlignBaseToNearestBelow(wall, newWall);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AlignTopToNearestAbove(Wall wall, out Wall newWall)
         {
             newWall = null;
@@ -727,7 +716,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// This chooses between a beam and a roof by their undersides' heights above the wall top. The
         /// nearer one wins.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Wall AlignTopToLowerElement(Wall wall, XYZ wallTop,
             PlanarFace wallFace, FamilyInstance beam, FootPrintRoof roof,
             Parameter startOffset, Parameter endOffset, Parameter heightParameter, bool isTopChanged
@@ -783,7 +771,6 @@ namespace WallCreateAndEdit.WallAlignsBeamAndFloor.Managers
         /// This is the floor and beam version. The floor wins ties here, the opposite of the roof
         /// overload.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Wall AlignTopToLowerElement(
             Wall wall, XYZ wallTop, PlanarFace wallFace,
             Floor floor, FamilyInstance beam, Parameter startOffset, Parameter endOffset,
