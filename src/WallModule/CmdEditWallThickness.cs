@@ -4,7 +4,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System;
-using System.Runtime.CompilerServices;
 
 
 #endregion
@@ -20,7 +19,6 @@ namespace WallCreateAndEdit.WallModule
     [Journaling(JournalingMode.UsingCommandData)]
     public class CmdEditWallThickness : IExternalCommand
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Result Execute(ExternalCommandData cmdData, ref string msg, ElementSet elems)
         {
             Transaction transaction = null;

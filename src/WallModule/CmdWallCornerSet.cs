@@ -7,7 +7,6 @@ using WelviVio.Revit;
 using WelviVio.Revit.RevitExtension;
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using WallCreateAndEdit.Assist;
 
@@ -30,7 +29,6 @@ namespace WallCreateAndEdit.WallModule
         public static HYCodeBase.WinForm.WindowHandle _hWndRevit = null;
         [DllImport("user32.dll", EntryPoint = "SendMessageA")]
         public static extern int SendMessage(IntPtr hwnd, int wMsg, IntPtr wParam, IntPtr lParam);
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override Result HYExcute(ExternalCommandData cmdData, ref string message, ElementSet elements)
         {
           
@@ -236,7 +234,6 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="dist2"></param>
         /// <param name="message"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Result CreatChamfer(Reference ref1, Reference ref2, double dist1, double dist2, ref string message)
         {
             // Chamfer: each wall is cut at a set distance from the centre-line intersection and a
@@ -320,7 +317,6 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="radius"></param>
         /// <param name="message"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Result CreatCurveFillet(Reference ref1, Reference ref2, double radius, ref string message)
         {
             // Fillet: both walls are cut back so an arc of the given radius touches each centre
@@ -434,7 +430,6 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="wall1"></param>
         /// <param name="wall2"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private XYZ GetIntersectPoint(Wall wall1, Wall wall2)
         {
             Line line1 = (wall1.Location as LocationCurve).Curve as Line;
@@ -464,7 +459,6 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="wall2"></param>
         /// <param name="cutPoint2"></param>
         /// <param name="IntersectPt"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void TrimToCutPoints(Wall wall1, XYZ cutPoint1, Wall wall2, XYZ cutPoint2, XYZ IntersectPt)
         {
             //解除墙连接
@@ -509,7 +503,6 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="wall1"></param>
         /// <param name="wall2"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsSame(Wall wall1, Wall wall2)
         {
             //创建线墙
@@ -533,7 +526,6 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="wall2"></param>
         /// <param name="IntersectPt"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsEndToStart(Wall wall1, Wall wall2, XYZ IntersectPt)
         {
             //创建线墙
@@ -559,7 +551,6 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="end2"></param>
         /// <param name="inOrder"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Line GetCanBoundLine(XYZ end1, XYZ end2, bool inOrder)
         {
             Line line = null;
@@ -581,7 +572,6 @@ namespace WallCreateAndEdit.WallModule
         /// <param name="pointOnArc"></param>
         /// <param name="inOrder"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Arc CreatArc(XYZ end1, XYZ end2, XYZ pointOnArc, bool inOrder)
         {
             Arc arc = null;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Selection;
 
@@ -17,7 +16,6 @@ public class CmdWallCreateByAxis : Assist.HYCommandManual
     [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "SendMessageA")]
     public static extern int SendMessage(nint hwnd, int wMsg, nint wParam, nint lParam);
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     protected override Autodesk.Revit.UI.Result HYExcute(Autodesk.Revit.UI.ExternalCommandData cmdData, ref string message, Autodesk.Revit.DB.ElementSet elements)
     {
         // Both commands work only in a plan view. If switching to a usable plan view fails, the
@@ -134,7 +132,6 @@ public class CmdWallCreateByAxis : Assist.HYCommandManual
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void KeepGridsOnly(Document document, ref List<Element> elementList)
     {
         List<Element> grids = new List<Element>();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Selection;
 
@@ -17,7 +16,6 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
     [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "SendMessageA")]
     public static extern int SendMessage(nint hwnd, int wMsg, nint wParam, nint lParam);
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     protected override Autodesk.Revit.UI.Result HYExcute(Autodesk.Revit.UI.ExternalCommandData cmdData, ref string message, Autodesk.Revit.DB.ElementSet elements)
     {
         var viewResult = HYView.SwitchView.SetUsableView(HYView.CmdViewType.Plan, cmdData);
@@ -152,7 +150,6 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
         return base.HYExcute(cmdData, ref message, elements);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool PickCurvesByLayerStyleName(List<string> styleNames, ref IList<Reference> references)
     {
         try
@@ -168,7 +165,6 @@ public class CmdWallCreateByCurves : Assist.HYCommandManual
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool TryPickLine(ref string lineStyleName)
     {
         var document = m_uiApp.ActiveUIDocument.Document;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
 using WelviVio.LIB;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace WallCreateAndEdit.WallModule
@@ -31,7 +30,6 @@ namespace WallCreateAndEdit.WallModule
 		/// <summary>
 		/// 构造方法 
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public DlgResetCorner()
 		{
 			//
@@ -48,7 +46,6 @@ namespace WallCreateAndEdit.WallModule
             this.SetLastPositon();
 		}
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SaveParmToFile()
         {
             FileStream fs = new FileStream(System.IO.Path.GetTempPath() + @"\WallCornerSet.txt", FileMode.Create);
@@ -67,7 +64,6 @@ namespace WallCreateAndEdit.WallModule
             fs.Close();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SetLastPositon()
         {
             string fileName = System.IO.Path.GetTempPath() + @"\WallCornerSet.txt";
@@ -124,7 +120,6 @@ namespace WallCreateAndEdit.WallModule
             fs.Close();
             return true;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void txtDist1_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar != (char)8)
@@ -135,7 +130,6 @@ namespace WallCreateAndEdit.WallModule
                 }
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void txtDist2_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar != (char)8)
@@ -147,7 +141,6 @@ namespace WallCreateAndEdit.WallModule
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void txtRadius_KeyPress(object sender, KeyPressEventArgs e)
         {
             if (e.KeyChar != (char)8)
@@ -159,7 +152,6 @@ namespace WallCreateAndEdit.WallModule
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DlgResetCorner_MouseLeave(object sender, EventArgs e)
         {
             //鼠标移出对话框时把焦点交给Revit窗口，系统消息WM_SETFOCUS（0x0007）
@@ -186,7 +178,6 @@ namespace WallCreateAndEdit.WallModule
                 txtRadius.Text = this.m_dRadius.ToString();
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void radChamfer_CheckedChanged(object sender, EventArgs e)
         {
             m_bChamfer = radChamfer.Checked;
@@ -195,7 +186,6 @@ namespace WallCreateAndEdit.WallModule
             txtRadius.Enabled = false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void radRads_CheckedChanged(object sender, EventArgs e)
         {
             m_bChamfer = !radRads.Checked;
@@ -204,7 +194,6 @@ namespace WallCreateAndEdit.WallModule
             txtRadius.Enabled = true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DlgResetCorner_FormClosing(object sender, FormClosingEventArgs e)
         {
             SaveParmToFile();
@@ -215,7 +204,6 @@ namespace WallCreateAndEdit.WallModule
             keybd_event(27, 0, KEYEVENTF_KEYUP, 0);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void txtDist1_MouseLeave(object sender, EventArgs e)
         {
             try
@@ -229,7 +217,6 @@ namespace WallCreateAndEdit.WallModule
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void txtDist2_MouseLeave(object sender, EventArgs e)
         {
             try
@@ -243,7 +230,6 @@ namespace WallCreateAndEdit.WallModule
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void txtRadius_MouseLeave(object sender, EventArgs e)
         {
             try
@@ -269,25 +255,21 @@ namespace WallCreateAndEdit.WallModule
 
         public double Dist1
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return double.Parse(txtDist1.Text); }
         }
 
 
         public double Dist2
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return double.Parse(txtDist2.Text); }
         }
 
         public double Radius
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return double.Parse(txtRadius.Text); }
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
             if (disposing)
@@ -303,7 +285,6 @@ namespace WallCreateAndEdit.WallModule
         /// <summary>
         /// 初始化
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
             ComponentResourceManager resources = new ComponentResourceManager(typeof(DlgResetCorner));

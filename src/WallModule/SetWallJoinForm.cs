@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Autodesk.Revit.UI;
@@ -49,14 +48,12 @@ namespace WallCreateAndEdit.WallModule
 		[DllImport("user32.dll", EntryPoint = "SendMessageA")]
 		public static extern int SendMessage(IntPtr hwnd, int wMsg, IntPtr wParam, IntPtr lParam);
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public SetWallJoinForm(ExternalCommandData cmdData)
 		{
 			m_cmdData = cmdData;
 			InitializeComponent();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnType0_Click(object sender, EventArgs e)
 		{
 			m_joinType = 0;
@@ -77,7 +74,6 @@ namespace WallCreateAndEdit.WallModule
 			keybd_event((byte)escKey, 0, keyUp, 0);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnType1_Click(object sender, EventArgs e)
 		{
 			m_joinType = 1;
@@ -92,7 +88,6 @@ namespace WallCreateAndEdit.WallModule
 			keybd_event((byte)escKey, 0, keyUp, 0);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnType2_Click(object sender, EventArgs e)
 		{
 			m_joinType = 2;
@@ -107,7 +102,6 @@ namespace WallCreateAndEdit.WallModule
 			keybd_event((byte)escKey, 0, keyUp, 0);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetWallJoinForm_MouseLeave(object sender, EventArgs e)
 		{
 			// MouseLeave also fires when the cursor moves onto a child button, so focus is handed
@@ -123,7 +117,6 @@ namespace WallCreateAndEdit.WallModule
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetWallJoinForm_FormClosed(object sender, FormClosedEventArgs e)
 		{
 			int escKey = 27;
@@ -135,7 +128,6 @@ namespace WallCreateAndEdit.WallModule
 			keybd_event((byte)escKey, 0, keyUp, 0);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnType0_MouseMove(object sender, MouseEventArgs e)
 		{
 			if (toolTip.GetToolTip(btnType0) != btnType0.Tag.ToString())
@@ -144,7 +136,6 @@ namespace WallCreateAndEdit.WallModule
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnType1_MouseMove(object sender, MouseEventArgs e)
 		{
 			if (toolTip.GetToolTip(btnType1) != btnType1.Tag.ToString())
@@ -153,7 +144,6 @@ namespace WallCreateAndEdit.WallModule
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void btnType2_MouseMove(object sender, MouseEventArgs e)
 		{
 			if (toolTip.GetToolTip(btnType2) != btnType2.Tag.ToString())
@@ -162,7 +152,6 @@ namespace WallCreateAndEdit.WallModule
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetWallJoinForm_Load(object sender, EventArgs e)
 		{
 			base.Icon = Resource.WelviVioIcon;
@@ -171,13 +160,11 @@ namespace WallCreateAndEdit.WallModule
 			ReadDlgData();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetWallJoinForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			SaveDlgData();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SaveDlgData()
 		{
 			// FileMode.Create truncates any earlier file, so each save replaces the three lines:
@@ -192,7 +179,6 @@ namespace WallCreateAndEdit.WallModule
 			fileStream.Close();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool ReadDlgData()
 		{
 			string path = Path.GetTempPath() + HiddenStrings.GetString(3500);
@@ -249,7 +235,6 @@ namespace WallCreateAndEdit.WallModule
 			return true;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void UpdateButtonImages()
 		{
 			// Exactly one button gets its highlighted image; every branch sets all three so no
@@ -274,7 +259,6 @@ namespace WallCreateAndEdit.WallModule
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && components != null)
@@ -284,7 +268,6 @@ namespace WallCreateAndEdit.WallModule
 			base.Dispose(disposing);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void InitializeComponent()
 		{
 			components = new Container();
