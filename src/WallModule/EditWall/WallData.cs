@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 using HYArchMethodLibrary.Utils;
 
@@ -30,7 +29,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
         public EdgeInfo PositiveLine
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return m_positiveLine;
@@ -39,7 +37,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
         public EdgeInfo NegativeLine
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return m_negativeLine;
@@ -48,7 +45,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
         public EdgeInfo CenterLine
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return m_centerLine;
@@ -57,7 +53,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
         public ElementId Id
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return m_id;
@@ -66,14 +61,12 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
         public bool FindedPositive
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return m_findedPositive;
             }
             // The setter only ever raises the flag; assigning false is ignored, so once found a
             // side stays found.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (value)
@@ -85,12 +78,10 @@ namespace WallCreateAndEdit.WallModule.EditWall
 
         public bool FindedNegative
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return m_findedNegative;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (value)
@@ -103,7 +94,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
         /// <summary>
         /// Copies lines and id only; the found flags start false in the copy and must be set again.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public WallData(WallData rhs)
         {
             m_positiveLine = rhs.m_positiveLine;
@@ -112,7 +102,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
             m_id = rhs.m_id;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public WallData(EdgeInfo positiveLine, EdgeInfo negativeLine, EdgeInfo centerLine, ElementId id)
         {
             m_positiveLine = positiveLine;
@@ -125,7 +114,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
         /// Only a wall with exactly one outward side counts as an outer wall; two-sided and none
         /// both return false while still reporting the orientation.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsOutWall(ref OutWallOrientations orientations)
         {
             if (m_findedNegative && m_findedPositive)
@@ -151,7 +139,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
         /// Two walls are linked when any end of one centre line almost equals any end of the other,
         /// in either direction.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Linked(WallData wallData)
         {
             if (CenterLine.StartPoint.IsAlmostEqualTo(wallData.CenterLine.StartPoint))
@@ -177,7 +164,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 	/// Writes a unit vector pointing from the outward side toward the other side. If neither flag
 	/// is set, orientation is left untouched but true is still returned when isOutWall is false.
 	/// </summary>
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public bool GetOrientation(bool isOutWall,ref XYZ orientation)
 	{
 		OutWallOrientations outWallOrientations=OutWallOrientations.OWO_None;

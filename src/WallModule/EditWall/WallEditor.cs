@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using HYArchMethodLibrary.Utils;
@@ -38,7 +37,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
         /// applied along each radius, negated when the offset points more than 90 degrees away from
         /// the arc's middle, so the arc stays concentric.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool OffsetCurve(Wall wall,XYZ offsetDirection,ref Curve offsetedCurve)
 		{
 			Curve oriCurve = (wall.Location as LocationCurve).Curve;
@@ -92,7 +90,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		/// old wall while hosted elements are recreated; it is moved back by -delta only after the
 		/// old wall is deleted.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool Offset(Wall wall, XYZ offsetDirection, XYZ newStartPoint, XYZ newEndPoint)
 		{
 			Document doc = m_cmdData.Application.ActiveUIDocument.Document;
@@ -182,7 +179,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		/// Copies every writable parameter that has a value; any parameter the target rejects is
 		/// silently skipped.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CopyWallParameters(Wall source,ref Wall targetWall)
 		{
 			foreach (Parameter parameter in source.Parameters)
@@ -221,7 +217,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		/// Only elements visible in the active view are checked, so hosted elements hidden from
 		/// that view are not found and are lost with the old wall.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private List<Element> GetChildren(ExternalCommandData cmdData,Element wall)
 		{
 			Document doc= cmdData.Application.ActiveUIDocument.Document;
@@ -250,7 +245,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		/// returns false without creating anything when the element has no point location, is not a
 		/// plain FamilyInstance, or creation throws.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool CreateParasiticElement(Element element, Element newWall, XYZ offsetVec, ref List<ElementId> newElementIds )
 		{
 			FamilyInstance instance = element as FamilyInstance;
@@ -328,7 +322,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 			return result;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void MatchFlipState(FamilyInstance source, ref FamilyInstance dest)
 		{
 			if (source.FacingFlipped != dest.FacingFlipped)
@@ -341,7 +334,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CopyInstanceParameters(FamilyInstance source, ref FamilyInstance dest)
 		{
 			foreach (Parameter parameter in source.Parameters)
@@ -377,7 +369,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		/// Returns the planar face, parallel to faceDir either way round, closest to the point; an
 		/// exact hit returns at once, and null is returned when no face qualifies.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private Reference FindNearestFaceReference(Element element, XYZ location, XYZ faceDir)
 		{
 			IEnumerator<GeometryObject> enumerator = element.get_Geometry(m_options).GetEnumerator();
@@ -423,7 +414,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 			return nearestRef;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RefreshView(UIDocument uiDoc, bool autoJoin)
 		{
 			uiDoc.Document.Regenerate();

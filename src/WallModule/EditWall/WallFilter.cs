@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Selection;
 
@@ -14,7 +13,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		{
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool AllowElement(Element elem)
 		{
 			bool result;
@@ -55,7 +53,6 @@ namespace WallCreateAndEdit.WallModule.EditWall
 		/// <summary>
 		/// Returning false means references inside linked files or faces can never be picked.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool AllowReference(Reference reference, XYZ pos)
 		{
 			return false;
